@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+using System.Windows;
+using CustomControls.Common;
+using CustomControls.Service;
+
+namespace CustomControls.Voting
+{
+    public class ImageModel
+    {
+        public String Vote_Item { get; set; }
+    }
+}

@@ -1,0 +1,417 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Windows.Controls;
+using System.Windows;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using CustomControls.Common;
+using CustomControls.Defines;
+using System.Windows.Media;
+using CustomControls.Stats;
+using CustomControls.Service;
+using CustomControls.Controls;
+using CustomControls.Core;
+using CustomControls.Widget;
+using CustomControls.Data;
+
+namespace CustomControls.Voting
+{
+    public class VotingViewModel : CommonBaseViewModel
+	{
+		private bool voted = false;
+        private string votingTempPath;
+        private GalaSoft.MvvmLight.Command.RelayCommand _UserContorl_Loaded = null;
+        private GalaSoft.MvvmLight.Command.RelayCommand _VotingButton = null;
+        private GalaSoft.MvvmLight.Command.RelayCommand<Grid> _CheckResult = null;
+        private GalaSoft.MvvmLight.Command.RelayCommand<Grid> _BackFromResult = null;
+
+
+        #region parsetemplate相关
+
+        public GalaSoft.MvvmLight.Command.RelayCommand UserContorl_Loaded
+        {
+            get
+            {
+                if (_UserContorl_Loaded == null)
+                {
+                    _UserContorl_Loaded = new RelayCommand(() =>
+                    {
+                        MarginMove = "0,0,0,0";
+
+                    });
+                }
+                return _UserContorl_Loaded;
+            }
+        }
+        #endregion
+
+		private VotingModel votingModel = null;
+		public VotingViewModel()
+		{
+		}
+
+		public VotingModel Model
+		{
+			get { return votingModel; }
+			set { votingModel = value; }
+		}
+
+        public String JournalDataPath
+        {
+            get;set;
+        }
+
+        private SolidColorBrush _Font_Color = null;
+        public SolidColorBrush Font_Color
+        {
+            get
+            {
+                _Font_Color = new SolidColorBrush();
+                _Font_Color.Color = Color.FromRgb(0, 0, 0);
+                if (Model.Font_Color != null)
+                {
+                    string colorStr = Model.Font_Color.Substring(1, Model.Font_Color.Length - 2);
+                    string[] colorNum = colorStr.Split(new char[2] { ',', ' ' });
+                    _Font_Color.Color = Color.FromRgb(Convert.ToByte(colorNum[0]), Convert.ToByte(colorNum[1]), Convert.ToByte(colorNum[2]));
+                }
+                return _Font_Color;
+            }
+            set
+            {
+                _Font_Color = value;
+                this.RaisePropertyChanged("Font_Color");
+            }
+        }
+
+        /// <summary>
+        /// Need to embed by panimand 1.1.1+144 version
+        /// </summary>
+        public Boolean EmbdByPanimand144
+        {
+            get;set;
+        }
+
+        private string _MarginMove;
+        public string MarginMove
+        {
+            get{ return _MarginMove; }
+            set
+            {
+                _MarginMove = value;
+                this.RaisePropertyChanged("MarginMove");
+            }
+        }
+
+        private uint[] _votedata;
+        public uint[] votedata
+        {
+            get { return _votedata; }
+            set
+            {
+                _votedata = value;
+                this.RaisePropertyChanged("votedata");
+            }
+        }
+
+        private uint[] _voteresdata;
+        public uint[] voteresdata
+        {
+            get { return _voteresdata; }
+            set
+            {
+                _voteresdata = value;
+                this.RaisePropertyChanged("voteresdata");
+            }
+        }
+
+        public DateTime Dead_Line_DT
+        {
+            get
+            {
+                string[] deadline =  new string[4];
+                deadline = Model.Voting_Dead_Line.Split(new char[1] { '-' });
+                DateTime DeadLine = new DateTime(Convert.ToInt32(deadline[0]), Convert.ToInt32(deadline[1]), Convert.ToInt32(deadline[2]), Convert.ToInt32(deadline[3]), 0, 0);
+                return DeadLine;
+            }
+        }
+        public void GetSize(Double boxwidth, Double boxheight, out int fontsize, out Double gap, out Double[] textheight)
+        {
+            int count = Model.Vote_Content.Count;
+            fontsize = Model.Font_Size;
+            if (fontsize == 0)
+            {
+                fontsize = 24;
+            }
+            Double[] textheights = new double[count];
+            gap = 0;
+            Double sumofheigsts = 0;
+            for (int i = 0; i < count; i++)
+            {
+                System.Windows.Media.SolidColorBrush tempbrush = new System.Windows.Media.SolidColorBrush();
+                tempbrush.Color = System.Windows.Media.Color.FromRgb(255, 255, 255);
+                System.Windows.Media.FormattedText tempformattedtext = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, tempbrush);
+                tempformattedtext.MaxTextWidth = (int)boxwidth;
+                tempformattedtext.TextAlignment = TextAlignment.Left;
+                tempformattedtext.Trimming = TextTrimming.None;
+                textheights[i] = (int)tempformattedtext.Height;
+                sumofheigsts = sumofheigsts + textheights[i];
+            }
+            gap = (boxheight - sumofheigsts )/ count;
+            if (gap < fontsize * 0.5)
+            {
+                do
+                {
+                    fontsize = fontsize - 1;
+                    sumofheigsts = 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        System.Windows.Media.FormattedText tempformattedtext = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, new System.Windows.Media.SolidColorBrush());
+                        tempformattedtext.MaxTextWidth = (int)boxwidth;
+                        tempformattedtext.TextAlignment = TextAlignment.Left;
+                        tempformattedtext.Trimming = TextTrimming.None;
+                        textheights[i] = (int)tempformattedtext.Height;
+                        sumofheigsts = sumofheigsts + textheights[i];
+                    }
+                    gap = (boxheight - sumofheigsts) / count;
+                }
+                while (gap < fontsize * 0.5);
+            }
+
+            textheight = textheights;
+        }
+
+        public GalaSoft.MvvmLight.Command.RelayCommand VotingButton
+        {
+            get
+            {
+                if (_VotingButton == null)
+                {
+                    _VotingButton = new RelayCommand(() =>
+                    {
+                        DateTime timeclick = DateTime.Now;
+                        uint sum = 0;
+                        for (int i = 0; i < Model.Vote_Content.Count; i++)
+                        {
+                            sum = sum + votedata[i];
+                        }
+                        if (sum > 0)
+                        {
+                            System.Windows.Forms.MessageBox.Show("投票成功！", "提示信息");
+                            for (int i = 0; i < Model.Vote_Content.Count; i++)
+                            {
+                                voteresdata[i] = voteresdata[i] + votedata[i];
+                            }
+                            voted = true;
+                        }
+                        if (sum == 0)
+                        {
+                            System.Windows.Forms.MessageBox.Show("请选择投票项！", "提示信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                        }
+                        
+                    });
+                }
+                return _VotingButton;
+            }
+        }
+
+        public GalaSoft.MvvmLight.Command.RelayCommand<Grid> CheckResult
+        {
+            get
+            {
+                if (_CheckResult == null)
+                {
+                    _CheckResult = new RelayCommand<Grid>((gridname) => {
+                        double boxwidth = 0;
+                        UInt32 resultsum = 0;    //当返回的投票数据全为0时，不显示结果
+                        for (int i = 0; i < Model.Vote_Content.Count; i++)
+                        {
+                            resultsum = resultsum + voteresdata[i];
+                        }
+                        if (resultsum > 0)
+                        {
+                            ShowVoteResultWindow(gridname, out boxwidth);
+                            MarginMove = boxwidth.ToString() + ",0,0,0";
+                        }
+                        else
+                        {
+                            System.Windows.Forms.MessageBox.Show("暂无投票数据！", "提示信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                        }
+                    });
+                }
+                return _CheckResult;
+            }
+        }
+
+        public GalaSoft.MvvmLight.Command.RelayCommand<Grid> BackFromResult
+        {
+            get
+            {
+                if (_BackFromResult == null)
+                {
+                    _BackFromResult = new RelayCommand<Grid>((gridname) =>
+                    {
+                    });
+                }
+                return _BackFromResult;
+            }
+        }
+
+        public void ShowVoteResultWindow(Grid gridname, out double boxwidth)
+        {
+            string path = this.votingTempPath;
+            string fileName = @"\VotingPlist.plist";
+            string filePath = path + fileName;
+
+            WritePlistFile(filePath);
+
+            StatsModel StatsmodelGlobal = new StatsModel();
+            StatsmodelGlobal._3D = "TRUE";
+            StatsmodelGlobal.Orientation = enumOrientation.VOTING;
+            StatsmodelGlobal.Speed = enumAnimationSpeed.NORMAL;
+            StatsmodelGlobal.Style = enumStatGraphStyle.HISTOGRAM;
+            StatsmodelGlobal.Text_Animation = "TRUE";
+            StatsmodelGlobal.Text_Color = "[0 0 0]";
+            string[] boundarr = Model.Bound_Box.Split(new char[] { ',', ' ' });
+            var tempborder = new Rect(Convert.ToDouble(boundarr[0]) + Convert.ToDouble(boundarr[2])/10, Convert.ToDouble(boundarr[1]) + Convert.ToDouble(boundarr[3])/10, Convert.ToDouble(boundarr[2])*0.8, Convert.ToDouble(boundarr[3])*0.7);
+            StatsmodelGlobal.Bound_Box = tempborder.Left.ToString() + "," + tempborder.Top.ToString() + "," + tempborder.Width.ToString() + "," + tempborder.Height.ToString();
+            StatsmodelGlobal.Data_Path = filePath;
+            StatsViewModel statsvmGlobal = new StatsViewModel(StatsmodelGlobal, this.JournalDataPath, StatsmodelGlobal.Data_Path, false);
+            boxwidth = 0 - statsvmGlobal.Bound_Box.Width/0.8;
+            if (EmbdByPanimand144)
+            {
+                boxwidth = boxwidth / 2;
+                ResetSizeWhenEmbedByPanim(statsvmGlobal);
+            }
+            statsvmGlobal.JournalDataPath = this.JournalDataPath;
+            UserControl content = new UserControl();
+            content = new ColumnStatsView();
+                
+            DataTemplate temp_Template = null;
+            if (statsvmGlobal.Model.Orientation == enumOrientation.VOTING)
+            {
+                temp_Template = (DataTemplate)content.Resources["itemTemplateVote"];
+                (content as ColumnStatsView)._itemsViewControl.ItemTemplate = temp_Template;
+            }
+
+            Rect outerSize = statsvmGlobal.Bound_Box;
+            if (EmbdByPanimand144)
+            {
+                Canvas.SetLeft(content, outerSize.Left/2);
+                Canvas.SetTop(content, outerSize.Top/2);
+                content.Width = outerSize.Width / 2;
+                content.Height = outerSize.Height / 2;
+            }
+            else
+            {
+                Canvas.SetLeft(content, outerSize.Left);
+                Canvas.SetTop(content, outerSize.Top);
+                content.Width = outerSize.Width;
+                content.Height = outerSize.Height;
+            }
+            content.DataContext = statsvmGlobal;
+            gridname.Children.Add(content);
+            content.Visibility = Visibility.Visible;
+        }
+
+        public void WritePlistFile(string filePath)
+        {
+            FileStream fs = null;
+            StreamWriter write = null;
+
+            fs = new FileStream(filePath, FileMode.Create);
+            write = new StreamWriter(fs);
+
+            int sum = 0;
+            int[] itemPers = new int[Model.Vote_Content.Count];
+
+            for (int i = 0; i < Model.Vote_Content.Count; i++)
+            {
+                sum = sum + (int)voteresdata[i];
+            }
+
+            for (int i = 0; i < Model.Vote_Content.Count; i++)
+            {
+                itemPers[i] = (int)((double)voteresdata[i] / (double)sum * 100);
+            }
+
+            string[] colorNames = Enum.GetNames(typeof(enumVoteColor));
+
+            write.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n");//第一行必须是这个，要不然xmlreader在对其分析时会报解析格式错误.定义版本和编码
+            write.Write("<plist version=\"1.0\">\r\n");
+            write.Write("  <array>\r\n");
+            for (int i = 0; i < Model.Vote_Content.Count; i++)
+            {
+                write.Write("    <dict>\r\n");
+                write.Write("      <key>" + Model.Vote_Content[i].Vote_Item + "</key>\r\n");
+                if (Model.Vote_Result_Style == "COUNT")
+                {
+                    write.Write("      <string>" + voteresdata[i].ToString() + "</string>\r\n");
+                }
+                else
+                {
+                    write.Write("      <string>" + itemPers[i].ToString() + ".1" + "</string>\r\n");
+                }
+                write.Write("      <key>Color</key>\r\n");
+                int colorIndex = i % colorNames.Count();
+                write.Write("      <string>" + colorNames[colorIndex] + "</string>\r\n");
+                write.Write("      <key>Note</key>\r\n");
+                write.Write("      <string>" + Model.Vote_Result_Style + "</string>\r\n");
+                write.Write("    </dict>\r\n");
+                
+            }
+            write.Write("  </array>\r\n");
+            write.Write("</plist>\r\n");
+            write.Flush();
+            write.Close();
+            fs.Close();
+        }
+
+        public void ResetSizeWhenEmbedByPanim(StatsViewModel VM)
+        {
+            VM.IniHeight = VM.IniHeight / 2;
+            VM.IniWidth = VM.IniWidth / 2;
+            List<StatGraphItemModel> itemModels = null;
+            try
+            {
+                itemModels = VM.ParseAllItem(VM.CfgFilePath, false);
+            }
+            catch
+            {
+                System.Windows.Forms.MessageBox.Show("解析图表plist数据文件异常，请检查数据文件", "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+            }
+            List<ColumnItemVM> columnistitem = VM.CreateAllColumnItemVM(itemModels);
+            var observable = new System.Collections.ObjectModel.ObservableCollection<StatsGraphItemVMBase>(columnistitem);
+            VM.DisplayingItems = observable;
+            VM.ReCalcItemSize_Column(VM.IniWidth, VM.IniHeight);
+        }
+        public override void Start()
+        {
+            base.Start();
+        }
+
+        public override void Close()
+        {
+            base.Close();
+        }
+
+        /// <summary>
+        /// 构造函数 初始化一些变量
+        /// </summary>
+        /// <param name="model"></param>
+        public VotingViewModel(VotingModel model)
+            : base(model)
+        {
+            //建立投票文件临时存放目录
+            string path = System.IO.Path.GetTempPath() + "DRAVOLIXViewerTemp\\";
+            votingTempPath = path + "VOTING";
+            if (!Directory.Exists(votingTempPath))
+            {
+                Directory.CreateDirectory(votingTempPath);
+            }
+            votingModel = model;
+        }
+
+    }
+}

@@ -1,0 +1,230 @@
+using CustomControls.Common;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+
+using System.Windows;
+using System.Windows.Controls;
+
+using System.Windows.Input;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Media3D;
+
+
+namespace CustomControls._3D
+{
+    /// <summary>
+    /// Interaction logic for ThreeDimensionView.xaml
+    /// </summary>
+    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+    public class ThreeDimensionView : CommonBaseView, System.Windows.Markup.IComponentConnector
+    {
+        private PerspectiveCamera myPCamera;
+        private Point mousePosition;
+        private bool trackingMouseMove;
+
+        internal Viewport3D vp;
+        internal ModelVisual3D obj;
+        internal ModelVisual3D World;
+        internal ModelVisual3D AmbientLightContainer;
+        internal AmbientLight AmbientLight;
+        internal ModelVisual3D DirectionalLightContainer;
+        internal DirectionalLight DirectionalLight;
+
+        private bool _contentLoaded;
+
+
+        public ThreeDimensionView()
+        {
+            this.InitializeComponent();
+        }
+
+        private void UserContorl_UnLoaded(object sender, RoutedEventArgs e)
+        {
+            this.UnLoadControl(sender, e);
+        }
+
+        public override void UnLoadControl(object sender, RoutedEventArgs e)
+        {
+            base.UnLoadControl(sender, e);
+        }
+
+        private void UserContorl_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.LoadControl(sender, e);
+        }
+
+        public override  void LoadControl(object sender, RoutedEventArgs e)
+        {
+            string temp = CustomControls.Common.ControlHelper.ExtendModel.EncryptedPluginRes;
+            this.LoadObj((this.DataContext as ThreeDimensionViewModel)._3DFilePath);
+            base.LoadControl(sender, e);
+        }
+
+
+        public void LoadObj(string filePath)
+        {
+            Model3DGroup modelGroup = new Model3DGroup();
+            modelGroup.Children.Add(this.DirectionalLight);
+            Bridge_WPF.UserControls.WavefrontObjLoader test = new Bridge_WPF.UserControls.WavefrontObjLoader();
+            ModelVisual3D newObj3d = test.LoadObjFile(filePath);
+            newObj3d.Content = modelGroup;
+            this.obj.Children.Add(newObj3d);
+        }
+
+        /// <summary>
+        /// 动画执行完成后，要执行的回调
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public override void ViewStoryboard_Completed(object sender, EventArgs e)
+        {
+            base.ViewStoryboard_Completed(sender, e);
+        }
+
+        private void MouseWheel_In3DModel(object sender, MouseWheelEventArgs e)
+        {
+            if (!(this.DataContext as ThreeDimensionViewModel).AllowScale)
+            {
+                return;
+            }
+
+            e.Handled = true;
+            double low = 0.5d;
+            double up = 2;
+            double changeValue = e.Delta > 0 ? 0.02d : -0.02d;
+            double curValue = (this.DataContext as ThreeDimensionViewModel).CurScale + changeValue;
+            curValue = curValue > up ? up : curValue;
+            curValue = curValue < low ? low : curValue;
+            (this.DataContext as ThreeDimensionViewModel).CurScale = curValue;
+        }
+
+        private void MouseDown_In3DModel(object sender, MouseButtonEventArgs e)
+        {
+            e.Handled = true;
+            FrameworkElement frameworkElement = sender as FrameworkElement;
+            this.mousePosition = e.GetPosition(null);
+            this.trackingMouseMove = true;
+            if (frameworkElement != null)
+            {
+                frameworkElement.CaptureMouse();
+                frameworkElement.Cursor = Cursors.Hand;
+            }
+        }
+
+        private void MouseUp_In3DModel(object sender, MouseButtonEventArgs e)
+        {
+            e.Handled = true;
+            FrameworkElement frameworkElement = sender as FrameworkElement;
+            this.trackingMouseMove = false;
+            frameworkElement.ReleaseMouseCapture();
+            this.mousePosition.X = this.mousePosition.Y = 0;
+            frameworkElement.Cursor = null;
+        }
+
+        private void MouseMove_In3DModel(object sender, MouseEventArgs e)
+        {
+            if (this.trackingMouseMove)
+            {
+                double xDiff = e.GetPosition(null).X - (this.mousePosition.X);
+                double yDiff = e.GetPosition(null).Y - (this.mousePosition.Y);
+                this.mousePosition = e.GetPosition(null);
+
+                double xyMultiplier = 0.5;
+
+                if ((this.DataContext as ThreeDimensionViewModel).RotateStyle == enumRotateStyle.MIXED)
+                {
+                    double xDegree = xDiff / xyMultiplier;
+                    double yDegree = yDiff / xyMultiplier;
+
+                    Vector3D curAngleDegree = (this.DataContext as ThreeDimensionViewModel).CurAngleDegree;
+                    Vector3D newDegree = new Vector3D(curAngleDegree.X + yDegree, curAngleDegree.Y + xDegree, curAngleDegree.Z);
+                    (this.DataContext as ThreeDimensionViewModel).CurAngleDegree = newDegree;
+                }
+                if ((this.DataContext as ThreeDimensionViewModel).RotateStyle == enumRotateStyle.HORIZONTAL)
+                {
+                    //水平旋转
+                    double xDegree = xDiff / xyMultiplier;
+
+                    Vector3D curAngleDegree = (this.DataContext as ThreeDimensionViewModel).CurAngleDegree;
+                    Vector3D newDegree = new Vector3D(curAngleDegree.X, curAngleDegree.Y + xDegree, curAngleDegree.Z);
+                    (this.DataContext as ThreeDimensionViewModel).CurAngleDegree = newDegree;
+                }
+                if ((this.DataContext as ThreeDimensionViewModel).RotateStyle == enumRotateStyle.VERTICAL)
+                {
+                    //垂直旋转
+                    double yDegree = yDiff / xyMultiplier;
+
+                    Vector3D curAngleDegree = (this.DataContext as ThreeDimensionViewModel).CurAngleDegree;
+                    Vector3D newDegree = new Vector3D(curAngleDegree.X + yDegree, curAngleDegree.Y, curAngleDegree.Z);
+                    (this.DataContext as ThreeDimensionViewModel).CurAngleDegree = newDegree;
+
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            Uri resourceLocator = new Uri("/CustomControls;component/3d/threedimensionview.xaml", UriKind.Relative);
+            Application.LoadComponent(this, resourceLocator);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
+        internal Delegate _CreateDelegate(Type delegateType, string handler)
+        {
+            return Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode, EditorBrowsable(EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.vp = (System.Windows.Controls.Viewport3D)target;
+
+                    this.vp.MouseWheel += this.MouseWheel_In3DModel;
+                    this.vp.MouseDown += this.MouseDown_In3DModel;
+                    this.vp.MouseUp += this.MouseUp_In3DModel;
+                    this.vp.MouseMove += this.MouseMove_In3DModel;
+                    return;
+
+                case 2:
+                    this.obj = (ModelVisual3D)target;
+                    return;
+
+                case 3:
+                    this.World = (System.Windows.Media.Media3D.ModelVisual3D)target;
+                    return;
+
+                case 4:
+                    this.AmbientLightContainer = (ModelVisual3D)target;
+                    return;
+
+                case 5:
+                    this.AmbientLight = (System.Windows.Media.Media3D.AmbientLight)target;
+                    return;
+
+                case 6:
+                    this.DirectionalLightContainer = (ModelVisual3D)target;
+                    return;
+
+                case 7:
+                    this.DirectionalLight = (System.Windows.Media.Media3D.DirectionalLight)target;
+                    return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}
