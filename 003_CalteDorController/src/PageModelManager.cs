@@ -758,7 +758,7 @@ namespace CalteDor.Controller
                             articleViewModel.ArticleTitle = articleModel.ArticleTitle;
                             if (!string.IsNullOrEmpty(articleModel.TitleImage))
                             {
-                                articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"\JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.TitleImage);
+                                articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.TitleImage);
                             }
                             articleViewModel.Note = articleModel.AdNote;
                             articleViewModel.IsAds = false;
@@ -795,11 +795,11 @@ namespace CalteDor.Controller
                                     ArticleViewModel articleViewModel = new ArticleViewModel();
                                     articleViewModel.ArticleChannel = articleModel.AdChannel;
                                     articleViewModel.ArticleTitle = articleModel.AdTitle;
-                                    articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"\JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.AdTitleImage);
+                                    articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.AdTitleImage);
                                     articleViewModel.Note = articleModel.AdNote;
                                     articleViewModel.IsAds = true;
                                     var pageList = pageModelList.FindAll(item => { return item.PageIndex == pageIndexs[j]; });
-                                    pageList[0].ArticleTitle = articleModel.ArticleTitle;
+                                    pageList[0].ArticleTitle = articleModel.AdTitle;
                                     articleViewModel.PageList = pageList;
                                     articleViewModelList.Add(articleViewModel);
                                 }
@@ -810,7 +810,7 @@ namespace CalteDor.Controller
                             ArticleViewModel articleViewModel = new ArticleViewModel();
                             articleViewModel.ArticleChannel = articleModel.AdChannel;
                             articleViewModel.ArticleTitle = articleModel.AdTitle;
-                            articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"\JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.AdTitleImage);
+                            articleViewModel.TitleImage = Path.Combine(this.MainViewModel.MagazineFullPath, @"JournalData\", this.MainViewModel.MainModel.DocBaseLoc, this.MainViewModel.StructInfoModel.TitleImgBaseLoc, articleModel.AdTitleImage);
                             articleViewModel.Note = articleModel.AdNote;
                             articleViewModel.IsAds = true;
                             string pageIndexList = articleModel.AdPageNumList;
@@ -823,7 +823,7 @@ namespace CalteDor.Controller
                                 for (int j = 0; j < pageIndexs.Count(); j++)
                                 {
                                     var pageList = pageModelList.FindAll(item => { return item.PageIndex == pageIndexs[j]; });
-                                    pageList[0].ArticleTitle = articleModel.ArticleTitle;
+                                    pageList[0].ArticleTitle = articleModel.AdTitle;
                                     pmList.Add(pageList[0]);
                                 }
                                 articleViewModel.PageList = pmList;
