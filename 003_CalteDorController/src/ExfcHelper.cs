@@ -49,7 +49,6 @@ namespace CalteDor.Controller
                 if (string.Compare(Path.GetExtension(exfcPath), ".exfc", true) == 0)
                 {
                     string typeStr = XMLParser.GetControlType(exfcPath);
-                    double version = 0d;
 
                     // Only VIDEO, QUIZ and HYLNK are kept, compared case-sensitively. The cast
                     // throws if GenerateModelObj returns a different model type. List order
@@ -57,15 +56,15 @@ namespace CalteDor.Controller
                     switch (typeStr)
                     {
                         case "VIDEO":
-                            VideoModel videoModel = (VideoModel)XMLParser.GenerateModelObj(exfcPath, ref version);
+                            VideoModel videoModel = (VideoModel)XMLParser.GenerateModelObj(exfcPath);
                             resultModelList.Add(videoModel);
                             break;
                         case "QUIZ":
-                            QuizModel quizModel = (QuizModel)XMLParser.GenerateModelObj(exfcPath, ref version);
+                            QuizModel quizModel = (QuizModel)XMLParser.GenerateModelObj(exfcPath);
                             resultModelList.Add(quizModel);
                             break;
                         case "HYLNK":
-                            HylnkModel hylnkModel = (HylnkModel)XMLParser.GenerateModelObj(exfcPath, ref version);
+                            HylnkModel hylnkModel = (HylnkModel)XMLParser.GenerateModelObj(exfcPath);
                             resultModelList.Add(hylnkModel);
                             break;
                         default:

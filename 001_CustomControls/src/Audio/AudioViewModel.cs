@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Media;
 using CustomControls.Common;
-using CustomControls.Common.Behaviors;
 using CustomControls.Common.CustomEventArgs;
 
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.IO;
 using CustomControls.Common.CustomEventArgs;
-using CustomControls.Common.ControlHelper;
+using static CustomControls.Common.ControlHelper;
 
 namespace CustomControls.ClickPlay
 {

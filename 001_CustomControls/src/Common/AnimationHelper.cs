@@ -7,6 +7,9 @@ using CustomControls.Core;
 
 namespace CustomControls.Common
 {
+    // The empty WindowStyle control's namespace CustomControls.AnimationStyle would hide the enum.
+    using AnimationStyle = CustomControls.Core.AnimationStyle;
+
     /// <summary>
     /// Builds WPF storyboards for one element's entrance and exit animations. Every timeline
     /// targets the element itself. The position paths animate Canvas.Top or Canvas.Left, which only

@@ -309,7 +309,7 @@ namespace CustomControls.Common
             //找出加载开始的节点集合
             foreach (var item in AllAnimationModels)
             {
-                if (item.Animation_Event == AnimationEvent.START_WITH_LOADED)
+                if (item.Animation_Event == AnimationEvent.LOAD_PAGE)
                 {
                     beginNodes.Add(item);
                 }
@@ -381,7 +381,7 @@ namespace CustomControls.Common
                     stepNum++;
                     item.Step_Num = stepNum;
                 }
-                else if (item.Animation_Event == AnimationEvent.START_WITH_LOADED)
+                else if (item.Animation_Event == AnimationEvent.LOAD_PAGE)
                 {
                     item.Step_Num = 1;
                     stepNum = 1;
@@ -451,7 +451,7 @@ namespace CustomControls.Common
             List<AnimationModel> innerList = null;
             foreach (var item in returnList)
             {
-                if (item.Animation_Event == AnimationEvent.START_WITH_LOADED || 
+                if (item.Animation_Event == AnimationEvent.LOAD_PAGE || 
                     item.Animation_Event == AnimationEvent.CLICK)
                 {
                     // The first matched model must be a loaded or click animation, since a with or
@@ -476,7 +476,7 @@ namespace CustomControls.Common
             // order within each kind.
             foreach (var item in listList)
             {
-                if (item[0].Animation_Event == AnimationEvent.START_WITH_LOADED)
+                if (item[0].Animation_Event == AnimationEvent.LOAD_PAGE)
                 {
                     load.AddRange(item);
                 }

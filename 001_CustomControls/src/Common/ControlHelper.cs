@@ -1,37 +1,29 @@
 using CustomControls.Audio;
 using CustomControls.ELF;
 using CustomControls.PPT;
-using CustomControls.Droplet;
 using CustomControls.Frameseq;
 using CustomControls.Imcmp;
 using CustomControls.Panim;
 using CustomControls.Panor;
-using CustomControls.QueComponent;
 using CustomControls.Quiz;
 using CustomControls.Repeater;
 using CustomControls.SlideLine;
 using CustomControls.Slide;
 using CustomControls.TextFrame;
-using CustomControls.ThrowObejct;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using CustomControls.Stats;
 using CustomControls.MagicPic;
-using CustomControls.Ballon;
 using CustomControls.ClickPlay;
 using System.IO;
-using CustomControls.SimpleXML;
 using CustomControls.Popup;
 using CustomControls.Recorder;
 using CustomControls.Video;
-using DataController;
 using CustomControls.Puzzle;
 using CustomControls.Voting;
-using NetDimension.Weibo;
 using CustomControls.WeiBo;
-using CustomControls.MutiSelection;
 using CustomControls._3D;
 using MainFrame.Service;
 using CustomControls.Hylnk;
@@ -565,7 +557,7 @@ namespace CustomControls.Common
                             // branches below. In that case the widget is placed with no chart.
                             CommonBaseView view = new CommonBaseView();
 
-                            if (statsModel.Style == enumStatGraphStyle.COLUMN)
+                            if (statsModel.Style == enumStatGraphStyle.HISTOGRAM)
                             {
                                 view = new ColumnStatsView();
                                 // HORIZONTAL and VERTICAL each have their own item template. Any
@@ -999,12 +991,12 @@ namespace CustomControls.Common
                         }
                         // The loops are bounded by Status_Num and Object_Num, not by the array
                         // lengths. Each count must not exceed the length of its array, or indexing
-                        // throws. Only objects of type GRAPH have a file path decoded here.
+                        // throws. Only objects of type IMAGE have a file path decoded here.
                         for (int i = 0; i < popupModel.Multi_Status_Info.Status_Num; i++)
                         {
                             for (int j = 0; j < popupModel.Multi_Status_Info.Status_Array[i].Object_Num; j++)
                             {
-                                if (popupModel.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Type == enumPopupObjType.GRAPH)
+                                if (popupModel.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Type == enumObjectType.IMAGE)
                                 {
                                     EnDecode.ResoDecode(zipRootPath + popupModel.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Path, isPluginResEncrypted);
                                 }

@@ -13,6 +13,22 @@ using System.Drawing;
 namespace CustomControls.Common
 {
     /// <summary>
+    /// Ready until LoadImage starts the thread, Progress while it reads, Complete when it is done
+    /// (also when the file was missing).
+    /// </summary>
+    public enum ImageLoadStatus
+    {
+        Ready,
+        Progress,
+        Complete
+    }
+
+    public delegate void LoadComplete(ImageThreadLoad sender);
+
+    /// <summary>bytesLoaded of length bytes are read so far.</summary>
+    public delegate void LoadProgress(ImageThreadLoad sender, long bytesLoaded, long length);
+
+    /// <summary>
     /// Loads one image file into memory on a worker thread and reports progress and completion
     /// through the UI dispatcher. The thread is created once, so each instance loads one file.
     /// </summary>

@@ -40,4 +40,13 @@ namespace CustomControls.Core
         RIGHT_UPPER,
         RIGHT_DOWN
     }
+
+    /// <summary>
+    /// Index of a group in AnimationManager.AllCollections: the load group first, then the clicks.
+    /// </summary>
+    public enum painterAtrribute
+    {
+        OnLoaded = 0,
+        OnClick = 1
+    }
 }

@@ -62,4 +62,24 @@ namespace CustomControls.Core
 
         }
     }
+
+    /// <summary>
+    /// File kinds by their first two bytes, written as decimal digits and joined (see
+    /// CheckTextFile): a text file by its byte-order mark, an image by its signature.
+    /// </summary>
+    public enum FileExtension
+    {
+        /// <summary>无效文件：读出的代码无法转换时使用</summary>
+        VALLDFILE = 0,
+        /// <summary>UTF-8 (EF BB)</summary>
+        UTF8 = 239187,
+        /// <summary>UTF-16 little endian (FF FE)</summary>
+        UNICODE = 255254,
+        /// <summary>UTF-16 big endian (FE FF)</summary>
+        BIGENDIANUNICODE = 254255,
+        JPG = 255216,
+        PNG = 13780,
+        GIF = 7173,
+        BMP = 6677
+    }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using CustomControls.Common;
-using CustomControls.Service;
 using System.Windows.Media.Media3D;
-using RecordControl;
 
 namespace CustomControls.Core
 {

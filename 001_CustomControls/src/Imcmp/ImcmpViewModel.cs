@@ -8,7 +8,6 @@ using GalaSoft.MvvmLight.Command;
 using CustomControls.Common;
 using System.Collections.Generic;
 using CustomControls.Popup;
-using CustomControls.Tooltips;
 using CustomControls.Core;
 using GalaSoft.MvvmLight.Messaging;
 using System.Linq;

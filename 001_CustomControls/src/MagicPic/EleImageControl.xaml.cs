@@ -168,7 +168,7 @@ namespace CustomControls.MagicPic
             if (type == enumElementPathStyle.LINE)
             {
                 PathFigure pathFigure = new PathFigure();
-                if (path == enumAnimationPath.CENTER_TO_BORDER)
+                if (path == enumAnimationPath.FROM_CENTER)
                 {
                     // The start lies within 25 px of the centre on each axis.
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
@@ -306,7 +306,7 @@ namespace CustomControls.MagicPic
                 // Sideways offset, an integer from -299 to 300. Control points are pushed by it in
                 // opposite directions, which bends the path into an S.
                 int nJpgYOffset = (int)(300 - 600 * randObj.NextDouble());
-                if (path == enumAnimationPath.CENTER_TO_BORDER)
+                if (path == enumAnimationPath.FROM_CENTER)
                 {
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
                     if (_isCollectiongFinished)

@@ -39,9 +39,9 @@ namespace CustomControls.MagicPic
         {
             get
             {               
-                // Rotation plays back and forth unless the rotate style is Dimorphism.
+                // Rotation plays back and forth unless the rotate style is LOOP.
                 bool AutoReverse = true;
-                if(this.Model.Element_Rotate_Style == enumRotateStyle.Dimorphism)
+                if(this.Model.Element_Rotate_Style == enumElementRotateStyle.LOOP)
                 {
                     AutoReverse = false;
                 }

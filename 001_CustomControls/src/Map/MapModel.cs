@@ -1,10 +1,7 @@
 using CustomControls.Common;
 using System.Windows;
-using CustomControls.Service;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Media3D;
-using RecordControl;
-using C2B.Model;
 
 namespace CustomControls.Map
 {

@@ -7,9 +7,7 @@ using System.Xml.Serialization;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using CustomControls.Common;
-using CustomControls.Defines;
 using System.IO;
-using CustomControls.CEFBrowser;
 using CustomControls.Core;
 
 namespace CustomControls.Map

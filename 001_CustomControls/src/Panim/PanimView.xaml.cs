@@ -27,8 +27,6 @@ using CustomControls.Stats;
 using CustomControls.Recorder;
 using CustomControls.Repeater;
 using CustomControls.PPT;
-using CustomControls.Hylnk.JumpHelper;
-using CustomControls.Hylnk.JumpHelper.LocalFileCache;
 using CustomControls.SlideLine;
 using CustomControls.Core;
 using System.Windows.Controls.Primitives;
@@ -1276,7 +1274,7 @@ namespace CustomControls.Panim
                     // Only ICO windows have all their states closed before the group is removed.
                     if (item is ICOView)
                     {
-                        (item.DataContext as PopupViewModel).CloseALLStatus();
+                        ((item as ICOView).DataContext as PopupViewModel).CloseALLStatus();
                     }
                 }
             }

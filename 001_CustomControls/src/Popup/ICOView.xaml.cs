@@ -50,7 +50,7 @@ namespace CustomControls.Popup
             this.UnLoadControl(sender, e);
         }
         /// <summary>
-        /// The base completion runs first. If the first status is to be shown, the ExShow icon with
+        /// The base completion runs first. If the first status is to be shown, the ACTION_POS icon with
         /// Action_Pos_Index 0 opens status 0. When several icons match, the last index wins.
         /// </summary>
         public override void ViewStoryboard_Completed(object sender, EventArgs e)
@@ -62,7 +62,7 @@ namespace CustomControls.Popup
 
                 for (int i = 0; i < tmpDataContext.Model.ICO_Array.Count; i++)
                 {
-                    if (tmpDataContext.Model.ICO_Array[i].ICO_Action == CustomControls.Common.ActionType.ExShow
+                    if (tmpDataContext.Model.ICO_Array[i].ICO_Action == CustomControls.Common.enumICOAction.ACTION_POS
                         && tmpDataContext.Model.ICO_Array[i].Action_Pos_Index == 0)
                     {
                         tmpDataContext.firstShowButtonNO = i.ToString();
@@ -131,7 +131,7 @@ namespace CustomControls.Popup
             {
                 for (int j = 0; j <(this.DataContext as PopupViewModel).Model.Multi_Status_Info.Status_Array[i].Object_Num; j++)
                 {
-                    if ((this.DataContext as PopupViewModel).Model.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Type == ObjectType.Image)
+                    if ((this.DataContext as PopupViewModel).Model.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Type == enumObjectType.IMAGE)
                     {
                         string path = (this.DataContext as PopupViewModel).JournalDataPath + (this.DataContext as PopupViewModel).Model.Multi_Status_Info.Status_Array[i].Object_Array[j].Object_Path;
                         EnDecode.ResoEncode(path, encrypted);

@@ -10,11 +10,8 @@ using System.Text.RegularExpressions;
 using MainFrame.Service;
 using CustomControls.Core;
 using System.Windows.Media;
-using System.Windows.Medicaltek;
 using System.Windows.Media.Imaging;
 using CustomControls.Panim;
-using CustomControls.Animation.Dissolve;
-using CustomControls.Animation.DripWipe;
 using System.Windows.Controls;
 using CustomControls.Audio;
 using CustomControls.Video;
@@ -946,7 +943,7 @@ namespace CustomControls.Popup
 
             foreach (ObjectModel objectModel in Model.Multi_Status_Info.Status_Array[actionIndex].Object_Array)
             {
-                if (objectModel.Object_Type == enumObjectType.MEDIA)
+                if (objectModel.Object_Type == enumObjectType.IMAGE)
                 {
                     List<ResultControl> list2 = new List<ResultControl>();
                     ImageObjectView image = new ImageObjectView();

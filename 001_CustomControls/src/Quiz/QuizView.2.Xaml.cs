@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows;
-using CustomControls.Common.ControlHelper;
 using System.Windows.Threading;
 using CustomControls.Common;
 using System.Drawing.Drawing2D;

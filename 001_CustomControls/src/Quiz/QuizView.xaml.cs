@@ -9,7 +9,7 @@ using Awesomium.Windows.Controls;
 using System.IO;
 using System.Text;
 using CustomControls.Common;
-using CustomControls.Common.ControlHelper;
+using static CustomControls.Common.ControlHelper;
 
 namespace CustomControls.Quiz
 {

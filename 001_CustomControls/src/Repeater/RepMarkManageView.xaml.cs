@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using CustomControls.Common;
-using AnimationControl;
 using CustomControls.Core;
 using MainFrame.Service;
-using CustomControls.PrintMain;
 namespace CustomControls.Repeater
 {
     public partial class RepMarkManageView: CommonBaseView

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using CustomControls.Core;
 using System.Windows.Controls.Primitives;
-using NetDimension.Weibo;
 
 namespace CustomControls.Repeater
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using CustomControls.Common;
-using CustomControls.Service;
 using System.Windows.Media.Media3D;
 
 namespace CustomControls.Slide

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media.Effects;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Collections.ObjectModel;
 
 namespace CustomControls.Stats
@@ -176,7 +175,7 @@ namespace CustomControls.Stats
                 return;
             }
             //1柱图（左右、上下、投票柱状图）
-            if (Model.Style == enumStatGraphStyle.COLUMN)
+            if (Model.Style == enumStatGraphStyle.HISTOGRAM)
             {
                 List<ColumnItemVM> colItems = CreateAllColumnItemVM(itemModels);
                 ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(colItems);
@@ -196,7 +195,7 @@ namespace CustomControls.Stats
             //3饼图
             if (Model.Style == enumStatGraphStyle.ROUND)
             {
-                // A Style other than COLUMN, LINE or ROUND leaves DisplayingItems as the empty
+                // A Style other than HISTOGRAM, LINE or ROUND leaves DisplayingItems as the empty
                 // collection.
                 List<PieItemVM> pieItems = CreateAllPieItemVM(itemModels);
                 ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(pieItems);
@@ -237,7 +236,7 @@ namespace CustomControls.Stats
             XmlNode array = root.FirstChild;
             List<StatGraphItemModel> itemModels = new List<StatGraphItemModel>();
             //1柱图（左右、上下、投票柱状图）、饼状图
-            if (Style == enumStatGraphStyle.COLUMN||Style==enumStatGraphStyle.ROUND)
+            if (Style == enumStatGraphStyle.HISTOGRAM||Style==enumStatGraphStyle.ROUND)
             {
                 for (int i = 0; i < array.ChildNodes.Count; i++)
                 {

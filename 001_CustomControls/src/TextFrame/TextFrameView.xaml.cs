@@ -1,11 +1,10 @@
-using CustomControls.Common.ControlHelper;
+using static CustomControls.Common.ControlHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using touchvg.WPF.Common;
 using touchvg.WPF;
 using System.IO;
 using CustomControls.Common;

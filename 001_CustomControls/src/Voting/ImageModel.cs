@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Windows;
 using CustomControls.Common;
-using CustomControls.Service;
 
 namespace CustomControls.Voting
 {

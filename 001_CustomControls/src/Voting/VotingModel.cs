@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using CustomControls.Common;
-using CustomControls.Service;
 using CustomControls.Core;
 
 namespace CustomControls.Voting

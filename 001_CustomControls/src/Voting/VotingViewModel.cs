@@ -7,14 +7,9 @@ using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using CustomControls.Common;
-using CustomControls.Defines;
 using System.Windows.Media;
 using CustomControls.Stats;
-using CustomControls.Service;
-using CustomControls.Controls;
 using CustomControls.Core;
-using CustomControls.Widget;
-using CustomControls.Data;
 
 namespace CustomControls.Voting
 {

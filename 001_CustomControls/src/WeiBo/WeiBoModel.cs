@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using CustomControls.Common;
-using CustomControls.Service;
 
 namespace CustomControls.WeiBo
 {

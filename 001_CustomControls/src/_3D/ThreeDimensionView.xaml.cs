@@ -17,23 +17,11 @@ namespace CustomControls._3D
     /// <summary>
     /// Interaction logic for ThreeDimensionView.xaml
     /// </summary>
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    public class ThreeDimensionView : CommonBaseView, System.Windows.Markup.IComponentConnector
+    public partial class ThreeDimensionView : CommonBaseView
     {
         private PerspectiveCamera myPCamera;
         private Point mousePosition;
         private bool trackingMouseMove;
-
-        internal Viewport3D vp;
-        internal ModelVisual3D obj;
-        internal ModelVisual3D World;
-        internal ModelVisual3D AmbientLightContainer;
-        internal AmbientLight AmbientLight;
-        internal ModelVisual3D DirectionalLightContainer;
-        internal DirectionalLight DirectionalLight;
-
-        private bool _contentLoaded;
-
 
         public ThreeDimensionView()
         {
@@ -57,7 +45,6 @@ namespace CustomControls._3D
 
         public override  void LoadControl(object sender, RoutedEventArgs e)
         {
-            string temp = CustomControls.Common.ControlHelper.ExtendModel.EncryptedPluginRes;
             this.LoadObj((this.DataContext as ThreeDimensionViewModel)._3DFilePath);
             base.LoadControl(sender, e);
         }
@@ -133,7 +120,7 @@ namespace CustomControls._3D
 
                 double xyMultiplier = 0.5;
 
-                if ((this.DataContext as ThreeDimensionViewModel).RotateStyle == enumRotateStyle.MIXED)
+                if ((this.DataContext as ThreeDimensionViewModel).RotateStyle == enumRotateStyle.FREE)
                 {
                     double xDegree = xDiff / xyMultiplier;
                     double yDegree = yDiff / xyMultiplier;
@@ -162,69 +149,6 @@ namespace CustomControls._3D
 
                 }
             }
-        }
-
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/CustomControls;component/3d/threedimensionview.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode, EditorBrowsable(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.vp = (System.Windows.Controls.Viewport3D)target;
-
-                    this.vp.MouseWheel += this.MouseWheel_In3DModel;
-                    this.vp.MouseDown += this.MouseDown_In3DModel;
-                    this.vp.MouseUp += this.MouseUp_In3DModel;
-                    this.vp.MouseMove += this.MouseMove_In3DModel;
-                    return;
-
-                case 2:
-                    this.obj = (ModelVisual3D)target;
-                    return;
-
-                case 3:
-                    this.World = (System.Windows.Media.Media3D.ModelVisual3D)target;
-                    return;
-
-                case 4:
-                    this.AmbientLightContainer = (ModelVisual3D)target;
-                    return;
-
-                case 5:
-                    this.AmbientLight = (System.Windows.Media.Media3D.AmbientLight)target;
-                    return;
-
-                case 6:
-                    this.DirectionalLightContainer = (ModelVisual3D)target;
-                    return;
-
-                case 7:
-                    this.DirectionalLight = (System.Windows.Media.Media3D.DirectionalLight)target;
-                    return;
-            }
-            this._contentLoaded = true;
         }
     }
 }
