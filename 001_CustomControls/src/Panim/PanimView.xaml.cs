@@ -591,7 +591,7 @@ namespace CustomControls.Panim
                         }
                         if (childrenWindow is SlideLineView)
                         {
-                            ((childrenWindow as SlideLineView).Content as SlideLineViewModel).controlBGMusicEvent = this.controlBGMusicEvent;
+                            ((childrenWindow as SlideLineView).DataContext as SlideLineViewModel).controlBGMusicEvent = this.controlBGMusicEvent;
                         }
 
                         #endregion
