@@ -108,7 +108,7 @@ namespace CustomControls.ELF
 
                 if (DataContextObj.Audio_Loc != null)
                 {
-                    EnDecode.ResEncode(DataContextObj.JournalDataPath + DataContextObj.Model.Logo_Loc);
+                    EnDecode.ResEncode(DataContextObj.Audio_Loc);
                 }
             }
         }

@@ -171,6 +171,19 @@ namespace CustomControls.Frameseq
         {
             (this.DataContext as FrameseqViewModel).MosLftBtnDown(e);
         }
+
+        /// <summary>
+        /// A tap or the start of a swipe on the frames.
+        /// </summary>
+        private void image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            (this.DataContext as FrameseqViewModel).MosLftBtnDown(e);
+        }
+
+        private void image_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            (this.DataContext as FrameseqViewModel).MosMove(e);
+        }
      
     }
 }

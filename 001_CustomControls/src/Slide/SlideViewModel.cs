@@ -615,6 +615,8 @@ namespace CustomControls.Slide {
             if (Txt_Img_List.Count != 0) {
                 TxtImageView txtImgVW = new TxtImageView();
                 txtImgVW.DataContext = this;
+                txtImgVW.Width = this.TxtImageBounder_Box.Width;
+                txtImgVW.Height = this.TxtImageBounder_Box.Height;
                 Canvas.SetLeft(txtImgVW, this.TxtImageBounder_Box.Left);
                 Canvas.SetTop(txtImgVW, this.TxtImageBounder_Box.Top);
                 txtImgVW.Tag = "txtImg";

@@ -188,7 +188,7 @@ namespace CustomControls.SlideLine
             {
                 try
                 {
-                    CustomControls.Common.EnDecode.ResoEncode((DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Node_List[i].Percussion_Audio_Path, bBookHasEnDecode);
+                    CustomControls.Common.EnDecode.ResoEncode((DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Node_List[i].Audio_Path, bBookHasEnDecode);
                 }
                 catch (Exception)
                 {
