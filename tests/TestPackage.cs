@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
+// Plugin files are parsed through intermediate files and shared static settings, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CalteDor.Tests
 {
     /// <summary>

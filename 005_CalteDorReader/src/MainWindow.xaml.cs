@@ -1,13 +1,16 @@
 using CalteDor.Common;
 using CalteDor.Controller;
+using CustomControls.Common;
+using CustomControls.Common.CustomEventArgs;
 using MainFrame.Model;
+using Newtonsoft.Json.Linq;
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace CalteDorReader
 {
@@ -21,11 +24,17 @@ namespace CalteDorReader
         private MediaPlayer _bgMusicPlayer = new MediaPlayer();
         private string _bgMusicPath;
         private bool _bgMusicLoop;
+        private string _pluginRootPath;
 
         public MainWindow(string dpubPath)
         {
             InitializeComponent();
             _bgMusicPlayer.MediaEnded += BGMusicPlayer_MediaEnded;
+            pageView.controlBGMusicEvent = OnControlBGMusic;
+            pageView.goToPageEvent = OnGoToPage;
+            pageView.showControlHostInWindowEvent = OnShowControlHostInWindow;
+            pageView.embedControlFullScreenEvent = OnEmbedControlFullScreen;
+            pageView.embedControlUnFullScreenEvent = OnEmbedControlUnFullScreen;
             _controller.OnStructModelCompleted += Controller_OnStructModelCompleted;
             _controller.OnPageModelCompleted += Controller_OnPageModelCompleted;
             _controller.PageChanged += Controller_PageChanged;
@@ -33,9 +42,21 @@ namespace CalteDorReader
         }
 
         #region 加载
+        /// <summary>
+        /// 第一页之前：教材的加密与路径设置交给插件，屏幕 DPI 用于把插件的毫米坐标换算成像素
+        /// </summary>
         private void Controller_OnStructModelCompleted(MainViewModel mainViewModel)
         {
             _mainViewModel = mainViewModel;
+            FXModel fx = mainViewModel.ExtendModel;
+            ControlHelper.ExtendModel.AppName = fx.AppName;
+            ControlHelper.ExtendModel.EncryptedExfc = fx.EncryptedExfc;
+            ControlHelper.ExtendModel.EncryptedPluginRes = fx.EncryptedPluginRes;
+            ControlHelper.ExtendModel.EncryptedLogo = fx.EncryptedLogo;
+            ControlHelper.ExtendModel.AbsolutePluginResPath = fx.AbsolutePluginResPath;
+            ControlHelper.IsRaltiveResPath = fx.AbsolutePluginResPath;
+            MainMsg.maindpi = VisualTreeHelper.GetDpi(this).PixelsPerInchX;
+            _pluginRootPath = Path.Combine(mainViewModel.MagazineFullPath, "JournalData", mainViewModel.MainModel.PluginResBaseLoc ?? "") + "\\";
         }
 
         private void Controller_OnPageModelCompleted(PageModelManager pageModelManager)
@@ -43,27 +64,30 @@ namespace CalteDorReader
             contentsList.ItemsSource = pageModelManager.AllArticleViewModel;
             navigationBar.IsEnabled = true;
             _controller.FristPageModel();
+            // 资源列表缓存在以 "book" 开始的相对路径下
+            if (_mainViewModel.MagazineFullPath.Contains("book"))
+            {
+                DpubResourceFinder finder = new DpubResourceFinder();
+                finder.RunWorkerCompleted += ResourceFinder_RunWorkerCompleted;
+                finder.FindResources(_mainViewModel.MagazineFullPath, _mainViewModel.StructInfoModel, pageModelManager.ALLPage);
+            }
+        }
+
+        private void ResourceFinder_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                resourceList.ItemsSource = JArray.Parse((string)e.Result);
+            }
         }
         #endregion
 
         #region 显示页面
         private void Controller_PageChanged(PageModel page)
         {
-            if (File.Exists(page.JPGPath))
-            {
-                BitmapImage bitmap = new BitmapImage();
-                bitmap.BeginInit();
-                bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                bitmap.UriSource = new Uri(page.JPGPath);
-                bitmap.EndInit();
-                pageImage.Source = bitmap;
-                pageCanvas.Width = pageImage.Width = bitmap.PixelWidth;
-                pageCanvas.Height = pageImage.Height = bitmap.PixelHeight;
-            }
-            else
-            {
-                pageImage.Source = null;
-            }
+            fullScreenLayer.Children.Clear();
+            fullScreenLayer.Visibility = Visibility.Collapsed;
+            pageView.ShowPage(page.JPGPath, page.CEBXPath, page.PageXmlPath, _pluginRootPath);
             pageBox.Text = _controller.CurrentPageIndex.ToString();
             pageCount.Text = "/ " + _controller.TotalPageCount;
             PlayBGMusic(page.BGMusicNameInPages, page.BGMusicPlayLoop);
@@ -85,6 +109,21 @@ namespace CalteDorReader
             if (path != null && File.Exists(path))
             {
                 _bgMusicPlayer.Open(new Uri(path));
+                _bgMusicPlayer.Play();
+            }
+        }
+
+        /// <summary>
+        /// 插件播放声音时暂停背景音乐，停止后继续
+        /// </summary>
+        private void OnControlBGMusic(object sender, ControlBGMusicEventArgs e)
+        {
+            if (e.OtherAudioPlaying)
+            {
+                _bgMusicPlayer.Pause();
+            }
+            else if (_bgMusicPath != null)
+            {
                 _bgMusicPlayer.Play();
             }
         }
@@ -157,8 +196,64 @@ namespace CalteDorReader
         }
         #endregion
 
+        #region 插件全屏与跳转
+        private void OnGoToPage(object sender, GoToPageArgs e)
+        {
+            PageModel page = _controller.ALLPage.Find(item => item.PageID == e.PageID);
+            if (page != null)
+            {
+                _controller.GotoPageModel(page.PageIndex);
+            }
+        }
+
+        private void OnShowControlHostInWindow(object sender, ShowControlHostInWindowEventArgs e)
+        {
+            ShowFullScreen(e.Content as CommonBaseView);
+        }
+
+        private void OnEmbedControlFullScreen(object sender, ShowEmbedControlFullScreenEventArgs e)
+        {
+            ShowFullScreen(e.Content);
+        }
+
+        /// <summary>
+        /// 控件移入全屏层，铺满页面区域
+        /// </summary>
+        private void ShowFullScreen(CommonBaseView view)
+        {
+            Panel parent = VisualTreeHelper.GetParent(view) as Panel;
+            if (parent != null)
+            {
+                parent.Children.Remove(view);
+            }
+            view.Width = double.NaN;
+            view.Height = double.NaN;
+            fullScreenLayer.Children.Add(view);
+            fullScreenLayer.Visibility = Visibility.Visible;
+        }
+
+        private void OnEmbedControlUnFullScreen(object sender, ShowEmbedControlFullScreenEventArgs e)
+        {
+            fullScreenLayer.Children.Remove(e.Content);
+            if (fullScreenLayer.Children.Count == 0)
+            {
+                fullScreenLayer.Visibility = Visibility.Collapsed;
+            }
+        }
+        #endregion
+
+        private void Resource_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            JObject resource = resourceList.SelectedItem as JObject;
+            if (resource != null)
+            {
+                _controller.GotoPageModel((int)resource["index"]);
+            }
+        }
+
         private void Window_Closed(object sender, EventArgs e)
         {
+            pageView.LeavePage();
             _bgMusicPlayer.Close();
             _controller.Unload();
         }
