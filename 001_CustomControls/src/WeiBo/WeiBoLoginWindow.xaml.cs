@@ -25,8 +25,8 @@ namespace CustomControls.WeiBo
         public WeiBoLoginWindow()
         {
             // GetTempPath already ends with a backslash, so the token goes to
-            // <temp>DRAVOLIXViewerTemp\WEIBO\token.txt.
-            string tempPath = Path.GetTempPath() + "DRAVOLIXViewerTemp\\";
+            // <temp>FPCViewerTemp\WEIBO\token.txt, where WeiBoViewModel reads it.
+            string tempPath = Path.GetTempPath() + "FPCViewerTemp\\";
             weiboTempPath = tempPath + "WEIBO"; ;
             this.InitializeComponent();
         }
