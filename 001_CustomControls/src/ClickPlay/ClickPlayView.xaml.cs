@@ -340,6 +340,7 @@ namespace CustomControls.ClickPlay
             {
                 ticker.Add(speedArr[i]);
             }
+            speedChangeSlider.playSpeed.Ticks = ticker;
         }
 
         private void t_AutoPlay_Tick(object sender, EventArgs e)
@@ -741,9 +742,9 @@ namespace CustomControls.ClickPlay
                 else if (flag_Switch == 1)
                 //切换至原唱，播放
                 {
-                    // 判断是否变速
+                    // 判断是否变速；没有变速文件时回到原音频
                     int speedDial = (int)speedChangeSlider.playSpeed.Value;
-                    (this.DataContext as ClickPlayViewModel).mediaPlayer = SpeedChangeFileDict[speedDial];
+                    (this.DataContext as ClickPlayViewModel).mediaPlayer = SpeedChangeFileDict != null ? SpeedChangeFileDict[speedDial] : (this.DataContext as ClickPlayViewModel).Audio_Loc;
                     flag_Switch = 0;
                 }
                 mediaPlayer.Position = pos;

@@ -405,7 +405,7 @@ namespace CustomControls.Common
                                     var fileLoc = recorderViewModel.JournalDataPath + recorderViewModel.Modified_Speed_Folder_Loc + "/" + nameArray[i];
                                     if (File.Exists(fileLoc))
                                     {
-                                        EnDecode.ResDecode(fileLoc);
+                                        EnDecode.ResoDecode(fileLoc, isPluginResEncrypted);
                                     }
                                 }
                             }
@@ -417,7 +417,7 @@ namespace CustomControls.Common
                                     var fileLoc = recorderViewModel.JournalDataPath + recorderViewModel.Modified_Tone_Folder_Loc + "/" + nameArray[i];
                                     if (File.Exists(fileLoc))
                                     {
-                                        EnDecode.ResDecode(fileLoc);
+                                        EnDecode.ResoDecode(fileLoc, isPluginResEncrypted);
                                     }
                                 }
                             }
