@@ -120,7 +120,7 @@ namespace CustomControls.PPT
             set
             {
                 _VideoSource = value;
-                RaisePropertyChanged("MediaSource");
+                RaisePropertyChanged("VideoSource");
             }
         }
 

@@ -20,6 +20,9 @@ namespace CustomControls.Popup
         {
             icoModel = IcoModel;
             this.InitializeComponent();
+            // ImageFlicker is run by the parameterless Begin and Stop, which have no name scope to
+            // resolve a TargetName in, so its animation targets the icon directly.
+            Storyboard.SetTarget(((Storyboard)this.Resources["ImageFlicker"]).Children[0], ICOImage);
             Icogrid.Children.Add(buttonPanel);
             this.MouseLeftButtonDown += new MouseButtonEventHandler(ICOVW_MouseLeftButtonDown);
             this.MouseLeftButtonUp += new MouseButtonEventHandler(ICOVW_MouseLeftButtonUp);
@@ -51,13 +54,14 @@ namespace CustomControls.Popup
         }
         /// <summary>
         /// The base completion runs first. If the first status is to be shown, the ACTION_POS icon with
-        /// Action_Pos_Index 0 opens status 0. When several icons match, the last index wins.
+        /// Action_Pos_Index 0 opens status 0. When several icons match, the last index wins. Every
+        /// icon of the popup runs this, so only the first one to finish opens status 0.
         /// </summary>
         public override void ViewStoryboard_Completed(object sender, EventArgs e)
         {
             base.ViewStoryboard_Completed(sender, e);
             PopupViewModel tmpDataContext = this.DataContext as PopupViewModel;
-            if (tmpDataContext.Model.Multi_Status_Info.Show_First_Status == true)
+            if (tmpDataContext.Model.Multi_Status_Info.Show_First_Status == true && !tmpDataContext.OpenStatusList.Contains(0))
             {
 
                 for (int i = 0; i < tmpDataContext.Model.ICO_Array.Count; i++)

@@ -186,8 +186,8 @@ namespace CustomControls.Video
 
         public override void UnLoadControl(object sender, RoutedEventArgs e)
         {
-            // After playback stops, the logo and the FPO image are re-encrypted, each under its
-            // own flag.
+            // After playback stops, the logo, the FPO image and the video that ControlHelper
+            // decoded are re-encrypted, each under its own flag.
             base.UnLoadControl(sender, e);
             this.VideoSTOP();
             bool Isdecode = ControlHelper.ExtendModel.EncryptedPluginRes;
@@ -201,6 +201,7 @@ namespace CustomControls.Video
 
                 EnDecode.ResoEncode((this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.FPO_Content_Image, Isdecode);
             }
+            EnDecode.ResoEncode((this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.Video_Path, Isdecode);
 
         }
 
