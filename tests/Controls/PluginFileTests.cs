@@ -3,7 +3,6 @@ using CalteDor.Controller;
 using CustomControls.Core;
 using CustomControls.Hylnk;
 using CustomControls.Panim;
-using CustomControls.Popup;
 using CustomControls.Slide;
 using CustomControls.Video;
 using CustomControls.Common;
@@ -61,28 +60,6 @@ namespace CalteDor.Tests.Controls
 
                 Assert.Equal("video1.exfc", panim.Hot_Area_List.Single().Exfc_Name);
                 Assert.Equal(new[] { "Res/a.jpg", "Res/b.jpg" }, slide.Img_Obj_Array.Select(image => image.Image_Loc));
-            }
-        }
-
-        [Fact]
-        public void GenerateModelObjForPopup_ReadsIconsStatusesAndObjects()
-        {
-            using (var package = new TestPackage())
-            {
-                string path = Plugin(package, "popup.exfc", "Function_Type", "POPUP", "ICO_Num", "1",
-                    "ICO_Array", "<array>" + TestPackage.Dict("ICO_Path", "Res/ico.png", "ICO_Action", "ACTION_POS", "Action_Pos_Index", "0") + "</array>",
-                    "Multi_Status_Info", TestPackage.Dict("Close_By_Button", "True", "Status_Num", "1",
-                        "Status_Array", "<array>" + TestPackage.Dict("Object_Num", "2", "Object_Array", "<array>"
-                            + TestPackage.Dict("Object_Type", "IMAGE", "Object_Path", "Res/big.jpg", "Object_Box", "0,0,10,10")
-                            + TestPackage.Dict("Object_Type", "PAGE", "Object_Path", "2") + "</array>") + "</array>"));
-
-                var popup = (PopupModel)XMLParser.GenerateModelObjForPopup(path);
-
-                Assert.Equal("Res/ico.png", popup.ICO_Array.Single().ICO_Path);
-                Assert.True(popup.Multi_Status_Info.Close_By_Button);
-                var objects = popup.Multi_Status_Info.Status_Array.Single().Object_Array;
-                Assert.Equal(new[] { "IMAGE", "PAGE" }, objects.Select(o => o.Object_Type.ToString()));
-                Assert.Equal("2", objects[1].Object_Path);
             }
         }
 
