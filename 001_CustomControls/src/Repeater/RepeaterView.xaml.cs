@@ -243,6 +243,9 @@ namespace CustomControls.Repeater
             this.repControlBar.bookMarkButtonImage.MouseLeftButtonDown += new MouseButtonEventHandler(bookMarkButtonImage_MouseLeftButtonDown);
             this.repControlBar.AButtonImage.MouseLeftButtonDown += new MouseButtonEventHandler(AButtonImage_MouseLeftButtonDown);
             this.repControlBar.BButtonImage.MouseLeftButtonDown += new MouseButtonEventHandler(BButtonImage_MouseLeftButtonDown);
+            this.repControlBar.ABPlayButtonImage.MouseLeftButtonDown += new MouseButtonEventHandler(ABPlayButtonImage_MouseLeftButtonDown);
+            this.repControlBar.backwardButtonImage.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(backwardButtonImage_PreviewMouseLeftButtonDown);
+            this.repControlBar.forwardButtonImage.MouseLeftButtonDown += new MouseButtonEventHandler(forwardButtonImage_MouseLeftButtonDown);
             this.repControlBar.pauseButtonImage.Visibility = Visibility.Hidden;
 
             // A silent Play opens the media so NaturalDuration can be read for the total-time
