@@ -149,6 +149,10 @@ namespace CustomControls.MagicPic
             // takes 1.6 s.
             int nRotateMs = (int)((1 - this.Opacity) * 2000);
             da.Duration = new TimeSpan(0, 0, 0, 1 + nRotateMs / 1000, nRotateMs % 1000);
+            // The turn spans Element_Rotate_Range, back and forth unless the style is LOOP.
+            da.From = VM.RotateFromValue;
+            da.To = VM.RotateToValue;
+            da.AutoReverse = VM.AutoReverse;
 
             return 0;
 
