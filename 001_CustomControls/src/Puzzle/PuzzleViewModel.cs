@@ -2503,7 +2503,7 @@ namespace CustomControls.Puzzle
                             PauseButtonVisual = Visibility.Visible;
                             #region 计时方法
                             elapsedTimes = 0;
-                            time.Close();
+                            time.Stop();
                             PlayTime = "00:00";
                             #endregion
                             GameStatus = enumGameStatusType.WAIT;
