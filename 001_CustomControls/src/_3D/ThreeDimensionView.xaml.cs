@@ -26,6 +26,9 @@ namespace CustomControls._3D
         public ThreeDimensionView()
         {
             this.InitializeComponent();
+            // ControlHelper wires this view's full-screen events to its result; the panel's
+            // resize button raises them.
+            this.grid.Children.Add(this.buttonPanel);
         }
 
         private void UserContorl_UnLoaded(object sender, RoutedEventArgs e)

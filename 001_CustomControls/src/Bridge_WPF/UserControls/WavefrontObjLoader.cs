@@ -12,7 +12,8 @@ namespace Bridge_WPF.UserControls
     /// <summary>
     /// Reads a Wavefront .obj file (v, vt, vn, f, o/g, usemtl; materials from its mtllib with Kd,
     /// d and map_Kd) into a ModelVisual3DWithName named after the file. The geometry sits in the
-    /// result's Children, so the caller may use the result's own Content, e.g. for lights.
+    /// result's Children, centred and scaled to 2 units, so the caller may use the result's own
+    /// Content, e.g. for lights.
     /// </summary>
     public class WavefrontObjLoader
     {
@@ -78,6 +79,18 @@ namespace Bridge_WPF.UserControls
                         }
                         break;
                 }
+            }
+
+            // Centred on the origin with its longest side 2 units, so the 3D view's fixed camera
+            // shows any model whole whatever units the file uses.
+            Rect3D bounds = group.Bounds;
+            if (!bounds.IsEmpty)
+            {
+                double scale = 2 / Math.Max(bounds.SizeX, Math.Max(bounds.SizeY, Math.Max(bounds.SizeZ, 1e-9)));
+                Transform3DGroup fit = new Transform3DGroup();
+                fit.Children.Add(new TranslateTransform3D(-(bounds.X + bounds.SizeX / 2), -(bounds.Y + bounds.SizeY / 2), -(bounds.Z + bounds.SizeZ / 2)));
+                fit.Children.Add(new ScaleTransform3D(scale, scale, scale));
+                group.Transform = fit;
             }
 
             ModelVisual3DWithName result = new ModelVisual3DWithName { Name = Path.GetFileNameWithoutExtension(path) };
