@@ -94,13 +94,17 @@ namespace CalteDorReader
         }
 
         /// <summary>
-        /// 下一页是同一首背景音乐时继续播放
+        /// 下一页是同一首背景音乐时继续播放（上一页的插件暂停了它时也继续）
         /// </summary>
         private void PlayBGMusic(string path, bool loop)
         {
             _bgMusicLoop = loop;
             if (path == _bgMusicPath)
             {
+                if (path != null)
+                {
+                    _bgMusicPlayer.Play();
+                }
                 return;
             }
             _bgMusicPath = path;
