@@ -1,7 +1,7 @@
 using CustomControls.Panor;
 using Xunit;
 
-namespace CalteDor.Tests.Group9
+namespace CalteDor.Tests.Widgets
 {
     public class PanorTests
     {

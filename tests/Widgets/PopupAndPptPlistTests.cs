@@ -5,13 +5,13 @@ using CustomControls.Popup;
 using CustomControls.PPT;
 using Xunit;
 
-namespace CalteDor.Tests.Group11
+namespace CalteDor.Tests.Widgets
 {
-    public class Group11Tests : IDisposable
+    public class PopupAndPptPlistTests : IDisposable
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "caltedor-tests", "g11", Guid.NewGuid().ToString("N"));
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "caltedor-tests", "widgets", Guid.NewGuid().ToString("N"));
 
-        public Group11Tests()
+        public PopupAndPptPlistTests()
         {
             Directory.CreateDirectory(folder);
         }
