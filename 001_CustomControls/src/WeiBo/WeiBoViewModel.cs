@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using CustomControls._3D;
 
 using System.IO;
 
-using Awesomium.Core;
 using CustomControls.Common;
 using GalaSoft.MvvmLight.Command;
 
