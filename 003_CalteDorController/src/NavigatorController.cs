@@ -26,9 +26,13 @@ namespace CalteDor.Controller
         /// </summary>
         public int TotalPageCount { get; private set; }
         /// <summary>
-        /// 子页集合
+        /// 是否在浏览子方向（PageDirection 为 "2" 的教材）
         /// </summary>
-        public List<PageModel> ALLPage { get { return PageModelManager.ALLPage; } }
+        public bool SubDirection { get; private set; }
+        /// <summary>
+        /// 子页集合（当前浏览方向的页面）
+        /// </summary>
+        public List<PageModel> ALLPage { get { return SubDirection ? PageModelManager.AllSubDirectionPage : PageModelManager.ALLPage; } }
 
         /// <summary>
         /// 初始化
@@ -43,7 +47,7 @@ namespace CalteDor.Controller
 
         public void FristPageModel()
         {
-            if (PageModelManager.ALLPage.Count > 0)
+            if (ALLPage.Count > 0)
             {
                 RaisePageChange(1);
             }
@@ -61,7 +65,7 @@ namespace CalteDor.Controller
         {
             // The bounds use ALLPage.Count, which assumes PageIndex runs from 1 to Count. A page
             // whose PageIndex lies outside that range cannot be reached.
-            if (CurrentPageIndex < PageModelManager.ALLPage.Count)
+            if (CurrentPageIndex < ALLPage.Count)
             {
                 RaisePageChange(CurrentPageIndex + 1);
             }
@@ -69,28 +73,64 @@ namespace CalteDor.Controller
 
         public void LastPageModel()
         {
-            if (PageModelManager.ALLPage.Count > 0)
+            if (ALLPage.Count > 0)
             {
-                RaisePageChange(PageModelManager.ALLPage.Count);
+                RaisePageChange(ALLPage.Count);
             }
         }
 
         public void GotoPageModel(int pageIndex)
         {
-            if (pageIndex > 0 && pageIndex <= PageModelManager.ALLPage.Count)
+            if (pageIndex > 0 && pageIndex <= ALLPage.Count)
             {
                 RaisePageChange(pageIndex);
             }
+        }
+
+        /// <summary>
+        /// 在指定的浏览方向上翻到 pageIndex
+        /// </summary>
+        public void GotoPageModel(bool subDirection, int pageIndex)
+        {
+            if (SubDirection != subDirection)
+            {
+                SubDirection = subDirection;
+                CurrentPageIndex = 0;
+            }
+            GotoPageModel(pageIndex);
+        }
+
+        /// <summary>
+        /// 切换浏览方向并带过当前页面：主方向第 i 页到子方向 PageID 为 PageMapList[i-1] 的页面
+        /// （为 -1 时取前面最近有对应的一页），返回时到第一个对应当前页面的主方向页面
+        /// </summary>
+        public void SwitchDirection()
+        {
+            // 读子方向页面时填好 PageMapList
+            List<PageModel> subPages = PageModelManager.AllSubDirectionPage;
+            List<int> pageMapList = PageModelManager.PageMapList;
+            int pageIndex = pageMapList.IndexOf(CurrentPageModel.PageID) + 1;
+            if (!SubDirection)
+            {
+                int pageID = -1;
+                for (int i = Math.Min(CurrentPageIndex, pageMapList.Count) - 1; i >= 0 && pageID == -1; i--)
+                {
+                    pageID = pageMapList[i];
+                }
+                PageModel page = subPages.Find(item => item.PageID == pageID);
+                pageIndex = page == null ? 1 : page.PageIndex;
+            }
+            GotoPageModel(!SubDirection, pageIndex);
         }
 
         private void RaisePageChange(int PageIndex)
         {
             // Moving to the current index raises no event. CurrentPageIndex starts at 0, so the
             // first move always fires.
-            if (CurrentPageIndex != PageIndex && PageModelManager.ALLPage != null && PageModelManager.ALLPage.Count > 0)
+            if (CurrentPageIndex != PageIndex && ALLPage != null && ALLPage.Count > 0)
             {
                 // If no page has this PageIndex, nothing changes and no event fires.
-                var model = PageModelManager.ALLPage.Find(item => { return item.PageIndex == PageIndex; });
+                var model = ALLPage.Find(item => { return item.PageIndex == PageIndex; });
                 if (model != null)
                 {
                     CurrentPageIndex = PageIndex;

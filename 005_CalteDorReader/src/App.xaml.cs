@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows;
 
 namespace CalteDorReader
@@ -15,7 +16,7 @@ namespace CalteDorReader
                 Shutdown();
                 return;
             }
-            new MainWindow(e.Args[0]).Show();
+            new MainWindow(Path.GetFullPath(e.Args[0])).Show();
         }
     }
 }

@@ -5,6 +5,7 @@ using CustomControls.Common.CustomEventArgs;
 using MainFrame.Model;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows;
@@ -61,8 +62,8 @@ namespace CalteDorReader
 
         private void Controller_OnPageModelCompleted(PageModelManager pageModelManager)
         {
-            contentsList.ItemsSource = pageModelManager.AllArticleViewModel;
             navigationBar.IsEnabled = true;
+            directionButton.IsEnabled = _mainViewModel.MainModel.PageDirection == "2";
             _controller.FristPageModel();
             // 资源列表缓存在以 "book" 开始的相对路径下
             if (_mainViewModel.MagazineFullPath.Contains("book"))
@@ -89,7 +90,14 @@ namespace CalteDorReader
             fullScreenLayer.Visibility = Visibility.Collapsed;
             pageView.ShowPage(page.JPGPath, page.CEBXPath, page.PageXmlPath, _pluginRootPath);
             pageBox.Text = _controller.CurrentPageIndex.ToString();
-            pageCount.Text = "/ " + _controller.TotalPageCount;
+            pageCount.Text = "/ " + _controller.ALLPage.Count;
+            // 目录与方向按钮随浏览方向
+            List<ArticleViewModel> articles = _controller.SubDirection ? _controller.PageModelManager.SubDirectionArticleViewModel : _controller.PageModelManager.AllArticleViewModel;
+            if (contentsList.ItemsSource != articles)
+            {
+                contentsList.ItemsSource = articles;
+            }
+            directionButton.IsChecked = _controller.SubDirection;
             PlayBGMusic(page.BGMusicNameInPages, page.BGMusicPlayLoop);
         }
 
@@ -163,6 +171,11 @@ namespace CalteDorReader
             _controller.LastPageModel();
         }
 
+        private void Direction_Click(object sender, RoutedEventArgs e)
+        {
+            _controller.SwitchDirection();
+        }
+
         private void PageBox_KeyDown(object sender, KeyEventArgs e)
         {
             int pageIndex;
@@ -206,7 +219,8 @@ namespace CalteDorReader
             PageModel page = _controller.ALLPage.Find(item => item.PageID == e.PageID);
             if (page != null)
             {
-                _controller.GotoPageModel(page.PageIndex);
+                // 弹出层的处理程序返回之后再翻页
+                Dispatcher.BeginInvoke(new Action(() => _controller.GotoPageModel(page.PageIndex)));
             }
         }
 
@@ -251,7 +265,8 @@ namespace CalteDorReader
             JObject resource = resourceList.SelectedItem as JObject;
             if (resource != null)
             {
-                _controller.GotoPageModel((int)resource["index"]);
+                // 资源列表的页码是主方向的
+                _controller.GotoPageModel(false, (int)resource["index"]);
             }
         }
 

@@ -35,6 +35,10 @@ namespace CalteDorReader
 
         private AnimationManager _animationManager = new AnimationManager();
         private int _clickGroup;
+        private bool _pagePressed;
+        private Rect _fullViewBox;
+        private int _fullViewZIndex;
+        private List<CommonBaseView> _hiddenViews = new List<CommonBaseView>();
 
         public PageView()
         {
@@ -83,8 +87,15 @@ namespace CalteDorReader
                 if (view.LoadAnimationNum == 0 && view.ClickAnimationNum == 0)
                 {
                     view.Visibility = Visibility.Visible;
-                    view.ViewStoryboard_Completed(null, null);
-                    view.CallWhenNoAnimation();
+                    // 控件载入（LoadControl）之后再开始
+                    RoutedEventHandler start = null;
+                    start = (sender, e) =>
+                    {
+                        view.Loaded -= start;
+                        view.ViewStoryboard_Completed(null, null);
+                        view.CallWhenNoAnimation();
+                    };
+                    view.Loaded += start;
                 }
                 else
                 {
@@ -107,15 +118,23 @@ namespace CalteDorReader
         {
             _animationManager.ResetAnimationCollection();
             RemoveChildControl(ChildControlList);
+            _hiddenViews.Clear();
             ControlHelper.CustomeControlFullScreen = false;
         }
 
+        private void Page_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            _pagePressed = e.OriginalSource == pageImage || e.OriginalSource == containerCanvas;
+        }
+
         /// <summary>
-        /// 点击页面播放下一组点击动画
+        /// 点击页面（按下与松开都在页面上）播放下一组点击动画
         /// </summary>
         private void Page_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if ((e.OriginalSource == pageImage || e.OriginalSource == containerCanvas) && _clickGroup < _animationManager.AllCollections.Count)
+            bool pressed = _pagePressed;
+            _pagePressed = false;
+            if (pressed && (e.OriginalSource == pageImage || e.OriginalSource == containerCanvas) && _clickGroup < _animationManager.AllCollections.Count)
             {
                 PlayStep(_clickGroup++, 0);
             }
@@ -290,20 +309,18 @@ namespace CalteDorReader
                         (childrenWindow.DataContext as PopupViewModel).shutPopupEvent -= ShutPopupContorl;
                         (childrenWindow.DataContext as PopupViewModel).goToPageArgs = null;
                     }
+                    // 关闭事件保留：控件卸载（UnLoadControl）时关闭它打开的面板
                     if (childrenWindow is RepeaterView)
                     {
                         (childrenWindow as RepeaterView).showRepeaterBookMarkViewEvent -= OnShowRepeaterBookMarkViewEvent;
-                        (childrenWindow as RepeaterView).shutRepeaterBookMarkViewEvent -= OnShutRepeaterBookMarkViewEvent;
                     }
                     if (childrenWindow is RecorderView)
                     {
                         (childrenWindow as RecorderView).showRecorderViewEvent -= OnShowRecorderViewEvent;
-                        (childrenWindow as RecorderView).shutRecorderViewEvent -= OnShutRecorderViewEvent;
                     }
                     if (childrenWindow is ClickPlayView)
                     {
                         (childrenWindow as ClickPlayView).showClickPlayViewEvent -= OnShowClickPlayViewEvent;
-                        (childrenWindow as ClickPlayView).shutClickPlayViewEvent -= OnShutClickPlayViewEvent;
                     }
                     containerCanvas.Children.Remove(childrenWindow);
                 }
@@ -322,6 +339,10 @@ namespace CalteDorReader
         #endregion
 
         #region 全屏与弹出
+        /// <summary>
+        /// 页面控件全屏：控件留在页面画布上（移到别的父元素会卸载再载入控件），铺满页面，
+        /// 其余控件隐藏（网页控件是原生窗口，会盖在一切之上）
+        /// </summary>
         public override void FullScreen(object sender, EventArgs e)
         {
             CommonBaseView full = (sender as ResultControl).Window[0] as CommonBaseView;
@@ -330,16 +351,26 @@ namespace CalteDorReader
                 if (childrenWindow != full)
                 {
                     childrenWindow.IsEnabled = false;
+                    if (childrenWindow.Visibility == Visibility.Visible)
+                    {
+                        childrenWindow.Visibility = Visibility.Collapsed;
+                        _hiddenViews.Add(childrenWindow);
+                    }
                 }
             }
-            if (full.TriggerControl != null)
-            {
-                full.HideCloseButton();
-            }
-            containerCanvas.Children.Remove(full);
-            embedControlFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
+            full.HideCloseButton();
+            _fullViewBox = new Rect(Canvas.GetLeft(full), Canvas.GetTop(full), full.Width, full.Height);
+            _fullViewZIndex = Panel.GetZIndex(full);
+            Canvas.SetLeft(full, 0);
+            Canvas.SetTop(full, 0);
+            full.Width = Width;
+            full.Height = Height;
+            Panel.SetZIndex(full, 100);
         }
 
+        /// <summary>
+        /// 取消全屏：放回全屏前的位置与大小，显示全屏时隐藏的控件
+        /// </summary>
         public override void UnFullScreen(object sender, EventArgs e)
         {
             CommonBaseView full = (sender as ResultControl).Window[0] as CommonBaseView;
@@ -347,18 +378,20 @@ namespace CalteDorReader
             {
                 childrenWindow.IsEnabled = true;
             }
-            if (full.TriggerControl != null && full.TriggerControl.Model.Multi_Status_Info.Close_By_Button)
+            foreach (CommonBaseView hidden in _hiddenViews)
+            {
+                hidden.Visibility = Visibility.Visible;
+            }
+            _hiddenViews.Clear();
+            if (full.TriggerControl == null || full.TriggerControl.Model.Multi_Status_Info.Close_By_Button)
             {
                 full.ShowCloseButton();
             }
-            embedControlUnFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
-            containerCanvas.Children.Add(full);
-            Rect box = (full.DataContext as CommonBaseViewModel).Bound_Box;
-            full.Width = box.Width;
-            full.Height = box.Height;
-            Canvas.SetLeft(full, box.Left);
-            Canvas.SetTop(full, box.Top);
-            Panel.SetZIndex(full, 0);
+            full.Width = _fullViewBox.Width;
+            full.Height = _fullViewBox.Height;
+            Canvas.SetLeft(full, _fullViewBox.Left);
+            Canvas.SetTop(full, _fullViewBox.Top);
+            Panel.SetZIndex(full, _fullViewZIndex);
         }
 
         public override void ShowPopupControl(object sender, PopupControlArgs e)

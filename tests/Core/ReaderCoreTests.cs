@@ -105,6 +105,29 @@ namespace CalteDor.Tests.Core
         }
 
         [Fact]
+        public void SwitchingDirectionCarriesThePositionAcrossThePageMap()
+        {
+            using (var package = new TestPackage("1", "2", "PageMapList", "2 -1 3"))
+            {
+                var controller = new DpubViewController();
+                var shown = new List<string>();
+                controller.PageChanged += page => shown.Add(page.PageID + (controller.SubDirection ? "V" : "H"));
+                MainViewModel structModel;
+                Open(package, out structModel, controller);
+
+                controller.FristPageModel();
+                controller.SwitchDirection();
+                controller.NextPageModel();
+                controller.NextPageModel();
+                controller.SwitchDirection();
+                controller.GotoPageModel(2);
+                controller.SwitchDirection();
+                Assert.Equal(new[] { "1H", "2V", "3V", "3H", "2H", "2V" }, shown);
+                Assert.Equal(2, controller.ALLPage.Count);
+            }
+        }
+
+        [Fact]
         public void NavigatorMovesByIndexAndIgnoresMovesOutOfRange()
         {
             using (var package = new TestPackage())
