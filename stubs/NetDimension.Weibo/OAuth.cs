@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 
 namespace NetDimension.Weibo
 {
-    public enum ResponseType { code, token }
+    public enum ResponseType { code }
 
     public enum TokenResult { Success, Failure }
 
@@ -18,24 +18,14 @@ namespace NetDimension.Weibo
     {
         public OAuth(string appKey, string appSecret, string callbackUrl)
         {
-            AppKey = appKey;
-            AppSecret = appSecret;
-            CallbackUrl = callbackUrl;
         }
 
         public OAuth(string appKey, string appSecret, string accessToken, string refreshToken)
         {
-            AppKey = appKey;
-            AppSecret = appSecret;
             AccessToken = accessToken;
-            RefreshToken = refreshToken;
         }
 
-        public string AppKey { get; private set; }
-        public string AppSecret { get; private set; }
-        public string CallbackUrl { get; private set; }
         public string AccessToken { get; set; }
-        public string RefreshToken { get; set; }
 
         /// <summary>No sign-in service here: an empty page.</summary>
         public string GetAuthorizeURL(ResponseType responseType)
@@ -79,7 +69,7 @@ namespace NetDimension.Weibo
 
         internal const string ApiBase = "https://api.weibo.com/";
 
-        public OAuth OAuth { get; private set; }
+        private OAuth OAuth { get; set; }
 
         /// <summary>
         /// One feed call with the token: name/value pairs go in the query, empty values are left

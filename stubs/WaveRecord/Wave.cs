@@ -9,7 +9,7 @@ namespace WaveRecord
     /// <summary>e.Message carries the error code: "2" = the input device, "1" = another recording is running.</summary>
     public delegate void ErrorEventHandle(Exception e, string error);
 
-    public enum Quality { Low, Normal, High }
+    public enum Quality { Normal }
 
     public interface IWaveControl
     {
@@ -55,7 +55,7 @@ namespace WaveRecord
             }
             try
             {
-                waveIn = new WaveInEvent { WaveFormat = FormatOf(RecordQuality) };
+                waveIn = new WaveInEvent { WaveFormat = new WaveFormat(22050, 16, 1) };
                 writer = new WaveFileWriter(RecordTmpFile, waveIn.WaveFormat);
                 waveIn.DataAvailable += OnDataAvailable;
                 waveIn.RecordingStopped += OnRecordingStopped;
@@ -75,16 +75,6 @@ namespace WaveRecord
             if (waveIn != null)
             {
                 waveIn.StopRecording();
-            }
-        }
-
-        private static WaveFormat FormatOf(Quality quality)
-        {
-            switch (quality)
-            {
-                case Quality.Low: return new WaveFormat(8000, 16, 1);
-                case Quality.High: return new WaveFormat(44100, 16, 2);
-                default: return new WaveFormat(22050, 16, 1);
             }
         }
 

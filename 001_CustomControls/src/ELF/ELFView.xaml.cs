@@ -111,6 +111,10 @@ namespace CustomControls.ELF
                     EnDecode.ResEncode(DataContextObj.Audio_Loc);
                 }
             }
+            if (DataContextObj.Model.Logo_Loc != null)
+            {
+                EnDecode.ResoEncode(DataContextObj.JournalDataPath + DataContextObj.Model.Logo_Loc, CustomControls.Common.ControlHelper.ExtendModel.EncryptedLogo);
+            }
         }
 
         private void mediaPlayer_MediaEnded(object sender, RoutedEventArgs e)

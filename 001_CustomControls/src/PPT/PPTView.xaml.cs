@@ -1,12 +1,13 @@
 using System;
 using System.Windows;
+using System.Windows.Threading;
 using CustomControls.Common;
 using CustomControls.Common.CustomEventArgs;
 
 namespace CustomControls.PPT
 {
     /// <summary>
-    /// 幻灯片与讲课视频：显示封面（或第一张幻灯片），播放时隐藏幻灯片并播放 ppt.mp4。
+    /// 幻灯片与讲课视频：显示封面（或第一张幻灯片），播放时隐藏封面，播放 ppt.mp4 并显示当前的幻灯片。
     /// </summary>
     public partial class PPTView : CommonBaseView
     {
@@ -15,10 +16,17 @@ namespace CustomControls.PPT
         /// </summary>
         public EventHandler<ControlBGMusicEventArgs> controlBGMusicEvent;
 
+        /// <summary>
+        /// 播放时按播放位置更换幻灯片
+        /// </summary>
+        private DispatcherTimer slideTimer = new DispatcherTimer();
+
         public PPTView()
         {
             InitializeComponent();
             this.RootGrid.Children.Add(this.buttonPanel);
+            slideTimer.Interval = TimeSpan.FromMilliseconds(200);
+            slideTimer.Tick += slideTimer_Tick;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -54,6 +62,7 @@ namespace CustomControls.PPT
         public override void UnLoadControl(object sender, RoutedEventArgs e)
         {
             base.UnLoadControl(sender, e);
+            slideTimer.Stop();
             mediaPlayer.Stop();
             mediaPlayer.Close();
             PPTViewModel vm = this.DataContext as PPTViewModel;
@@ -76,10 +85,11 @@ namespace CustomControls.PPT
         }
 
         /// <summary>
-        /// 与 PLayCommand 同时触发：讲课视频开始，暂停页面背景音乐
+        /// 与 PLayCommand 同时触发：讲课视频开始，开始更换幻灯片，暂停页面背景音乐
         /// </summary>
         private void OnPlayClick(object sender, RoutedEventArgs e)
         {
+            slideTimer.Start();
             if (controlBGMusicEvent != null)
             {
                 controlBGMusicEvent(this, new ControlBGMusicEventArgs(true));
@@ -91,12 +101,18 @@ namespace CustomControls.PPT
         /// </summary>
         private void OnMediaEnded(object sender, RoutedEventArgs e)
         {
+            slideTimer.Stop();
             mediaPlayer.Stop();
             pptimage.Visibility = Visibility.Visible;
             if (controlBGMusicEvent != null)
             {
                 controlBGMusicEvent(this, new ControlBGMusicEventArgs(false));
             }
+        }
+
+        private void slideTimer_Tick(object sender, EventArgs e)
+        {
+            (this.DataContext as PPTViewModel).ShowSlideAt(mediaPlayer.Position);
         }
     }
 }

@@ -53,6 +53,27 @@ namespace CustomControls.PPT
         }
 
 
+        /// <summary>
+        /// The TimeList entry whose startTime–endTime (seconds) holds the position gives the slide.
+        /// With no TimeList there are no slides (JPGFileArray stays null).
+        /// </summary>
+        public void ShowSlideAt(TimeSpan position)
+        {
+            if (JPGFileArray != null)
+            {
+                for (int i = 0; i < JPGFileArray.Length; i++)
+                {
+                    Time time = Model.PPT_TimeList.TimeList[i];
+                    if (position.TotalSeconds >= double.Parse(time.startTime) && position.TotalSeconds < double.Parse(time.endTime))
+                    {
+                        currentPPTPage = i;
+                        PPTPrevierImageindex = i;
+                        PPTPreviewImage = JPGFileArray[i];
+                    }
+                }
+            }
+        }
+
         public void VideoPLAY(bool IsBtnPlay)
         {
         }

@@ -118,7 +118,11 @@ namespace CustomControls.Panor
 
         private void panorRect_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.UpdateViewport();
+            // The first layout comes before Loaded; LoadControl builds the brush and places it itself.
+            if (this.panorBrush != null)
+            {
+                this.UpdateViewport();
+            }
         }
 
         private void panorRect_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

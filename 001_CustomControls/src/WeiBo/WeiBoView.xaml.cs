@@ -14,6 +14,8 @@ namespace CustomControls.WeiBo
         public WeiBoView()
         {
             InitializeComponent();
+            DockPanel.SetDock(this.buttonPanel, Dock.Left);
+            this.RootPanel.Children.Insert(0, this.buttonPanel);
         }
 
         public void OnLoaded(object sender, RoutedEventArgs e)
