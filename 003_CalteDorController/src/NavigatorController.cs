@@ -148,10 +148,14 @@ namespace CalteDor.Controller
             if (PageModelManager != null && ALLPage != null)
             {
                 // This clears the list owned by the manager, which empties it for anyone else
-                // holding it. CurrentPageModel and CurrentPageIndex keep their values.
+                // holding it.
                 ALLPage.Clear();
             }
             PageModelManager = null;
+            // The next package starts again at the first page of the main direction.
+            CurrentPageModel = null;
+            CurrentPageIndex = 0;
+            SubDirection = false;
         }
     }
 }

@@ -451,7 +451,7 @@ namespace CalteDor.Controller
                 string endorsePath = this.MainViewModel.PageInfoModel.ImageEndorsePathName;
                 if (edList.Contains(pageModelList[i].PageID))
                 {
-                    if (this.MainViewModel.StructInfoModel.AdPageStartID != null && pageModelList[i].PageID >= int.Parse(this.MainViewModel.StructInfoModel.AdPageStartID))
+                    if (!string.IsNullOrEmpty(this.MainViewModel.StructInfoModel.AdPageStartID) && pageModelList[i].PageID >= int.Parse(this.MainViewModel.StructInfoModel.AdPageStartID))
                     {
                         endorsePath = this.MainViewModel.AdInfoModel.ImageEndorsePathName;
                     }
@@ -507,12 +507,12 @@ namespace CalteDor.Controller
                 PageModel pageModel = new PageModel();
                 pageModel.PageIndex = i + 1;
                 pageModel.PageID = pageIDList[i];
-                if (this.MainViewModel.StructInfoModel.AdPageStartID != null)
+                if (!string.IsNullOrEmpty(this.MainViewModel.StructInfoModel.AdPageStartID))
                 {
                     if (pageModel.PageID >= System.Convert.ToInt32(this.MainViewModel.StructInfoModel.AdPageStartID))
                     {
                         //广告是否需要去占位符
-                        string pagePathName = this.MainViewModel.AdInfoModel.AdPagePathName == null ? this.MainViewModel.AdInfoModel.AdPageXMLPathName : this.MainViewModel.AdInfoModel.AdPagePathName;
+                        string pagePathName = string.IsNullOrEmpty(this.MainViewModel.AdInfoModel.AdPagePathName) ? this.MainViewModel.AdInfoModel.AdPageXMLPathName : this.MainViewModel.AdInfoModel.AdPagePathName;
                         string imagePathName = this.MainViewModel.AdInfoModel.AdImagePathName;
 
                         //去掉文件名中的占位符
@@ -539,7 +539,7 @@ namespace CalteDor.Controller
                     }
                     else
                     {
-                        string pagePathName = this.MainViewModel.PageInfoModel.PagePathName == null ? this.MainViewModel.PageInfoModel.PageXMLPathName : this.MainViewModel.PageInfoModel.PagePathName;
+                        string pagePathName = string.IsNullOrEmpty(this.MainViewModel.PageInfoModel.PagePathName) ? this.MainViewModel.PageInfoModel.PageXMLPathName : this.MainViewModel.PageInfoModel.PagePathName;
 
                         //去掉文件名中的占位符
                         pagePathName = PageModelManager.regex.Replace(pagePathName, pageModel.PageID.ToString(), 1);
@@ -568,7 +568,7 @@ namespace CalteDor.Controller
                 }
                 else
                 {
-                    string pagePathName = this.MainViewModel.PageInfoModel.PagePathName == null ? this.MainViewModel.PageInfoModel.PageXMLPathName : this.MainViewModel.PageInfoModel.PagePathName;
+                    string pagePathName = string.IsNullOrEmpty(this.MainViewModel.PageInfoModel.PagePathName) ? this.MainViewModel.PageInfoModel.PageXMLPathName : this.MainViewModel.PageInfoModel.PagePathName;
 
                     //去掉文件名中的占位符
                     pagePathName = PageModelManager.regex.Replace(pagePathName, pageModel.PageID.ToString(), 1);

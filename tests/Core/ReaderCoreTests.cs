@@ -152,6 +152,32 @@ namespace CalteDor.Tests.Core
 
                 controller.Unload();
                 Assert.Null(controller.PageModelManager);
+
+                // Unloaded on page 1, the next package still shows its own first page.
+                using (var next = new TestPackage())
+                {
+                    Open(next, out structModel, controller);
+                    controller.FristPageModel();
+                    Assert.Equal(new[] { 1, 2, 3, 1, 1 }, shown);
+                    Assert.Same(controller.ALLPage[0], controller.CurrentPageModel);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("3")]
+        public void EmptyAdStartIDAndPagePathNameFallBackInBothDirections(string adPageStartID)
+        {
+            using (var package = new TestPackage("1", "2", "AdPageStartID", adPageStartID))
+            {
+                package.Write("Page/PageInfo.plist", TestPackage.Dict("PagePathName", "", "PageXMLPathName", "Page_#/page_#.xml",
+                    "ImagePathName", "Page_#/page_#.jpg", "ImageEndorsePathName", "Page_#/Endorse_#/endorse.vg"));
+                var manager = new PageModelManager(new StructModelManager(package.Root).Parse());
+                manager.Parse();
+
+                Assert.EndsWith(@"Page\Page_2\Endorse_H\endorse.vg", manager.ALLPage[1].EndorseImage);
+                Assert.Equal(Path.Combine(package.JournalData, "Page", "Page_2/page_V.xml"), manager.AllSubDirectionPage[1].CEBXPath);
             }
         }
 

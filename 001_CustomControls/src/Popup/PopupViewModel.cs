@@ -184,7 +184,7 @@ namespace CustomControls.Popup
                 {
                     foreach (List<ResultControl> list2 in list3)
                     {
-                        if (list2 != null)
+                        if (list2.Count != 0)
                         {
                             // The playing check reads the first window of every open group, not
                             // only the group being closed.
@@ -248,6 +248,7 @@ namespace CustomControls.Popup
                 close = resultList.FindAll(x => x.Window.Find(y =>
                        (y as CommonBaseView).PopupTag.Substring(firtag.Length + 1, (y as CommonBaseView).PopupTag.Length - firtag.Length - 1) == subtag) != null
                      );
+                close.ForEach(x => resultList.Remove(x));
 
                 shutPopupEvent.Invoke(this, new PopupControlArgs(close));
 
@@ -677,7 +678,7 @@ namespace CustomControls.Popup
                             // Storyboards are matched to a closed window only by the target of
                             // their first child. Matched ones are stopped on that target, then
                             // dropped from the manager.
-                            list = AnimationManager[num].AllStoryboards.FindAll(e1 => obj == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
+                            list = AnimationManager[actionIndex].AllStoryboards.FindAll(e1 => obj == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
 
                             foreach (Storyboard sb in list)
                             {
@@ -685,7 +686,7 @@ namespace CustomControls.Popup
                                 sb.Stop(comBaseView);
                             }
 
-                            AnimationManager[num].AllStoryboards.RemoveAll
+                            AnimationManager[actionIndex].AllStoryboards.RemoveAll
                                              (e1 => obj == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
                         }
                     }

@@ -268,6 +268,7 @@ namespace CustomControls.Quiz
                     }
                     catch (Exception)
                     {
+                        System.Windows.Forms.MessageBox.Show("测验数据加载失败，请检查测验包中的data.json,组件加载失败");
                     }
                 }
             }
