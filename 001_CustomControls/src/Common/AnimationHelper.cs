@@ -106,6 +106,7 @@ namespace CustomControls.Common
                         newAnimation_Collection = SlideAnimation(userControl, animationModel);
                         break;
                     default:
+                        newAnimation_Collection = new TimelineCollection();
                         break;
                 }
                 foreach (var item in newAnimation_Collection)

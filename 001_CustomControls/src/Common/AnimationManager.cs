@@ -353,8 +353,12 @@ namespace CustomControls.Common
             // The parameter hides the property of the same name, so everything below works on the
             // re-ordered list and the property is left as it was.
             AllAnimationModels = ReArrAllAnimationModels(AllAnimationModels, sAnimationIDList);
+            // As in CreateAllCollections, the groups of an earlier build or reset are replaced.
+            AllCollections = new List<List<AnimationCollection>>();
 
             int stepNum = 1;
+            // The most steps reached before a later loaded animation went back to step 1.
+            int layerStepNum = 1;
             int layerNum = 0;
             int maxLayerNum = 0;
             List<int> recordStepList = new List<int>();
@@ -367,7 +371,8 @@ namespace CustomControls.Common
                     // with load L, after A, with W, click C and after D, layer 0 gets steps 1 (L)
                     // and 2 (A, W), layer 1 gets steps 1 (C) and 2 (D), and recordStepList ends as
                     // [2, 2].
-                    recordStepList.Add(stepNum);
+                    recordStepList.Add(Math.Max(layerStepNum, stepNum));
+                    layerStepNum = 1;
                     layerNum++;
                     item.Step_Num = 1;
                     stepNum = 1;
@@ -384,11 +389,12 @@ namespace CustomControls.Common
                 else if (item.Animation_Event == AnimationEvent.LOAD_PAGE)
                 {
                     item.Step_Num = 1;
+                    layerStepNum = Math.Max(layerStepNum, stepNum);
                     stepNum = 1;
                 }
                 item.Layer_Num = layerNum;
             }
-            recordStepList.Add(stepNum);
+            recordStepList.Add(Math.Max(layerStepNum, stepNum));
             maxLayerNum = layerNum + 1;
 
             List<AnimationCollection> allCollections;

@@ -209,7 +209,8 @@ namespace CustomControls.Common
             if (ret == 0&&options.Length!=0)
             {
                 string[] opts = options.ToString().Split(new char[] { ',', ' ' });
-                string oldstr = filePath.Substring(0, filePath.LastIndexOf('\\'));
+                // With no backslash (e.g. forward slashes) both prefixes are empty.
+                string oldstr = filePath.Substring(0, Math.Max(0, filePath.LastIndexOf('\\')));
 
                 string tempStr=oldstr.Substring(0, oldstr.LastIndexOf('\\')+1);
 
@@ -305,9 +306,9 @@ namespace CustomControls.Common
 
             if (ret == -1)
             {
-                // On -1 the whole library object is destroyed, not just the open file, and 0×0 is
-                // returned.
-                CebxDestroy();
+                // On -1 the open file is closed, the library object stays for later calls and
+                // CEBXEnvDestroy, and 0×0 is returned.
+                DestroyCEBXFile();
                 return resultSize;
             }
 

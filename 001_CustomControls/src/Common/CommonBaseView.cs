@@ -265,9 +265,12 @@ namespace CustomControls.Common
         /// <param name="e"></param>
         public void closeButton_Click(object sender, EventArgs e)
         {
-            // Raised with no null check, so a close handler must be subscribed before the button
-            // can be used.
-            CloseControlEvent(this, EventArgs.Empty);
+            // With no close handler subscribed the click is ignored.
+            EventHandler h = CloseControlEvent;
+            if (h != null)
+            {
+                h(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>

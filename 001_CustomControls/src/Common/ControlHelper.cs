@@ -501,20 +501,19 @@ namespace CustomControls.Common
                             AllAnimationModels.AddRange(imcmpViewModel.Animation_Array);
 
                             imcmpViewModel.JournalDataPath = zipRootPath;
-                            // Image_Names must hold at least two entries. Both are used as stored,
-                            // with no zipRootPath prefix. These calls sit outside the try below,
-                            // so a failure here is not caught by it.
-                            EnDecode.ResoDecode(imcmpViewModel.Image_Names[0], isPluginResEncrypted);
-                            EnDecode.ResoDecode(imcmpViewModel.Image_Names[1], isPluginResEncrypted);
                             if (imcmpViewModel.Slider_Img_Path != null)
                             {
                                 EnDecode.ResoDecode(imcmpViewModel.JournalDataPath + imcmpViewModel.Slider_Img_Path, isPluginResEncrypted);
                             }
-                            // A failure while building or placing the view is shown in a warning
-                            // box. The widget is then left out of the result, and the loop carries
-                            // on with the next file.
+                            // Fewer than two images, or a failure while building or placing the
+                            // view, is shown in a warning box. The widget is then left out of the
+                            // result, and the loop carries on with the next file.
                             try
                             {
+                                // Image_Names must hold at least two entries. Both are used as
+                                // stored, with no zipRootPath prefix.
+                                EnDecode.ResoDecode(imcmpViewModel.Image_Names[0], isPluginResEncrypted);
+                                EnDecode.ResoDecode(imcmpViewModel.Image_Names[1], isPluginResEncrypted);
                                 var imcmpView = new ImcmpView();
                                 var rect = imcmpViewModel.Bound_Box;
                                 Canvas.SetLeft(imcmpView, rect.Left);

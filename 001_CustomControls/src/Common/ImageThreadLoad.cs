@@ -148,6 +148,7 @@ namespace CustomControls.Common
                     // and not the shared stream.
                     MemoryStream tbMs = new MemoryStream();
                     ti.Save(tbMs, ImageFormat.Png);
+                    tbMs.Seek(0L, SeekOrigin.Begin);
                     ti.Dispose();
                     oi.Dispose();
 
@@ -232,33 +233,46 @@ namespace CustomControls.Common
         {
             ms = new MemoryStream();
 
-            FileStream fileStream = new FileStream(ImagePath, FileMode.Open, FileAccess.Read);
-
-            // Reads in 60 KB chunks (61,440 bytes) with a 10 ms pause after each. A 600 KB file
-            // therefore takes at least about 100 ms.
-            byte[] buffer = new byte[1024 * 60];
-            long size = 0;
-            int len = 0;
-
-            while ((len = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+            FileStream fileStream = null;
+            try
             {
-                size += len;
-                ms.Write(buffer, 0, len);
+                fileStream = new FileStream(ImagePath, FileMode.Open, FileAccess.Read);
 
-                Thread.Sleep(10);
-                try
+                // Reads in 60 KB chunks (61,440 bytes) with a 10 ms pause after each. A 600 KB file
+                // therefore takes at least about 100 ms.
+                byte[] buffer = new byte[1024 * 60];
+                long size = 0;
+                int len = 0;
+
+                while ((len = fileStream.Read(buffer, 0, buffer.Length)) != 0)
                 {
-                    // The lambda captures size itself, not a copy, so a callback may report more
-                    // bytes than were read when it was posted.
-                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(() =>
+                    size += len;
+                    ms.Write(buffer, 0, len);
+
+                    Thread.Sleep(10);
+                    try
                     {
-                        sendProgress(size);
-                    }));
+                        // The lambda captures size itself, not a copy, so a callback may report more
+                        // bytes than were read when it was posted.
+                        Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new ThreadStart(() =>
+                        {
+                            sendProgress(size);
+                        }));
+                    }
+                    catch (Exception ex)
+                    { }
                 }
-                catch (Exception ex)
-                { }
             }
-            fileStream.Close();
+            catch (IOException ex)
+            {
+                // A read error ends like a missing file: Complete with ErrorMessage and no stream.
+                ErrorMessage = ex.Message;
+                ms = null;
+            }
+            finally
+            {
+                if (fileStream != null) fileStream.Close();
+            }
 
             // Complete is posted only after the file is closed. Status changes on the UI thread,
             // so Image stays null until that callback runs.

@@ -404,6 +404,11 @@ namespace CustomControls.Common
         {
             // Convert Plist to standard xml
             string stdXMLStr = ConvertPlistToStdXML(plistFilePath);
+            // Decoding left no file: no model.
+            if (stdXMLStr == string.Empty)
+            {
+                return null;
+            }
 
             // Get model class name
             int index = stdXMLStr.LastIndexOf('\\');
@@ -757,6 +762,11 @@ namespace CustomControls.Common
         {
             // Convert Plist to standard xml
             string stdXMLStr = ConvertPlistToStdXMLForPopup(plistFilePath);
+            // Decoding left no file: no model.
+            if (stdXMLStr == string.Empty)
+            {
+                return null;
+            }
 
             // Get model class name
             int index = stdXMLStr.LastIndexOf('\\');
