@@ -88,6 +88,10 @@ namespace CustomControls.ELF
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
             UnLoadControl(sender, e);
+            // Loaded starts the auto-play delay again and adds the Tick handler again.
+            delayplay.Stop();
+            autodelay.Stop();
+            autodelay.Tick -= new EventHandler(autodelay_Completed);
             // The media element is stopped, closed and removed only when an audio location was
             // given.
             if (DataContextObj.Audio_Loc != null)

@@ -130,7 +130,7 @@ namespace CustomControls.Imcmp
                     imgStr += s;
                     imgStr += ",";
                 }
-                Model.Image_Name = JournalDataPath + Image_Directory + "\\" + imgStr.Remove(imgStr.Length - 1);
+                Model.Image_Name = imgStr.Length == 0 ? imgStr : imgStr.Remove(imgStr.Length - 1);
             }
         }
 

@@ -540,15 +540,15 @@ namespace CustomControls.MagicPic
 
 
         /// <summary>
-        /// Straight one-second move to endPt, starting from the translate values read after the
-        /// stop.
+        /// Straight one-second move to endPt, starting from the translate values read before the
+        /// stop, which puts them back to their base values.
         /// </summary>
         public void ChangeAnimationPathForGather(Point endPt)
         {
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
-            pathAniStoryBoard.Stop();
             TranslateTransform translate = (TranslateTransform)UserControlRenderTransform.Children[3];
             Point curPt = new Point(translate.X, translate.Y);
+            pathAniStoryBoard.Stop();
             PathGeometry path = new PathGeometry();
             PathFigure pathFigure = new PathFigure();
             pathFigure.StartPoint = curPt;
@@ -620,10 +620,11 @@ namespace CustomControls.MagicPic
         public void ChangeAnimationPathForDisperse()
         {
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
-            pathAniStoryBoard.Stop();
 
+            // Read before the stop, which puts the animated values back to their base values.
             TranslateTransform translate = (TranslateTransform)UserControlRenderTransform.Children[3];
             Point curPt = new Point(translate.X, translate.Y);
+            pathAniStoryBoard.Stop();
 
             //get random end point.
             Size size = eleImageCanvas.RenderSize;

@@ -423,10 +423,13 @@ namespace CustomControls.Panim
             }
 
             // Any failure here surfaces as an ArgumentException whose message says memory
-            // allocation failed.
+            // allocation failed. The image source copies the pixels, so the GDI handle and the
+            // drawing bitmap are released afterwards.
+            IntPtr hBitmap = IntPtr.Zero;
             try
             {
-                (DataContext as PanimViewModel).ImagePath = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(longVersionImageSource.GetHbitmap(System.Drawing.Color.Transparent),
+                hBitmap = longVersionImageSource.GetHbitmap(System.Drawing.Color.Transparent);
+                (DataContext as PanimViewModel).ImagePath = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
                                                                                                                            IntPtr.Zero, new Int32Rect(0, 0, longVersionImageSource.Width, longVersionImageSource.Height),
                                                                                                                            null);
 
@@ -435,6 +438,11 @@ namespace CustomControls.Panim
             catch
             {
                 throw new ArgumentException("内存分配失败");
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+                longVersionImageSource.Dispose();
             }
 
 
@@ -745,6 +753,9 @@ namespace CustomControls.Panim
             this.UnLoadControl(sender, e);
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// 短版jpg转长版bmp图片
         /// </summary>
@@ -761,8 +772,8 @@ namespace CustomControls.Panim
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
 
                 enc.Save(outStream);
+                using (Bitmap bitmap1 = new Bitmap(outStream))
                 {
-                    Bitmap bitmap1 = new Bitmap(outStream);
 
                     // A GDI+ Bitmap built from a stream needs that stream for its whole lifetime.
                     // Copying it into a new Bitmap detaches the result, so the MemoryStream can be

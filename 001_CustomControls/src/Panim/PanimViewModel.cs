@@ -462,7 +462,7 @@ namespace CustomControls.Panim
             if (!String.IsNullOrEmpty(Model.Begin_View_Frame))
             {
                 String beginStr = Model.Begin_View_Frame.Substring(1, Model.Begin_View_Frame.Length - 2);
-                String[] beginArr = beginStr.Split(',', ' ');
+                String[] beginArr = beginStr.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Rect beginRect = new Rect(Convert.ToDouble(beginArr[0]), Convert.ToDouble(beginArr[1]), Convert.ToDouble(beginArr[2]), Convert.ToDouble(beginArr[3]));
                 this.BeginViewFrameX = beginRect.X;
                 this.BeginViewFrameY = beginRect.Y;
@@ -483,7 +483,7 @@ namespace CustomControls.Panim
             if (Model.End_View_Frame != null)
             {
                 String endStr = Model.End_View_Frame.Substring(1, Model.End_View_Frame.Length - 2);
-                String[] endArr = endStr.Split(',', ' ');
+                String[] endArr = endStr.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Rect endRect = new Rect(Convert.ToDouble(endArr[0]), Convert.ToDouble(endArr[1]), Convert.ToDouble(endArr[2]), Convert.ToDouble(endArr[3]));
                 this.EndViewFrameX = endRect.X;
                 this.EndViewFrameY = endRect.Y;
@@ -505,12 +505,12 @@ namespace CustomControls.Panim
                 return;
             }
 
-            // A frame running past the right edge is rebuilt from the ratio X/W so that it ends
-            // exactly at the image edge. Example: X 300, W 900, image 1000 give ratio 1/3, so X
-            // becomes 333.3 and W 666.7. The width stays positive only while X is less than W.
+            // A frame running past the right edge is rebuilt with the same ratio X/W so that it
+            // ends exactly at the image edge. Example: X 300, W 900, image 1000 give X/(X+W) =
+            // 1/4, so X becomes 250 and W 750.
             if (EndViewFrameWidth + EndViewFrameX > Image_Width)
             {
-                double temp = EndViewFrameX / EndViewFrameWidth;
+                double temp = EndViewFrameX / (EndViewFrameX + EndViewFrameWidth);
                 EndViewFrameWidth = Image_Width * (1 - temp);
                 EndViewFrameX = Image_Width * temp;
             }
@@ -518,7 +518,7 @@ namespace CustomControls.Panim
             if (EndViewFrameHeight + EndViewFrameY > Image_Height)
             {
 
-                double temp = EndViewFrameY / EndViewFrameHeight;
+                double temp = EndViewFrameY / (EndViewFrameY + EndViewFrameHeight);
                 EndViewFrameHeight = Image_Height * (1 - temp);
                 EndViewFrameY = Image_Height * temp;
             }
@@ -587,7 +587,7 @@ namespace CustomControls.Panim
 
             if (BeginViewFrameWidth + BeginViewFrameX > Image_Width)
             {
-                double temp = BeginViewFrameX / BeginViewFrameWidth;
+                double temp = BeginViewFrameX / (BeginViewFrameX + BeginViewFrameWidth);
                 BeginViewFrameWidth = Image_Width * (1 - temp);
                 BeginViewFrameX = Image_Width * temp;
             }
@@ -595,7 +595,7 @@ namespace CustomControls.Panim
             if (BeginViewFrameHeight + BeginViewFrameY > Image_Height)
             {
 
-                double temp = BeginViewFrameY / BeginViewFrameHeight;
+                double temp = BeginViewFrameY / (BeginViewFrameY + BeginViewFrameHeight);
                 BeginViewFrameHeight = Image_Height * (1 - temp);
                 BeginViewFrameY = Image_Height * temp;
             }
@@ -621,8 +621,9 @@ namespace CustomControls.Panim
         }
 
         /// <summary>
-        /// Halves every scale. A null ScaleX or ScaleY stays null. The vertical offset is halved
-        /// only in auto-scroll mode, where it holds the Bound_Box height.
+        /// Halves every scale, and both offsets with them: they are frame origins in scaled units,
+        /// or in auto-scroll mode the Bound_Box height, which is halved too. A null ScaleX or
+        /// ScaleY stays null.
         /// </summary>
         public void ResetSizeWhenEmbedByPanim()
         {
@@ -631,10 +632,8 @@ namespace CustomControls.Panim
             this.ScaleX = this.ScaleX / 2;
             this.ScaleY = this.ScaleY / 2;
 
-            if (!this.Use_As_Printed_Page && this.Need_Auto_Scroll)
-            {
-                this.CurrentVerticalOffset = this.CurrentVerticalOffset / 2;
-            }
+            this.CurrentHorizontalOffset = this.CurrentHorizontalOffset / 2;
+            this.CurrentVerticalOffset = this.CurrentVerticalOffset / 2;
         }
         #endregion
 
@@ -726,7 +725,19 @@ namespace CustomControls.Panim
 
                 // BitmapImage Width and Height are in device-independent units, not raw pixels.
                 // ImageSize is set only in printed-page mode.
-                BitmapImage bm = new BitmapImage(new Uri(JournalDataPath + Model.Image_Path));
+                BitmapImage bm;
+                try
+                {
+                    bm = new BitmapImage(new Uri(JournalDataPath + Model.Image_Path));
+                }
+                catch
+                {
+                    // Same fallback as the size getters: the error image in the temp folder.
+                    string errorPng = this.panimTempPath + "\\ImageError.png";
+                    if (!File.Exists(errorPng))
+                        CustomControls.Common.Resource1.ImageError.Save(errorPng);
+                    bm = new BitmapImage(new Uri(errorPng));
+                }
                 ImageSize = new Size(bm .Width, bm.Height);
             }
             

@@ -491,7 +491,7 @@ namespace CustomControls.Slide {
                 ResetThumbImage();
                 // The new slide's thumbnail is highlighted only when it has a highlight path and
                 // is not a GIF. Image_Path needs at least four characters, or Substring throws.
-                if (CurShowNo < Thumb_Img_List.Count && Thumb_Img_List[CurShowNo].Highlight_Path != string.Empty && Thumb_Img_List[CurShowNo].Image_Path.Substring(Thumb_Img_List[CurShowNo].Image_Path.Length - 4, 4).ToLower() != ".gif") {
+                if (CurShowNo < Thumb_Img_List.Count && !string.IsNullOrEmpty(Thumb_Img_List[CurShowNo].Highlight_Path) && Thumb_Img_List[CurShowNo].Image_Path.Substring(Thumb_Img_List[CurShowNo].Image_Path.Length - 4, 4).ToLower() != ".gif") {
                     // Thumbnail tags are their list positions 0..n-1, so slide i matches thumbnail
                     // i.
                     ThumbImageView curVW = this.WindowList.Find(x => CurShowNo.ToString().CompareTo(x.Tag.ToString()) == 0) as ThumbImageView;
@@ -577,7 +577,7 @@ namespace CustomControls.Slide {
                     thumbVW.DataContext = this;
                     // The first thumbnail starts highlighted, matching CurShowNo 0. A GIF shows
                     // its normal animation instead.
-                    if (thumbNo == 0 && model.Highlight_Path != string.Empty) {
+                    if (thumbNo == 0 && !string.IsNullOrEmpty(model.Highlight_Path)) {
                         try {
                             if (model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() == ".gif") {
                                 thumbVW.thumbImage.AnimatedImageControl(JournalDataPath + model.Image_Path);
@@ -891,7 +891,7 @@ namespace CustomControls.Slide {
                         // slide.
                         CurShowNo = Convert.ToInt32(e.Tag);
                         ThumbImageView curVW = e as ThumbImageView;
-                        if (Thumb_Img_List[Convert.ToInt32(e.Tag)].Highlight_Path != string.Empty && Thumb_Img_List[Convert.ToInt32(e.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(e.Tag)].Image_Path.Length - 4, 4).ToLower() != ".gif") {
+                        if (!string.IsNullOrEmpty(Thumb_Img_List[Convert.ToInt32(e.Tag)].Highlight_Path) && Thumb_Img_List[Convert.ToInt32(e.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(e.Tag)].Image_Path.Length - 4, 4).ToLower() != ".gif") {
                             try {
                                 curVW.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(e.Tag)].Highlight_Path) as ImageSource;
                             } catch {
@@ -917,7 +917,7 @@ namespace CustomControls.Slide {
                             if (view.Tag.ToString() == e.Tag.ToString()) {
                                 NaviImageView curVW = view as NaviImageView;
                                 ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
-                                if (model.Highlight_Path != string.Empty && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
+                                if (!string.IsNullOrEmpty(model.Highlight_Path) && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                     curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Highlight_Path) as ImageSource;
                                 }
                             }
@@ -979,7 +979,7 @@ namespace CustomControls.Slide {
                         foreach (CommonBaseView view in WindowList) {
                             if (CurShowNo.ToString().CompareTo(view.Tag.ToString()) == 0) {
                                 ThumbImageView curVW = view as ThumbImageView;
-                                if (CurShowNo < Thumb_Img_List.Count && Thumb_Img_List[CurShowNo].Highlight_Path != string.Empty && Thumb_Img_List[CurShowNo].Image_Path.Substring(Thumb_Img_List[CurShowNo].Image_Path.Length - 4, 4).ToLower() != ".gif") {
+                                if (CurShowNo < Thumb_Img_List.Count && !string.IsNullOrEmpty(Thumb_Img_List[CurShowNo].Highlight_Path) && Thumb_Img_List[CurShowNo].Image_Path.Substring(Thumb_Img_List[CurShowNo].Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                     try {
                                         curVW.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[CurShowNo].Highlight_Path) as ImageSource;
                                     } catch {
@@ -1035,7 +1035,7 @@ namespace CustomControls.Slide {
                                 if (view.Tag.ToString() == e.Tag.ToString()) {
                                     NaviImageView curVW = view as NaviImageView;
                                     ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
-                                    if (model.Highlight_Path != string.Empty && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
+                                    if (!string.IsNullOrEmpty(model.Highlight_Path) && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                         curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Highlight_Path) as ImageSource;
                                     }
                                 }

@@ -258,7 +258,7 @@ namespace CustomControls.SlideLine
                 if (double.Parse((DataContext as SlideLineViewModel).Model.Node_List[currentNode].Node_Value) == 0.0)
                 {
                     delayplay.Interval = (int)(time2 / nodeMapInfo[currentNode].imageNumber);
-                    curImageIndex = 0;
+                    curImageIndex = -1;
                     isSpecialNodeValue = true;
                     autoSpeed = 0.0;
                 }
@@ -294,12 +294,12 @@ namespace CustomControls.SlideLine
             else
             {
                 delayplay.Stop();
+                // The last node's audio has ended, so the page music may play again.
+                if ((DataContext as SlideLineViewModel).controlBGMusicEvent != null)
+                {
+                    (DataContext as SlideLineViewModel).controlBGMusicEvent(this, new ControlBGMusicEventArgs(false));
+                }
                 return;
-            }
-            // Only reached when a following node was started; the last node returns earlier.
-            if ((DataContext as SlideLineViewModel).controlBGMusicEvent != null)
-            {
-                (DataContext as SlideLineViewModel).controlBGMusicEvent(this, new ControlBGMusicEventArgs(false));
             }
         }
         private void playAudio(string filePath)
@@ -377,6 +377,11 @@ namespace CustomControls.SlideLine
             }
             else
             {
+                // The page music pauses while a node's audio plays.
+                if ((DataContext as SlideLineViewModel).controlBGMusicEvent != null)
+                {
+                    (DataContext as SlideLineViewModel).controlBGMusicEvent(this, new ControlBGMusicEventArgs(true));
+                }
                 mediaPlayer.Stop();
                 mediaPlayer.Close();
                 (DataContext as SlideLineViewModel).MediaPlayerSource = temp;
