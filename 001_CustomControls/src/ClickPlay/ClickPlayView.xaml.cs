@@ -478,7 +478,7 @@ namespace CustomControls.ClickPlay
                     }
 
                     //文字移动
-                    else if ((X >= list[ID].rect.X + list[ID].rect.Width) && (list[ID + 1].is_following == true))
+                    else if ((X >= list[ID].rect.X + list[ID].rect.Width) && ID + 1 < list.Count && (list[ID + 1].is_following == true))
                     {
                         ID++;
                         if (ID == list.Count)
@@ -803,8 +803,13 @@ namespace CustomControls.ClickPlay
                 {
                     (this.DataContext as ClickPlayViewModel).mediaPlayer = SpeedChangeFileDict[speedDial];
                     // The rate is recomputed only for dials that have a file. Dial 0 keeps the
-                    // previous rate.
-                    playSpeedRate = CaluatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
+                    // previous rate. Reading the durations lets other input run meanwhile, so the
+                    // rate is kept only if the slider still stands on this dial.
+                    double rate = CaluatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
+                    if ((int)speedChangeSlider.playSpeed.Value == speedDial)
+                    {
+                        playSpeedRate = rate;
+                    }
                 }
                 else if (speedDial == 0)
                 {
@@ -969,6 +974,7 @@ namespace CustomControls.ClickPlay
                     speedChangeSlider.Left = Left + 120;
                 }
                 speedChangeSlider.Top = Top + 40;
+                speedChangeSlider.playSpeed.ValueChanged -= playSpeed_ValueChanged;
                 speedChangeSlider.playSpeed.ValueChanged += new RoutedPropertyChangedEventHandler<double>(playSpeed_ValueChanged);
 
                 Canvas.SetTop(speedChangeSlider, speedChangeSlider.Top);
@@ -1095,16 +1101,17 @@ namespace CustomControls.ClickPlay
 
             return playRate;
         }
-        // 通过mediaelement获取音频时长
+        // 通过MediaPlayer获取音频时长：时长在媒体打开（MediaOpened）之后才能读到
         private double GetAudioPlayTime(string audioFile)
         {
             double playLength = 0d;
-            MediaElement mediaElementTmp = new MediaElement();
-            mediaElementTmp.LoadedBehavior = MediaState.Manual;
-            mediaElementTmp.UnloadedBehavior = MediaState.Manual;
+            MediaPlayer mediaElementTmp = new MediaPlayer();
+            System.Windows.Threading.DispatcherFrame openFrame = new System.Windows.Threading.DispatcherFrame();
+            mediaElementTmp.MediaOpened += (s, e) => openFrame.Continue = false;
+            mediaElementTmp.MediaFailed += (s, e) => openFrame.Continue = false;
             mediaElementTmp.Volume = 0;
-            mediaElementTmp.Source = new Uri(audioFile);
-            mediaElementTmp.Play();
+            mediaElementTmp.Open(new Uri(audioFile));
+            System.Windows.Threading.Dispatcher.PushFrame(openFrame);
             // -1 marks a file whose duration has no TimeSpan.
             if (mediaElementTmp.NaturalDuration.HasTimeSpan)
             {

@@ -306,9 +306,10 @@ namespace CustomControls.Picture
             var right = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, 0), (UIElement)this.View.Parent);
             var top = View.mainBorder.TranslatePoint(new Point(0, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
             var botton = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
-            // C# keeps the sign of the left operand in %, so a negative angle gives a negative
-            // remainder and falls into the first branch, the same as 0 to 90 degrees.
+            // C# keeps the sign of the left operand in %, so a negative remainder is brought into
+            // 0 to 360: -30 degrees counter-clockwise is the same turn as 330.
             var ra=this.RotateAngle % 360;
+            if (ra < 0) ra += 360;
             // For each quarter turn, this picks which transformed corner lies furthest left,
             // right, up and down. MouseUpMethod tests these four points against the page edges.
             if (ra <= 90)

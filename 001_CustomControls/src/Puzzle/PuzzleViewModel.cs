@@ -688,6 +688,12 @@ namespace CustomControls.Puzzle
         public Bitmap WholeImage { get; set; }
 
         /// <summary>
+        /// 释放 GetHbitmap 创建的 GDI 位图句柄
+        /// </summary>
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        /// <summary>
         /// 当前原图显示源
         /// </summary>
         public BitmapSource WholeImageImagePath
@@ -962,6 +968,7 @@ namespace CustomControls.Puzzle
                 height = imageHeight - startY;
 
 
+            using (sourceImage)
             using (Bitmap target = new Bitmap(width, height))  //创建一个新的图片对象，目标宽高；
             {
                 using (Graphics g = Graphics.FromImage(target))    //创建画板；
@@ -1067,11 +1074,13 @@ namespace CustomControls.Puzzle
                                     }
                                     bmPhoto.Save(Path.Combine(savePath, fileName + rows.ToString() + "." + format.ToString()), format);
                                 }
+                                IntPtr fragHbitmap = bmPhoto.GetHbitmap(System.Drawing.Color.Transparent);
                                 BitmapSource fragPhotoImageSource = Imaging.CreateBitmapSourceFromHBitmap(
-                                    bmPhoto.GetHbitmap(System.Drawing.Color.Transparent),
+                                    fragHbitmap,
                                     IntPtr.Zero,
                                     new System.Windows.Int32Rect(0, 0, bmPhoto.Width, bmPhoto.Height),
                                     null);
+                                DeleteObject(fragHbitmap);
 
                                 Border borderFrag = new Border();
                                 borderFrag.CornerRadius = new CornerRadius(5);
@@ -1115,6 +1124,7 @@ namespace CustomControls.Puzzle
         private void Init(int index)
         {
             //应用当前沙级别创建
+            if (WholeImage != null) WholeImage.Dispose();
             WholeImage = ClipImage(OriginalImagePath[index]);
             // Builds round index: crops its image, splits it and shuffles the tiles into
             // FragImageList. index must be a valid position in both OriginalImagePath and
@@ -1122,11 +1132,13 @@ namespace CustomControls.Puzzle
             // nothing else changes, and the previous tiles stay in FragImageList.
             if (WholeImage == null) return;//没有图片路径的时候，返回
 
+            IntPtr wholeHbitmap = WholeImage.GetHbitmap(System.Drawing.Color.Transparent);
             WholeImageImagePath = Imaging.CreateBitmapSourceFromHBitmap(
-            WholeImage.GetHbitmap(System.Drawing.Color.Transparent),
+            wholeHbitmap,
             IntPtr.Zero,
             new System.Windows.Int32Rect(0, 0, WholeImage.Width, WholeImage.Height),
             null);
+            DeleteObject(wholeHbitmap);
 
             int portionWidth = 0;
             int portionHeight = 0;
@@ -1768,13 +1780,16 @@ namespace CustomControls.Puzzle
 
                                 // Round 0's crop is rebuilt so that viewing the original shows the
                                 // first image again.
+                                if (WholeImage != null) WholeImage.Dispose();
                                 WholeImage = ClipImage(OriginalImagePath[CurIndex]);
                                 //将Bitmap转化为ImageSource
+                                IntPtr wholeHbitmap = WholeImage.GetHbitmap(System.Drawing.Color.Transparent);
                                 WholeImageImagePath = Imaging.CreateBitmapSourceFromHBitmap(
-                                WholeImage.GetHbitmap(System.Drawing.Color.Transparent),
+                                wholeHbitmap,
                                 IntPtr.Zero,
                                 new System.Windows.Int32Rect(0, 0, WholeImage.Width, WholeImage.Height),
                                 null);
+                                DeleteObject(wholeHbitmap);
 
                                 // Reuses round 0's tiles rather than splitting again.
                                 // firstFragList was filled when the constructor ran Init(0).

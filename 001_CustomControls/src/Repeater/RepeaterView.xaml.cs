@@ -182,6 +182,11 @@ namespace CustomControls.Repeater
             this.parentView = (Canvas)this.VisualParent;
 
             this.InitRepControlBar();
+            // An A-B loop kept over an unload checks its end again.
+            if (this.bPoint != null)
+            {
+                repPlayTimer.Start();
+            }
             base.LoadControl(sender, e);
         }
 
@@ -230,6 +235,9 @@ namespace CustomControls.Repeater
                 this.mediaPlayer.Stop();
                 this.mediaPlayer.Close();
             }
+            // Enabled timers would keep ticking against the closed player and keep the view alive.
+            playTimer.Stop();
+            StopRepeaterTimer();
         }
  //初始化设置各个按钮呀什么的
         private void InitRepControlBar()
@@ -440,6 +448,7 @@ namespace CustomControls.Repeater
             {
                 this.repControlBar.progressGrid.Children.Remove(bPoint);
                 bPoint = null;
+                bPointX = 0;
             }
 
             if (this.repControlBar.progressGrid.Children.Contains(abNode))
@@ -545,6 +554,8 @@ namespace CustomControls.Repeater
         private void UpdateMarkManageView()
         {
             (this.markManageView).markGrid.Children.Clear();
+            // The panel gives back the 50 px of each row dropped here; the loop adds them again.
+            this.markManageView.Height -= 50 * (this.markManageView).markGrid.RowDefinitions.Count;
             (this.markManageView).markGrid.RowDefinitions.Clear();
 
             // Numbering restarts at 0 so the rows stay contiguous after a deletion.
@@ -694,15 +705,15 @@ namespace CustomControls.Repeater
 
             double progressPercent = this.repControlBar.playProgressSlier.Value / this.repControlBar.playProgressSlier.Maximum;
 
-            this.aPointTime = this.mediaPlayer.Position;
-            this.aPointX = progressPercent * this.Width;
-
             // A mark at or to the right of an existing B is ignored. A bPointX of 0 is read as no
             // B point set.
-            if (this.aPointX >= this.bPointX && this.bPointX != 0)
+            if (progressPercent * this.Width >= this.bPointX && this.bPointX != 0)
             {
                 return;
             }
+
+            this.aPointTime = this.mediaPlayer.Position;
+            this.aPointX = progressPercent * this.Width;
 
             if (this.repControlBar.progressGrid.Children.Contains(aPoint))
             {
@@ -759,6 +770,7 @@ namespace CustomControls.Repeater
             {
                 this.repControlBar.progressGrid.Children.Remove(bPoint);
                 bPoint = null;
+                bPointX = 0;
                 if (this.repControlBar.progressGrid.Children.Contains(abNode))
                 {
                     this.repControlBar.progressGrid.Children.Remove(abNode);
@@ -769,6 +781,11 @@ namespace CustomControls.Repeater
             }
 
             double progressPercent = this.repControlBar.playProgressSlier.Value / this.repControlBar.playProgressSlier.Maximum;
+            // A mark at or to the left of A is ignored, as A ignores one at or right of B.
+            if (progressPercent * this.Width <= this.aPointX)
+            {
+                return;
+            }
             this.bPointTime = this.mediaPlayer.Position;
             this.bPointX = progressPercent * this.Width;
             this.bPoint = this.DrawRepLine(bPointX);

@@ -135,6 +135,7 @@ namespace CustomControls.Video
             // The autoplay tick handler is attached only when the preview loaded (videores 0).
             if ((this.DataContext as VideoViewModel).videores == 0)
             {
+                (this.DataContext as VideoViewModel).delayplay.Tick-=delayplay_Completed;
                 (this.DataContext as VideoViewModel).delayplay.Tick+=delayplay_Completed;
             }
             // InitPlay runs only while mediaPlayer is still a child of grid0.

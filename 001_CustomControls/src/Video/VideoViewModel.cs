@@ -79,8 +79,9 @@ namespace CustomControls.Video
             }
 
             // Only a ".mp4" extension is accepted, in any case. Failure sets videores to -1 and
-            // the error image, but the source is still assigned below.
-            if (path.Substring(path.Length - 4, 4).ToLower() != ".mp4")
+            // the error image, but the source is still assigned below. A null path (Local_File
+            // "FALSE") fails the same way and leaves the player without a source.
+            if (path == null || path.Substring(path.Length - 4, 4).ToLower() != ".mp4")
             {
                 videores = -1;
                 videobmp = "../Common/Theme/Image/VideoError.png";
@@ -96,7 +97,7 @@ namespace CustomControls.Video
             }
 
 
-            videoview.mediaPlayer.Source = new Uri(path, UriKind.RelativeOrAbsolute);
+            videoview.mediaPlayer.Source = path != null ? new Uri(path, UriKind.RelativeOrAbsolute) : null;
             DefaultVideoImage = videobmp;
             // The placeholder layer stays at index 1 until the first play, when PlayPauseCmd
             // switches it to 0.
