@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Xml;
 using CustomControls.Common;
 using CustomControls.Popup;
 using CustomControls.PPT;
@@ -81,6 +84,36 @@ namespace CalteDor.Tests.Widgets
             Assert.Equal(1, timeList.TimeList[1].Num);
             Assert.Equal("12.5", timeList.TimeList[1].startTime);
             Assert.Equal("30", timeList.TimeList[1].endTime);
+        }
+
+        [Fact]
+        public void TimePlistReadsTheRootDictWithDotDecimalsUnderACommaCulture()
+        {
+            string plist = WritePlist("Times.plist", "<dict><key>Name</key><string>intro</string><key>Length</key><real>1.5</real></dict>");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Type plistType = typeof(TimeListPlistParser).Assembly.GetType("CustomControls.PPT.TimePlist");
+                var values = (Dictionary<string, object>)Activator.CreateInstance(plistType, plist);
+                Assert.Equal("intro", values["Name"]);
+                Assert.Equal(1.5f, values["Length"]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void TimeListParserClosesAMalformedPlist()
+        {
+            string path = WritePlist("Broken.plist", "<array><dict></array>");
+
+            Assert.ThrowsAny<XmlException>(() => TimeListPlistParser.GenerateTimeListModelObj(path));
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
         }
     }
 }

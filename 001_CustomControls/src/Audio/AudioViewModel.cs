@@ -399,10 +399,10 @@ namespace CustomControls.Audio
                 if (Model.Progress_Color != null)
                 {
                     // Drops the first and last character, then splits on commas and spaces.
-                    // "(255,0,0)" gives red. Separators must be a single character, and components
-                    // outside 0–255 make Convert.ToByte throw.
+                    // "(255,0,0)" or "(255, 0, 0)" gives red. Components outside 0–255 make
+                    // Convert.ToByte throw.
                     string _color = Model.Progress_Color.Substring(1, Model.Progress_Color.Length - 2);
-                    string[] _temp = _color.Split(new char[] { ',', ' ' });
+                    string[] _temp = _color.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     _Progress_Color.Color = System.Windows.Media.Color.FromRgb(
                                                                 Convert.ToByte(_temp[0]),
                                                                 Convert.ToByte(_temp[1]),

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -188,8 +189,8 @@ namespace CustomControls.Map
             string tempStr;
             StringBuilder content;
 
-            x = Model.Center_Latitude.ToString();
-            y = Model.Center_Longitude.ToString();
+            x = Model.Center_Latitude.ToString(CultureInfo.InvariantCulture);
+            y = Model.Center_Longitude.ToString(CultureInfo.InvariantCulture);
             z = Model.Annotation_Text;
             Imgpath = null;
             imgwith = 0;
@@ -205,12 +206,11 @@ namespace CustomControls.Map
             {
                 Imgpath = JournalDataPath + Model.Annotation_Image;
                 Imgpath = Imgpath.Replace("/", "\\");
-                Imgpath = Imgpath.Replace("\\", "\\\\");
                 GetImageMsg.GetImageWidthHeight(Imgpath, out imgheight, out imgwith);
                 if (imgheight > width)
                 {
-                    imgheight = width;
                     imgwith = (imgwith * width) / imgheight;
+                    imgheight = width;
                 }
             }
 
@@ -227,7 +227,7 @@ namespace CustomControls.Map
 
             content.AppendFormat("        var positonMarkerImage = \"{0}\";\n", dtzimgpath);
             content.AppendFormat("        var directMarkerImage = \"{0}\";\n", goimgpath);
-            content.AppendFormat("        var showViewImage = \"{0}\";\n", Imgpath);
+            content.AppendFormat("        var showViewImage = \"{0}\";\n", EncodeJsString(WebUtility.HtmlEncode(Imgpath)));
             content.AppendFormat("        var tLngLat = new TLngLat({0}, {1});\n", y, x);
             content.AppendFormat("        var map, zoom = {0}, marker;\n", zoom);
             content.Append("        var customerWinInfo = null;\n");

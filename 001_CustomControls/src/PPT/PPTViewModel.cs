@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CustomControls.Common;
 using GalaSoft.MvvmLight;
 using System.IO;
@@ -33,7 +34,7 @@ namespace CustomControls.PPT
                 videopath = JournalDataPath + VideoFile;
             }
             // Checks the last four characters case-insensitively, so "ppt.MP4" passes.
-            if (videopath.Substring(videopath.Length - 4, 4).ToLower() != ".mp4")
+            if (videopath == null || videopath.Substring(videopath.Length - 4, 4).ToLower() != ".mp4")
             {
                 videores = -1;
                 videobmp = "../Common/Theme/Image/VideoError.png";
@@ -41,11 +42,11 @@ namespace CustomControls.PPT
             if (System.IO.File.Exists(videopath) == false)
             {
                 // Both checks only set videores and videobmp, and the source below is assigned
-                // either way.
+                // whenever there is a path.
                 videores = -1;
                 videobmp = "../Common/Theme/Image/VideoError.png";
             }
-            pptView.mediaPlayer.Source = new Uri(videopath, UriKind.RelativeOrAbsolute);
+            pptView.mediaPlayer.Source = videopath == null ? null : new Uri(videopath, UriKind.RelativeOrAbsolute);
             if (e.IsInitialized == false)
             {
                 e.BeginInit();
@@ -64,7 +65,7 @@ namespace CustomControls.PPT
                 for (int i = 0; i < JPGFileArray.Length; i++)
                 {
                     Time time = Model.PPT_TimeList.TimeList[i];
-                    if (position.TotalSeconds >= double.Parse(time.startTime) && position.TotalSeconds < double.Parse(time.endTime))
+                    if (position.TotalSeconds >= double.Parse(time.startTime, CultureInfo.InvariantCulture) && position.TotalSeconds < double.Parse(time.endTime, CultureInfo.InvariantCulture))
                     {
                         currentPPTPage = i;
                         PPTPrevierImageindex = i;

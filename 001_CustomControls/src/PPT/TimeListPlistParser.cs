@@ -67,7 +67,14 @@ namespace CustomControls.PPT
 
             XmlDocument slideConfigDoc = new XmlDocument();
             //now we open and load the setup xml!!!!!
-            slideConfigDoc.Load(reader);
+            try
+            {
+                slideConfigDoc.Load(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             XmlNode rootNode = slideConfigDoc.DocumentElement;
             // The plist root's first child must be the array of dict entries. Any other shape adds

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -35,7 +36,7 @@ namespace CustomControls.PPT
 
             // The root must be a plist element; otherwise plist is null and the next line throws.
             var plist = doc.Element("plist");
-            var rootNode = plist.Elements();
+            var rootNode = plist.Elements("dict").Elements();
 
             Parse(this, rootNode);
         }
@@ -78,10 +79,11 @@ namespace CustomControls.PPT
                 case "string":
                     return val.Value;
                 case "integer":
-                    // Int32.Parse and Single.Parse follow the current culture's number format.
+                    // Int32.Parse follows the current culture's number format; a real is read in
+                    // the invariant culture, as plists write it.
                     return Int32.Parse(val.Value);
                 case "real":
-                    return Single.Parse(val.Value);
+                    return Single.Parse(val.Value, CultureInfo.InvariantCulture);
                 case "true":
                     return true;
                 case "false":

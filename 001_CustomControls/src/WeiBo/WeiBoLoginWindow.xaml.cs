@@ -73,7 +73,7 @@ namespace CustomControls.WeiBo
                     {
                         logined(this, EventArgs.Empty);
                     }
-                    WeiBoViewModel tmpModel = new WeiBoViewModel(null);
+                    WeiBoViewModel tmpModel = this.DataContext as WeiBoViewModel;
                     tmpModel.Loggedin = true;
                 }
                 else

@@ -376,7 +376,7 @@ namespace CustomControls.WeiBo
 
                     if (et.RetweetedStatus != null)
                     {
-                        tempWeiBoItemVM.subMainText = WeiBoitemModel.subNickName + ":" + WeiBoitemModel.subMainText;
+                        tempWeiBoItemVM.subMainText = WeiBoitemModel.subNickName + WeiBoitemModel.subMainText;
                         tempWeiBoItemVM.subContentImg = WeiBoitemModel.subContentImg;
                     }
 
@@ -463,9 +463,9 @@ namespace CustomControls.WeiBo
 
                 try
                 {
-                    // gb2312 must match the encoding used by loadLocaweiboSource, or cached text
-                    // will not read back correctly.
-                    fileWriter = new StreamWriter(pageFile, false, Encoding.GetEncoding("gb2312"));
+                    // UTF-8 keeps every character; its byte-order mark makes loadLocaweiboSource's
+                    // reader read it as UTF-8 ahead of its gb2312 default.
+                    fileWriter = new StreamWriter(pageFile, false, Encoding.UTF8);
                     fileWriter.Write(weiboSource);
                     fileWriter.Flush();
                 }
