@@ -168,8 +168,9 @@ namespace CustomControls.Stats
                 System.Windows.Forms.MessageBox.Show("解析图表plist数据文件异常，请检查数据文件", "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
             // Null comes either from the catch above or from ParseAllItem's own early returns on a
-            // bad number. IsContinue tells the owner not to go on.
-            if (itemModels == null)//没有读取到内容
+            // bad number; an empty list from a file whose array holds no items. IsContinue tells
+            // the owner not to go on.
+            if (itemModels == null || itemModels.Count == 0)//没有读取到内容
             {
                 IsContinue = false;
                 return;
@@ -224,10 +225,11 @@ namespace CustomControls.Stats
             // that into a warning.
             settings.ProhibitDtd = true;//禁止DTD  
 
-            XmlReader reader = XmlReader.Create(plistFileName, settings);
-
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.Load(reader);
+            using (XmlReader reader = XmlReader.Create(plistFileName, settings))
+            {
+                xmlDoc.Load(reader);
+            }
             
             XmlNode root = xmlDoc.DocumentElement;
 
@@ -531,7 +533,7 @@ namespace CustomControls.Stats
                     if (IsInt)
                         itemVM.ItemName = itemVM.ItemName + ":  " + itemVM.ItemValue.ToString();
                     else
-                        itemVM.ItemName = itemVM.ItemName + ":  " + itemVM.ItemValue.ToString().Substring(0, itemVM.ItemValue.ToString().Length-2)+"% ";
+                        itemVM.ItemName = itemVM.ItemName + ":  " + ((int)itemVM.ItemValue).ToString()+"% ";
                     
                     itemVM.ItemMargin = new Thickness(ItemMarginTop,ItemMarginLeft, ItemMarginTop,ItemMarginLeft );
                     itemVM.ItemWidth = ItemHeight;

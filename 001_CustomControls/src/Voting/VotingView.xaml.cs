@@ -51,11 +51,19 @@ namespace CustomControls.Voting
         //投票内容播放
         public void VotingPLAY() 
         {
+            // A second load builds the boxes, items and result chart anew.
+            panel1.Children.Clear();
+            panel2.Children.Clear();
+            grid1.Children.Clear();
             //设置itemnumber的值
             itemnumber = (this.DataContext as VotingViewModel).Model.Vote_Content.Count;
             //初始化数组，设置数组长度
             (this.DataContext as VotingViewModel).votedata = new uint[itemnumber];
-            (this.DataContext as VotingViewModel).voteresdata = new uint[itemnumber];
+            // The results already cast stay through a second load.
+            if ((this.DataContext as VotingViewModel).voteresdata == null)
+            {
+                (this.DataContext as VotingViewModel).voteresdata = new uint[itemnumber];
+            }
             // votedata, voteresdata and voteimg get one slot per Vote_Content entry, so the same
             // index refers to the same option in each. With no entries, itemheight.Min() throws.
             voteimg = new Image[itemnumber];
@@ -112,7 +120,7 @@ namespace CustomControls.Voting
                     for (int j = 0; j < i; j++) {
                         all = all + itemheight[j] + margin;
                     }
-                    voteimg[i].Margin = new Thickness(0, all + (itemheight[i-1] + itemheight[i]) / 2 - voteimg[i].Height, 0, 0);
+                    voteimg[i].Margin = new Thickness(0, all + itemheight[i] / 2 - voteimg[i].Height / 2, 0, 0);
                 }
 
                 // The name carries the index after the seven characters of "voteimg"; click

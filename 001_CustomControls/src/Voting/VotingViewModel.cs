@@ -158,6 +158,10 @@ namespace CustomControls.Voting
             {
                 do
                 {
+                    if (fontsize == 1)
+                    {
+                        break;
+                    }
                     fontsize = fontsize - 1;
                     sumofheigsts = 0;
                     for (int i = 0; i < count; i++)
@@ -185,6 +189,10 @@ namespace CustomControls.Voting
                 {
                     _VotingButton = new RelayCommand(() =>
                     {
+                        if (voted)
+                        {
+                            return;
+                        }
                         DateTime timeclick = DateTime.Now;
                         uint sum = 0;
                         for (int i = 0; i < Model.Vote_Content.Count; i++)
@@ -339,7 +347,7 @@ namespace CustomControls.Voting
             for (int i = 0; i < Model.Vote_Content.Count; i++)
             {
                 write.Write("    <dict>\r\n");
-                write.Write("      <key>" + Model.Vote_Content[i].Vote_Item + "</key>\r\n");
+                write.Write("      <key>" + System.Security.SecurityElement.Escape(Model.Vote_Content[i].Vote_Item) + "</key>\r\n");
                 if (Model.Vote_Result_Style == "COUNT")
                 {
                     write.Write("      <string>" + voteresdata[i].ToString() + "</string>\r\n");
