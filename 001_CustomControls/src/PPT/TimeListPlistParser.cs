@@ -144,7 +144,6 @@ namespace CustomControls.PPT
             string ttlSavePath = sldTempXmlFolderPath + "TimeList";
             ttlSavePath += ".xml";
             destXMLDoc.Save(ttlSavePath);
-            reader.Close();
             // Removes any decoded copy left beside the plist file.
             if (File.Exists(Decoded_Plist_File))
             {
