@@ -9,7 +9,7 @@ namespace CalteDor.Configuration
         ARRAY = 1,
         NUMBER = 2,
         STRING = 3,
-        DTAE = 4,
+        DATE = 4,
         BOOLEAN = 5,
         DATA = 6
     }

@@ -35,7 +35,7 @@ namespace CalteDor.Configuration
             if (value is Dictionary<string, object>) return EnumValueType.DICT;
             if (value is List<object>) return EnumValueType.ARRAY;
             if (value is long || value is double) return EnumValueType.NUMBER;
-            if (value is DateTime) return EnumValueType.DTAE;
+            if (value is DateTime) return EnumValueType.DATE;
             if (value is bool) return EnumValueType.BOOLEAN;
             if (value is byte[]) return EnumValueType.DATA;
             return EnumValueType.STRING;
