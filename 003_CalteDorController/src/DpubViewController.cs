@@ -12,7 +12,7 @@ namespace CalteDor.Controller
     public class DpubViewController : NavigatorController
     {
         private string _dpubPath;
-        private MainViewModel _MainModelView;
+        private MainViewModel _MainViewModel;
         private StructModelManager _StructModelManager;
         private PageModelManager _PageModelManager;
 
@@ -38,8 +38,8 @@ namespace CalteDor.Controller
             {
                 // If the worker threw, reading e.Result throws, and the catch shows the same
                 // message as for a null result.
-                _MainModelView = e.Result as MainViewModel;
-                if (_MainModelView == null || _MainModelView.MainModel == null)
+                _MainViewModel = e.Result as MainViewModel;
+                if (_MainViewModel == null || _MainViewModel.MainModel == null)
                 {
                     MessageBox.Show("教材有误！请删除，然后重新下载或导入");
                     return;
@@ -50,7 +50,7 @@ namespace CalteDor.Controller
                 PageModelParser();
                 if (OnStructModelCompleted != null)
                 {
-                    OnStructModelCompleted(_MainModelView);
+                    OnStructModelCompleted(_MainViewModel);
                 }
             }
             catch (Exception)
@@ -62,7 +62,7 @@ namespace CalteDor.Controller
 
         void PageModelParser()
         {
-            _PageModelManager = new PageModelManager(_MainModelView);
+            _PageModelManager = new PageModelManager(_MainViewModel);
             _PageModelManager.RunWorkerCompleted += _PageModelManager_RunWorkerCompleted;
             _PageModelManager.ParseAsync();
 

@@ -35,8 +35,8 @@ namespace CalteDor.Controller
         public static List<CommonBaseModel> Parse(PageModel pageModel)
         {
             List<CommonBaseModel> resultModelList = new List<CommonBaseModel>();
-            string fClassPath = Path.GetDirectoryName(pageModel.CEBXPath.Replace('/', '\\'));
-            string exfcDir = Path.Combine(fClassPath, "Plugins");
+            string pageDirectory = Path.GetDirectoryName(pageModel.CEBXPath.Replace('/', '\\'));
+            string exfcDir = Path.Combine(pageDirectory, "Plugins");
             if (!Directory.Exists(exfcDir))
             {
                 return resultModelList;

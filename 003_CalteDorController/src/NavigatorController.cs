@@ -45,7 +45,7 @@ namespace CalteDor.Controller
             TotalPageCount = PageModelManager.ALLPage.Count;
         }
 
-        public void FristPageModel()
+        public void FirstPageModel()
         {
             if (ALLPage.Count > 0)
             {

@@ -36,7 +36,7 @@ namespace CalteDor.Controller
                 // music and endorse images are all set.
                 if (_AllMainDirectionPage == null)
                 {
-                    _AllMainDirectionPage = this.CreateMainDirctionPageModelList();
+                    _AllMainDirectionPage = this.CreateMainDirectionPageModelList();
                     _AllMainDirectionPage.ForEach(item =>
                     {
                         item.UpdatePageResInfo();
@@ -67,7 +67,7 @@ namespace CalteDor.Controller
             {
                 if (_AllSubDirectionPage == null)
                 {
-                    _AllSubDirectionPage = this.CreateSubDirctionPageModelList();
+                    _AllSubDirectionPage = this.CreateSubDirectionPageModelList();
                     _AllSubDirectionPage.ForEach(item =>
                     {
                         item.UpdatePageResInfo();
@@ -178,7 +178,7 @@ namespace CalteDor.Controller
         }
 
         //创建版面List
-        public List<PageModel> CreateMainDirctionPageModelList()
+        public List<PageModel> CreateMainDirectionPageModelList()
         {
             //创建页面集合
             string direction = string.Empty;
@@ -474,7 +474,7 @@ namespace CalteDor.Controller
         }
 
         //创建版面List
-        public List<PageModel> CreateSubDirctionPageModelList()
+        public List<PageModel> CreateSubDirectionPageModelList()
         {
             //创建页面集合
             string direction = string.Empty;

@@ -64,7 +64,7 @@ namespace CalteDorReader
         {
             navigationBar.IsEnabled = true;
             directionButton.IsEnabled = _mainViewModel.MainModel.PageDirection == "2";
-            _controller.FristPageModel();
+            _controller.FirstPageModel();
             // 资源列表缓存在以 "book" 开始的相对路径下
             if (_mainViewModel.MagazineFullPath.Contains("book"))
             {
@@ -153,7 +153,7 @@ namespace CalteDorReader
         #region 翻页
         private void First_Click(object sender, RoutedEventArgs e)
         {
-            _controller.FristPageModel();
+            _controller.FirstPageModel();
         }
 
         private void Previous_Click(object sender, RoutedEventArgs e)
@@ -194,7 +194,7 @@ namespace CalteDorReader
             }
             switch (e.Key)
             {
-                case Key.Home: _controller.FristPageModel(); break;
+                case Key.Home: _controller.FirstPageModel(); break;
                 case Key.Left: case Key.PageUp: _controller.PreviousPageModel(); break;
                 case Key.Right: case Key.PageDown: _controller.NextPageModel(); break;
                 case Key.End: _controller.LastPageModel(); break;

@@ -115,7 +115,7 @@ namespace CalteDor.Tests.Core
                 MainViewModel structModel;
                 Open(package, out structModel, controller);
 
-                controller.FristPageModel();
+                controller.FirstPageModel();
                 controller.SwitchDirection();
                 controller.NextPageModel();
                 controller.NextPageModel();
@@ -139,7 +139,7 @@ namespace CalteDor.Tests.Core
                 Open(package, out structModel, controller);
 
                 Assert.Equal(3, controller.TotalPageCount);
-                controller.FristPageModel();
+                controller.FirstPageModel();
                 controller.PreviousPageModel();
                 controller.NextPageModel();
                 controller.LastPageModel();
@@ -157,7 +157,7 @@ namespace CalteDor.Tests.Core
                 using (var next = new TestPackage())
                 {
                     Open(next, out structModel, controller);
-                    controller.FristPageModel();
+                    controller.FirstPageModel();
                     Assert.Equal(new[] { 1, 2, 3, 1, 1 }, shown);
                     Assert.Same(controller.ALLPage[0], controller.CurrentPageModel);
                 }
