@@ -61,7 +61,7 @@ namespace CalteDor.Controller
                 }
                 else
                 {
-                    JArray jA = new JArray();
+                    JArray pages = new JArray();
                     int ctrlCounter = 0;
                     foreach (var pageModel in AllPageModel)
                     {
@@ -88,12 +88,12 @@ namespace CalteDor.Controller
 
                                 });
                             }
-                            JObject jO = new JObject();
-                            jO.Add("section", section);
-                            jO.Add("title", pageModel.ArticleTitle);
-                            jO.Add("id", pageModel.PageID);
-                            jO.Add("index", pageModel.PageIndex);
-                            JArray jA2 = new JArray();
+                            JObject page = new JObject();
+                            page.Add("section", section);
+                            page.Add("title", pageModel.ArticleTitle);
+                            page.Add("id", pageModel.PageID);
+                            page.Add("index", pageModel.PageIndex);
+                            JArray ctrls = new JArray();
                             foreach (var exfc in exfcList)
                             {
                                 // The type check is exact, so subclasses of these models are left
@@ -102,43 +102,43 @@ namespace CalteDor.Controller
                                 if (exfcType == typeof(CustomControls.Video.VideoModel))
                                 {
                                     CustomControls.Video.VideoModel videoModel = (CustomControls.Video.VideoModel)exfc;
-                                    JObject jO2 = new JObject();
-                                    jO2.Add("type", videoModel.Function_Type);
-                                    jO2.Add("id", videoModel.ID);
-                                    jO2.Add("imagepath", videoModel.FPO_Content_Image);
-                                    jO2.Add("name", Path.GetFileNameWithoutExtension(videoModel.Video_Path));
-                                    jO2.Add("videopath", videoModel.Video_Path);
-                                    jA2.Add(jO2);
+                                    JObject ctrl = new JObject();
+                                    ctrl.Add("type", videoModel.Function_Type);
+                                    ctrl.Add("id", videoModel.ID);
+                                    ctrl.Add("imagepath", videoModel.FPO_Content_Image);
+                                    ctrl.Add("name", Path.GetFileNameWithoutExtension(videoModel.Video_Path));
+                                    ctrl.Add("videopath", videoModel.Video_Path);
+                                    ctrls.Add(ctrl);
                                     ctrlCounter++;
                                 }
                                 else if (exfcType == typeof(CustomControls.Quiz.QuizModel))
                                 {
                                     CustomControls.Quiz.QuizModel quizModel = (CustomControls.Quiz.QuizModel)exfc;
-                                    JObject jO2 = new JObject();
-                                    jO2.Add("type", quizModel.Function_Type);
-                                    jO2.Add("id", quizModel.ID);
+                                    JObject ctrl = new JObject();
+                                    ctrl.Add("type", quizModel.Function_Type);
+                                    ctrl.Add("id", quizModel.ID);
                                     // Points at the quiz's data file inside its Index_Loc folder.
-                                    jO2.Add("Index_Loc", quizModel.Index_Loc + "/data.json");
-                                    jA2.Add(jO2);
+                                    ctrl.Add("Index_Loc", quizModel.Index_Loc + "/data.json");
+                                    ctrls.Add(ctrl);
                                     ctrlCounter++;
                                 }
                                 else if (exfcType == typeof(CustomControls.Hylnk.HylnkModel))
                                 {
                                     CustomControls.Hylnk.HylnkModel hylnkModel = (CustomControls.Hylnk.HylnkModel)exfc;
-                                    JObject jO2 = new JObject();
-                                    jO2.Add("type", hylnkModel.Function_Type);
-                                    jO2.Add("id", hylnkModel.ID);
-                                    jO2.Add("Url", hylnkModel.URL);
-                                    jA2.Add(jO2);
+                                    JObject ctrl = new JObject();
+                                    ctrl.Add("type", hylnkModel.Function_Type);
+                                    ctrl.Add("id", hylnkModel.ID);
+                                    ctrl.Add("Url", hylnkModel.URL);
+                                    ctrls.Add(ctrl);
                                     ctrlCounter++;
                                 }
                             }
-                            jO.Add("ctrls", jA2);
-                            jA.Add(jO);
+                            page.Add("ctrls", ctrls);
+                            pages.Add(page);
                         }
                     }
 
-                    string result = jA.ToString();
+                    string result = pages.ToString();
                     // The cache is written before the result is set. If the write fails, the
                     // exception reaches RunWorkerCompleted as e.Error.
                     File.WriteAllText(ResourceXMLPath, result, Encoding.UTF8);
