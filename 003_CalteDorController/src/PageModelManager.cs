@@ -138,7 +138,7 @@ namespace CalteDor.Controller
                 {
                     // Vertical gives Direction_02 and Horizontal gives Direction_01. Values other
                     // than "1" and "2" keep the Direction_01 default.
-                    CurrentDirection = MainViewModel.StructInfoModel.PageMainDirection == EnumPageMainDirection.Vertical == true ? EnumDirection.Direction_02 : EnumDirection.Direction_01;
+                    CurrentDirection = MainViewModel.StructInfoModel.PageMainDirection == EnumPageMainDirection.Vertical ? EnumDirection.Direction_02 : EnumDirection.Direction_01;
                 }
             }
 
@@ -404,12 +404,12 @@ namespace CalteDor.Controller
         public List<BGMusicModel> GetBGMusicList()
         {
             List<BGMusicModel> list = this.MainViewModel.StructInfoModel.BGMusicList;
-            List<BGMusicModel> tempBGMusiclist = new List<BGMusicModel>();
+            List<BGMusicModel> bgMusicList = new List<BGMusicModel>();
 
             for (int i = 0, count = list.Count; i < count; i++)
             {
-                BGMusicModel tempBGMusiclistmodel = list[i];
-                List<int> tempPageNumList = new List<int>();
+                BGMusicModel bgMusicModel = list[i];
+                List<int> pageNumList = new List<int>();
                 string[] tempArray = list[i].PageNumRange.Split(new char[] { ',', ' ' });
                 // PageNumRange holds a start and an end, separated by one comma or one space, and
                 // both ends are included. Example: "3,5" gives [3, 4, 5]. An end below the start
@@ -418,12 +418,12 @@ namespace CalteDor.Controller
 
                 for (int j = int.Parse(tempArray[1]), k = start; k <= j; k++)
                 {
-                    tempPageNumList.Add(k);
+                    pageNumList.Add(k);
                 }
-                tempBGMusiclistmodel.PageNumList = tempPageNumList;
-                tempBGMusiclist.Add(tempBGMusiclistmodel);
+                bgMusicModel.PageNumList = pageNumList;
+                bgMusicList.Add(bgMusicModel);
             }
-            return tempBGMusiclist;
+            return bgMusicList;
         }
 
         /// <summary>
@@ -662,13 +662,11 @@ namespace CalteDor.Controller
             {
                 if (MainViewModel.StructInfoModel.PageMapList != null)
                 {
-                    int[] array = Array.ConvertAll<string, int>(MainViewModel.StructInfoModel.PageMapList.Split(new char[] { ',', ' ' }), item => { return int.Parse(item); });
-                    pageIDList.AddRange(array);
+                    pageIDList.AddRange(Array.ConvertAll<string, int>(MainViewModel.StructInfoModel.PageMapList.Split(new char[] { ',', ' ' }), item => { return int.Parse(item); }));
                 }
                 else if (MainViewModel.StructInfoModel.PageList != null)
                 {
-                    int[] array = Array.ConvertAll<string, int>(MainViewModel.StructInfoModel.PageList.Split(new char[] { ',', ' ' }), item => { return int.Parse(item); });
-                    pageIDList.AddRange(array);
+                    pageIDList.AddRange(Array.ConvertAll<string, int>(MainViewModel.StructInfoModel.PageList.Split(new char[] { ',', ' ' }), item => { return int.Parse(item); }));
                 }
                 else
                 {
@@ -689,9 +687,8 @@ namespace CalteDor.Controller
 
 
         }
-        public List<ArticleViewModel> GroupMainDirectionPagesToArticles(List<PageModel> modelList)
+        public List<ArticleViewModel> GroupMainDirectionPagesToArticles(List<PageModel> pageModelList)
         {
-            List<PageModel> pageModelList = modelList;
             List<ArticleViewModel> articleViewModelList = new List<ArticleViewModel>();
             // With no article list, every page becomes its own untitled article.
             if (MainViewModel.StructInfoModel.ArticleList.Count == 0)
@@ -699,10 +696,9 @@ namespace CalteDor.Controller
                 for (int i = 0, count = pageModelList.Count; i < count; i++)
                 {
                     ArticleViewModel articleViewModel = new ArticleViewModel();
-                    PageModel _pm = pageModelList[i];
                     articleViewModel.ArticleTitle = "";
                     articleViewModel.TitleImage = "";
-                    articleViewModel.PageList = new List<PageModel> { _pm };
+                    articleViewModel.PageList = new List<PageModel> { pageModelList[i] };
                     articleViewModelList.Add(articleViewModel);
                 }
             }
@@ -836,9 +832,8 @@ namespace CalteDor.Controller
             return articleViewModelList;
         }
 
-        public List<ArticleViewModel> GroupSubDirectionPagesToArticles(List<PageModel> lst)
+        public List<ArticleViewModel> GroupSubDirectionPagesToArticles(List<PageModel> pageModelList)
         {
-            List<PageModel> pageModelList = lst;
             List<ArticleViewModel> subarticleViewModelList = new List<ArticleViewModel>();
 
             // PageMapList is filled only when the sub pages are built.
