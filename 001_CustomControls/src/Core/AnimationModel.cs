@@ -75,11 +75,10 @@ namespace CustomControls.Core
         /// A null model hashes to 0. Otherwise only Control_ID is hashed, so the hash agrees with
         /// Equals.
         /// </summary>
-        public int GetHashCode(AnimationModel product)
+        public int GetHashCode(AnimationModel model)
         {
-            if (object.ReferenceEquals(product, null)) return 0;
-            int hashProductName = product.Control_ID == null ? 0 : product.Control_ID.GetHashCode();
-            return hashProductName;
+            if (object.ReferenceEquals(model, null)) return 0;
+            return model.Control_ID == null ? 0 : model.Control_ID.GetHashCode();
         }
     } 
 }
