@@ -11,7 +11,7 @@ namespace CustomControls.Core
         public static bool CheckTextFile(string filein, FileExtension fileExt)
         {//返回true表示读入文件成功,否则失败
 
-            bool RU = true;//返回值变量
+            bool result = true;//返回值变量
             // Opening happens outside the try, so a missing file throws to the caller instead of
             // returning false.
             FileStream fs = new FileStream(filein, FileMode.Open, FileAccess.Read);
@@ -26,20 +26,20 @@ namespace CustomControls.Core
                 bRead = br.ReadByte();
                 strReadCode += bRead.ToString();
                 //由于读出的是没有小数点的四位数的格式代码,没有办法用(FileExtension)(int)确定的代码查找其字符串名,故串下面几句
-                FileExtension fileEXT;//读取出的文件格式
+                FileExtension readExtension;//读取出的文件格式
                 try
                 {
                     // Enum.Parse takes the digit string as a numeric enum value.
-                    fileEXT = (FileExtension)Enum.Parse(typeof(FileExtension), strReadCode);
+                    readExtension = (FileExtension)Enum.Parse(typeof(FileExtension), strReadCode);
                 }
                 catch
                 {
-                    fileEXT = FileExtension.VALLDFILE;
+                    readExtension = FileExtension.VALLDFILE;
                 }
 
-                if (fileEXT != fileExt) //说明读取的文件和要求的文件格式不符合
+                if (readExtension != fileExt) //说明读取的文件和要求的文件格式不符合
                 {
-                    RU = false;
+                    result = false;
                 }
                     
  
@@ -47,7 +47,7 @@ namespace CustomControls.Core
             catch (Exception)
             {
                 // A file shorter than two bytes ends up here and returns false.
-                RU = false;
+                result = false;
             }
             finally
             {
@@ -58,7 +58,7 @@ namespace CustomControls.Core
                     br.Close();
                 }
             }
-            return RU;
+            return result;
 
         }
     }
