@@ -22,7 +22,7 @@ namespace CustomControls.Core
         /// <summary>
         /// 设置logo位置
         /// </summary>
-        public static int SetLogoPos(string jounrnalDataPath, CommonBaseView view, System.Windows.Controls.Image logoimg)
+        public static int SetLogoPos(string journalDataPath, CommonBaseView view, System.Windows.Controls.Image logoimg)
         {          
             int result = 0;
             int width, height, logowidth = 0, logoheight = 0;
@@ -48,7 +48,7 @@ namespace CustomControls.Core
                 height /= 2;
             }  
 
-            logoimgstr = jounrnalDataPath + dc.BaseModel.Logo_Loc;
+            logoimgstr = journalDataPath + dc.BaseModel.Logo_Loc;
             logopos = dc.BaseModel.Logo_Pos;
             if (dc.BaseModel.Logo_Scale != 0) scale = dc.BaseModel.Logo_Scale;
 
@@ -99,8 +99,7 @@ namespace CustomControls.Core
                 }
 
                 // The combined path must be absolute, because Uri(string) rejects relative paths.
-                BitmapImage bigimg = new BitmapImage(new Uri(logoimgstr));
-                logoimg.Source = bigimg;
+                logoimg.Source = new BitmapImage(new Uri(logoimgstr));
                 // Left/Top alignment makes the margin an offset from the top-left corner. Stretch
                 // None keeps the pixel size, so the centring maths holds.
                 logoimg.Margin = new Thickness(left, top, 0, 0);
