@@ -47,15 +47,15 @@ namespace CustomControls.Core
         }
 
         /// <summary>
-        /// CreatMode true truncates an existing file; false appends and creates it if absent. A
+        /// createMode true truncates an existing file; false appends and creates it if absent. A
         /// CRLF is always written after txt.
         /// </summary>
-        public static void WriteFile(string filePath, string txt, bool CreatMode)
+        public static void WriteFile(string filePath, string txt, bool createMode)
         {
             FileStream fs = null;
             StreamWriter sw = null;
 
-            if (CreatMode)
+            if (createMode)
             {
                 // 文件不存在，则创建文件(已存在的文件将覆盖!)
                 fs = new FileStream(filePath, FileMode.Create);
