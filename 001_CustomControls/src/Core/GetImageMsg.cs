@@ -17,9 +17,9 @@ namespace CustomControls.Core
         {
             try
             {
-                BitmapImage myTempImg = new BitmapImage(new Uri(filein));
-                imagewidth = myTempImg.PixelWidth;
-                imageheight = myTempImg.PixelHeight;
+                BitmapImage image = new BitmapImage(new Uri(filein));
+                imagewidth = image.PixelWidth;
+                imageheight = image.PixelHeight;
             }
             catch (Exception)
             {
@@ -38,7 +38,7 @@ namespace CustomControls.Core
         {
             try
             {
-                BitmapImage myTempImg = new BitmapImage(new Uri(filein));
+                BitmapImage image = new BitmapImage(new Uri(filein));
 
             }
             catch (Exception)
@@ -49,7 +49,7 @@ namespace CustomControls.Core
             return true;
 
         }
-        public static void CreatWhiteImg(string filepath, int width, int height)
+        public static void CreateWhiteImg(string filepath, int width, int height)
         {
             DrawingVisual drawingVisual = new DrawingVisual();
             DrawingContext dc = drawingVisual.RenderOpen();
