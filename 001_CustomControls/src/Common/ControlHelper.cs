@@ -160,8 +160,8 @@ namespace CustomControls.Common
                             // Only some widget types get full-screen handlers: panorama, repeater,
                             // video, PPT, link, quiz, puzzle, map, 3D, weibo, and a slide's main
                             // image. The handlers are wired to the result that will hold the view.
-                            panorView.fullScreenEvent += result.onFullScreenConrtol;
-                            panorView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            panorView.fullScreenEvent += result.onFullScreenControl;
+                            panorView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(panorView);
                             lstResult.Add(result);
                         }
@@ -481,8 +481,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(repeaterView));
                             var result = new ResultControl();
-                            repeaterView.fullScreenEvent += result.onFullScreenConrtol;
-                            repeaterView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            repeaterView.fullScreenEvent += result.onFullScreenControl;
+                            repeaterView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(repeaterView);
                             lstResult.Add(result);
                         }
@@ -682,8 +682,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(videoView));
                             var result = new ResultControl();
-                            videoView.fullScreenEvent += result.onFullScreenConrtol;
-                            videoView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            videoView.fullScreenEvent += result.onFullScreenControl;
+                            videoView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(videoView);
                             lstResult.Add(result);
                         }
@@ -770,8 +770,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(pptView));
                             var result = new ResultControl();
-                            pptView.fullScreenEvent += result.onFullScreenConrtol;
-                            pptView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            pptView.fullScreenEvent += result.onFullScreenControl;
+                            pptView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(pptView);
                             lstResult.Add(result);
 
@@ -838,8 +838,8 @@ namespace CustomControls.Common
                                 // Tag.
                                 if ("mainImg" == baseView.Tag.ToString())
                                 {
-                                    baseView.fullScreenEvent += result.onFullScreenConrtol;
-                                    baseView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                                    baseView.fullScreenEvent += result.onFullScreenControl;
+                                    baseView.UnfullScreenEvent += result.onUnFullScreenControl;
                                 }
                                 // These views come already placed on the Canvas by the view model.
                                 // Their own Top and Left are copied back from the attached Canvas
@@ -880,8 +880,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(hylnkView));
                             var result = new ResultControl();
-                            hylnkView.fullScreenEvent += result.onFullScreenConrtol;
-                            hylnkView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            hylnkView.fullScreenEvent += result.onFullScreenControl;
+                            hylnkView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(hylnkView);
                             lstResult.Add(result);
                         }
@@ -941,8 +941,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(quizView));
                             var result = new ResultControl();
-                            quizView.fullScreenEvent += result.onFullScreenConrtol;
-                            quizView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            quizView.fullScreenEvent += result.onFullScreenControl;
+                            quizView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(quizView);
                             lstResult.Add(result);
                         }
@@ -1081,8 +1081,8 @@ namespace CustomControls.Common
                             var result = new ResultControl();
                             // For a puzzle, the full-screen events are raised by the view model,
                             // not by the view as in the other cases.
-                            puzzleViewModel.FullScreenEvent += result.onFullScreenConrtol;
-                            puzzleViewModel.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            puzzleViewModel.FullScreenEvent += result.onFullScreenControl;
+                            puzzleViewModel.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(puzzleView);
                             lstResult.Add(result);
                         }
@@ -1189,8 +1189,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(mapView));
                             var result = new ResultControl();
-                            mapView.fullScreenEvent += result.onFullScreenConrtol;
-                            mapView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            mapView.fullScreenEvent += result.onFullScreenControl;
+                            mapView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(mapView);
                             lstResult.Add(result);
                         }
@@ -1221,8 +1221,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(ThreeDimensionView));
                             var result = new ResultControl();
-                            ThreeDimensionView.fullScreenEvent += result.onFullScreenConrtol;
-                            ThreeDimensionView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            ThreeDimensionView.fullScreenEvent += result.onFullScreenControl;
+                            ThreeDimensionView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(ThreeDimensionView);
                             lstResult.Add(result);
                         }
@@ -1259,8 +1259,8 @@ namespace CustomControls.Common
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(weiboView));
                             var result = new ResultControl();
                             result.Window.Add(weiboView);
-                            weiboView.fullScreenEvent += result.onFullScreenConrtol;
-                            weiboView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            weiboView.fullScreenEvent += result.onFullScreenControl;
+                            weiboView.UnfullScreenEvent += result.onUnFullScreenControl;
                             lstResult.Add(result);
                         }
 

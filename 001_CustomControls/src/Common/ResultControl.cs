@@ -22,10 +22,10 @@ namespace CustomControls.Common
             }
             set
             {
-                _Window = value as List<Object>;
+                _Window = value;
             }
         }
-        public void StartContol(object sender, EventArgs e)
+        public void StartControl(object sender, EventArgs e)
         {
             foreach (Object item in Window)
             {
@@ -40,9 +40,9 @@ namespace CustomControls.Common
         {
             // The foreach casts every item to CommonBaseView, so any other item type throws
             // InvalidCastException.
-            foreach (CommonBaseView _Window in this.Window)
+            foreach (CommonBaseView view in this.Window)
             {
-                _Window.UnLoadControl(null, null);
+                view.UnLoadControl(null, null);
             }
         }
 
@@ -51,25 +51,25 @@ namespace CustomControls.Common
         /// </summary>
         public bool IsFullScreenEventNull()
         {
-            bool _b = true;
+            bool noHandler = true;
             if (this.onFullscreen != null)
             {
-                _b = false;
+                noHandler = false;
             }
-            return _b;
+            return noHandler;
         }
 
         public bool IsUnFullScreenEventNull()
         {
-            bool _b = true;
+            bool noHandler = true;
             if (this.onUnFullscreen != null)
             {
-                _b = false;
+                noHandler = false;
             }
-            return _b;
+            return noHandler;
         }
 
-        public void onFullScreenConrtol(object sender, EventArgs e)
+        public void onFullScreenControl(object sender, EventArgs e)
         {
             if (this.onFullscreen != null)
             {
@@ -78,7 +78,7 @@ namespace CustomControls.Common
             }
         }
 
-        public void onUnFullScreenConrtol(object sender, EventArgs e)
+        public void onUnFullScreenControl(object sender, EventArgs e)
         {
             if (this.onUnFullscreen != null)
             {
