@@ -19,7 +19,7 @@ namespace CustomControls.Common
     public class CommonBaseViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
         //存放所有控件model的变量
-        private CommonBaseModel comptBaseModel;
+        private CommonBaseModel baseModel;
 
         /// <summary>
         /// 构造函数
@@ -27,7 +27,7 @@ namespace CustomControls.Common
         /// <param name="model"></param>
         public CommonBaseViewModel(CommonBaseModel model)
         {
-            comptBaseModel = model;
+            baseModel = model;
         }
 
         /// <summary>
@@ -51,11 +51,11 @@ namespace CustomControls.Common
         {
             get
             {
-                return this.comptBaseModel;
+                return this.baseModel;
             }
             set
             {
-                this.comptBaseModel = value;
+                this.baseModel = value;
             }
         }
         /// <summary>
@@ -82,8 +82,8 @@ namespace CustomControls.Common
         {
             get
             {
-                string[] bondBox = BaseModel.Bound_Box.Split(',',' ');
-                return new Rect(Convert.ToDouble(bondBox[0]) * MainMsg.maindpi / 25.4,Convert.ToDouble(bondBox[1]) * MainMsg.maindpi / 25.4,Convert.ToDouble(bondBox[2])* MainMsg.maindpi / 25.4,Convert.ToDouble(bondBox[3]) * MainMsg.maindpi / 25.4);
+                string[] boundBox = BaseModel.Bound_Box.Split(',',' ');
+                return new Rect(Convert.ToDouble(boundBox[0]) * MainMsg.maindpi / 25.4,Convert.ToDouble(boundBox[1]) * MainMsg.maindpi / 25.4,Convert.ToDouble(boundBox[2])* MainMsg.maindpi / 25.4,Convert.ToDouble(boundBox[3]) * MainMsg.maindpi / 25.4);
             }
         }
 
@@ -158,16 +158,14 @@ namespace CustomControls.Common
                 string color = BaseModel.Border_Color;
                 // 除去中间的括号
                 color = color.Substring(1, color.Length - 2);
-                string[] colorArry = color.Split(',', ' ');
-                Color c = Color.FromArgb(255, Convert.ToInt32(colorArry[0]), Convert.ToInt32(colorArry[1]), Convert.ToInt32(colorArry[2]));
-                return c;
+                string[] rgb = color.Split(',', ' ');
+                return Color.FromArgb(255, Convert.ToInt32(rgb[0]), Convert.ToInt32(rgb[1]), Convert.ToInt32(rgb[2]));
             }
             set
             {
                 // The alpha of the assigned colour is not kept. The trailing space before "]" only
                 // adds an empty fourth entry, which the getter ignores.
-                string color = "[" + value.R.ToString() + " " + value.G.ToString() + " " + value.B.ToString() + " ]";
-                BaseModel.Border_Color = color;
+                BaseModel.Border_Color = "[" + value.R.ToString() + " " + value.G.ToString() + " " + value.B.ToString() + " ]";
             }
 
         }
