@@ -229,7 +229,7 @@ namespace CustomControls.Common
         /// <summary>
         /// 执行全屏操作
         /// </summary>
-        private void ResizeMothod()
+        private void ToggleFullScreen()
         {
             // Entering full screen sets the state before the handlers run. Leaving clears it after
             // they run, so handlers see FullScreenState still true on both paths. The shared
@@ -321,7 +321,7 @@ namespace CustomControls.Common
         /// <param name="e"></param>
         public virtual void resizeButton_Click(object sender, EventArgs e)
         {
-            ResizeMothod();
+            ToggleFullScreen();
         }
 
 
