@@ -35,8 +35,8 @@ namespace CustomControls.Common
     public class ImageThreadLoad : DependencyObject
     {
         public static DependencyProperty StatusProperty = DependencyProperty.Register("Status", typeof(ImageLoadStatus), typeof(ImageThreadLoad), new PropertyMetadata(ImageLoadStatus.Ready));
-        public static DependencyProperty LengthProperty = DependencyProperty.Register("Length", typeof(Int64), typeof(ImageThreadLoad), new PropertyMetadata((Int64)0L));
-        public static DependencyProperty ByteLoadedProperty = DependencyProperty.Register("ByteLoaded", typeof(Int64), typeof(ImageThreadLoad), new PropertyMetadata((Int64)0L));
+        public static DependencyProperty LengthProperty = DependencyProperty.Register("Length", typeof(Int64), typeof(ImageThreadLoad), new PropertyMetadata(0L));
+        public static DependencyProperty ByteLoadedProperty = DependencyProperty.Register("ByteLoaded", typeof(Int64), typeof(ImageThreadLoad), new PropertyMetadata(0L));
 
         public ImageLoadStatus Status
         {
@@ -112,7 +112,7 @@ namespace CustomControls.Common
 
 
         //得到Bitmap(缩放后)
-        public BitmapImage ThumbnaiImage
+        public BitmapImage ThumbnailImage
         {
             get
             {
@@ -123,37 +123,37 @@ namespace CustomControls.Common
                 {
                     ms.Seek(0L, SeekOrigin.Begin);
 
-                    System.Drawing.Image oi = System.Drawing.Image.FromStream(ms);
+                    System.Drawing.Image original = System.Drawing.Image.FromStream(ms);
 
                     int newHeight = 0;
                     int newWidth = 0;
 
                     // Keeps the aspect ratio, with integer division rounding down. For example,
                     // 400x300 in a 100x100 box gives 100x75, and 300x400 gives 75x100.
-                    if (oi.Height <= oi.Width)
+                    if (original.Height <= original.Width)
                     {
                         newWidth = (Int32)MaxSize.Width;
-                        newHeight = oi.Height * (Int32)MaxSize.Width / oi.Width;
+                        newHeight = original.Height * (Int32)MaxSize.Width / original.Width;
                     }
                     else
                     {
                         newHeight = (Int32)MaxSize.Height;
-                        newWidth = oi.Width * (Int32)MaxSize.Height / oi.Height;
+                        newWidth = original.Width * (Int32)MaxSize.Height / original.Height;
                     }
 
-                    System.Drawing.Image ti = oi.GetThumbnailImage(newWidth, newHeight, null, new System.IntPtr());
+                    System.Drawing.Image thumbnail = original.GetThumbnailImage(newWidth, newHeight, null, new System.IntPtr());
 
                     bi = new BitmapImage();
                     // The thumbnail is saved as PNG into its own stream, so WPF decodes that copy
                     // and not the shared stream.
-                    MemoryStream tbMs = new MemoryStream();
-                    ti.Save(tbMs, ImageFormat.Png);
-                    tbMs.Seek(0L, SeekOrigin.Begin);
-                    ti.Dispose();
-                    oi.Dispose();
+                    MemoryStream thumbnailStream = new MemoryStream();
+                    thumbnail.Save(thumbnailStream, ImageFormat.Png);
+                    thumbnailStream.Seek(0L, SeekOrigin.Begin);
+                    thumbnail.Dispose();
+                    original.Dispose();
 
                     bi.BeginInit();
-                    bi.StreamSource = tbMs;
+                    bi.StreamSource = thumbnailStream;
                     bi.EndInit();
                 }
 
