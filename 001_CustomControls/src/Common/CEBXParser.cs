@@ -51,9 +51,7 @@ namespace CustomControls.Common
         /// <returns></returns>
         public static int CEBXEnvInitial()
         {
-            int ret = CebxInitial();
-
-            return ret;
+            return CebxInitial();
         }
 
         /// <summary>
@@ -120,13 +118,13 @@ namespace CustomControls.Common
                 // This prefix is the directory including its trailing backslash, e.g.
                 // "C:\books\a.cebx" gives "C:\books\". With no backslash the prefix is empty.
                 // Forward slashes are not converted here.
-                string tempStr = filePath.Substring(0, filePath.LastIndexOf('\\') + 1);
+                string folder = filePath.Substring(0, filePath.LastIndexOf('\\') + 1);
 
                 // The loop stops one short of the end. "a.xml,b.xml," yields two paths, while
                 // "a.xml" with no trailing separator yields none.
                 for (int i = 0; i < opts.Count() - 1; i++)
                 {
-                    result.Add(tempStr + opts[i]);
+                    result.Add(folder + opts[i]);
                 }
 
             }
@@ -163,15 +161,15 @@ namespace CustomControls.Common
             {
                 // A whitespace-only result counts as empty and returns an empty list. Unlike the
                 // page variant, every piece is added.
-                string tempStr = options.ToString().Trim();
-                if (!string.IsNullOrEmpty(tempStr))
+                string optionsText = options.ToString().Trim();
+                if (!string.IsNullOrEmpty(optionsText))
                 {
-                    string[] opts = tempStr.Split(new char[] { ',', ' ' });
-                    string tempPath = filePath.Substring(0, filePath.LastIndexOf('\\') + 1);
+                    string[] opts = optionsText.Split(new char[] { ',', ' ' });
+                    string folder = filePath.Substring(0, filePath.LastIndexOf('\\') + 1);
 
                     for (int i = 0; i < opts.Count(); i++)
                     {
-                        result.Add(tempPath + opts[i]);
+                        result.Add(folder + opts[i]);
                     }
                 }
             }
@@ -210,9 +208,9 @@ namespace CustomControls.Common
             {
                 string[] opts = options.ToString().Split(new char[] { ',', ' ' });
                 // With no backslash (e.g. forward slashes) both prefixes are empty.
-                string oldstr = filePath.Substring(0, Math.Max(0, filePath.LastIndexOf('\\')));
+                string folder = filePath.Substring(0, Math.Max(0, filePath.LastIndexOf('\\')));
 
-                string tempStr=oldstr.Substring(0, oldstr.LastIndexOf('\\')+1);
+                string parentFolder=folder.Substring(0, folder.LastIndexOf('\\')+1);
 
                 // The paths are returned exactly as the library gives them, without the directory
                 // prefix the functions above add.
