@@ -43,12 +43,12 @@ namespace CustomControls.Common
             bool isfirstline = true;
 
             // Entries are appended in file order, and the speed pass below relies on that order.
-            List<Info_Click> i_cList = new List<Info_Click>();
+            List<Info_Click> clicks = new List<Info_Click>();
 
-            Info_Click info_click1 = new Info_Click();
-            Info_Click info_click2 = new Info_Click();
+            Info_Click click = new Info_Click();
+            Info_Click followingClick = new Info_Click();
 
-            int ID = 0;
+            int nextID = 0;
 
             // A missing file yields an empty list.
             if (File.Exists(this.LRC_loc))
@@ -78,11 +78,11 @@ namespace CustomControls.Common
                                 // The text after '@' is left|top|right|bottom, so "@10|20|110|70"
                                 // gives a Rect at (10,20) sized 100 by 50. A line without '@' is
                                 // split whole.
-                                string[] wh = thisLine.Substring(thisLine.IndexOf("@") + 1).Split(new char[] { '|' });
-                                int left = int.Parse(wh[0]);
-                                int top =  int.Parse(wh[1]);
-                                int width =  int.Parse(wh[2]) - left;
-                                int height =int.Parse(wh[3]) - top;
+                                string[] bounds = thisLine.Substring(thisLine.IndexOf("@") + 1).Split(new char[] { '|' });
+                                int left = int.Parse(bounds[0]);
+                                int top =  int.Parse(bounds[1]);
+                                int width =  int.Parse(bounds[2]) - left;
+                                int height =int.Parse(bounds[3]) - top;
 
                                 imageRect=new Rect(left,top,width,height);
                                 // The first line is also parsed below as a normal entry.
@@ -104,7 +104,7 @@ namespace CustomControls.Common
                                 // gives 1 min 2 s 50 ms. An all-zero time skips the line, so a
                                 // bounds line stamped 00:00.00 adds no region.
                                 TimeSpan ts = new TimeSpan(0, 0, int.Parse(LRCTimes[0]), int.Parse(LRCTimes[1]), int.Parse(LRCTimes[2]));
-                                info_click1.ts = ts;
+                                click.ts = ts;
 
 
                                 //提取可点击区域
@@ -114,48 +114,48 @@ namespace CustomControls.Common
                                 // the read-along part and is marked is_following.
                                 if (timeString.Contains(","))//跟读
                                 {
-                                    info_click2.ts = ts;
+                                    followingClick.ts = ts;
 
                                     int commaIndex = timeString.IndexOf(",");
-                                    string LRC1 = timeString.Substring(0, commaIndex);
-                                    string[] pos1 = LRC1.Split(new char[] { '|' });
+                                    string firstArea = timeString.Substring(0, commaIndex);
+                                    string[] pos1 = firstArea.Split(new char[] { '|' });
 
                                     int left = int.Parse(pos1[0]);
                                     int top =  int.Parse(pos1[1]);
                                     int width =  int.Parse(pos1[2]) - left;
                                     int height =int.Parse(pos1[3]) - top;
 
-                                    info_click1.rect.X = left;
-                                    info_click1.rect.Y = top;
-                                    info_click1.rect.Width = width;
-                                    info_click1.rect.Height = height;
+                                    click.rect.X = left;
+                                    click.rect.Y = top;
+                                    click.rect.Width = width;
+                                    click.rect.Height = height;
 
-                                    info_click1.is_following = false;
+                                    click.is_following = false;
 
 
 
-                                    string LRC2 = timeString.Substring(commaIndex + 1);
-                                    string[] pos2 = LRC2.Split(new char[] { '|' });
+                                    string secondArea = timeString.Substring(commaIndex + 1);
+                                    string[] pos2 = secondArea.Split(new char[] { '|' });
 
                                     left =  int.Parse(pos2[0]);
                                     top =  int.Parse(pos2[1]);
                                     width = int.Parse(pos2[2]) -left;
                                     height =  int.Parse(pos2[3]) -top;
 
-                                    info_click2.rect.X =left;
-                                    info_click2.rect.Y =top;
-                                    info_click2.rect.Width = width;
-                                    info_click2.rect.Height = height;
+                                    followingClick.rect.X =left;
+                                    followingClick.rect.Y =top;
+                                    followingClick.rect.Width = width;
+                                    followingClick.rect.Height = height;
 
-                                    info_click2.is_following = true;
+                                    followingClick.is_following = true;
 
                                     // IDs run from 0 in the order entries are added, so a pair
                                     // gets consecutive IDs with the leading region first.
-                                    info_click1.ID = ID++;
-                                    i_cList.Add(info_click1);
+                                    click.ID = nextID++;
+                                    clicks.Add(click);
 
-                                    info_click2.ID = ID++;
-                                    i_cList.Add(info_click2);
+                                    followingClick.ID = nextID++;
+                                    clicks.Add(followingClick);
 
 
                                 }
@@ -169,15 +169,15 @@ namespace CustomControls.Common
                                     int width =  int.Parse(pos[2]) -left;
                                     int height =  int.Parse(pos[3]) -top;
 
-                                    info_click1.rect.X = left;
-                                    info_click1.rect.Y =top;
-                                    info_click1.rect.Width = width;
-                                    info_click1.rect.Height = height;
+                                    click.rect.X = left;
+                                    click.rect.Y =top;
+                                    click.rect.Width = width;
+                                    click.rect.Height = height;
 
-                                    info_click1.is_following = false;
+                                    click.is_following = false;
 
-                                    info_click1.ID = ID++;
-                                    i_cList.Add(info_click1);
+                                    click.ID = nextID++;
+                                    clicks.Add(click);
 
                                 }
 
@@ -211,76 +211,73 @@ namespace CustomControls.Common
 
 
             //计算速度以及start_pos。目前速度为每毫秒走的像素。
-            for (int i = 0; i < i_cList.Count; i++)
+            for (int i = 0; i < clicks.Count; i++)
             {
                 //不是最后一个点
-                if (i < i_cList.Count - 1)
+                if (i < clicks.Count - 1)
                 {
                         //如果是第二个点击区域
-                        if (i_cList[i].is_following)
+                        if (clicks[i].is_following)
                         {
-                            // Speed is in pixels per millisecond. Each entry is read into temp,
+                            // Speed is in pixels per millisecond. Each entry is read into region,
                             // updated and written back at index i.
-                            Info_Click temp = new Info_Click();
-                            temp = i_cList[i];
+                            Info_Click region = clicks[i];
 
-                            temp.next_ts = i_cList[i + 1].ts;
-                            temp.timer = i_cList[i + 1].ts - i_cList[i].ts;
+                            region.next_ts = clicks[i + 1].ts;
+                            region.timer = clicks[i + 1].ts - clicks[i].ts;
 
                             // A following entry is always added right after its leading partner.
                             // That makes i-1 the partner, whose speed was already set earlier in
                             // this loop.
-                            temp.speed = i_cList[i - 1].speed;//跟读部分与前面部分速度相同
+                            region.speed = clicks[i - 1].speed;//跟读部分与前面部分速度相同
 
 
-                            temp.start_pos.X = temp.rect.X;
+                            region.start_pos.X = region.rect.X;
                             // start_pos is the left edge at mid-height, so rect (10,20,100,50)
                             // gives (10,45).
-                            temp.start_pos.Y = temp.rect.Y + temp.rect.Height / 2;
+                            region.start_pos.Y = region.rect.Y + region.rect.Height / 2;
 
-                            i_cList[i] = temp;//不通过这种方式就不能改变了
+                            clicks[i] = region;//不通过这种方式就不能改变了
                         }
-                        else if (!i_cList[i + 1].is_following) 
+                        else if (!clicks[i + 1].is_following) 
                         {
 
 
                             // The next entry starts a new time, so this width is covered over the
                             // gap. Width 100 with 2000 ms to the next entry gives 0.05.
-                            Info_Click temp = new Info_Click();
-                            temp = i_cList[i];
+                            Info_Click region = clicks[i];
 
-                            temp.next_ts = i_cList[i + 1].ts;
-                            temp.timer = i_cList[i + 1].ts - i_cList[i].ts;
+                            region.next_ts = clicks[i + 1].ts;
+                            region.timer = clicks[i + 1].ts - clicks[i].ts;
 
 
-                            temp.speed = temp.rect.Width / temp.timer.TotalMilliseconds;
+                            region.speed = region.rect.Width / region.timer.TotalMilliseconds;
 
-                            temp.start_pos.X = temp.rect.X;
-                            temp.start_pos.Y = temp.rect.Y + temp.rect.Height / 2;
+                            region.start_pos.X = region.rect.X;
+                            region.start_pos.Y = region.rect.Y + region.rect.Height / 2;
 
-                            i_cList[i] = temp;
+                            clicks[i] = region;
                         }
                         else
                         {
                             //如果是两个点击区域中的第一个
                             try
                             {
-                                Info_Click temp = new Info_Click();
-                                temp = i_cList[i];
+                                Info_Click region = clicks[i];
 
                                 // The next entry is this one's read-along partner at the same
                                 // time, so timing runs to the entry after it and both widths share
                                 // it: (100+60)/2000 = 0.08.
-                                temp.next_ts = i_cList[i + 2].ts;
-                                temp.timer = i_cList[i + 2].ts - i_cList[i].ts;
+                                region.next_ts = clicks[i + 2].ts;
+                                region.timer = clicks[i + 2].ts - clicks[i].ts;
 
-                                temp.speed = (temp.rect.Width + i_cList[i + 1].rect.Width) / temp.timer.TotalMilliseconds;
+                                region.speed = (region.rect.Width + clicks[i + 1].rect.Width) / region.timer.TotalMilliseconds;
 
 
-                                temp.start_pos.X = temp.rect.X;
-                                temp.start_pos.Y = temp.rect.Y + temp.rect.Height / 2;
+                                region.start_pos.X = region.rect.X;
+                                region.start_pos.Y = region.rect.Y + region.rect.Height / 2;
 
-                                i_cList[i] = temp;//不通过这种方式就不能改变了
+                                clicks[i] = region;//不通过这种方式就不能改变了
                             }
 
                             catch//最后跟读的区域会超过链表长度i+2 捕获异常
@@ -288,14 +285,13 @@ namespace CustomControls.Common
 
                                 // Reached when the pair ends the list and i+2 is out of range.
                                 // Only start_pos is set here, and speed and timer stay as parsed.
-                                Info_Click temp = new Info_Click();
-                                temp = i_cList[i];
+                                Info_Click region = clicks[i];
 
 
-                                temp.start_pos.X = temp.rect.X;
-                                temp.start_pos.Y = temp.rect.Y + temp.rect.Height / 2;
+                                region.start_pos.X = region.rect.X;
+                                region.start_pos.Y = region.rect.Y + region.rect.Height / 2;
 
-                                i_cList[i] = temp;
+                                clicks[i] = region;
                             }
                         }
                     
@@ -305,23 +301,22 @@ namespace CustomControls.Common
 
                     
                 }
-                else if (i == i_cList.Count - 1)//如果是最后一个
+                else if (i == clicks.Count - 1)//如果是最后一个
                 {
                     // The last entry has no successor, so only start_pos is set.
-                    Info_Click temp = new Info_Click();
-                    temp = i_cList[i];
+                    Info_Click region = clicks[i];
 
-                    temp.start_pos.X = temp.rect.X;
-                    temp.start_pos.Y = temp.rect.Y + temp.rect.Height / 2;
+                    region.start_pos.X = region.rect.X;
+                    region.start_pos.Y = region.rect.Y + region.rect.Height / 2;
 
-                    i_cList[i] = temp;
+                    clicks[i] = region;
                 }
             }
 
 
 
 
-            return i_cList;
+            return clicks;
         }
     }
 }
