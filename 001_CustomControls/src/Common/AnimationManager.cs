@@ -78,21 +78,21 @@ namespace CustomControls.Common
         /// <returns></returns>
         public int CalcAnimationNumFromAllCollection(int controlID)
         {
-            int num = 0;
-            foreach (var item in AllCollections)
+            int count = 0;
+            foreach (var group in AllCollections)
             {
-                foreach (var item1 in item)
+                foreach (var collection in group)
                 {
-                    foreach (var item2 in item1.Collections)
+                    foreach (var model in collection.Collections)
                     {
-                        if (item2.Control_ID==controlID)
+                        if (model.Control_ID==controlID)
                         {
-                            num++;
+                            count++;
                         }
                     }
                 }
             }
-            return num;
+            return count;
         }
         /// <summary>
         /// 计算在加载动画集合AllCollection中动画个数
@@ -101,20 +101,20 @@ namespace CustomControls.Common
         /// <returns></returns>
         public int CalcAnimationNumFromLoadCollection(int controlID)
         {
-            int num = 0;
+            int count = 0;
             // Index 0 is the loaded group, so AllCollections must hold at least one group; click
             // groups sit at index 1 and above.
-            foreach (var item in AllCollections[0])
+            foreach (var collection in AllCollections[0])
             {
-                foreach (var item2 in item.Collections)
+                foreach (var model in collection.Collections)
                 {
-                    if (item2.Control_ID == controlID)
+                    if (model.Control_ID == controlID)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
         /// <summary>
         /// 计算在点击动画集合AllCollection中动画个数
@@ -123,21 +123,21 @@ namespace CustomControls.Common
         /// <returns></returns>
         public int CalcAnimationNumFromClickCollection(int controlID)
         {
-            int num = 0;
+            int count = 0;
             for (int i = 1; i < AllCollections.Count(); i++)
             {
-               foreach (var item1 in AllCollections[i])
+               foreach (var collection in AllCollections[i])
                 {
-                    foreach (var item2 in item1.Collections)
+                    foreach (var model in collection.Collections)
                     {
-                        if (item2.Control_ID == controlID)
+                        if (model.Control_ID == controlID)
                         {
-                            num++;
+                            count++;
                         }
                     }
                 }
             }
-            return num;
+            return count;
         }
 
 
@@ -148,20 +148,20 @@ namespace CustomControls.Common
         /// <returns></returns>
         public List<AnimationModel> CycleGenWITHList(List<AnimationModel> beginNodes)
         {
-            List<AnimationModel> WithList = new List<AnimationModel>();
+            List<AnimationModel> withList = new List<AnimationModel>();
             List<AnimationModel> allList = new List<AnimationModel>(beginNodes);
             foreach (var ele in beginNodes)
             {
                 List<AnimationModel> dynamicList = AllAnimationModels.FindAll(e => e.Animation_Event == AnimationEvent.WITH_LAST_ANIMATION &&
                         e.Related_Animation_ID == ele.Animation_ID);
-                WithList.AddRange(dynamicList);
+                withList.AddRange(dynamicList);
             }
 
             // The recursion runs on the newly found models only, so the result is the start nodes
             // followed by each later generation of with-animations, until a generation adds none.
-            if (WithList.Count != 0)
+            if (withList.Count != 0)
             {
-                allList.AddRange(CycleGenWITHList(WithList));
+                allList.AddRange(CycleGenWITHList(withList));
             }
 
             return allList;
@@ -216,15 +216,14 @@ namespace CustomControls.Common
             collection.Collections = withCollection;
 
             //总的动画集合
-            List<AnimationCollection> allCollections = new List<AnimationCollection>();
-            allCollections.Add(collection);
+            List<AnimationCollection> collections = new List<AnimationCollection>();
+            collections.Add(collection);
 
 
             List<AnimationModel> afterCollection = CycleGenAFTERList(withCollection);
-            List<AnimationCollection> child = CreateCollections(afterCollection, step + 1);
-            allCollections.AddRange(child);
+            collections.AddRange(CreateCollections(afterCollection, step + 1));
 
-            return allCollections;
+            return collections;
         }
 
         /// <summary>
@@ -267,11 +266,11 @@ namespace CustomControls.Common
             // Tokens are split on single spaces. A doubled, leading or trailing space gives an
             // empty token, which Convert.ToInt32 rejects with a FormatException. IDs not found in
             // AllAnimationModels are skipped.
-            string[] list = sAnimationIDList.Split(new char[] { ' ' });
+            string[] ids = sAnimationIDList.Split(new char[] { ' ' });
             int layerNum = 0;
-            for (int i = 0; i < list.Count(); i++)
+            for (int i = 0; i < ids.Count(); i++)
             {
-                int aniID = Convert.ToInt32(list[i]);
+                int aniID = Convert.ToInt32(ids[i]);
                 AnimationModel animationModel = AllAnimationModels.Find(e => e.Animation_ID == aniID);
                 if (animationModel!=null)
                 {
@@ -397,23 +396,23 @@ namespace CustomControls.Common
             recordStepList.Add(Math.Max(layerStepNum, stepNum));
             maxLayerNum = layerNum + 1;
 
-            List<AnimationCollection> allCollections;
+            List<AnimationCollection> layerCollections;
             //按层生成动画集合
             for (int i = 0; i < maxLayerNum; i++)
             {
-                allCollections = new List<AnimationCollection>();
+                layerCollections = new List<AnimationCollection>();
                 // recordStepList[i] is the step count of layer i, so steps 1 up to that count are
                 // built for every layer, and a step with no models still yields an empty
                 // collection.
                 for (int j = 1; j <= recordStepList[i]; j++)
                 {
-                    var innerList = AllAnimationModels.FindAll(e=>e.Layer_Num == i && e.Step_Num == j);
+                    var stepModels = AllAnimationModels.FindAll(e=>e.Layer_Num == i && e.Step_Num == j);
                     AnimationCollection collection = new AnimationCollection();
                     collection.Step = j;
-                    collection.Collections = innerList;
-                    allCollections.Add(collection);
+                    collection.Collections = stepModels;
+                    layerCollections.Add(collection);
                 }
-                AllCollections.Add(allCollections);
+                AllCollections.Add(layerCollections);
             }
             RegulateCollection();
         }
@@ -427,68 +426,68 @@ namespace CustomControls.Common
         /// <returns></returns>
         public List<AnimationModel> ReArrAllAnimationModels(List<AnimationModel> AllAnimationModels, string sAnimationIDList)
         {
-            List<AnimationModel> returnList = new List<AnimationModel>();
+            List<AnimationModel> orderedList = new List<AnimationModel>();
             if (sAnimationIDList == null)
             {
                 // A null list keeps the stored order and relations.
                 return AllAnimationModels;
             }
             //重新排列动画列表
-            string[] list = sAnimationIDList.Split(new char[] { ' ' });
-            int[] aniidlist = new int[list.Count()];
-            for (int i = 0; i < aniidlist.Count(); i++)
+            string[] ids = sAnimationIDList.Split(new char[] { ' ' });
+            int[] animationIDs = new int[ids.Count()];
+            for (int i = 0; i < animationIDs.Count(); i++)
             {
-                aniidlist[i] = Convert.ToInt32(list[i]);
-                AnimationModel animationModel = AllAnimationModels.Find(e => e.Animation_ID == aniidlist[i]);
+                animationIDs[i] = Convert.ToInt32(ids[i]);
+                AnimationModel animationModel = AllAnimationModels.Find(e => e.Animation_ID == animationIDs[i]);
                 if (animationModel != null)
                 {
                     // Each found model is re-linked to the ID just before it in the string, and
                     // the first one to itself. This makes the saved order, not the stored
                     // relation, decide the chain, and it overwrites Related_Animation_ID on the
                     // shared models.
-                    animationModel.Related_Animation_ID = i == 0 ? aniidlist[i] : aniidlist[i - 1];
-                    returnList.Add(animationModel);
+                    animationModel.Related_Animation_ID = i == 0 ? animationIDs[i] : animationIDs[i - 1];
+                    orderedList.Add(animationModel);
                 }
             }
 
             //按加载和点击分组，加载动画排在点击动画之前
             List<AnimationModel> sameTypeList = new List<AnimationModel>();
-            List<List<AnimationModel>> listList = new List<List<AnimationModel>>();
-            List<AnimationModel> innerList = null;
-            foreach (var item in returnList)
+            List<List<AnimationModel>> groups = new List<List<AnimationModel>>();
+            List<AnimationModel> currentGroup = null;
+            foreach (var item in orderedList)
             {
                 if (item.Animation_Event == AnimationEvent.LOAD_PAGE || 
                     item.Animation_Event == AnimationEvent.CLICK)
                 {
                     // The first matched model must be a loaded or click animation, since a with or
                     // after model is added to the group opened by the last such model.
-                    if (innerList != null)
+                    if (currentGroup != null)
                     {
-                        listList.Add(innerList);
+                        groups.Add(currentGroup);
                     }
-                    innerList = new List<AnimationModel>();
-                    innerList.Add(item);
+                    currentGroup = new List<AnimationModel>();
+                    currentGroup.Add(item);
                 }
                 else
                 {
-                    innerList.Add(item);
+                    currentGroup.Add(item);
                 }
             }
-            listList.Add(innerList);
+            groups.Add(currentGroup);
 
             List<AnimationModel> load = new List<AnimationModel>();
             List<AnimationModel> click = new List<AnimationModel>();
             // Each group moves whole, so loaded groups come before click groups and keep their
             // order within each kind.
-            foreach (var item in listList)
+            foreach (var group in groups)
             {
-                if (item[0].Animation_Event == AnimationEvent.LOAD_PAGE)
+                if (group[0].Animation_Event == AnimationEvent.LOAD_PAGE)
                 {
-                    load.AddRange(item);
+                    load.AddRange(group);
                 }
-                if (item[0].Animation_Event == AnimationEvent.CLICK)
+                if (group[0].Animation_Event == AnimationEvent.CLICK)
                 {
-                    click.AddRange(item);
+                    click.AddRange(group);
                 }             
             }
 
@@ -504,19 +503,19 @@ namespace CustomControls.Common
         /// </summary>
         public void RegulateCollection()
         {
-            foreach (var item in AllCollections)
+            foreach (var group in AllCollections)
             {
-                foreach (var item2 in item)
+                foreach (var collection in group)
                 {
                     // Equality is decided by AnimationModelComparer, and each collection is given
                     // a new list.
-                    var list = item2.Collections.Distinct(new AnimationModelComparer()).ToList();
-                    List<AnimationModel> list2 = new List<AnimationModel>();
-                    foreach (var model in list)
+                    var distinctModels = collection.Collections.Distinct(new AnimationModelComparer()).ToList();
+                    List<AnimationModel> regulated = new List<AnimationModel>();
+                    foreach (var model in distinctModels)
                     {
-                        list2.Add(list.Find(e => e.Control_ID == model.Control_ID));
+                        regulated.Add(distinctModels.Find(e => e.Control_ID == model.Control_ID));
                     }
-                    item2.Collections = list2;
+                    collection.Collections = regulated;
                 }
             }           
         }
