@@ -126,23 +126,23 @@ namespace CustomControls.Common
             newXMLdoc.AppendChild(decNode);
 
             //ignore white space when loading
-            XmlReaderSettings xmlReadrSetting = new XmlReaderSettings();
-            xmlReadrSetting.IgnoreComments = true;
-            xmlReadrSetting.IgnoreProcessingInstructions = true;
+            XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
+            xmlReaderSettings.IgnoreComments = true;
+            xmlReaderSettings.IgnoreProcessingInstructions = true;
             // Whitespace must be dropped so that FirstChild and NextSibling below land on elements
             // rather than on text nodes.
-            xmlReadrSetting.IgnoreWhitespace = true;
+            xmlReaderSettings.IgnoreWhitespace = true;
             // With DTDs prohibited, an input carrying a DOCTYPE declaration makes Load throw.
-            xmlReadrSetting.ProhibitDtd = true;
+            xmlReaderSettings.ProhibitDtd = true;
 
             XmlReader xmlRdr = null;
             if (excfEncrypt)
             {
-                xmlRdr = XmlReader.Create(unEncryptExfc, xmlReadrSetting);
+                xmlRdr = XmlReader.Create(unEncryptExfc, xmlReaderSettings);
             }
             else
             {
-                xmlRdr = XmlReader.Create(plistFileName, xmlReadrSetting);
+                xmlRdr = XmlReader.Create(plistFileName, xmlReaderSettings);
             }
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(xmlRdr);
@@ -327,13 +327,13 @@ namespace CustomControls.Common
             // level is unpacked, with the same underscore and boolean rules as
             // ConvertPlistToStdXML.
             XmlNode keyXMLNode = newXMLdoc.CreateNode(XmlNodeType.Element, keyName, "");
-            foreach (XmlNode imgMdlNode in valueNode.ChildNodes)
+            foreach (XmlNode animationDict in valueNode.ChildNodes)
             {
-                XmlNode imgMdlElemNode = newXMLdoc.CreateNode(XmlNodeType.Element, "AnimationModel", "");
-                keyXMLNode.AppendChild(imgMdlElemNode);
-                for (int i = 0; i < imgMdlNode.ChildNodes.Count / 2; i++)
+                XmlNode animationNode = newXMLdoc.CreateNode(XmlNodeType.Element, "AnimationModel", "");
+                keyXMLNode.AppendChild(animationNode);
+                for (int i = 0; i < animationDict.ChildNodes.Count / 2; i++)
                 {
-                    XmlNode subKeyNode = imgMdlNode.ChildNodes[2 * i];
+                    XmlNode subKeyNode = animationDict.ChildNodes[2 * i];
                     XmlNode subValueNode = subKeyNode.NextSibling;
 
                     string subKey = subKeyNode.InnerText;
@@ -349,7 +349,7 @@ namespace CustomControls.Common
                     {
                         subKeyXMLNode.InnerText = subValue;
                     }
-                    imgMdlElemNode.AppendChild(subKeyXMLNode);
+                    animationNode.AppendChild(subKeyXMLNode);
                 }
             }
             return keyXMLNode;
@@ -367,13 +367,13 @@ namespace CustomControls.Common
             // Each dict in the array becomes a HotAreaModel element. The rules are the same as in
             // ParseAnimationArray.
             XmlNode keyXMLNode = newXMLdoc.CreateNode(XmlNodeType.Element, keyName, "");
-            foreach (XmlNode imgMdlNode in valueNode.ChildNodes)
+            foreach (XmlNode hotAreaDict in valueNode.ChildNodes)
             {
-                XmlNode imgMdlElemNode = newXMLdoc.CreateNode(XmlNodeType.Element, "HotAreaModel", "");
-                keyXMLNode.AppendChild(imgMdlElemNode);
-                for (int i = 0; i < imgMdlNode.ChildNodes.Count / 2; i++)
+                XmlNode hotAreaNode = newXMLdoc.CreateNode(XmlNodeType.Element, "HotAreaModel", "");
+                keyXMLNode.AppendChild(hotAreaNode);
+                for (int i = 0; i < hotAreaDict.ChildNodes.Count / 2; i++)
                 {
-                    XmlNode subKeyNode = imgMdlNode.ChildNodes[2 * i];
+                    XmlNode subKeyNode = hotAreaDict.ChildNodes[2 * i];
                     XmlNode subValueNode = subKeyNode.NextSibling;
 
                     string subKey = subKeyNode.InnerText;
@@ -389,7 +389,7 @@ namespace CustomControls.Common
                     {
                         subKeyXMLNode.InnerText = subValue;
                     }
-                    imgMdlElemNode.AppendChild(subKeyXMLNode);
+                    hotAreaNode.AppendChild(subKeyXMLNode);
                 }
             }
             return keyXMLNode;
@@ -434,13 +434,13 @@ namespace CustomControls.Common
             // By default XmlSerializer expects a root element named after the class;
             // ComptToModelMap values supply exactly that name.
             XmlSerializer formatter = new XmlSerializer(modelClassType);
-            FileStream serverStream = new FileStream(stdXMLStr, FileMode.Open, FileAccess.Read);
+            FileStream xmlStream = new FileStream(stdXMLStr, FileMode.Open, FileAccess.Read);
             // The stream is closed on both paths before the generated XML is deleted, since an
             // open stream blocks the delete.
             try
             {
-                object model = formatter.Deserialize(serverStream);
-                serverStream.Close();
+                object model = formatter.Deserialize(xmlStream);
+                xmlStream.Close();
                 File.Delete(stdXMLStr);
                 return model;
             }
@@ -448,7 +448,7 @@ namespace CustomControls.Common
             {
                 // On failure, the user sees the file and error text, the generated XML is removed,
                 // and the caller gets null.
-                serverStream.Close();
+                xmlStream.Close();
                 string msg = "解析plist文件时发生异常,无法构建组件对象.程序即将关闭.\r\n\r\n文件:" + plistFilePath + "\r\n\r\n错误:" + e.Message;
                 MessageBox.Show(msg, "错误信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 File.Delete(stdXMLStr);
@@ -516,20 +516,20 @@ namespace CustomControls.Common
             newXMLdoc.AppendChild(decNode);
 
             //ignore white space when loading
-            XmlReaderSettings xmlReadrSetting = new XmlReaderSettings();
-            xmlReadrSetting.IgnoreComments = true;
-            xmlReadrSetting.IgnoreProcessingInstructions = true;
-            xmlReadrSetting.IgnoreWhitespace = true;
-            xmlReadrSetting.ProhibitDtd = true;
+            XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
+            xmlReaderSettings.IgnoreComments = true;
+            xmlReaderSettings.IgnoreProcessingInstructions = true;
+            xmlReaderSettings.IgnoreWhitespace = true;
+            xmlReaderSettings.ProhibitDtd = true;
 
             XmlReader xmlRdr = null;
             if (excfEncrypt)
             {
-                xmlRdr = XmlReader.Create(excfTempFile, xmlReadrSetting);
+                xmlRdr = XmlReader.Create(excfTempFile, xmlReaderSettings);
             }
             else
             {
-                xmlRdr = XmlReader.Create(plistFileName, xmlReadrSetting);
+                xmlRdr = XmlReader.Create(plistFileName, xmlReaderSettings);
             }
 
             XmlDocument xmlDoc = new XmlDocument();
@@ -636,13 +636,13 @@ namespace CustomControls.Common
                         {
                             XmlNode statusDictNode = newXMLdoc.CreateNode(XmlNodeType.Element, keyName, "");
                             keyXMLNode.AppendChild(statusDictNode);
-                            foreach (XmlNode imgMdlNode in subValueNode.ChildNodes)
+                            foreach (XmlNode statusDict in subValueNode.ChildNodes)
                             {
                                 XmlNode subArrayElemNode = newXMLdoc.CreateNode(XmlNodeType.Element, "StatusModel", "");
                                 statusDictNode.AppendChild(subArrayElemNode);
-                                for (int k = 0; k < imgMdlNode.ChildNodes.Count / 2; k++)
+                                for (int k = 0; k < statusDict.ChildNodes.Count / 2; k++)
                                 {
-                                    subKeyNode = imgMdlNode.ChildNodes[2 * k];
+                                    subKeyNode = statusDict.ChildNodes[2 * k];
                                     subValueNode = subKeyNode.NextSibling;
 
                                     keyName = subKeyNode.InnerText;
@@ -785,17 +785,17 @@ namespace CustomControls.Common
 
             Type modelClassType = Type.GetType(compClassName);
             XmlSerializer formatter = new XmlSerializer(modelClassType);
-            FileStream serverStream = new FileStream(stdXMLStr, FileMode.Open, FileAccess.Read);
+            FileStream xmlStream = new FileStream(stdXMLStr, FileMode.Open, FileAccess.Read);
             try
             {
-                object model = formatter.Deserialize(serverStream);
-                serverStream.Close();
+                object model = formatter.Deserialize(xmlStream);
+                xmlStream.Close();
                 File.Delete(stdXMLStr);
                 return model;
             }
             catch (Exception e)
             {
-                serverStream.Close();
+                xmlStream.Close();
                 string msg = string.Concat("解析plist文件时发生异常,无法构建组件对象.程序即将关闭.\r\n\r\n文件:", plistFilePath, "\r\n\r\n错误:", e.Message);
                 MessageBox.Show(msg, "错误信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 File.Delete(stdXMLStr);
