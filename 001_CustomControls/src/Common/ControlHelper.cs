@@ -565,18 +565,18 @@ namespace CustomControls.Common
                                 // match names defined there.
                                 if (statsViewModel.Model.Orientation == enumOrientation.HORIZONTAL)
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateH"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateH"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
                                 else if (statsViewModel.Model.Orientation == enumOrientation.VERTICAL)
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateV"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateV"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
                                 else
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateVote"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateVote"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
 
                             }
@@ -1005,12 +1005,12 @@ namespace CustomControls.Common
                         {
                             // Forward slashes are turned into backslashes before searching, so the
                             // folder split works whichever separator the path uses.
-                            string str = item.Replace("/", "\\");
+                            string xmlPath = item.Replace("/", "\\");
                             // This keeps everything up to and including the last backslash, so the
                             // folder of the popup's XML file is passed on. For "a/b/c.xml" the
                             // result is "a\b\". A path with no separator gives LastIndexOf -1,
                             // then 0, so resPath is empty.
-                            string resPath = str.Substring(0,str.LastIndexOf("\\") + 1);
+                            string resPath = xmlPath.Substring(0,xmlPath.LastIndexOf("\\") + 1);
                             // The popup gets both the page size and its own folder, resPath, along
                             // with zipRootPath.
                             var popupViewModel = new PopupViewModel(pageSize, popupModel, zipRootPath,resPath);
@@ -1025,12 +1025,12 @@ namespace CustomControls.Common
 
                             // Each icon view arrives already positioned. All of a popup's icons
                             // share one ResultControl, and none of them gets full-screen handlers.
-                            foreach (var pv in popupViewModel.GetIcoViewList())
+                            foreach (var icoView in popupViewModel.GetIcoViewList())
                             {
-                                pv.Top = Canvas.GetTop(pv);
-                                pv.Left = Canvas.GetLeft(pv);
-                                AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(pv));
-                                result.Window.Add(pv);
+                                icoView.Top = Canvas.GetTop(icoView);
+                                icoView.Left = Canvas.GetLeft(icoView);
+                                AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(icoView));
+                                result.Window.Add(icoView);
                             }
 
                             lstResult.Add(result);
@@ -1196,34 +1196,34 @@ namespace CustomControls.Common
                         }
                         break;
                     case "3D":
-                        var ThreeDimensionModel = (CustomControls._3D.ThreeDimensionModel)XMLParser.GenerateModelObj(item);
-                        if (ThreeDimensionModel != null)
+                        var threeDimensionModel = (CustomControls._3D.ThreeDimensionModel)XMLParser.GenerateModelObj(item);
+                        if (threeDimensionModel != null)
                         {
-                            var ThreeDimensionViewModel = new ThreeDimensionViewModel(ThreeDimensionModel);
+                            var threeDimensionViewModel = new ThreeDimensionViewModel(threeDimensionModel);
 
-                            foreach (var m in ThreeDimensionViewModel.Animation_Array)
+                            foreach (var m in threeDimensionViewModel.Animation_Array)
                             {
-                                m.Control_ID = ThreeDimensionViewModel.ID;
+                                m.Control_ID = threeDimensionViewModel.ID;
                             }
 
-                            AllAnimationModels.AddRange(ThreeDimensionViewModel.Animation_Array);
+                            AllAnimationModels.AddRange(threeDimensionViewModel.Animation_Array);
 
-                            var ThreeDimensionView = new ThreeDimensionView();
-                            ThreeDimensionViewModel.JournalDataPath = zipRootPath;
-                            var rect = ThreeDimensionViewModel.Bound_Box;
-                            Canvas.SetLeft(ThreeDimensionView, rect.Left);
-                            Canvas.SetTop(ThreeDimensionView, rect.Top);
-                            ThreeDimensionView.Top = rect.Top;
-                            ThreeDimensionView.Left = rect.Left;
-                            ThreeDimensionView.Width = rect.Width;
-                            ThreeDimensionView.Height = rect.Height;
-                            ThreeDimensionView.DataContext = ThreeDimensionViewModel;
+                            var threeDimensionView = new ThreeDimensionView();
+                            threeDimensionViewModel.JournalDataPath = zipRootPath;
+                            var rect = threeDimensionViewModel.Bound_Box;
+                            Canvas.SetLeft(threeDimensionView, rect.Left);
+                            Canvas.SetTop(threeDimensionView, rect.Top);
+                            threeDimensionView.Top = rect.Top;
+                            threeDimensionView.Left = rect.Left;
+                            threeDimensionView.Width = rect.Width;
+                            threeDimensionView.Height = rect.Height;
+                            threeDimensionView.DataContext = threeDimensionViewModel;
 
-                            AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(ThreeDimensionView));
+                            AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(threeDimensionView));
                             var result = new ResultControl();
-                            ThreeDimensionView.fullScreenEvent += result.onFullScreenControl;
-                            ThreeDimensionView.UnfullScreenEvent += result.onUnFullScreenControl;
-                            result.Window.Add(ThreeDimensionView);
+                            threeDimensionView.fullScreenEvent += result.onFullScreenControl;
+                            threeDimensionView.UnfullScreenEvent += result.onUnFullScreenControl;
+                            result.Window.Add(threeDimensionView);
                             lstResult.Add(result);
                         }
                         break;
