@@ -29,20 +29,20 @@ namespace CustomControls.Common
         public static List<AnimationIDtoControl> CreateIDtoControl(UserControl userControl)
         {
             // Returns one entry per model in Animation_Array, each pairing that model's ID with
-            // the same control. The DataContext must be a CommonBaseViewModel, otherwise viewM is
+            // the same control. The DataContext must be a CommonBaseViewModel, otherwise viewModel is
             // null and the next line throws. An empty array gives an empty list. Control is null
             // when the control is not a CommonBaseView.
-            CommonBaseViewModel viewM = userControl.DataContext as CommonBaseViewModel;
-            List<AnimationModel> animationModel_Array = viewM.Animation_Array;
-            List<AnimationIDtoControl> listIDC = new List<AnimationIDtoControl>();
+            CommonBaseViewModel viewModel = userControl.DataContext as CommonBaseViewModel;
+            List<AnimationModel> animationModel_Array = viewModel.Animation_Array;
+            List<AnimationIDtoControl> idToControls = new List<AnimationIDtoControl>();
             foreach (AnimationModel animationModel in animationModel_Array)
             {
                 AnimationIDtoControl animationIDtoControl = new AnimationIDtoControl();
                 animationIDtoControl.ID = animationModel.Animation_ID;
                 animationIDtoControl.Control = userControl as CommonBaseView;
-                listIDC.Add(animationIDtoControl);
+                idToControls.Add(animationIDtoControl);
             }
-            return listIDC;
+            return idToControls;
         }
 
         /// <summary>
@@ -59,10 +59,10 @@ namespace CustomControls.Common
             // call, including direct calls to those two methods. Until it is first set, PageSize
             // is 0 by 0, so bottom and right paths would start at the page's top or left edge.
             PageSize = pageSize;
-            CommonBaseViewModel viewM = userControl.DataContext as CommonBaseViewModel;
+            CommonBaseViewModel viewModel = userControl.DataContext as CommonBaseViewModel;
             List<AnimationModel> animationModel_Array = models;
 
-            // This is checked before viewM is used, so a null or empty list returns null even when
+            // This is checked before viewModel is used, so a null or empty list returns null even when
             // the DataContext is not a CommonBaseViewModel. Callers must handle a null storyboard.
             if (animationModel_Array == null || animationModel_Array.Count == 0)
                 return null;
@@ -81,8 +81,7 @@ namespace CustomControls.Common
             for (int i = 0; i < animationModel_Array.Count; i++)
             {
                 AnimationModel animationModel = animationModel_Array[i];
-                AnimationStyle _Style = animationModel.Animation_Style;
-                switch (_Style)
+                switch (animationModel.Animation_Style)
                 {
                     case AnimationStyle.BOUNCE:
                         newAnimation_Collection = BounceAnimation(userControl, animationModel);
@@ -115,7 +114,7 @@ namespace CustomControls.Common
                 }
             }
             string animationID = animationModel_Array[0].Animation_ID.ToString();
-            string viewModelID = viewM.ID.ToString();
+            string viewModelID = viewModel.ID.ToString();
             string actionType = animationModel_Array[0].Animation_Action_Type == AnimationActionType.IN ? "I" : "O";
             storyboard.Name = "A" + animationID + "C" + viewModelID + actionType;
             return storyboard;
@@ -350,23 +349,23 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.From = PageSize.Height;
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = PageSize.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
                         }
                         else
                         {
-                            controlanimation1.To = PageSize.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = PageSize.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 // Enters from the left and from above the page, combining the LEFT and TOP start
@@ -392,23 +391,23 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = -userControl.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = -userControl.Height;
                         }
                         else
                         {
-                            controlanimation1.To = -userControl.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = -userControl.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 // Enters from the right and from below the page, combining the RIGHT and BOTTOM
@@ -434,23 +433,23 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = PageSize.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = PageSize.Height;
                         }
                         else
                         {
-                            controlanimation1.To = PageSize.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = PageSize.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 // Enters from the right and from above the page, combining the RIGHT and TOP start
@@ -477,23 +476,23 @@ namespace CustomControls.Common
                         animations.Add(controlanimation);
 
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = -userControl.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = -userControl.Height;
                         }
                         else
                         {
-                            controlanimation1.To = -userControl.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = -userControl.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
 
                         break;
                     }
@@ -687,25 +686,25 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
-                        controlanimation1.EasingFunction = ease;
+                        topAnimation.EasingFunction = ease;
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.From = PageSize.Height;
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = PageSize.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
                         }
                         else
                         {
-                            controlanimation1.To = PageSize.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = PageSize.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 case AnimationPath.LEFT_UPPER:
@@ -738,25 +737,25 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
-                        controlanimation1.EasingFunction = ease;
+                        topAnimation.EasingFunction = ease;
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = -userControl.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = -userControl.Height;
                         }
                         else
                         {
-                            controlanimation1.To = -userControl.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = -userControl.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 case AnimationPath.RIGHT_DOWN:
@@ -789,24 +788,24 @@ namespace CustomControls.Common
                         Storyboard.SetTargetProperty(controlanimation, new PropertyPath(Canvas.LeftProperty));
                         animations.Add(controlanimation);
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
-                        controlanimation1.EasingFunction = ease;
+                        topAnimation.EasingFunction = ease;
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = PageSize.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = PageSize.Height;
                         }
                         else
                         {
-                            controlanimation1.To = PageSize.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = PageSize.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
                 case AnimationPath.RIGHT_UPPER:
@@ -840,25 +839,25 @@ namespace CustomControls.Common
                         animations.Add(controlanimation);
 
 
-                        DoubleAnimation controlanimation1 = new DoubleAnimation();
-                        controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-                        controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+                        DoubleAnimation topAnimation = new DoubleAnimation();
+                        topAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+                        topAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
-                        controlanimation1.EasingFunction = ease;
+                        topAnimation.EasingFunction = ease;
 
                         if (aniModel.Animation_Action_Type == AnimationActionType.IN)
                         {
-                            controlanimation1.To = (userControl as CommonBaseView).Top;
-                            controlanimation1.From = -userControl.Height;
+                            topAnimation.To = (userControl as CommonBaseView).Top;
+                            topAnimation.From = -userControl.Height;
                         }
                         else
                         {
-                            controlanimation1.To = -userControl.Height;
-                            controlanimation1.From = (userControl as CommonBaseView).Top;
+                            topAnimation.To = -userControl.Height;
+                            topAnimation.From = (userControl as CommonBaseView).Top;
                         }
-                        Storyboard.SetTarget(controlanimation1, userControl);
-                        Storyboard.SetTargetProperty(controlanimation1, new PropertyPath(Canvas.TopProperty));
-                        animations.Add(controlanimation1);
+                        Storyboard.SetTarget(topAnimation, userControl);
+                        Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
+                        animations.Add(topAnimation);
                         break;
                     }
             }
@@ -893,34 +892,34 @@ namespace CustomControls.Common
             controlanimation.AutoReverse = false;
 
             //透明动画
-            DoubleAnimation AlphaPluse = new DoubleAnimation();
-            AlphaPluse.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-            AlphaPluse.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+            DoubleAnimation alpha = new DoubleAnimation();
+            alpha.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+            alpha.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
             if (aniModel.Animation_Action_Type == AnimationActionType.IN)
             {
                 // ScaleX runs from 1 through 0 to -1, so the control narrows to nothing at the
                 // midpoint and ends mirrored. Meanwhile opacity rises from half to full.
                 controlanimation.From = 1.0;
                 controlanimation.To = -1.0;
-                AlphaPluse.From = 0.5;
-                AlphaPluse.To = 1.0;
+                alpha.From = 0.5;
+                alpha.To = 1.0;
             }
             else if (aniModel.Animation_Action_Type == AnimationActionType.OUT)
             {
                 controlanimation.From = 1.0;
                 controlanimation.To = -1.0;
-                AlphaPluse.From = 1.0;
-                AlphaPluse.To = 0.5;
+                alpha.From = 1.0;
+                alpha.To = 0.5;
             }
             Storyboard.SetTarget(controlanimation, userControl);
             // The property path needs the RenderTransform to be a TransformGroup whose first child
             // is a ScaleTransform, or the storyboard throws when it begins. Scaling happens around
             // the control's RenderTransformOrigin.
             Storyboard.SetTargetProperty(controlanimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
-            Storyboard.SetTarget(AlphaPluse, userControl);
-            Storyboard.SetTargetProperty(AlphaPluse, new PropertyPath(UserControl.OpacityProperty));
+            Storyboard.SetTarget(alpha, userControl);
+            Storyboard.SetTargetProperty(alpha, new PropertyPath(UserControl.OpacityProperty));
             animations.Add(controlanimation);
-            animations.Add(AlphaPluse);
+            animations.Add(alpha);
 
             // This is the same delay timeline as in FadeAnimation. It sets Visible when the delay
             // ends and raises Completed then.
@@ -966,21 +965,21 @@ namespace CustomControls.Common
             // with a ScaleTransform first.
             Storyboard.SetTargetProperty(controlanimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
 
-            DoubleAnimation controlanimation1 = new DoubleAnimation();
-            controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-            controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+            DoubleAnimation scaleYAnimation = new DoubleAnimation();
+            scaleYAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+            scaleYAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
             if (aniModel.Animation_Action_Type == AnimationActionType.IN)
             {
-                controlanimation1.From = 2.0;
-                controlanimation1.To = 1.0;
+                scaleYAnimation.From = 2.0;
+                scaleYAnimation.To = 1.0;
             }
             else
             {
-                controlanimation1.To = 0.0;
-                controlanimation1.From = 1.0;
+                scaleYAnimation.To = 0.0;
+                scaleYAnimation.From = 1.0;
             }
-            Storyboard.SetTarget(controlanimation1, userControl);
-            Storyboard.SetTargetProperty(controlanimation1, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
+            Storyboard.SetTarget(scaleYAnimation, userControl);
+            Storyboard.SetTargetProperty(scaleYAnimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
 
             //透明动画
             DoubleAnimation alpha = new DoubleAnimation();
@@ -1007,7 +1006,7 @@ namespace CustomControls.Common
             // Order in the collection does not affect timing, since each timeline carries its own
             // BeginTime.
             animations.Add(controlanimation);
-            animations.Add(controlanimation1);
+            animations.Add(scaleYAnimation);
             animations.Add(alpha);
 
             // This is the same delay timeline as in FadeAnimation. It sets Visible when the delay
@@ -1053,21 +1052,21 @@ namespace CustomControls.Common
             Storyboard.SetTarget(controlanimation, userControl);
             Storyboard.SetTargetProperty(controlanimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
 
-            DoubleAnimation controlanimation1 = new DoubleAnimation();
-            controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-            controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+            DoubleAnimation scaleYAnimation = new DoubleAnimation();
+            scaleYAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+            scaleYAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
             if (aniModel.Animation_Action_Type == AnimationActionType.IN)
             {
-                controlanimation1.From = 0.0;
-                controlanimation1.To = 1.0;
+                scaleYAnimation.From = 0.0;
+                scaleYAnimation.To = 1.0;
             }
             else
             {
-                controlanimation1.To = 2.0;
-                controlanimation1.From = 1.0;
+                scaleYAnimation.To = 2.0;
+                scaleYAnimation.From = 1.0;
             }
-            Storyboard.SetTarget(controlanimation1, userControl);
-            Storyboard.SetTargetProperty(controlanimation1, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
+            Storyboard.SetTarget(scaleYAnimation, userControl);
+            Storyboard.SetTargetProperty(scaleYAnimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
 
             //透明动画
             DoubleAnimation alpha = new DoubleAnimation();
@@ -1089,7 +1088,7 @@ namespace CustomControls.Common
             Storyboard.SetTargetProperty(alpha, new PropertyPath(UserControl.OpacityProperty));
 
             animations.Add(controlanimation);
-            animations.Add(controlanimation1);
+            animations.Add(scaleYAnimation);
             animations.Add(alpha);
 
             // This is the same delay timeline as in FadeAnimation. It sets Visible when the delay
@@ -1118,21 +1117,21 @@ namespace CustomControls.Common
 
             // ElasticEase with EaseOut is for entrances: the scale overshoots past 1.0 once and
             // springs back to rest at 1.0. Both axes share this instance so they stay in step.
-            ElasticEase ca = new ElasticEase();
-            ca.Oscillations = 1;
-            ca.Springiness = 1;
-            ca.EasingMode = EasingMode.EaseOut;
+            ElasticEase elasticEase = new ElasticEase();
+            elasticEase.Oscillations = 1;
+            elasticEase.Springiness = 1;
+            elasticEase.EasingMode = EasingMode.EaseOut;
             // BackEase with EaseIn is for exits: the scale first moves slightly away from the
             // target, above 1.0, before shrinking to 0.75. The fade to 0 completes the exit.
-            BackEase ca1 = new BackEase();
-            ca1.Amplitude = 1;
-            ca1.EasingMode = EasingMode.EaseIn;
+            BackEase backEase = new BackEase();
+            backEase.Amplitude = 1;
+            backEase.EasingMode = EasingMode.EaseIn;
             DoubleAnimation controlanimation = new DoubleAnimation();
             controlanimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
             controlanimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
             if (aniModel.Animation_Action_Type == AnimationActionType.IN)
             {
-                controlanimation.EasingFunction = ca;
+                controlanimation.EasingFunction = elasticEase;
                 // An entrance starts at half size rather than zero, so the control pops from 0.5
                 // to full size.
                 controlanimation.From = 0.5;
@@ -1140,32 +1139,32 @@ namespace CustomControls.Common
             }
             else
             {
-                controlanimation.EasingFunction = ca1;
+                controlanimation.EasingFunction = backEase;
                 controlanimation.To = 0.75;
                 controlanimation.From = 1.0;
             }
             Storyboard.SetTarget(controlanimation, userControl);
             Storyboard.SetTargetProperty(controlanimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
 
-            DoubleAnimation controlanimation1 = new DoubleAnimation();
-            controlanimation1.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
-            controlanimation1.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
+            DoubleAnimation scaleYAnimation = new DoubleAnimation();
+            scaleYAnimation.BeginTime = TimeSpan.FromSeconds(aniModel.Animation_Delay_Time);
+            scaleYAnimation.Duration = TimeSpan.FromSeconds(aniModel.Animation_Run_Time);
 
 
             if (aniModel.Animation_Action_Type == AnimationActionType.IN)
             {
-                controlanimation1.EasingFunction = ca;
-                controlanimation1.From = 0.5;
-                controlanimation1.To = 1.0;
+                scaleYAnimation.EasingFunction = elasticEase;
+                scaleYAnimation.From = 0.5;
+                scaleYAnimation.To = 1.0;
             }
             else
             {
-                controlanimation1.EasingFunction = ca1;
-                controlanimation1.To = 0.75;
-                controlanimation1.From = 1.0;
+                scaleYAnimation.EasingFunction = backEase;
+                scaleYAnimation.To = 0.75;
+                scaleYAnimation.From = 1.0;
             }
-            Storyboard.SetTarget(controlanimation1, userControl);
-            Storyboard.SetTargetProperty(controlanimation1, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
+            Storyboard.SetTarget(scaleYAnimation, userControl);
+            Storyboard.SetTargetProperty(scaleYAnimation, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
 
             // This shapes opacity the same way as FallAnimation: it decelerates over the last 40%
             // for entrances and accelerates over the first 40% for exits.
@@ -1191,7 +1190,7 @@ namespace CustomControls.Common
 
 
             animations.Add(controlanimation);
-            animations.Add(controlanimation1);
+            animations.Add(scaleYAnimation);
             animations.Add(alpha);
 
             // This is the same delay timeline as in FadeAnimation. It sets Visible when the delay
