@@ -30,8 +30,8 @@ namespace CustomControls.Core
         public static bool IsInternetConnect()
         {
             bool result = true;
-            int i = 0;
-            result = IsNetworkAlive(out i);
+            int connectionDescription = 0;
+            result = IsNetworkAlive(out connectionDescription);
 
             if (!result)
             {
