@@ -160,8 +160,8 @@ namespace CustomControls.Common
                             // Only some widget types get full-screen handlers: panorama, repeater,
                             // video, PPT, link, quiz, puzzle, map, 3D, weibo, and a slide's main
                             // image. The handlers are wired to the result that will hold the view.
-                            panorView.fullScreenEvent += result.onFullScreenConrtol;
-                            panorView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            panorView.fullScreenEvent += result.onFullScreenControl;
+                            panorView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(panorView);
                             lstResult.Add(result);
                         }
@@ -481,8 +481,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(repeaterView));
                             var result = new ResultControl();
-                            repeaterView.fullScreenEvent += result.onFullScreenConrtol;
-                            repeaterView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            repeaterView.fullScreenEvent += result.onFullScreenControl;
+                            repeaterView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(repeaterView);
                             lstResult.Add(result);
                         }
@@ -565,18 +565,18 @@ namespace CustomControls.Common
                                 // match names defined there.
                                 if (statsViewModel.Model.Orientation == enumOrientation.HORIZONTAL)
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateH"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateH"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
                                 else if (statsViewModel.Model.Orientation == enumOrientation.VERTICAL)
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateV"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateV"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
                                 else
                                 {
-                                    var dt3 = (DataTemplate)view.Resources["itemTemplateVote"];
-                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = dt3;
+                                    var itemTemplate = (DataTemplate)view.Resources["itemTemplateVote"];
+                                    ((ColumnStatsView)view)._itemsViewControl.ItemTemplate = itemTemplate;
                                 }
 
                             }
@@ -682,8 +682,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(videoView));
                             var result = new ResultControl();
-                            videoView.fullScreenEvent += result.onFullScreenConrtol;
-                            videoView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            videoView.fullScreenEvent += result.onFullScreenControl;
+                            videoView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(videoView);
                             lstResult.Add(result);
                         }
@@ -770,8 +770,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(pptView));
                             var result = new ResultControl();
-                            pptView.fullScreenEvent += result.onFullScreenConrtol;
-                            pptView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            pptView.fullScreenEvent += result.onFullScreenControl;
+                            pptView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(pptView);
                             lstResult.Add(result);
 
@@ -838,8 +838,8 @@ namespace CustomControls.Common
                                 // Tag.
                                 if ("mainImg" == baseView.Tag.ToString())
                                 {
-                                    baseView.fullScreenEvent += result.onFullScreenConrtol;
-                                    baseView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                                    baseView.fullScreenEvent += result.onFullScreenControl;
+                                    baseView.UnfullScreenEvent += result.onUnFullScreenControl;
                                 }
                                 // These views come already placed on the Canvas by the view model.
                                 // Their own Top and Left are copied back from the attached Canvas
@@ -880,8 +880,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(hylnkView));
                             var result = new ResultControl();
-                            hylnkView.fullScreenEvent += result.onFullScreenConrtol;
-                            hylnkView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            hylnkView.fullScreenEvent += result.onFullScreenControl;
+                            hylnkView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(hylnkView);
                             lstResult.Add(result);
                         }
@@ -941,8 +941,8 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(quizView));
                             var result = new ResultControl();
-                            quizView.fullScreenEvent += result.onFullScreenConrtol;
-                            quizView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            quizView.fullScreenEvent += result.onFullScreenControl;
+                            quizView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(quizView);
                             lstResult.Add(result);
                         }
@@ -1005,12 +1005,12 @@ namespace CustomControls.Common
                         {
                             // Forward slashes are turned into backslashes before searching, so the
                             // folder split works whichever separator the path uses.
-                            string str = item.Replace("/", "\\");
+                            string xmlPath = item.Replace("/", "\\");
                             // This keeps everything up to and including the last backslash, so the
                             // folder of the popup's XML file is passed on. For "a/b/c.xml" the
                             // result is "a\b\". A path with no separator gives LastIndexOf -1,
                             // then 0, so resPath is empty.
-                            string resPath = str.Substring(0,str.LastIndexOf("\\") + 1);
+                            string resPath = xmlPath.Substring(0,xmlPath.LastIndexOf("\\") + 1);
                             // The popup gets both the page size and its own folder, resPath, along
                             // with zipRootPath.
                             var popupViewModel = new PopupViewModel(pageSize, popupModel, zipRootPath,resPath);
@@ -1025,12 +1025,12 @@ namespace CustomControls.Common
 
                             // Each icon view arrives already positioned. All of a popup's icons
                             // share one ResultControl, and none of them gets full-screen handlers.
-                            foreach (var pv in popupViewModel.GetIcoViewList())
+                            foreach (var icoView in popupViewModel.GetIcoViewList())
                             {
-                                pv.Top = Canvas.GetTop(pv);
-                                pv.Left = Canvas.GetLeft(pv);
-                                AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(pv));
-                                result.Window.Add(pv);
+                                icoView.Top = Canvas.GetTop(icoView);
+                                icoView.Left = Canvas.GetLeft(icoView);
+                                AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(icoView));
+                                result.Window.Add(icoView);
                             }
 
                             lstResult.Add(result);
@@ -1081,8 +1081,8 @@ namespace CustomControls.Common
                             var result = new ResultControl();
                             // For a puzzle, the full-screen events are raised by the view model,
                             // not by the view as in the other cases.
-                            puzzleViewModel.FullScreenEvent += result.onFullScreenConrtol;
-                            puzzleViewModel.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            puzzleViewModel.FullScreenEvent += result.onFullScreenControl;
+                            puzzleViewModel.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(puzzleView);
                             lstResult.Add(result);
                         }
@@ -1189,41 +1189,41 @@ namespace CustomControls.Common
 
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(mapView));
                             var result = new ResultControl();
-                            mapView.fullScreenEvent += result.onFullScreenConrtol;
-                            mapView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            mapView.fullScreenEvent += result.onFullScreenControl;
+                            mapView.UnfullScreenEvent += result.onUnFullScreenControl;
                             result.Window.Add(mapView);
                             lstResult.Add(result);
                         }
                         break;
                     case "3D":
-                        var ThreeDimensionModel = (CustomControls._3D.ThreeDimensionModel)XMLParser.GenerateModelObj(item);
-                        if (ThreeDimensionModel != null)
+                        var threeDimensionModel = (CustomControls._3D.ThreeDimensionModel)XMLParser.GenerateModelObj(item);
+                        if (threeDimensionModel != null)
                         {
-                            var ThreeDimensionViewModel = new ThreeDimensionViewModel(ThreeDimensionModel);
+                            var threeDimensionViewModel = new ThreeDimensionViewModel(threeDimensionModel);
 
-                            foreach (var m in ThreeDimensionViewModel.Animation_Array)
+                            foreach (var m in threeDimensionViewModel.Animation_Array)
                             {
-                                m.Control_ID = ThreeDimensionViewModel.ID;
+                                m.Control_ID = threeDimensionViewModel.ID;
                             }
 
-                            AllAnimationModels.AddRange(ThreeDimensionViewModel.Animation_Array);
+                            AllAnimationModels.AddRange(threeDimensionViewModel.Animation_Array);
 
-                            var ThreeDimensionView = new ThreeDimensionView();
-                            ThreeDimensionViewModel.JournalDataPath = zipRootPath;
-                            var rect = ThreeDimensionViewModel.Bound_Box;
-                            Canvas.SetLeft(ThreeDimensionView, rect.Left);
-                            Canvas.SetTop(ThreeDimensionView, rect.Top);
-                            ThreeDimensionView.Top = rect.Top;
-                            ThreeDimensionView.Left = rect.Left;
-                            ThreeDimensionView.Width = rect.Width;
-                            ThreeDimensionView.Height = rect.Height;
-                            ThreeDimensionView.DataContext = ThreeDimensionViewModel;
+                            var threeDimensionView = new ThreeDimensionView();
+                            threeDimensionViewModel.JournalDataPath = zipRootPath;
+                            var rect = threeDimensionViewModel.Bound_Box;
+                            Canvas.SetLeft(threeDimensionView, rect.Left);
+                            Canvas.SetTop(threeDimensionView, rect.Top);
+                            threeDimensionView.Top = rect.Top;
+                            threeDimensionView.Left = rect.Left;
+                            threeDimensionView.Width = rect.Width;
+                            threeDimensionView.Height = rect.Height;
+                            threeDimensionView.DataContext = threeDimensionViewModel;
 
-                            AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(ThreeDimensionView));
+                            AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(threeDimensionView));
                             var result = new ResultControl();
-                            ThreeDimensionView.fullScreenEvent += result.onFullScreenConrtol;
-                            ThreeDimensionView.UnfullScreenEvent += result.onUnFullScreenConrtol;
-                            result.Window.Add(ThreeDimensionView);
+                            threeDimensionView.fullScreenEvent += result.onFullScreenControl;
+                            threeDimensionView.UnfullScreenEvent += result.onUnFullScreenControl;
+                            result.Window.Add(threeDimensionView);
                             lstResult.Add(result);
                         }
                         break;
@@ -1259,8 +1259,8 @@ namespace CustomControls.Common
                             AllIDtoControl.AddRange(AnimationHelper.CreateIDtoControl(weiboView));
                             var result = new ResultControl();
                             result.Window.Add(weiboView);
-                            weiboView.fullScreenEvent += result.onFullScreenConrtol;
-                            weiboView.UnfullScreenEvent += result.onUnFullScreenConrtol;
+                            weiboView.fullScreenEvent += result.onFullScreenControl;
+                            weiboView.UnfullScreenEvent += result.onUnFullScreenControl;
                             lstResult.Add(result);
                         }
 
