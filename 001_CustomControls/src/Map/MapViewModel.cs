@@ -152,29 +152,27 @@ namespace CustomControls.Map
         /// write html which is the file of a webpage, including relative script
         /// </summary>
         /// <param name="filepath">the path of a html file which must be writed</param>
-        /// <param name="Webwidth">the width of a browser</param>
-        /// <param name="Webheight">the height of a browser</param>
-        public void WriteHtmlFile(string filepath, int Webwidth, int Webheight)
+        /// <param name="width">the width of a browser</param>
+        /// <param name="height">the height of a browser</param>
+        public void WriteHtmlFile(string filepath, int width, int height)
         {
-            string[] arr = Model.Bound_Box.Split(new char[] { ',', ' ' });
-            BboxinPixel = new System.Windows.Rect(Convert.ToDouble(arr[0]) * 72 / 25.4, Convert.ToDouble(arr[1]) * 72 / 25.4, Convert.ToDouble(arr[2]) * 72 / 25.4, Convert.ToDouble(arr[3]) * 72 / 25.4);
-            int width = Webwidth;
-            int height = Webheight;
-            double zoomlevel = Model.Region_Size_In_KM;
+            string[] box = Model.Bound_Box.Split(new char[] { ',', ' ' });
+            BboxinPixel = new System.Windows.Rect(Convert.ToDouble(box[0]) * 72 / 25.4, Convert.ToDouble(box[1]) * 72 / 25.4, Convert.ToDouble(box[2]) * 72 / 25.4, Convert.ToDouble(box[3]) * 72 / 25.4);
+            double regionSize = Model.Region_Size_In_KM;
             int zoom = 10;
-            if (zoomlevel >= 5000)
+            if (regionSize >= 5000)
             {
                 zoom = 4;
             }
-            else if (zoomlevel < 5000 && zoomlevel >= 1000)
+            else if (regionSize < 5000 && regionSize >= 1000)
             {
                 zoom = 6;
             }
-            else if (zoomlevel < 1000 && zoomlevel >= 100)
+            else if (regionSize < 1000 && regionSize >= 100)
             {
                 zoom = 8;
             }
-            else if (zoomlevel < 100 && zoomlevel >= 1)
+            else if (regionSize < 100 && regionSize >= 1)
             {
                 zoom = 14;
             }
@@ -184,33 +182,31 @@ namespace CustomControls.Map
             }
             
             //参数定义
-            string x,y,z, Imgpath,goimgpath,dtzimgpath;
-            int imgwith, imgheight;
-            string tempStr;
+            string latitude,longitude,annotationText, imagePath,goimgpath,dtzimgpath;
+            int imageHeight, imageWidth;
             StringBuilder content;
 
-            x = Model.Center_Latitude.ToString(CultureInfo.InvariantCulture);
-            y = Model.Center_Longitude.ToString(CultureInfo.InvariantCulture);
-            z = Model.Annotation_Text;
-            Imgpath = null;
-            imgwith = 0;
-            imgheight = 0;
-            tempStr = mapTempPath;
+            latitude = Model.Center_Latitude.ToString(CultureInfo.InvariantCulture);
+            longitude = Model.Center_Longitude.ToString(CultureInfo.InvariantCulture);
+            annotationText = Model.Annotation_Text;
+            imagePath = null;
+            imageHeight = 0;
+            imageWidth = 0;
             
-            goimgpath = tempStr +"\\"+ "go.png";
+            goimgpath = mapTempPath +"\\"+ "go.png";
             goimgpath = goimgpath.Replace("\\", "\\\\");
-            dtzimgpath = tempStr + "\\"+ "dtz.png";
+            dtzimgpath = mapTempPath + "\\"+ "dtz.png";
             dtzimgpath = dtzimgpath.Replace("\\", "\\\\");
 
             if (Model.Annotation_Image != null)
             {
-                Imgpath = JournalDataPath + Model.Annotation_Image;
-                Imgpath = Imgpath.Replace("/", "\\");
-                GetImageMsg.GetImageWidthHeight(Imgpath, out imgheight, out imgwith);
-                if (imgheight > width)
+                imagePath = JournalDataPath + Model.Annotation_Image;
+                imagePath = imagePath.Replace("/", "\\");
+                GetImageMsg.GetImageWidthHeight(imagePath, out imageWidth, out imageHeight);
+                if (imageWidth > width)
                 {
-                    imgwith = (imgwith * width) / imgheight;
-                    imgheight = width;
+                    imageHeight = (imageHeight * width) / imageWidth;
+                    imageWidth = width;
                 }
             }
 
@@ -227,8 +223,8 @@ namespace CustomControls.Map
 
             content.AppendFormat("        var positonMarkerImage = \"{0}\";\n", dtzimgpath);
             content.AppendFormat("        var directMarkerImage = \"{0}\";\n", goimgpath);
-            content.AppendFormat("        var showViewImage = \"{0}\";\n", EncodeJsString(WebUtility.HtmlEncode(Imgpath)));
-            content.AppendFormat("        var tLngLat = new TLngLat({0}, {1});\n", y, x);
+            content.AppendFormat("        var showViewImage = \"{0}\";\n", EncodeJsString(WebUtility.HtmlEncode(imagePath)));
+            content.AppendFormat("        var tLngLat = new TLngLat({0}, {1});\n", longitude, latitude);
             content.AppendFormat("        var map, zoom = {0}, marker;\n", zoom);
             content.Append("        var customerWinInfo = null;\n");
             content.Append("        var customerWinInfoAddedToView = false;\n");
@@ -236,17 +232,17 @@ namespace CustomControls.Map
             content.Append("            map = new TMap(\"mapDiv\");\n");
             content.Append("            map.centerAndZoom(tLngLat, zoom);\n");
             content.Append("            map.enableHandleMouseScroll();\n");
-            if (!string.IsNullOrEmpty(z))
+            if (!string.IsNullOrEmpty(annotationText))
             {
                 content.Append("            var infoWin=new TInfoWindow(tLngLat,new TPixel([0,-55]));");
-                content.AppendFormat("            infoWin.setLabel(\"{0}\");", EncodeJsString(WebUtility.HtmlEncode(z)));
+                content.AppendFormat("            infoWin.setLabel(\"{0}\");", EncodeJsString(WebUtility.HtmlEncode(annotationText)));
                 content.Append("            map.addOverLay(infoWin);");
             }
             content.Append("            marker = new TMarker(tLngLat, { icon: new TIcon(positonMarkerImage, { width: 20, height: 50 }, { anchor: new TPixel(10, 50) }) });\n");
             content.Append("            map.addOverLay(marker);\n");//#标注
             content.Append("            var markerDirect = new TMarker(tLngLat, { icon: new TIcon(directMarkerImage, { width: 20, height: 20 }, { anchor: new TPixel(10, 0) }) });\n");
             content.Append("            map.addOverLay(markerDirect);\n");//#标注
-            if (!string.IsNullOrEmpty(Imgpath))
+            if (!string.IsNullOrEmpty(imagePath))
             {
                 content.Append("            TEvent.addListener(marker, \"click\", onClick);\n");
                 content.Append("            TEvent.addListener(markerDirect, \"click\", onClick);\n");
