@@ -232,19 +232,19 @@ namespace CustomControls.Picture
             // The corner points are the ones saved by the last MouseMoveMethod call. If all three
             // outer points lie within 10 px of one page edge, the picture snaps back to its
             // untransformed state.
-            if (leftp.X <= 10 && topp.X <= 10 && bottomp.X <= 10)
+            if (leftmost.X <= 10 && topmost.X <= 10 && bottommost.X <= 10)
             {
                 this.Reset();
             }
-            if (rightp.X >= pagesize.Width -10& topp.X >= pagesize.Width-10 && bottomp.X >= pagesize.Width-10)
+            if (rightmost.X >= pagesize.Width -10& topmost.X >= pagesize.Width-10 && bottommost.X >= pagesize.Width-10)
             {
                 this.Reset();
             }
-            if (bottomp.Y >= pagesize.Height-10 && leftp.Y >= pagesize.Height-10 && rightp.Y >= pagesize.Height-10)
+            if (bottommost.Y >= pagesize.Height-10 && leftmost.Y >= pagesize.Height-10 && rightmost.Y >= pagesize.Height-10)
             {
                 this.Reset();
             }
-            if (topp.Y <= 10 && leftp.Y <= 10 && rightp.Y <= 10)
+            if (topmost.Y <= 10 && leftmost.Y <= 10 && rightmost.Y <= 10)
             {
                 this.Reset();
             }
@@ -281,16 +281,16 @@ namespace CustomControls.Picture
         /// <summary>
         /// 保存控件四角的坐标
         /// </summary>
-        Point leftp = new Point();
+        Point leftmost = new Point();
 
-        Point rightp = new Point();
+        Point rightmost = new Point();
 
         /// <summary>
         /// 保存控件四角的坐标
         /// </summary>
-        Point topp = new Point();
+        Point topmost = new Point();
 
-        Point bottomp = new Point();
+        Point bottommost = new Point();
         /// <summary>
         /// 鼠标移动
         /// </summary>
@@ -299,46 +299,46 @@ namespace CustomControls.Picture
         {
             e.Handled = true;
 
-            // These are the border's corners in parent coordinates after its transforms. left is
-            // (0,0), right is the top-right corner, top is the bottom-left corner and botton is
-            // the bottom-right corner.
-            var left = View.mainBorder.TranslatePoint(new Point(0, 0), (UIElement)this.View.Parent);
-            var right = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, 0), (UIElement)this.View.Parent);
-            var top = View.mainBorder.TranslatePoint(new Point(0, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
-            var botton = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
+            // These are the border's corners in parent coordinates after its transforms. topLeft is
+            // (0,0), topRight is the top-right corner, bottomLeft is the bottom-left corner and
+            // bottomRight is the bottom-right corner.
+            var topLeft = View.mainBorder.TranslatePoint(new Point(0, 0), (UIElement)this.View.Parent);
+            var topRight = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, 0), (UIElement)this.View.Parent);
+            var bottomLeft = View.mainBorder.TranslatePoint(new Point(0, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
+            var bottomRight = View.mainBorder.TranslatePoint(new Point(View.mainBorder.ActualWidth, View.mainBorder.ActualHeight), (UIElement)this.View.Parent);
             // C# keeps the sign of the left operand in %, so a negative remainder is brought into
             // 0 to 360: -30 degrees counter-clockwise is the same turn as 330.
-            var ra=this.RotateAngle % 360;
-            if (ra < 0) ra += 360;
+            var normalizedAngle=this.RotateAngle % 360;
+            if (normalizedAngle < 0) normalizedAngle += 360;
             // For each quarter turn, this picks which transformed corner lies furthest left,
             // right, up and down. MouseUpMethod tests these four points against the page edges.
-            if (ra <= 90)
+            if (normalizedAngle <= 90)
             {
-                leftp = top;
-                rightp = right;
-                topp = left;
-                bottomp = botton;
+                leftmost = bottomLeft;
+                rightmost = topRight;
+                topmost = topLeft;
+                bottommost = bottomRight;
             }
-            else if (ra <= 180)
+            else if (normalizedAngle <= 180)
             {
-                leftp = botton;
-                topp = top;
-                rightp = left;
-                bottomp = right;
+                leftmost = bottomRight;
+                topmost = bottomLeft;
+                rightmost = topLeft;
+                bottommost = topRight;
             }
-            else if (ra <= 270)
+            else if (normalizedAngle <= 270)
             {
-                leftp = right;
-                topp = botton;
-                rightp = top;
-                bottomp = left;
+                leftmost = topRight;
+                topmost = bottomRight;
+                rightmost = bottomLeft;
+                bottommost = topLeft;
             }
-            else if (ra <= 360)
+            else if (normalizedAngle <= 360)
             {
-                leftp = left;
-                topp = right;
-                rightp = botton;
-                bottomp = top;
+                leftmost = topLeft;
+                topmost = topRight;
+                rightmost = bottomRight;
+                bottommost = bottomLeft;
             }
          
 
@@ -448,7 +448,7 @@ namespace CustomControls.Picture
 
             // The position is read before rescaling, so the offset is measured against the current
             // border size.
-            var mousLocation = e.GetPosition(this.View.mainBorder);
+            var mouseLocation = e.GetPosition(this.View.mainBorder);
             this.ScaleX = this.ScaleX +0.5* delta;
             this.ScaleY = this.ScaleY +0.5*delta;
             // When a scale is below 0.21, the recentring shift is skipped.
@@ -458,8 +458,8 @@ namespace CustomControls.Picture
             }
           // The picture shifts against the mouse's offset from the border centre. For example,
           // with width 200 and mouse X 150, zooming in moves it -(150-100) * 0.2 * 0.5 = -5.
-          this.TranslateformX = this.TranslateformX+( -(mousLocation.X -   this.View.mainBorder.ActualWidth / 2)) * delta * 0.5;
-              this.TranslateformY = this.TranslateformY+( -(mousLocation.Y -   this.View.mainBorder.ActualHeight / 2)) * delta * 0.5;
+          this.TranslateformX = this.TranslateformX+( -(mouseLocation.X -   this.View.mainBorder.ActualWidth / 2)) * delta * 0.5;
+              this.TranslateformY = this.TranslateformY+( -(mouseLocation.Y -   this.View.mainBorder.ActualHeight / 2)) * delta * 0.5;
         }
 
         private bool NowResetPic { get; set; }
