@@ -60,42 +60,42 @@ namespace CustomControls.Popup
         public override void ViewStoryboard_Completed(object sender, EventArgs e)
         {
             base.ViewStoryboard_Completed(sender, e);
-            PopupViewModel tmpDataContext = this.DataContext as PopupViewModel;
-            if (tmpDataContext.Model.Multi_Status_Info.Show_First_Status == true && !tmpDataContext.OpenStatusList.Contains(0))
+            PopupViewModel vm = this.DataContext as PopupViewModel;
+            if (vm.Model.Multi_Status_Info.Show_First_Status == true && !vm.OpenStatusList.Contains(0))
             {
 
-                for (int i = 0; i < tmpDataContext.Model.ICO_Array.Count; i++)
+                for (int i = 0; i < vm.Model.ICO_Array.Count; i++)
                 {
-                    if (tmpDataContext.Model.ICO_Array[i].ICO_Action == CustomControls.Common.enumICOAction.ACTION_POS
-                        && tmpDataContext.Model.ICO_Array[i].Action_Pos_Index == 0)
+                    if (vm.Model.ICO_Array[i].ICO_Action == CustomControls.Common.enumICOAction.ACTION_POS
+                        && vm.Model.ICO_Array[i].Action_Pos_Index == 0)
                     {
-                        tmpDataContext.firstShowButtonNO = i.ToString();
+                        vm.firstShowButtonNO = i.ToString();
                     }
                 }
-                tmpDataContext.ShowStatus(tmpDataContext.firstShowButtonNO, 0);
-                tmpDataContext.OpenStatusList.Add(0);
+                vm.ShowStatus(vm.firstShowButtonNO, 0);
+                vm.OpenStatusList.Add(0);
             }
 
-            Storyboard tmpStoryboard = (Storyboard)this.Resources["ImageFlicker"];
+            Storyboard imageFlicker = (Storyboard)this.Resources["ImageFlicker"];
             // The extension is taken from the last four characters, so a path shorter than four
             // characters throws. GIF icons are never flickered, even when ICO_Flash is set.
-            if (tmpDataContext.Model.ICO_Flash == true && icoModel.ICO_Path.Substring(icoModel.ICO_Path.Length - 4, 4).ToLower() != ".gif")
+            if (vm.Model.ICO_Flash == true && icoModel.ICO_Path.Substring(icoModel.ICO_Path.Length - 4, 4).ToLower() != ".gif")
             {
                 //动态图标(ICO)自动闪烁
-                tmpStoryboard.Begin();
+                imageFlicker.Begin();
             }
             else
             {
-                tmpStoryboard.Stop();
+                imageFlicker.Stop();
             }
             
             // The icon tagged with the first-show number plus "C" stops flickering and is retagged
             // with "O". Its highlight image replaces it only when the highlight has a source.
-            if (tmpDataContext.IsNumber(tmpDataContext.firstShowButtonNO) && (this.ICOImage.Tag.ToString() == tmpDataContext.firstShowButtonNO+"C"))
+            if (vm.IsNumber(vm.firstShowButtonNO) && (this.ICOImage.Tag.ToString() == vm.firstShowButtonNO+"C"))
             {
-                tmpStoryboard.Stop();
-                this.ICOImage.Tag = tmpDataContext.firstShowButtonNO + "O";
-                this.HighlightImage.Tag = tmpDataContext.firstShowButtonNO + "O";
+                imageFlicker.Stop();
+                this.ICOImage.Tag = vm.firstShowButtonNO + "O";
+                this.HighlightImage.Tag = vm.firstShowButtonNO + "O";
                 if (this.HighlightImage.Source != null)
                 {
                     this.ICOImage.Opacity = 0;
