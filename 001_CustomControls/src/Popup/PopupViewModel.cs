@@ -143,69 +143,69 @@ namespace CustomControls.Popup
         /// </summary>
         public void OnCloseControl(object sender, EventArgs e)
         {
-            //取得Popup控制項的tag(paramID, index, buttonNo)
+            //取得Popup控制項的tag(paramID, type, buttonNo)
             string tag = (sender as CommonBaseView).PopupTag;
             // The tag has the form "number$status&type&button", as built in ShowStatus. For
-            // "2$1&Image&3", paramID is "2$1", index is "Image" and buttonNo is "3". The type must
+            // "2$1&Image&3", paramID is "2$1", type is "Image" and buttonNo is "3". The type must
             // not contain "&", or the split shifts.
-            string paramID = tag.ToString().Substring(0, tag.ToString().IndexOf("&"));
-            string index = tag.ToString().Substring(paramID.Length + 1, tag.ToString().LastIndexOf("&") - tag.ToString().IndexOf("&") - 1);
-            string buttonNo = tag.ToString().Substring(tag.ToString().LastIndexOf("&") + 1, tag.ToString().Length - tag.ToString().LastIndexOf("&") - 1);
+            string paramID = tag.Substring(0, tag.IndexOf("&"));
+            string type = tag.Substring(paramID.Length + 1, tag.LastIndexOf("&") - tag.IndexOf("&") - 1);
+            string buttonNo = tag.Substring(tag.LastIndexOf("&") + 1, tag.Length - tag.LastIndexOf("&") - 1);
 
             // For "2$1&Image&3", firtag is "2" and subtag is "1&Image&3". SLIDE windows sharing a
             // subtag share status, type and button, so they close together.
             string firtag = tag.Substring(0, tag.IndexOf("$"));
             string subtag = tag.Substring(firtag.Length + 1, tag.Length - firtag.Length - 1);
 
-            bool flag = false;
+            bool lastGroupEmpty = false;
 
 
-            List<List<ResultControl>> popup = null;
+            List<List<ResultControl>> emptyStatus = null;
 
-            List<ResultControl> same = null;
+            List<ResultControl> emptyGroup = null;
 
-            if (index != "SLIDE")
+            if (type != "SLIDE")
             {
                 //Option1 Remove
-                ResultControl tmp = new ResultControl();
+                ResultControl closedControl = new ResultControl();
 
 
                 //更新resultList
-                tmp = resultList.Find(x => x.Window.Find(y => (y as CommonBaseView).PopupTag == tag) != null);
+                closedControl = resultList.Find(x => x.Window.Find(y => (y as CommonBaseView).PopupTag == tag) != null);
 
                 List<ResultControl> close = new List<ResultControl>();
-                close.Add(tmp);
+                close.Add(closedControl);
 
                 shutPopupEvent.Invoke(this, new PopupControlArgs(close));
 
 
                 //更新PopupList
-                foreach (List<List<ResultControl>> list3 in PopupList)
+                foreach (List<List<ResultControl>> statusGroups in PopupList)
                 {
-                    foreach (List<ResultControl> list2 in list3)
+                    foreach (List<ResultControl> group in statusGroups)
                     {
-                        if (list2.Count != 0)
+                        if (group.Count != 0)
                         {
                             // The playing check reads the first window of every open group, not
                             // only the group being closed.
-                            if (list2[0].Window[0] is VideoView && (((list2[0].Window[0] as VideoView).DataContext) as VideoViewModel).Play_Image == "Theme/Image/pause_1.png")
+                            if (group[0].Window[0] is VideoView && (((group[0].Window[0] as VideoView).DataContext) as VideoViewModel).Play_Image == "Theme/Image/pause_1.png")
                             {
                                 controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
                                 controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
                             }
 
-                            if (list2[0].Window[0] is RepeaterView)
+                            if (group[0].Window[0] is RepeaterView)
                             {
                                 // A repeater triggers it when it shows the pause image or when
                                 // flag_Playing is false.
-                                if ((((list2[0].Window[0] as RepeaterView).DataContext) as RepeaterViewModel).Play_Image == "Theme/Image/pause_1.png" || (list2[0].Window[0] as RepeaterView).flag_Playing == false)
+                                if ((((group[0].Window[0] as RepeaterView).DataContext) as RepeaterViewModel).Play_Image == "Theme/Image/pause_1.png" || (group[0].Window[0] as RepeaterView).flag_Playing == false)
                                 {
                                     controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
                                     controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
                                 }
                             }
 
-                            if (list2[0].Window[0] is AudioView && (((list2[0].Window[0] as AudioView).DataContext) as AudioViewModel).IsPlaying == true)
+                            if (group[0].Window[0] is AudioView && (((group[0].Window[0] as AudioView).DataContext) as AudioViewModel).IsPlaying == true)
                             {
                                 controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
                                 controlBGMusicEvent.Invoke(this, new ControlBGMusicEventArgs(false));
@@ -216,26 +216,26 @@ namespace CustomControls.Popup
                         // Drops the group holding the closed window. An emptied group is removed
                         // from its status list after the inner loop, since the list cannot change
                         // while it is enumerated.
-                        list2.Remove(list2.Find(x => x.Window.Find(y => (y as CommonBaseView).PopupTag == tag) != null));
+                        group.Remove(group.Find(x => x.Window.Find(y => (y as CommonBaseView).PopupTag == tag) != null));
 
 
                         //Keep empty
-                        if (list2.Count == 0)
+                        if (group.Count == 0)
                         {
-                            same = list2;
+                            emptyGroup = group;
                         }
                     }
 
-                    if (same != null)
+                    if (emptyGroup != null)
                     {
-                        list3.Remove(same);
+                        statusGroups.Remove(emptyGroup);
                     }
 
                     // A status whose groups are all gone is removed from PopupList below, and only
                     // then is its icon reset.
-                    if (list3.Count == 0)
+                    if (statusGroups.Count == 0)
                     {
-                        popup = list3;
+                        emptyStatus = statusGroups;
                     }
                 }
             }
@@ -253,31 +253,31 @@ namespace CustomControls.Popup
                 shutPopupEvent.Invoke(this, new PopupControlArgs(close));
 
                 //重上而下，但是其實只會有兩項
-                foreach (List<List<ResultControl>> list3 in PopupList)
+                foreach (List<List<ResultControl>> statusGroups in PopupList)
                 {
                     //重上而下，但是其實只會有兩項
-                    foreach (List<ResultControl> list2 in list3)
+                    foreach (List<ResultControl> group in statusGroups)
                     {
-                        list2.Remove(list2.Find(x => x.Window.Find(y =>
+                        group.Remove(group.Find(x => x.Window.Find(y =>
                              (y as CommonBaseView).PopupTag.Substring(firtag.Length + 1, (y as CommonBaseView).PopupTag.Length - firtag.Length - 1) == subtag) != null
                          ));
 
                         //Keep empty
-                        if (list2.Count == 0)
+                        if (group.Count == 0)
                         {
-                            flag = true;
+                            lastGroupEmpty = true;
                         }
                         else
                         {
-                            flag = false;
+                            lastGroupEmpty = false;
                         }
                     }
 
-                    // flag reflects only the last group of this status, so the status is dropped
-                    // when that group ends up empty.
-                    if (flag)
+                    // lastGroupEmpty reflects only the last group of this status, so the status is
+                    // dropped when that group ends up empty.
+                    if (lastGroupEmpty)
                     {
-                        popup = list3;
+                        emptyStatus = statusGroups;
                     }
                 }
             }
@@ -286,16 +286,16 @@ namespace CustomControls.Popup
                 x.Window.Find(y => (y as CommonBaseView).PopupTag == tag) != null));
 
             //Update PopupList
-            if (popup != null)
+            if (emptyStatus != null)
             {
-                PopupList.Remove(popup);
+                PopupList.Remove(emptyStatus);
 
                 // buttonNo may be "NONE" for statuses opened without an ACTION_POS button. Then
                 // the icon and OpenStatusList stay unchanged.
                 if (IsNumber(buttonNo))
                 {
                     ICOView icoVW = icoViewList.Find(x => x.ICOImage.Tag.ToString().Substring(0, x.ICOImage.Tag.ToString().Length - 1) == buttonNo);
-                    ResumAnimation(buttonNo, icoVW);
+                    ResumeAnimation(buttonNo, icoVW);
                     // Takes the status index after "$", e.g. 1 from "2$1". List<int>.Remove
                     // removes that value, not the item at that position.
                     OpenStatusList.Remove(int.Parse(paramID.Substring(paramID.IndexOf("$") + 1, paramID.Length - paramID.IndexOf("$") - 1)));
@@ -425,7 +425,7 @@ namespace CustomControls.Popup
             }
         }
 
-        private void ResumAnimation(string buttonNo, ICOView icoVW)
+        private void ResumeAnimation(string buttonNo, ICOView icoVW)
         {
             if (icoVW.HighlightImage.Source != null)
             {
@@ -443,11 +443,11 @@ namespace CustomControls.Popup
             // GIF icons never flicker; for them the storyboard is stopped.
             if (Model.ICO_Flash)
             {
-                Storyboard ImageFlicker = (Storyboard)icoVW.Resources["ImageFlicker"];
+                Storyboard imageFlicker = (Storyboard)icoVW.Resources["ImageFlicker"];
                 if (Model.ICO_Flash && icoVW.icoModel.ICO_Path.Substring(icoVW.icoModel.ICO_Path.Length - 4, 4).ToLower() != ".gif")
-                    ImageFlicker.Begin();
+                    imageFlicker.Begin();
                 else
-                    ImageFlicker.Stop();
+                    imageFlicker.Stop();
             }
         }
 
@@ -553,7 +553,7 @@ namespace CustomControls.Popup
             {
                 ICOView icoVW = icoViewList.Find(x => x.ICOImage.Tag.ToString().Substring(0, image.Tag.ToString().Length - 1) == buttonNo);
 
-                ResumAnimation(buttonNo, icoVW);
+                ResumeAnimation(buttonNo, icoVW);
             }
         }
 
@@ -592,11 +592,11 @@ namespace CustomControls.Popup
                         {
                             foreach (ICOView vw in icoViewList)
                             {
-                                string tmpButtonNo = vw.ICOImage.Tag.ToString().Substring(0, vw.ICOImage.Tag.ToString().Length - 1);
+                                string otherButtonNo = vw.ICOImage.Tag.ToString().Substring(0, vw.ICOImage.Tag.ToString().Length - 1);
 
-                                if (tmpButtonNo != buttonNo)
+                                if (otherButtonNo != buttonNo)
                                 {
-                                    BeginOrStopAnimation(tmpButtonNo, "O", vw);
+                                    BeginOrStopAnimation(otherButtonNo, "O", vw);
                                 }
                             }
                         }
@@ -607,16 +607,16 @@ namespace CustomControls.Popup
                 {
                     image.Tag = buttonNo + "C";
 
-                    bool flag = false;
+                    bool lastGroupEmpty = false;
                     OpenStatusList.Remove(actionIndex);
 
-                    List<List<ResultControl>> popup = null;
+                    List<List<ResultControl>> emptyStatus = null;
 
-                    List<ResultControl> tmp = new List<ResultControl>();
+                    List<ResultControl> closed = new List<ResultControl>();
 
-                    foreach (List<List<ResultControl>> list3 in PopupList)
+                    foreach (List<List<ResultControl>> statusGroups in PopupList)
                     {
-                        foreach (List<ResultControl> list2 in list3)
+                        foreach (List<ResultControl> group in statusGroups)
                         {
                             // Matches windows by the button field after the last "&" of their
                             // PopupTag.
@@ -649,54 +649,54 @@ namespace CustomControls.Popup
 
                             if (re != null)
                             {
-                                tmp.Add(re);
-                                list2.Remove(re);
+                                closed.Add(re);
+                                group.Remove(re);
                             }
 
-                            if (list2.Count == 0)
+                            if (group.Count == 0)
                             {
-                                flag = true;
+                                lastGroupEmpty = true;
                             }
                             else
                             {
-                                flag = false;
+                                lastGroupEmpty = false;
                             }
                         }
 
-                        if (flag)
+                        if (lastGroupEmpty)
                         {
-                            popup = list3;
+                            emptyStatus = statusGroups;
                         }
                     }
 
                     #region 
-                    foreach (ResultControl re in tmp)
+                    foreach (ResultControl re in closed)
                     {
-                        foreach (object obj in re.Window)
+                        foreach (object window in re.Window)
                         {
-                            List<Storyboard> list = new List<Storyboard>();
+                            List<Storyboard> windowStoryboards = new List<Storyboard>();
                             // Storyboards are matched to a closed window only by the target of
                             // their first child. Matched ones are stopped on that target, then
                             // dropped from the manager.
-                            list = AnimationManager[actionIndex].AllStoryboards.FindAll(e1 => obj == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
+                            windowStoryboards = AnimationManager[actionIndex].AllStoryboards.FindAll(e1 => window == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
 
-                            foreach (Storyboard sb in list)
+                            foreach (Storyboard sb in windowStoryboards)
                             {
                                 CommonBaseView comBaseView = Storyboard.GetTarget(sb.Children[0]) as CommonBaseView;
                                 sb.Stop(comBaseView);
                             }
 
                             AnimationManager[actionIndex].AllStoryboards.RemoveAll
-                                             (e1 => obj == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
+                                             (e1 => window == (Storyboard.GetTarget(e1.Children[0]) as CommonBaseView));
                         }
                     }
                     //Close此視窗
-                    shutPopupEvent.Invoke(this, new PopupControlArgs(tmp));
+                    shutPopupEvent.Invoke(this, new PopupControlArgs(closed));
                     #endregion
 
-                    if (popup != null)
+                    if (emptyStatus != null)
                     {
-                        PopupList.Remove(popup);
+                        PopupList.Remove(emptyStatus);
                     }
                 }
             }
@@ -770,7 +770,7 @@ namespace CustomControls.Popup
 
         public void CreateObject(string buttonNo, int actionIndex)
         {
-            string temp = "";
+            string status = "";
             switch (Model.ICO_Array[int.Parse(buttonNo)].ICO_Action)
             {
                 case enumICOAction.ACTION_POS:
@@ -803,18 +803,18 @@ namespace CustomControls.Popup
                             LastOpenStatus++;
                             if (LastOpenStatus > Model.Multi_Status_Info.Status_Num - 1)
                             {
-                                temp = 0.ToString();
+                                status = 0.ToString();
                                 LastOpenStatus = 0;
                             }
                             else
                             {
-                                temp = LastOpenStatus.ToString();
+                                status = LastOpenStatus.ToString();
                             }
-                        } while (OpenStatusList.Contains(Convert.ToInt32(temp)));
+                        } while (OpenStatusList.Contains(Convert.ToInt32(status)));
 
-                        OpenStatusList.Add(Convert.ToInt32(temp));
+                        OpenStatusList.Add(Convert.ToInt32(status));
 
-                        string buttonNumber = FindButtonNo(Convert.ToInt32(temp));
+                        string buttonNumber = FindButtonNo(Convert.ToInt32(status));
 
                         // FindButtonNo gives "NONE" when no ACTION_POS button maps to this status;
                         // the status is still shown, without an icon change.
@@ -824,8 +824,8 @@ namespace CustomControls.Popup
                             BeginOrStopAnimation(buttonNumber, "C", icoVW);
                         }
 
-                        ShowStatus(buttonNumber, Convert.ToInt32(temp));
-                        LastOpenStatus = Convert.ToInt32(temp);
+                        ShowStatus(buttonNumber, Convert.ToInt32(status));
+                        LastOpenStatus = Convert.ToInt32(status);
                     }
                     #endregion
 
@@ -858,18 +858,18 @@ namespace CustomControls.Popup
                             LastOpenStatus--;
                             if (LastOpenStatus < 0)
                             {
-                                temp = (Model.Multi_Status_Info.Status_Num - 1).ToString();
-                                LastOpenStatus = Convert.ToInt32(temp);
+                                status = (Model.Multi_Status_Info.Status_Num - 1).ToString();
+                                LastOpenStatus = Convert.ToInt32(status);
                             }
                             else
                             {
-                                temp = LastOpenStatus.ToString();
+                                status = LastOpenStatus.ToString();
                             }
-                        } while (OpenStatusList.Contains(Convert.ToInt32(temp)));
+                        } while (OpenStatusList.Contains(Convert.ToInt32(status)));
 
-                        OpenStatusList.Add(Convert.ToInt32(temp));
+                        OpenStatusList.Add(Convert.ToInt32(status));
 
-                        string buttonNumber = FindButtonNo(Convert.ToInt32(temp));
+                        string buttonNumber = FindButtonNo(Convert.ToInt32(status));
 
                         if (IsNumber(buttonNumber))
                         {
@@ -877,8 +877,8 @@ namespace CustomControls.Popup
                             BeginOrStopAnimation(buttonNumber, "C", icoVW);
                         }
 
-                        ShowStatus(buttonNumber, Convert.ToInt32(temp));
-                        LastOpenStatus = Convert.ToInt32(temp);
+                        ShowStatus(buttonNumber, Convert.ToInt32(status));
+                        LastOpenStatus = Convert.ToInt32(status);
                     }
                     #endregion
 
@@ -909,16 +909,16 @@ namespace CustomControls.Popup
                         icoVW.ICOImage.Tag = icoVW.ICOImage.Tag.ToString().Substring(0, icoVW.ICOImage.Tag.ToString().Length - 1) + "C";
                     }
 
-                    Storyboard ImageFlicker = (Storyboard)icoVW.Resources["ImageFlicker"];
+                    Storyboard imageFlicker = (Storyboard)icoVW.Resources["ImageFlicker"];
 
                     //關於網址： http://forums.silverlight.net/forums/t/113492.aspx
                     //以下這句話是為了：如果storyboard在滑鼠停到按鈕上時執行，而滑鼠離開時停止執行，那麼在第二次執行時會有問題。
-                    double test = ImageFlicker.GetCurrentProgress(); if (ImageFlicker.GetCurrentProgress() == 0)
+                    if (imageFlicker.GetCurrentProgress() == 0)
                     {
                         if (Model.ICO_Flash && icoVW.icoModel.ICO_Path.Substring(icoVW.icoModel.ICO_Path.Length - 4, 4).ToLower() != ".gif")
-                            ImageFlicker.Begin();
+                            imageFlicker.Begin();
                         else
-                            ImageFlicker.Stop();
+                            imageFlicker.Stop();
                     }
 
                 }
@@ -927,9 +927,7 @@ namespace CustomControls.Popup
 
         public void ShowStatus(string buttonNo, int actionIndex)
         {
-            int index = Convert.ToInt32(actionIndex);
-
-            List<List<ResultControl>> list3 = new List<List<ResultControl>>();
+            List<List<ResultControl>> statusGroups = new List<List<ResultControl>>();
 
             // Records this status as the position from which ACTION_NEXT and ACTION_PREV step.
             LastOpenStatus = actionIndex;
@@ -940,13 +938,13 @@ namespace CustomControls.Popup
 
             // The manager is emptied before InitLoading fills AllAnimationModels and
             // AllIDtoControl, and CreateAllCollections runs only after every object is loaded.
-            AnimationManager[index].ResetAnimationCollection();
+            AnimationManager[actionIndex].ResetAnimationCollection();
 
             foreach (ObjectModel objectModel in Model.Multi_Status_Info.Status_Array[actionIndex].Object_Array)
             {
                 if (objectModel.Object_Type == enumObjectType.IMAGE)
                 {
-                    List<ResultControl> list2 = new List<ResultControl>();
+                    List<ResultControl> group = new List<ResultControl>();
                     ImageObjectView image = new ImageObjectView();
                     //-----將圖片顯示-----
                     try
@@ -986,8 +984,8 @@ namespace CustomControls.Popup
                     WndCount += 1;
                     rc.Window.Add(image);
                     resultList.Add(rc);
-                    list2.Add(rc);
-                    list3.Add(list2);
+                    group.Add(rc);
+                    statusGroups.Add(group);
                 }
                 else
                 {
@@ -997,10 +995,10 @@ namespace CustomControls.Popup
                         List<string> xml = new List<string>();
                         List<ResultControl> controls = new List<ResultControl>();
                         xml.Add(ObjectJournalDataPath + objectModel.Object_Path);
-                        bool LocalControl = JournalDataPath == string.Empty ? false : true;
+                        bool localControl = JournalDataPath == string.Empty ? false : true;
                         string type = XMLParser.GetControlType(ObjectJournalDataPath + objectModel.Object_Path);
 
-                        controls = ControlHelper.InitLoading(PageSize, xml, LocalControl, JournalDataPath, AnimationManager[index].AllAnimationModels,AnimationManager[index].AllIDtoControl);
+                        controls = ControlHelper.InitLoading(PageSize, xml, localControl, JournalDataPath, AnimationManager[actionIndex].AllAnimationModels,AnimationManager[actionIndex].AllIDtoControl);
                         foreach (ResultControl rc in controls)
                         {
                             foreach (CommonBaseView vw in rc.Window)
@@ -1052,7 +1050,7 @@ namespace CustomControls.Popup
                             }
 
                             resultList.Add(rc);
-                            list3.Add(controls);
+                            statusGroups.Add(controls);
                         }
                     }
                     //如果是page
@@ -1066,12 +1064,12 @@ namespace CustomControls.Popup
                 }
             }
 
-            AnimationManager[index].CreateAllCollections();
+            AnimationManager[actionIndex].CreateAllCollections();
 
             // The whole resultList is passed, including windows of statuses that are still open
             // from earlier.
             showPopupEvent.Invoke(this, new PopupControlArgs(resultList));
-            PopupList.Add(list3);
+            PopupList.Add(statusGroups);
         }
 
         public void CloseALLStatus()
@@ -1105,8 +1103,7 @@ namespace CustomControls.Popup
             string tag = (sender as CommonBaseView).PopupTag;
             // Reads the status index between "$" and the first "&", e.g. 1 from "2$1&Image&3". It
             // selects the AnimationManager that belongs to that status.
-            string index = tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1);
-            int num = Convert.ToInt32(index);
+            int statusIndex = Convert.ToInt32(tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1));
 
             // ShowStatus sets WndCount to the number of windows it created. Click animations start
             // only when the last of them reports in here.
@@ -1116,12 +1113,12 @@ namespace CustomControls.Popup
                 {
                     foreach (Object win in re.Window)
                     {
-                        int Collection_IDs = AnimationManager[num].CalcAnimationNumFromClickCollection(((win as CommonBaseView).DataContext as CommonBaseViewModel).ID);
+                        int clickAnimationCount = AnimationManager[statusIndex].CalcAnimationNumFromClickCollection(((win as CommonBaseView).DataContext as CommonBaseViewModel).ID);
 
                         // A window with no click animations is shown and marked complete at once.
                         // Otherwise it stays as it is, unless its first click animation is OUT;
                         // then it must be visible first so it can animate away.
-                        if (Collection_IDs == 0)
+                        if (clickAnimationCount == 0)
                         {
                             (win as CommonBaseView).Visibility = System.Windows.Visibility.Visible;
                             (win as CommonBaseView).ViewStoryboard_Completed(null, null);
@@ -1132,7 +1129,7 @@ namespace CustomControls.Popup
                             AnimationModel am = null;
                             //首次進來，看若ANIM是out=>要在first出現，若ani_idx=-1
                             int controlID = ((win as CommonBaseView).DataContext as CommonBaseViewModel).ID;
-                            foreach (AnimationCollection collections in AnimationManager[num].AllCollections[(int)painterAtrribute.OnClick])
+                            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick])
                             {
                                 am = collections.Collections.Find(ee => ee.Control_ID == controlID);
                                 if (am != null)
@@ -1149,16 +1146,15 @@ namespace CustomControls.Popup
 
                 // Starts group 0 of the OnClick collections. Later groups are chained from
                 // OnClickFlagStoryBoard_Completed.
-                if (AnimationManager[num].AllCollections[(int)painterAtrribute.OnClick].Count != 0)
+                if (AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick].Count != 0)
                 {
-                    AnimationCollection animations = AnimationManager[num].AllCollections[(int)painterAtrribute.OnClick][0];
+                    AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick][0];
                     List<Storyboard> storyboards = new List<Storyboard>();
                     //首個動畫群組
                     foreach (AnimationModel animation in animations.Collections)
                     {
                         #region animation,control 配對
-                        var tmp = AnimationManager[num].AllIDtoControl;
-                        List<AnimationIDtoControl> imdls = tmp.FindAll(ee => ee.ID == animation.Animation_ID);
+                        List<AnimationIDtoControl> imdls = AnimationManager[statusIndex].AllIDtoControl.FindAll(ee => ee.ID == animation.Animation_ID);
 
                         foreach (AnimationIDtoControl imdl in imdls)
                         {
@@ -1167,7 +1163,7 @@ namespace CustomControls.Popup
                             {
                                 // -1 means not yet computed. CheckAllClickStoryBoardCompleted
                                 // compares the completed count against this total.
-                                vw.ClickAnimationNum = AnimationManager[num].CalcAnimationNumFromClickCollection((vw.DataContext as CommonBaseViewModel).ID);
+                                vw.ClickAnimationNum = AnimationManager[statusIndex].CalcAnimationNumFromClickCollection((vw.DataContext as CommonBaseViewModel).ID);
                             }
 
                             Storyboard sb = AnimationHelper.CreateStoryBoard(vw, PageSize, new List<AnimationModel> { animation });
@@ -1179,29 +1175,29 @@ namespace CustomControls.Popup
 
                     #region 處理multi-object 動畫先後執行順序
                     //將動畫結束時間 = 開始時間 + 播放時間，由大到小開始
-                    List<Storyboard> tmp2 = storyboards.OrderBy(ee =>
+                    List<Storyboard> ordered = storyboards.OrderBy(ee =>
                                         ee.Children[0].Duration.TimeSpan + ee.Children[0].BeginTime
                                         ).ToList();
 
                     //根據順序，開起動畫
-                    for (int cnt2 = 0; cnt2 < tmp2.Count; cnt2++)
+                    for (int cnt = 0; cnt < ordered.Count; cnt++)
                     {
-                        if (cnt2 == tmp2.Count - 1)
+                        if (cnt == ordered.Count - 1)
                         {
-                            tmp2[cnt2].Completed += new EventHandler(OnClickFlagStoryBoard_Completed);
+                            ordered[cnt].Completed += new EventHandler(OnClickFlagStoryBoard_Completed);
                         }
                         else
                         {
-                            tmp2[cnt2].Completed += new EventHandler(OnClickStoryBoard_Completed);
+                            ordered[cnt].Completed += new EventHandler(OnClickStoryBoard_Completed);
                         }
-                        CommonBaseView win = Storyboard.GetTarget(tmp2[cnt2].Children[0]) as CommonBaseView;
+                        CommonBaseView win = Storyboard.GetTarget(ordered[cnt].Children[0]) as CommonBaseView;
                         // Begun as controllable with the target as owner, so Stop(win) in
                         // StopCompletedStoryBoard and the icon close path can stop it later. The
                         // target stays disabled while it animates.
-                        tmp2[cnt2].Begin(win, true);
+                        ordered[cnt].Begin(win, true);
                         win.IsEnabled = false;
 
-                        AnimationManager[num].AllStoryboards.Add(tmp2[cnt2]);
+                        AnimationManager[statusIndex].AllStoryboards.Add(ordered[cnt]);
                     }
                     #endregion
                 }
@@ -1217,8 +1213,7 @@ namespace CustomControls.Popup
             string name = s.Name;
             CommonBaseView win = Storyboard.GetTarget(s.Children[0]) as CommonBaseView;
             string tag = win.PopupTag;
-            string index = tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1);
-            int number = Convert.ToInt32(index);
+            int statusIndex = Convert.ToInt32(tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1));
 
             // Storyboard names hold the animation ID before the first "C" and a one-letter kind at
             // the end. For "A5C1O" the ID is "A5" and the kind is "O". A name without "C" makes
@@ -1230,23 +1225,23 @@ namespace CustomControls.Popup
 
             string animationID = name.Substring(0, name.IndexOf("C"));
 
-            string animationNum = name.Substring(nameIndexEnd, 1);
-            foreach (Storyboard sb in AnimationManager[number].AllStoryboards)
+            string animationKind = name.Substring(nameIndexEnd, 1);
+            foreach (Storyboard sb in AnimationManager[statusIndex].AllStoryboards)
             {
                 nameIndexBegin = sb.Name.IndexOf("C");
                 nameIndexEnd = sb.Name.Length - 1;
 
                 nameIndex = sb.Name.Substring(nameIndexBegin, nameIndexEnd - nameIndexBegin);
-                string _animationID = sb.Name.Substring(0, nameIndexBegin);
-                string _animationNum = sb.Name.Substring(nameIndexEnd, 1);
+                string sbAnimationID = sb.Name.Substring(0, nameIndexBegin);
+                string sbKind = sb.Name.Substring(nameIndexEnd, 1);
 
                 // Every storyboard with the same animation ID is stopped on this window. When the
                 // finished one is of kind "O", the window is collapsed.
-                if (_animationID == animationID)
+                if (sbAnimationID == animationID)
                 {
                     sb.Stop(win);
 
-                    if (_animationNum == "O")
+                    if (sbKind == "O")
                     {
                         win.Visibility = System.Windows.Visibility.Collapsed;
                     }
@@ -1294,8 +1289,7 @@ namespace CustomControls.Popup
             Storyboard s = cg.Timeline as Storyboard;
             CommonBaseView win = Storyboard.GetTarget(s.Children[0]) as CommonBaseView;
             string tag = win.PopupTag;
-            string index = tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1);
-            int number = Convert.ToInt32(index);
+            int statusIndex = Convert.ToInt32(tag.Substring(tag.IndexOf("$") + 1, tag.IndexOf("&") - tag.IndexOf("$") - 1));
             StopCompletedStoryBoard(s);
             CheckAllClickStoryBoardCompleted(s);
 
@@ -1308,18 +1302,18 @@ namespace CustomControls.Popup
 
             string animationID = name.Substring(0, name.IndexOf("C"));
 
-            string animationNum = name.Substring(nameIndexEnd, 1);
+            string animationKind = name.Substring(nameIndexEnd, 1);
             
             int step = 0;
             #region 後執行onclick
-            AnimationModel AM = null;
-            foreach (AnimationCollection collections in AnimationManager[number].AllCollections[(int)painterAtrribute.OnClick])
+            AnimationModel am = null;
+            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick])
             {
                 // The group's Step is used directly as the index of the next group, so a group at
                 // position i must carry Step i+1 to advance. If the animation is found in no
                 // group, step stays 0 and group 0 plays again.
-                AM = collections.Collections.Find(vv => "A" + vv.Animation_ID.ToString() == animationID);
-                if (AM != null)
+                am = collections.Collections.Find(vv => "A" + vv.Animation_ID.ToString() == animationID);
+                if (am != null)
                 {
                     step = collections.Step;
                     break;
@@ -1327,22 +1321,22 @@ namespace CustomControls.Popup
             }
 
             // Past the last group every icon is enabled again.
-            if (step < AnimationManager[number].AllCollections[(int)painterAtrribute.OnClick].Count)
+            if (step < AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick].Count)
             {
-                AnimationCollection animations = AnimationManager[number].AllCollections[(int)painterAtrribute.OnClick][step];
+                AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick][step];
                 List<Storyboard> storyboards = new List<Storyboard>();
                 //首個動畫群組
                 foreach (AnimationModel animation in animations.Collections)
                 {
                     #region animation,control 配對
-                    List<AnimationIDtoControl> imdls = AnimationManager[number].AllIDtoControl.FindAll(ee => ee.ID == animation.Animation_ID);
+                    List<AnimationIDtoControl> imdls = AnimationManager[statusIndex].AllIDtoControl.FindAll(ee => ee.ID == animation.Animation_ID);
 
                     foreach (AnimationIDtoControl imdl in imdls)
                     {
                         CommonBaseView vw = imdl.Control;
                         if (vw.ClickAnimationNum == -1)
                         {
-                            vw.ClickAnimationNum = AnimationManager[number].CalcAnimationNumFromClickCollection((vw.DataContext as CommonBaseViewModel).ID);
+                            vw.ClickAnimationNum = AnimationManager[statusIndex].CalcAnimationNumFromClickCollection((vw.DataContext as CommonBaseViewModel).ID);
                         }
 
                         Storyboard sb = AnimationHelper.CreateStoryBoard(vw, PageSize, new List<AnimationModel> { animation });
@@ -1355,26 +1349,26 @@ namespace CustomControls.Popup
                 #region 處理multi-object 動畫先後執行順序
 
                 //將動畫結束時間 = 開始時間 + 播放時間，由大到小開始
-                List<Storyboard> tmp = storyboards.OrderBy(ee =>
+                List<Storyboard> ordered = storyboards.OrderBy(ee =>
                                     ee.Children[0].Duration.TimeSpan + ee.Children[0].BeginTime
                                     ).ToList();
 
                 //根據順序，開起動畫
-                for (int cnt = 0; cnt < tmp.Count; cnt++)
+                for (int cnt = 0; cnt < ordered.Count; cnt++)
                 {
-                    if (cnt == tmp.Count - 1)
+                    if (cnt == ordered.Count - 1)
                     {
-                        tmp[cnt].Completed += new EventHandler(OnClickFlagStoryBoard_Completed);
+                        ordered[cnt].Completed += new EventHandler(OnClickFlagStoryBoard_Completed);
                     }
                     else
                     {
-                        tmp[cnt].Completed += new EventHandler(OnClickStoryBoard_Completed);
+                        ordered[cnt].Completed += new EventHandler(OnClickStoryBoard_Completed);
                     }
-                    CommonBaseView win2 = Storyboard.GetTarget(tmp[cnt].Children[0]) as CommonBaseView;
-                    tmp[cnt].Begin(win2, true);
+                    CommonBaseView win2 = Storyboard.GetTarget(ordered[cnt].Children[0]) as CommonBaseView;
+                    ordered[cnt].Begin(win2, true);
                     win2.IsEnabled = false;
 
-                    AnimationManager[number].AllStoryboards.Add(tmp[cnt]);
+                    AnimationManager[statusIndex].AllStoryboards.Add(ordered[cnt]);
                 }
                 #endregion
             }
