@@ -236,7 +236,7 @@ namespace CalteDorReader
                             popup.shutPopupEvent += ShutPopupContorl;
                         }
                         popup.controlBGMusicEvent = this.controlBGMusicEvent;
-                        popup.goToPageArgs = this.goToPageEvent;
+                        popup.goToPageEvent = this.goToPageEvent;
                     }
                     if (childrenWindow is PanimView)
                     {
@@ -307,7 +307,7 @@ namespace CalteDorReader
                     {
                         (childrenWindow.DataContext as PopupViewModel).showPopupEvent -= ShowPopupControl;
                         (childrenWindow.DataContext as PopupViewModel).shutPopupEvent -= ShutPopupContorl;
-                        (childrenWindow.DataContext as PopupViewModel).goToPageArgs = null;
+                        (childrenWindow.DataContext as PopupViewModel).goToPageEvent = null;
                     }
                     // 关闭事件保留：控件卸载（UnLoadControl）时关闭它打开的面板
                     if (childrenWindow is RepeaterView)

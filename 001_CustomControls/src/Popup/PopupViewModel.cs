@@ -47,7 +47,7 @@ namespace CustomControls.Popup
         /// 跳頁 事件
         /// </summary>
 
-        public EventHandler<GoToPageArgs> goToPageArgs;
+        public EventHandler<GoToPageArgs> goToPageEvent;
 
         /// <summary>
         /// Index in this list equals the button number in each icon's tag.
@@ -1059,7 +1059,7 @@ namespace CustomControls.Popup
                         // For PAGE objects, Object_Path holds the target page number and must
                         // parse as an integer.
                         int nextPageNum = Convert.ToInt32(objectModel.Object_Path);
-                        goToPageArgs.Invoke(this, new GoToPageArgs(nextPageNum)); ;
+                        goToPageEvent.Invoke(this, new GoToPageArgs(nextPageNum)); ;
                     }
                 }
             }
