@@ -1494,9 +1494,9 @@ namespace CustomControls.Puzzle
                 if (_StartButtonDownCommand == null)
                 {
                     _StartButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            StartNormalVisual = Visibility.Collapsed;
                            StartOnVisual = Visibility.Visible;
                            PlayStatus = true;
@@ -1516,7 +1516,7 @@ namespace CustomControls.Puzzle
                 if (_StartButtonUpCommand == null)
                 {
                     _StartButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             // This acts only if the press began on this button. StartButtonLeave
                             // clears PlayStatus, so releasing after dragging off the button does
@@ -1525,7 +1525,7 @@ namespace CustomControls.Puzzle
                             {
 
 
-                                MouseEventArgs.Handled = true;                    //原来
+                                e.Handled = true;                    //原来
                                 StartNormalVisual = Visibility.Visible;
                                 StartOnVisual = Visibility.Hidden;
 
@@ -1574,9 +1574,9 @@ namespace CustomControls.Puzzle
                 {
                     _StartButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             StartNormalVisual = Visibility.Visible;
                             StartOnVisual = Visibility.Hidden;
                             PlayStatus = false;
@@ -1597,9 +1597,9 @@ namespace CustomControls.Puzzle
                 if (_NextButtonDownCommand == null)
                 {
                     _NextButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            NextNormalVisual = Visibility.Collapsed;
                            NextOnVisual = Visibility.Visible;
                            PlayStatus = true;
@@ -1619,11 +1619,11 @@ namespace CustomControls.Puzzle
                 if (_NextButtonUpCommand == null)
                 {
                     _NextButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             if (PlayStatus)
                             {
-                                MouseEventArgs.Handled = true;                    //原来
+                                e.Handled = true;                    //原来
                                 NextNormalVisual = Visibility.Visible;
                                 NextOnVisual = Visibility.Collapsed;
                                 NextButtonVisual = Visibility.Collapsed;
@@ -1656,9 +1656,9 @@ namespace CustomControls.Puzzle
                 {
                     _NextButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             NextNormalVisual = Visibility.Visible;
                             NextOnVisual = Visibility.Collapsed;
                             PlayStatus = false;
@@ -1679,9 +1679,9 @@ namespace CustomControls.Puzzle
                 if (_ReplayButtonDownCommand == null)
                 {
                     _ReplayButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            ReplayNormalVisual = Visibility.Collapsed;
                            ReplayOnVisual = Visibility.Visible;
                            PlayStatus = true;
@@ -1701,11 +1701,11 @@ namespace CustomControls.Puzzle
                 if (_ReplayButtonUpCommand == null)
                 {
                     _ReplayButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             if (PlayStatus)
                             {
-                                MouseEventArgs.Handled = true;                    //原来
+                                e.Handled = true;                    //原来
 
                                 // BorderWidth and BorderHeight are recomputed for round 0's grid.
                                 // The tiles reused below come from round 0, while these fields may
@@ -1821,9 +1821,9 @@ namespace CustomControls.Puzzle
                 {
                     _ReplayButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             ReplayNormalVisual = Visibility.Visible;
                             ReplayOnVisual = Visibility.Collapsed;
                             PlayStatus = false;
@@ -1844,9 +1844,9 @@ namespace CustomControls.Puzzle
                 if (_PauseButtonDownCommand == null)
                 {
                     _PauseButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            PauseNormalVisual = Visibility.Collapsed;
                            PauseOnVisual = Visibility.Visible;
                            PauseStatus = true;
@@ -1866,14 +1866,14 @@ namespace CustomControls.Puzzle
                 if (_PauseButtonUpCommand == null)
                 {
                     _PauseButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             // PauseStatus is left true after pausing. ContinueButtonUp acts only
                             // while it is true and clears it. The pause button's leave handler
                             // does not clear it.
                             if (PauseStatus)
                             {
-                                MouseEventArgs.Handled = true;
+                                e.Handled = true;
                                 PauseNormalVisual = Visibility.Visible;
                                 PauseOnVisual = Visibility.Collapsed;
                                 ContinueButtonVisual = Visibility.Visible;
@@ -1905,9 +1905,9 @@ namespace CustomControls.Puzzle
                 {
                     _PauseButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             PauseNormalVisual = Visibility.Visible;
                             PauseOnVisual = Visibility.Collapsed;
                         }
@@ -1926,9 +1926,9 @@ namespace CustomControls.Puzzle
                 if (_ContinueButtonDownCommand == null)
                 {
                     _ContinueButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            ContinueOnVisual = Visibility.Visible;
                            ContinueNormalVisual = Visibility.Collapsed;
                        }
@@ -1947,9 +1947,9 @@ namespace CustomControls.Puzzle
                 if (_ContinueButtonUpCommand == null)
                 {
                     _ContinueButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             // This depends on the pause press above, because ContinueButtonDown
                             // does not set PauseStatus.
                             if (PauseStatus)
@@ -1986,9 +1986,9 @@ namespace CustomControls.Puzzle
                 {
                     _ContinueButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             ContinueOnVisual = Visibility.Collapsed;
                             ContinueNormalVisual = Visibility.Visible;
                         }
@@ -2008,11 +2008,11 @@ namespace CustomControls.Puzzle
                 if (_ViewImageButtonDownCommand == null)
                 {
                     _ViewImageButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
                            // The original image is shown only while the button is held. Releasing
                            // it or leaving the button hides the image again.
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            ViewImageNormalVisual = Visibility.Collapsed;
                            ViewImageOnVisual = Visibility.Visible;
                            WholeImageVisibility = Visibility.Visible;
@@ -2031,11 +2031,11 @@ namespace CustomControls.Puzzle
                 if (_ViewImageButtonUpCommand == null)
                 {
                     _ViewImageButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             if (ViewImageStatus)
                             {
-                                MouseEventArgs.Handled = true;
+                                e.Handled = true;
                                 ViewImageNormalVisual = Visibility.Visible;
                                 ViewImageOnVisual = Visibility.Collapsed;
                                 WholeImageVisibility = Visibility.Collapsed;
@@ -2058,9 +2058,9 @@ namespace CustomControls.Puzzle
                 {
                     _ViewImageButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             ViewImageNormalVisual = Visibility.Visible;
                             ViewImageOnVisual = Visibility.Collapsed;
                             WholeImageVisibility = Visibility.Collapsed;
@@ -2082,9 +2082,9 @@ namespace CustomControls.Puzzle
                 if (_ExitButtonDownCommand == null)
                 {
                     _ExitButtonDownCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                       (MouseEventArgs) =>
+                       (e) =>
                        {
-                           MouseEventArgs.Handled = true;
+                           e.Handled = true;
                            ExitNormalVisual = Visibility.Collapsed;
                            ExitOnVisual = Visibility.Visible;
                            ExitStatus = true;
@@ -2103,14 +2103,14 @@ namespace CustomControls.Puzzle
                 if (_ExitButtonUpCommand == null)
                 {
                     _ExitButtonUpCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             if (ExitStatus)
                             {
                                 // All controls are locked while the exit dialog is open.
                                 // ExitCancelCommand restores them from GameStatus, and
                                 // ExitOKCommand resets the game.
-                                MouseEventArgs.Handled = true;
+                                e.Handled = true;
                                 ExitNormalVisual = Visibility.Visible;
                                 ExitOnVisual = Visibility.Collapsed;
                                 ExitBroadVisual = Visibility.Visible;
@@ -2140,9 +2140,9 @@ namespace CustomControls.Puzzle
                 {
                     _ExitButtonLeaveCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             ExitNormalVisual = Visibility.Visible;
                             ExitOnVisual = Visibility.Collapsed;
                             ExitStatus = false;
@@ -2318,9 +2318,9 @@ namespace CustomControls.Puzzle
                 {
                     _PosterClickCommand = new RelayCommand<System.Windows.Input.MouseEventArgs>(
 
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             PosterClickMethod();
                         }
                         );
@@ -2454,11 +2454,11 @@ namespace CustomControls.Puzzle
                 if (_SucessedCommand == null)
                 {
                     _SucessedCommand = new RelayCommand<System.Windows.Input.MouseButtonEventArgs>(
-                        (MouseEventArgs) =>
+                        (e) =>
                         {
                             // Closes the final dialog. CurIndex was already reset to 0 when the
                             // last round was completed.
-                            MouseEventArgs.Handled = true;
+                            e.Handled = true;
                             SuccessedBroadVisual = Visibility.Collapsed;
                             PlayButtonIsEnable = true;
                             ExitIsEnable = true;
