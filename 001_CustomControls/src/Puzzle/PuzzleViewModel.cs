@@ -591,7 +591,7 @@ namespace CustomControls.Puzzle
         //原图截取后的宽高
         public int OriginalImageWidth { get; set; }
         public int OriginalImageHeight { get; set; }
-        Timer time = new Timer();
+        Timer timer = new Timer();
         List<PuzzleImage> firstFragList = new List<PuzzleImage>();
         //拼图区海报
         private string _PosterImage;
@@ -762,14 +762,14 @@ namespace CustomControls.Puzzle
 
         #region 实现
 
-        public PuzzleViewModel(PuzzleModel model, string rootPath, string formartType)
+        public PuzzleViewModel(PuzzleModel model, string rootPath, string formatType)
             : base(model)
         {
             // This temp folder holds the ImageError fallback file written by ClipImage.
             // puzzleTempPath must be set before Init runs below.
-            string TempDir = System.IO.Path.GetTempPath();
-            string lrcTempPath = TempDir + "FPCViewerTemp\\";
-            puzzleTempPath = lrcTempPath + "PUZZLE";
+            string tempDir = System.IO.Path.GetTempPath();
+            string viewerTempPath = tempDir + "FPCViewerTemp\\";
+            puzzleTempPath = viewerTempPath + "PUZZLE";
 
             if (!Directory.Exists(puzzleTempPath))
             {
@@ -780,7 +780,7 @@ namespace CustomControls.Puzzle
             this.JournalDataPath = rootPath;
             // The order matters here. CreateViewModel fills OriginalImagePath and the area size
             // that Init reads. Init(0) needs at least one entry in Puzzle_Image_List.
-            this.CreateViewModel(formartType);
+            this.CreateViewModel(formatType);
             Init(CurIndex);
         }
 
@@ -795,7 +795,7 @@ namespace CustomControls.Puzzle
         /// <summary>
         /// 根据模型创建ViewMode
         /// </summary>
-        private void CreateViewModel(string formartType)
+        private void CreateViewModel(string formatType)
         {
             // Sets up the round list, the layout and the timer once per instance.
             CurIndex = 0;
@@ -803,7 +803,7 @@ namespace CustomControls.Puzzle
 
             // Only the exact string "H" selects landscape, with a 960x640 area. Anything else
             // gives portrait, with a 700x900 area.
-            if (formartType.CompareTo("H") == 0)
+            if (formatType.CompareTo("H") == 0)
             {
                 IsLandscape = true;
                 PuzzleAreaWidth = 960;
@@ -826,7 +826,7 @@ namespace CustomControls.Puzzle
                     // one-to-one with Puzzle_Image_List. Paths are joined by plain concatenation,
                     // so the separator between JournalDataPath and Image_Loc must be in one of
                     // them.
-                    BitmapImage PuzzleImage = new BitmapImage(new Uri(this.JournalDataPath + im.Image_Loc));
+                    BitmapImage loadTest = new BitmapImage(new Uri(this.JournalDataPath + im.Image_Loc));
                     OriginalImagePath.Add(this.JournalDataPath + im.Image_Loc);
                 }
                 catch
@@ -848,7 +848,7 @@ namespace CustomControls.Puzzle
                 PosterImage = this.JournalDataPath + this.Model.Poster_Loc;
                 try
                 {
-                    BitmapImage _PosterImage = new BitmapImage(new Uri(PosterImage));
+                    BitmapImage loadTest = new BitmapImage(new Uri(PosterImage));
                 }
                 catch
                 {
@@ -862,8 +862,8 @@ namespace CustomControls.Puzzle
 
             // One tick per second drives PlayTime, and System.Timers.Timer raises Elapsed on a
             // thread-pool thread. The handler is attached only here, once per instance.
-            time.Interval = 1000;
-            this.time.Elapsed += new ElapsedEventHandler(playTime_Elapsed);   //到达时间的时候执行事件；  
+            timer.Interval = 1000;
+            this.timer.Elapsed += new ElapsedEventHandler(playTime_Elapsed);   //到达时间的时候执行事件；  
         }
 
         #region 图片方法
@@ -886,16 +886,16 @@ namespace CustomControls.Puzzle
             catch (Exception)
             {
                 //错误图片存放目录
-                string logDir = puzzleTempPath;
+                string errorImageDir = puzzleTempPath;
                 //错误图片文件路径
-                string logPath = logDir + "\\ImageError.png";
+                string errorImagePath = errorImageDir + "\\ImageError.png";
 
                 // The resource file is written only once, and later load failures reuse it.
-                if (!File.Exists(logPath))
+                if (!File.Exists(errorImagePath))
                 {
-                    Common.Resource1.ImageError.Save(logPath);
+                    Common.Resource1.ImageError.Save(errorImagePath);
                 }
-                sourceImage = new Bitmap(logPath);
+                sourceImage = new Bitmap(errorImagePath);
             }
 
             if (sourceImage == null) { return null; }
@@ -1018,7 +1018,7 @@ namespace CustomControls.Puzzle
         private List<PuzzleImage> Split(System.Drawing.Image img, int portionWidth, int portionHeight, double borderWidth, double borderHeight, string savePath, string fileName, System.Drawing.Imaging.ImageFormat format, bool isSave)
         {
             //碎片保存文件序号
-            int rows = 0;
+            int fileNo = 0;
 
             // Cuts the image into a row-major grid of portionWidth x portionHeight tiles. ImageNo,
             // and with it the border's Tag, runs 0, 1, 2 along each row and then down. The grid
@@ -1029,9 +1029,9 @@ namespace CustomControls.Puzzle
             Int32 imgheight = img.Height;
             Int32 imgwidth = img.Width;
 
-            int PuzzleHeight = imgheight / portionHeight;
-            int PuzzleWidth = imgwidth / portionWidth;
-            int ImageNo = 0;//用于记录碎片索引
+            int rowCount = imgheight / portionHeight;
+            int columnCount = imgwidth / portionWidth;
+            int imageNo = 0;//用于记录碎片索引
             List<PuzzleImage> tempPuzzleImageList = new List<PuzzleImage>();
             //将截取的图写到此位图上
             using (Bitmap bmPhoto = new Bitmap(portionWidth, portionHeight))
@@ -1043,10 +1043,10 @@ namespace CustomControls.Puzzle
                     int curheight = 0;
                     int curWidth = 0;
                     //h:纵向分割次数,w:横向分割次数
-                    for (int h = 0; h < PuzzleHeight; h++)
+                    for (int h = 0; h < rowCount; h++)
                     {
                         curWidth = 0;
-                        for (int w = 0; w < PuzzleWidth; w++)
+                        for (int w = 0; w < columnCount; w++)
                         {
                             try
                             {
@@ -1072,7 +1072,7 @@ namespace CustomControls.Puzzle
                                         Directory.CreateDirectory(savePath);
                                         System.Threading.Thread.Sleep(1000);
                                     }
-                                    bmPhoto.Save(Path.Combine(savePath, fileName + rows.ToString() + "." + format.ToString()), format);
+                                    bmPhoto.Save(Path.Combine(savePath, fileName + fileNo.ToString() + "." + format.ToString()), format);
                                 }
                                 IntPtr fragHbitmap = bmPhoto.GetHbitmap(System.Drawing.Color.Transparent);
                                 BitmapSource fragPhotoImageSource = Imaging.CreateBitmapSourceFromHBitmap(
@@ -1090,21 +1090,21 @@ namespace CustomControls.Puzzle
                                 // x 225.
                                 borderFrag.Width = borderWidth;
                                 borderFrag.Height = borderHeight;
-                                borderFrag.Tag = ImageNo; //记录碎片索引
+                                borderFrag.Tag = imageNo; //记录碎片索引
 
 
                                 PuzzleImage puzzleImage = new PuzzleImage();
                                 puzzleImage.ImageSource = fragPhotoImageSource;
                                 puzzleImage.ImageBorder = borderFrag;
-                                puzzleImage.ImageNo = ImageNo; //记录碎片索引
+                                puzzleImage.ImageNo = imageNo; //记录碎片索引
                                 puzzleImage.IsEnable = true;
                                 //记录初始状态的图片碎片（开始游戏时使用）
 
                                 tempPuzzleImageList.Add(puzzleImage);
 
-                                rows++;
+                                fileNo++;
                                 curWidth = curWidth + portionWidth;
-                                ImageNo ++;
+                                imageNo ++;
                             }
                             catch (Exception ex)
                             {
@@ -1185,18 +1185,18 @@ namespace CustomControls.Puzzle
                 }
 
                 // The split runs only for paths whose last three characters are png or jpg, in any
-                // case. A path ending in jpeg yields peg. Any other ending leaves tempList empty,
+                // case. A path ending in jpeg yields peg. Any other ending leaves frags empty,
                 // so the round has no tiles.
-                string ImageFormat = OriginalImagePath[index].Substring(OriginalImagePath[index].Length - 3, 3).ToLower();//获取文字路径最好三位
-                List<PuzzleImage> tempList = new List<PuzzleImage>();
+                string extension = OriginalImagePath[index].Substring(OriginalImagePath[index].Length - 3, 3).ToLower();//获取文字路径最好三位
+                List<PuzzleImage> frags = new List<PuzzleImage>();
 
-                if (ImageFormat == "png")
+                if (extension == "png")
                 {
-                    tempList = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Png, false);
+                    frags = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Png, false);
                 }
-                else if (ImageFormat == "jpg")
+                else if (extension == "jpg")
                 {
-                    tempList = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Jpeg, false);
+                    frags = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Jpeg, false);
                 }
 
                 //记录拼凑碎片
@@ -1213,15 +1213,15 @@ namespace CustomControls.Puzzle
                     //记录游戏第一轮，碎片集合，之后可直接调用实现网格重启
                     firstFragList.Clear();
                     object temp;
-                    foreach (PuzzleImage PI in tempList)
+                    foreach (PuzzleImage frag in frags)
                     {
-                        temp = PI;
+                        temp = frag;
                         firstFragList.Add(temp as PuzzleImage);
                     }
                 }
 
                 //初始化碎片顺序为乱序
-                FragImageList = IntermingleFrag(tempList);
+                FragImageList = IntermingleFrag(frags);
 
                 #endregion
             }
@@ -1264,16 +1264,16 @@ namespace CustomControls.Puzzle
                     BorderHeight = PuzzleAreaHeight / 8;
                 }
 
-                string ImageFormat = OriginalImagePath[index].Substring(OriginalImagePath[index].Length - 3, 3).ToLower();
-                List<PuzzleImage> tempList = new List<PuzzleImage>();
+                string extension = OriginalImagePath[index].Substring(OriginalImagePath[index].Length - 3, 3).ToLower();
+                List<PuzzleImage> frags = new List<PuzzleImage>();
 
-                if (ImageFormat == "png")
+                if (extension == "png")
                 {
-                    tempList = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Png, false);
+                    frags = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Png, false);
                 }
-                else if (ImageFormat == "jpg")
+                else if (extension == "jpg")
                 {
-                    tempList = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Jpeg, false);
+                    frags = SplitImage(WholeImage, portionWidth, portionHeight, BorderWidth, BorderHeight, "", "", System.Drawing.Imaging.ImageFormat.Jpeg, false);
                 }
 
                 //记录拼凑碎片
@@ -1288,15 +1288,15 @@ namespace CustomControls.Puzzle
                     // Round 0's tiles are kept by reference for Replay.
                     firstFragList.Clear();
                     object temp;
-                    foreach (PuzzleImage PI in tempList)
+                    foreach (PuzzleImage frag in frags)
                     {
-                        temp = PI;
+                        temp = frag;
                         firstFragList.Add(temp as PuzzleImage);
                     }
                 }
              
                 //初始化碎片顺序为乱序
-                FragImageList = IntermingleFrag(tempList);
+                FragImageList = IntermingleFrag(frags);
 
                 #endregion
             }
@@ -1307,23 +1307,23 @@ namespace CustomControls.Puzzle
         /// <summary>
         /// 拼图碎片乱序
         /// </summary>
-        /// <param name="tempList">PuzzleImage List.</param>
-        private ObservableCollection<PuzzleImage> IntermingleFrag( List<PuzzleImage> tempList)
+        /// <param name="frags">PuzzleImage List.</param>
+        private ObservableCollection<PuzzleImage> IntermingleFrag( List<PuzzleImage> frags)
         {
             // Shuffles the tiles and resets their play state. It serves both a freshly split list
-            // and the reused first-round list on replay. tempList must be in ImageNo order, as
+            // and the reused first-round list on replay. frags must be in ImageNo order, as
             // Split returns it, so an entry's index equals its ImageNo. ListNo is set to the
             // tile's new position. Any pending first pick is dropped.
             FirstSelectedFrag = null;
-            ObservableCollection<PuzzleImage> puzzlefrag = new ObservableCollection<PuzzleImage>();
+            ObservableCollection<PuzzleImage> shuffled = new ObservableCollection<PuzzleImage>();
 
             Random rand = new Random();
-            int index = 0;
-            List<int> NumCount = new List<int>();
+            int position = 0;
+            List<int> remaining = new List<int>();
 
-            for (int i = 0; i < tempList.Count; i++)
+            for (int i = 0; i < frags.Count; i++)
             {
-                NumCount.Add(i);
+                remaining.Add(i);
             }
 
 
@@ -1331,61 +1331,61 @@ namespace CustomControls.Puzzle
             // Every tile except possibly the last therefore starts out of place. With one index
             // left the draw is taken anyway, which ends the loop. That last tile can then start at
             // its correct position while still marked IsEnable true.
-            while (NumCount.Count > 0)
+            while (remaining.Count > 0)
             {
                 //碎片乱序中，保证了排列顺序始终与数组总数不同
-                int rad = rand.Next(0, NumCount.Count);
+                int pick = rand.Next(0, remaining.Count);
 
                 //判断碎片是否已经以此排列顺序随机完成
-                if (NumCount[rad] != index || NumCount.Count <= 1)
+                if (remaining[pick] != position || remaining.Count <= 1)
                 {
                     //将乱序后碎片的“当前匹配值”记录在碎片队列对应的位置
-                    tempList[NumCount[rad]].ListNo = index;
+                    frags[remaining[pick]].ListNo = position;
 
                     //用来确认碎片当前是否已经处于正确状态（若完成，则仅显示border边线；若未完成，则显示碎片隔离区）
                     ///应注意此处碎片的IsEnable与碎片序列值（即ImageNo）的区分
                     //ListNo == ImageNo ：碎片已完成
                     //IsEnable == true  ：碎片未完成
                     //IsEnable == false ：碎片已完成
-                    tempList[NumCount[rad]].IsEnable = true;
+                    frags[remaining[pick]].IsEnable = true;
 
                     //确认碎片是否被选中，决定是否进行碎片选择
-                    tempList[NumCount[rad]].IsSelected = false;
+                    frags[remaining[pick]].IsSelected = false;
 
                     //未完成的碎片显示边框方式（是否边角为圆形）
-                    Border tempBorder = tempList[NumCount[rad]].ImageBorder;
+                    Border border = frags[remaining[pick]].ImageBorder;
                     // Restores the in-play border look. On replay a tile may still carry the flat
                     // border that SetFragCompleted gave it.
-                    tempBorder.CornerRadius = new CornerRadius(5);
-                    tempBorder.BorderThickness = new Thickness(2);
+                    border.CornerRadius = new CornerRadius(5);
+                    border.BorderThickness = new Thickness(2);
 
-                    index++;
+                    position++;
 
                     //回写碎片出现顺遍乱序完成的拼图碎片集合
-                    puzzlefrag.Add(tempList[NumCount[rad]]);
+                    shuffled.Add(frags[remaining[pick]]);
 
                     //完成随机后删除相应的随机数
-                    NumCount.Remove(NumCount[rad]);
+                    remaining.Remove(remaining[pick]);
                 }
             }
-            return puzzlefrag;
+            return shuffled;
         }
 
         /// <summary>
         /// 生成不重复的随机数
         /// </summary>
-        /// <param name="arrylength">break number.</param>
+        /// <param name="arrayLength">break number.</param>
         /// <param name="minValue">Minimum value.</param>
         /// <param name="maxValue">Max value.</param>
-        private int[] GetRandomNotRepeater(int arrylength, int minValue, int maxValue)
+        private int[] GetRandomNotRepeater(int arrayLength, int minValue, int maxValue)
         {
-            if ((maxValue - minValue) < (arrylength - 1))
+            if ((maxValue - minValue) < (arrayLength - 1))
                 return null;
 
             ArrayList alist = new ArrayList();
             Random rd = new Random();
             int temp = 0;
-            while (alist.Count < arrylength)
+            while (alist.Count < arrayLength)
             {
                 int tempRd = rd.Next(minValue, maxValue + 1);
                 if (!alist.Contains(tempRd))
@@ -1416,7 +1416,7 @@ namespace CustomControls.Puzzle
         }
 
         //记录碎片当前是否处于正确状态
-        private bool CheckFargIsCompleted(PuzzleImage image)
+        private bool CheckFragIsCompleted(PuzzleImage image)
         {
             if (image.ListNo == image.ImageNo)
             {
@@ -1433,13 +1433,13 @@ namespace CustomControls.Puzzle
             // BorderHeight must match the grid being played. The same instance is returned.
             PuzzleImage puzzle = puzzle1;
             puzzle.IsEnable = false;
-            Border tempBorder = new Border();
+            Border border = new Border();
             //去除边线，区分未完成碎片状态，碎片已完成碎片边框显示设置
-            tempBorder.CornerRadius = new CornerRadius(0);
-            tempBorder.BorderThickness = new Thickness(0);
-            tempBorder.Width = BorderWidth;
-            tempBorder.Height = BorderHeight;
-            puzzle.ImageBorder = tempBorder;
+            border.CornerRadius = new CornerRadius(0);
+            border.BorderThickness = new Thickness(0);
+            border.Width = BorderWidth;
+            border.Height = BorderHeight;
+            puzzle.ImageBorder = border;
             
             return puzzle;
         }
@@ -1538,11 +1538,11 @@ namespace CustomControls.Puzzle
                                 // rounds.
                                 if (CurIndex == 0)
                                 {
-                                    time.Start();
+                                    timer.Start();
                                 }
                                 else //关闭现时器后重载
                                 {
-                                    time.Enabled = true;
+                                    timer.Enabled = true;
                                 }
                                 #endregion
 
@@ -1772,7 +1772,7 @@ namespace CustomControls.Puzzle
                                 // Replay resets the clock to zero and starts it at once, without
                                 // waiting for Start.
                                 elapsedTimes = 0;
-                                time.Enabled = true;
+                                timer.Enabled = true;
 
                                 #endregion
 
@@ -1880,7 +1880,7 @@ namespace CustomControls.Puzzle
                                 PauseButtonVisual = Visibility.Collapsed;
                                 #region 计时方法
                                 //暂停：停止计时
-                                time.Enabled = false;
+                                timer.Enabled = false;
                                 #endregion
                                 PauseVisual = Visibility.Visible;
                                 FragImageVisibility = Visibility.Collapsed;
@@ -1960,7 +1960,7 @@ namespace CustomControls.Puzzle
                                 PauseButtonVisual = Visibility.Visible;
                                 #region 计时方法
                                 //继续：计时与播放器使能状态恢复
-                                time.Enabled = true;
+                                timer.Enabled = true;
                                 #endregion
                                 PlayButtonIsEnable = true;
                                 ViewImageIsEnable = true;
@@ -2202,17 +2202,17 @@ namespace CustomControls.Puzzle
         /// <summary>
         /// 点击切换顺序方法
         /// </summary>
-        public void OnFragSelected(Border border1)
+        public void OnFragSelected(Border border)
         {
             // The border's Tag is parsed as a position in FragImageList. A tile with IsEnable
             // false is ignored outright, whether it is clicked as the first or the second pick.
-            if (FragImageList[(int.Parse(border1.Tag.ToString()))].IsEnable)
+            if (FragImageList[(int.Parse(border.Tag.ToString()))].IsEnable)
             {
                 //第一次选择
                 if (FirstSelectedFrag == null)
                 {
                     //记录第一次选择标记为TAG
-                    FirstSelectedFrag = border1.Tag.ToString();
+                    FirstSelectedFrag = border.Tag.ToString();
                     //标记碎片为第一次选择
                     FragImageList[(int.Parse(FirstSelectedFrag))].IsSelected = true;
                 }
@@ -2220,24 +2220,24 @@ namespace CustomControls.Puzzle
                 {
                     // Picking the same tile twice only clears the selection further down. It does
                     // no swap and no completion check.
-                    int FirstSelectInt = int.Parse(FirstSelectedFrag);
-                    int SecondSelectInt = int.Parse(border1.Tag.ToString());
+                    int firstIndex = int.Parse(FirstSelectedFrag);
+                    int secondIndex = int.Parse(border.Tag.ToString());
 
                     //当两次选择不同时
-                    if (border1.Tag.ToString().CompareTo(FirstSelectedFrag) != 0)
+                    if (border.Tag.ToString().CompareTo(FirstSelectedFrag) != 0)
                     {
                         //记录两次选择的碎片索引
-                        PuzzleImage FirstFrag = FragImageList[FirstSelectInt];
-                        PuzzleImage SecondFrag = FragImageList[SecondSelectInt];
+                        PuzzleImage firstFrag = FragImageList[firstIndex];
+                        PuzzleImage secondFrag = FragImageList[secondIndex];
                         //碎片移动“位置”
-                        if (FirstSelectInt < SecondSelectInt)
+                        if (firstIndex < secondIndex)
                         {
                             // Two moves swap the tiles without a remove and insert. With first 1
                             // and second 4 in [A,B,C,D,E], Move(4,1) gives [A,E,B,C,D]. That
                             // shifts the first pick to slot 2, and Move(2,4) then gives
                             // [A,E,C,D,B].
-                            FragImageList.Move(SecondSelectInt, FirstSelectInt);
-                            FragImageList.Move(FirstSelectInt + 1, SecondSelectInt);
+                            FragImageList.Move(secondIndex, firstIndex);
+                            FragImageList.Move(firstIndex + 1, secondIndex);
                         }
                         else
                         {
@@ -2245,23 +2245,23 @@ namespace CustomControls.Puzzle
                             // The first tile jumps to the second's slot, which pushes the second
                             // tile one place right. From there the second tile moves into the
                             // first's old slot.
-                            FragImageList.Move(FirstSelectInt, SecondSelectInt);
-                            FragImageList.Move(SecondSelectInt + 1, FirstSelectInt);
+                            FragImageList.Move(firstIndex, secondIndex);
+                            FragImageList.Move(secondIndex + 1, firstIndex);
                         }
 
                         //碎片顺序数值相互转换
-                        int FirstFragImageNum = FirstFrag.ListNo;
-                        FirstFrag.ListNo = SecondFrag.ListNo;
-                        SecondFrag.ListNo = FirstFragImageNum;
+                        int firstListNo = firstFrag.ListNo;
+                        firstFrag.ListNo = secondFrag.ListNo;
+                        secondFrag.ListNo = firstListNo;
 
                         //判断一次交换后的拼图碎片是否有完成的，若有完成的则设置为已完成状态
-                        if (CheckFargIsCompleted(FirstFrag))
+                        if (CheckFragIsCompleted(firstFrag))
                         {
-                            FirstFrag = SetFragCompleted(FirstFrag);
+                            firstFrag = SetFragCompleted(firstFrag);
                         }
-                        if (CheckFargIsCompleted(SecondFrag))
+                        if (CheckFragIsCompleted(secondFrag))
                         {
-                            SecondFrag = SetFragCompleted(SecondFrag);
+                            secondFrag = SetFragCompleted(secondFrag);
                         }
 
 
@@ -2293,11 +2293,11 @@ namespace CustomControls.Puzzle
                                 SuccessedBroadVisual = Visibility.Visible;
                                 CurIndex = 0;
                             }
-                            time.Enabled = false;
+                            timer.Enabled = false;
                         }
                     }
                     //标记碎片非第一次选择
-                    FragImageList[SecondSelectInt].IsSelected = false;
+                    FragImageList[secondIndex].IsSelected = false;
                     // This runs after a swap and after a repeated pick alike, so every second
                     // click ends the selection.
                     FirstSelectedFrag = null;
@@ -2518,7 +2518,7 @@ namespace CustomControls.Puzzle
                             PauseButtonVisual = Visibility.Visible;
                             #region 计时方法
                             elapsedTimes = 0;
-                            time.Stop();
+                            timer.Stop();
                             PlayTime = "00:00";
                             #endregion
                             GameStatus = enumGameStatusType.WAIT;
