@@ -1007,9 +1007,7 @@ namespace CustomControls.Puzzle
         /// <param name="isSave">是否保存图片到磁盘</param>
         private List<PuzzleImage> SplitImage(Bitmap bitmap, int portionWidth, int portionHeight, double borderWidth, double borderHeight, string savePath, string fileName, ImageFormat format, bool isSave)
         {
-            List<PuzzleImage> PuzzleImageList = null;
-            PuzzleImageList = Split(bitmap, portionWidth, portionHeight, borderWidth, borderHeight, savePath, fileName, format, isSave);
-            return PuzzleImageList;
+            return Split(bitmap, portionWidth, portionHeight, borderWidth, borderHeight, savePath, fileName, format, isSave);
         }
 
         /// <summary>
@@ -1212,11 +1210,9 @@ namespace CustomControls.Puzzle
                 { 
                     //记录游戏第一轮，碎片集合，之后可直接调用实现网格重启
                     firstFragList.Clear();
-                    object temp;
                     foreach (PuzzleImage frag in frags)
                     {
-                        temp = frag;
-                        firstFragList.Add(temp as PuzzleImage);
+                        firstFragList.Add(frag);
                     }
                 }
 
@@ -1287,11 +1283,9 @@ namespace CustomControls.Puzzle
                 {
                     // Round 0's tiles are kept by reference for Replay.
                     firstFragList.Clear();
-                    object temp;
                     foreach (PuzzleImage frag in frags)
                     {
-                        temp = frag;
-                        firstFragList.Add(temp as PuzzleImage);
+                        firstFragList.Add(frag);
                     }
                 }
              
@@ -1426,12 +1420,11 @@ namespace CustomControls.Puzzle
         }
 
         //将碎片处理为完成状态
-        private PuzzleImage SetFragCompleted(PuzzleImage puzzle1)
+        private PuzzleImage SetFragCompleted(PuzzleImage puzzle)
         {
             // Marks a tile as in place. IsEnable false makes OnFragSelected ignore it. A new flat
             // border of the current cell size replaces the rounded one, so BorderWidth and
             // BorderHeight must match the grid being played. The same instance is returned.
-            PuzzleImage puzzle = puzzle1;
             puzzle.IsEnable = false;
             Border border = new Border();
             //去除边线，区分未完成碎片状态，碎片已完成碎片边框显示设置
