@@ -46,7 +46,7 @@ namespace CustomControls.Picture
             {
                 // The bitmap is built only to test that the path loads. Any exception replaces the
                 // path with the bundled error image.
-                var m=new  BitmapImage(new Uri(imgpath));
+                var loadTest=new  BitmapImage(new Uri(imgpath));
             }
             catch (System.Exception)
             {
