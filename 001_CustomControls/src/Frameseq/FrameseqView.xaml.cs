@@ -30,7 +30,7 @@ namespace CustomControls.Frameseq
         private System.Windows.Forms.Timer delayplay = new System.Windows.Forms.Timer();
 
         int delaytime;
-        int delayplaycmp = 0;
+        int tickCount = 0;
         public void FrameseqPLAY()
         {
             // Delay_Time is in seconds, so 1.5 gives 1500 ms. A Forms timer rejects an interval of
@@ -56,16 +56,16 @@ namespace CustomControls.Frameseq
             // its first entry is shown afterwards.
             for (int index = 0; index < (this.DataContext as FrameseqViewModel).Image_Names.Count; index++)
             {               
-                String img=null;
+                String imagePath=null;
                 try {
                      var bitmapImage = new BitmapImage(new Uri((this.DataContext as FrameseqViewModel).Image_Names[index]));
-                     img = (this.DataContext as FrameseqViewModel).Image_Names[index];
+                     imagePath = (this.DataContext as FrameseqViewModel).Image_Names[index];
                 }
                 catch(Exception)
                 {
-                    img = "../Common/Theme/Image/ImageError.png";
+                    imagePath = "../Common/Theme/Image/ImageError.png";
                 }
-                (this.DataContext as FrameseqViewModel).BmpList.Add(img);                         
+                (this.DataContext as FrameseqViewModel).BmpList.Add(imagePath);                         
             }
 
             (this.DataContext as FrameseqViewModel).ImageSource = (this.DataContext as FrameseqViewModel).BmpList[0];
@@ -151,15 +151,15 @@ namespace CustomControls.Frameseq
         {
             // Only the first tick marks the end of the initial delay and hides the logo. Later
             // ticks just advance frames.
-            delayplaycmp++;
-            if (delayplaycmp == 1)
+            tickCount++;
+            if (tickCount == 1)
             {
                 logoimg.Visibility = System.Windows.Visibility.Collapsed;                
             }
             delayplay.Stop();
             if ((this.DataContext as FrameseqViewModel).Speed!=0)
             {
-                (this.DataContext as FrameseqViewModel).StroyBoardCompleted();   
+                (this.DataContext as FrameseqViewModel).ShowNextFrame();   
                 // Speed is in frames per second, so 25 gives a 40 ms interval. A Speed of 0 leaves
                 // the timer stopped after this tick.
                 delayplay.Interval = 1000/(this.DataContext as FrameseqViewModel).Speed;
@@ -169,7 +169,7 @@ namespace CustomControls.Frameseq
 
         private void logoimg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            (this.DataContext as FrameseqViewModel).MosLftBtnDown(e);
+            (this.DataContext as FrameseqViewModel).OnMouseLeftButtonDown(e);
         }
 
         /// <summary>
@@ -177,12 +177,12 @@ namespace CustomControls.Frameseq
         /// </summary>
         private void image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            (this.DataContext as FrameseqViewModel).MosLftBtnDown(e);
+            (this.DataContext as FrameseqViewModel).OnMouseLeftButtonDown(e);
         }
 
         private void image_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            (this.DataContext as FrameseqViewModel).MosMove(e);
+            (this.DataContext as FrameseqViewModel).OnMouseMove(e);
         }
      
     }

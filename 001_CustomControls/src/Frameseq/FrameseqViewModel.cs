@@ -97,7 +97,7 @@ namespace CustomControls.Frameseq
         /// <summary>
         /// 下一帧：after the last frame the first comes again.
         /// </summary>
-        public void StroyBoardCompleted()
+        public void ShowNextFrame()
         {
             ShowFrame(curIndex + 1);
         }
@@ -106,7 +106,7 @@ namespace CustomControls.Frameseq
         /// 点击：marks where a swipe starts; with Allow_Tap it also plays the frames again from
         /// the first, after Delay_Time.
         /// </summary>
-        public void MosLftBtnDown(MouseButtonEventArgs e)
+        public void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             swipeX = e.GetPosition(fraview).X;
             if (Model.Allow_Tap)
@@ -121,7 +121,7 @@ namespace CustomControls.Frameseq
         /// covers, forward to the right and back to the left, so one full width turns through
         /// every frame once.
         /// </summary>
-        public void MosMove(MouseEventArgs e)
+        public void OnMouseMove(MouseEventArgs e)
         {
             if (!Allow_Swipe || e.LeftButton != MouseButtonState.Pressed)
             {
