@@ -46,7 +46,7 @@ namespace CustomControls.ClickPlay
         /// example, a width of 800 over 1600 gives ImageX 0.5.
         /// </summary>
         double ImageX = 1d, ImageY = 1d;//计算出的纹身图与音频示意图的比例 
-        System.Windows.Forms.Timer tm = new System.Windows.Forms.Timer();
+        System.Windows.Forms.Timer moveTimer = new System.Windows.Forms.Timer();
         System.Windows.Forms.Timer t_AutoPlay = new System.Windows.Forms.Timer();//自动播放延迟
         string[] controlImages = new string[7];
 
@@ -67,7 +67,7 @@ namespace CustomControls.ClickPlay
 
         // 变速滑动条
         private ClickPlaySpeedChangeSlider speedChangeSlider;
-        private bool spcslider_show = false;
+        private bool speedSliderShown = false;
 
         public ClickPlayView()
         {
@@ -261,8 +261,8 @@ namespace CustomControls.ClickPlay
             }
 
             // 每次移动间隔
-            tm.Interval = moveSpeed;
-            tm.Tick += new EventHandler(tm_Completed);
+            moveTimer.Interval = moveSpeed;
+            moveTimer.Tick += new EventHandler(moveTimer_Tick);
 
             // 新增变速播放功能
             initSpeedChangeFilesDict();
@@ -410,7 +410,7 @@ namespace CustomControls.ClickPlay
                 EnDecode.ResoEncode((this.DataContext as ClickPlayViewModel).IconImage, isEncrypted);
             }
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -427,7 +427,7 @@ namespace CustomControls.ClickPlay
 
         #endregion
         
-        #region tm_Completed  --- 计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间之间的关系，开始执行音频和文字的同步
+        #region moveTimer_Tick  --- 计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间之间的关系，开始执行音频和文字的同步
 
         /// <summary>
         ///  计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间
@@ -435,7 +435,7 @@ namespace CustomControls.ClickPlay
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void tm_Completed(object sender, EventArgs e)
+        private void moveTimer_Tick(object sender, EventArgs e)
         {
             if (flag_LRC)
             {
@@ -452,7 +452,7 @@ namespace CustomControls.ClickPlay
                 // 同步执行开始
                 if (flag_Start)
                 {
-                    tm.Interval = moveSpeed;
+                    moveTimer.Interval = moveSpeed;
                     double X;
                     // Each tick moves the marker by speed × moveSpeed × playSpeedRate. For
                     // example, speed 0.05 at rate 1.0 moves it 2.05 per tick, and at rate 0.75 it
@@ -471,7 +471,7 @@ namespace CustomControls.ClickPlay
                         {
                             ID = 0;
                             flag_Start = false;
-                            tm.Stop();
+                            moveTimer.Stop();
                         }
 
                         iconImage.Margin = new System.Windows.Thickness(list[ID].start_pos.X, list[ID].start_pos.Y, iconImage.Margin.Right, iconImage.Margin.Bottom);
@@ -485,7 +485,7 @@ namespace CustomControls.ClickPlay
                         {
                             ID = 0;
                             flag_Start = false;
-                            tm.Stop();
+                            moveTimer.Stop();
                         }
                         iconImage.Margin = new System.Windows.Thickness(list[ID].start_pos.X, list[ID].start_pos.Y, iconImage.Margin.Right, iconImage.Margin.Bottom);
                     }
@@ -563,12 +563,12 @@ namespace CustomControls.ClickPlay
         {
             e.Handled = true;
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
                 // The popup flag is flipped so that the next speed-button click opens the slider
                 // again.
-                spcslider_show = !spcslider_show;
+                speedSliderShown = !speedSliderShown;
             }
 
             audioPlay();
@@ -643,7 +643,7 @@ namespace CustomControls.ClickPlay
                 flag_Record = true;
             }
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -708,7 +708,7 @@ namespace CustomControls.ClickPlay
             // recording.
             flag_BackRecord = !flag_BackRecord;  // 去除播放时按了接着播放报异常
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -805,7 +805,7 @@ namespace CustomControls.ClickPlay
                     // The rate is recomputed only for dials that have a file. Dial 0 keeps the
                     // previous rate. Reading the durations lets other input run meanwhile, so the
                     // rate is kept only if the slider still stands on this dial.
-                    double rate = CaluatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
+                    double rate = CalculatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
                     if ((int)speedChangeSlider.playSpeed.Value == speedDial)
                     {
                         playSpeedRate = rate;
@@ -922,7 +922,7 @@ namespace CustomControls.ClickPlay
                     // 修改不可录音回听按钮图片透明度
                     recordImage.Opacity = 0.7;
                     recordPlayImage.Opacity = 0.7;
-                    tm.Start();
+                    moveTimer.Start();
                     flag_Pause = true;
 
                     // 开始播放之后，不可再回听录音
@@ -941,7 +941,7 @@ namespace CustomControls.ClickPlay
                     flag_Pause = false;
                     // Pausing also resets the record button to its start state.
                     flag_Record = true;
-                    tm.Stop();
+                    moveTimer.Stop();
 
                     //  播放停止时恢复录音回听
                     flag_BackRecord = true;
@@ -994,7 +994,7 @@ namespace CustomControls.ClickPlay
         // 变速播放
         private void speedChangeImage_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (!spcslider_show)
+            if (!speedSliderShown)
             {
                 showPlaySpeedChangePopup();
             }
@@ -1003,7 +1003,7 @@ namespace CustomControls.ClickPlay
                 shutPlaySpeedChangePopup();
             }
             // Flipped after each click, so clicks alternate between showing and hiding the slider.
-            spcslider_show = !spcslider_show;
+            speedSliderShown = !speedSliderShown;
         }
 
         #endregion
@@ -1027,7 +1027,7 @@ namespace CustomControls.ClickPlay
             //重设播放图片，录音回听图片
             (this.DataContext as ClickPlayViewModel).PlayImage = controlImages[0];
             (this.DataContext as ClickPlayViewModel).RecordPlayImage = controlImages[4];
-            tm.Stop();
+            moveTimer.Stop();
             mediaPlayer.Stop();
             mediaPlayer.Close();
 
@@ -1060,7 +1060,7 @@ namespace CustomControls.ClickPlay
 
         #endregion
 
-        #region CaluatePlaySpeed -- calculate double mediaelement palyer speed.  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
+        #region CalculatePlaySpeed -- calculate double mediaelement palyer speed.  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
 
         /// <summary>
         ///  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
@@ -1068,7 +1068,7 @@ namespace CustomControls.ClickPlay
         /// <param name="standAudioFile"></param>
         /// <param name="inputAudioFile"></param>
         /// <returns></returns>
-        private double CaluatePlaySpeed(string standAudioFile, string inputAudioFile)
+        private double CalculatePlaySpeed(string standAudioFile, string inputAudioFile)
         {
             // The rate stays 1.0 whenever either duration cannot be read.
             double playRate = 1.0d;
@@ -1143,7 +1143,7 @@ namespace CustomControls.ClickPlay
             // Teardown errors are swallowed so that unloading can finish.
             try
             {
-                tm.Stop();
+                moveTimer.Stop();
                 mediaPlayer.Stop();
                 mediaPlayer.Close();
 
