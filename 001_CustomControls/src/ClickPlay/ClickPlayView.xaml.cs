@@ -238,12 +238,12 @@ namespace CustomControls.ClickPlay
                             // Each entry is copied out, scaled and stored back. Speed follows
                             // ImageX only because the marker moves horizontally. For example, rect
                             // (100,40,200,30) at 0.5/0.5 becomes (50,20,100,15).
-                            Info_Click temp = list[i];
-                            temp.speed *= ImageX;
-                            temp.start_pos.X *= ImageX;
-                            temp.start_pos.Y *= ImageY;
-                            temp.rect = new System.Windows.Rect(temp.rect.X * ImageX, temp.rect.Y * ImageY, temp.rect.Width * ImageX, temp.rect.Height * ImageY);
-                            list[i] = temp;
+                            Info_Click entry = list[i];
+                            entry.speed *= ImageX;
+                            entry.start_pos.X *= ImageX;
+                            entry.start_pos.Y *= ImageY;
+                            entry.rect = new System.Windows.Rect(entry.rect.X * ImageX, entry.rect.Y * ImageY, entry.rect.Width * ImageX, entry.rect.Height * ImageY);
+                            list[i] = entry;
                         }
                     }
                     catch (Exception) { }
@@ -298,8 +298,8 @@ namespace CustomControls.ClickPlay
                         // 2) gives "03" and dial 3. A name shorter than six characters, a
                         // non-numeric pair or a repeated dial throws, and the catch below rebuilds
                         // the table.
-                        string speedDialLoc = fileArr[i].Substring(fileArr[i].Length - 6, 2);
-                        int speedDial = Int32.Parse(speedDialLoc);
+                        string speedDialText = fileArr[i].Substring(fileArr[i].Length - 6, 2);
+                        int speedDial = Int32.Parse(speedDialText);
                         string fileFullPath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + fileArr[i];
                         SpeedChangeFileDict.Add(speedDial, fileFullPath);
                         speedArr[i] = speedDial;
@@ -390,8 +390,8 @@ namespace CustomControls.ClickPlay
                 // speed table ignores.
                 for (int i = 0; i < speedChangeFileArr.Length; i++)
                 {
-                    string decyptedFilePath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + speedChangeFileArr[i];
-                    EnDecode.ResoEncode(decyptedFilePath, isEncrypted);
+                    string decryptedFilePath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + speedChangeFileArr[i];
+                    EnDecode.ResoEncode(decryptedFilePath, isEncrypted);
                 }
             }
 
@@ -667,10 +667,10 @@ namespace CustomControls.ClickPlay
             string record_Loc = audioLoc.Substring(0, audioLoc.LastIndexOf("/") + 1) + "tmpRecorder";
             // This is the same path RecordAudio saves to. The recording plays only when
             // flag_BackRecord is set and the file exists. Otherwise this click stops the playback.
-            string rtmpfile = (this.DataContext as ClickPlayViewModel).clickPlayTempPath + "/tmpRecord.wav";
+            string recordFile = (this.DataContext as ClickPlayViewModel).clickPlayTempPath + "/tmpRecord.wav";
             
             //去除播放时的录音判断 
-            if (flag_BackRecord && File.Exists(rtmpfile))
+            if (flag_BackRecord && File.Exists(recordFile))
             {
                 // 屏蔽播放及录音按钮，及其图片状态
                 playImage.IsEnabled = false;
@@ -682,7 +682,7 @@ namespace CustomControls.ClickPlay
                 recordImage.Opacity = 0.7;
 
                 //播放录音文件
-                recordMedia.Source = new Uri(rtmpfile);
+                recordMedia.Source = new Uri(recordFile);
                 recordMedia.Play();
 
                 //重听录音按钮可用按钮
@@ -874,8 +874,7 @@ namespace CustomControls.ClickPlay
             catch (Exception e)
             {
                 StopRecording();
-                string message = e.Message;
-                System.Windows.Forms.MessageBox.Show(message, "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                System.Windows.Forms.MessageBox.Show(e.Message, "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
 
@@ -1074,26 +1073,26 @@ namespace CustomControls.ClickPlay
             double playRate = 1.0d;
             double standPlayLength = 0d;
             double inputPlayLength = 0d;
-            bool flag = false; // 默认不能获取音频时长
+            bool lengthsKnown = false; // 默认不能获取音频时长
             standPlayLength = GetAudioPlayTime(standAudioFile);
             if (standPlayLength != -1)
             {
-                flag = true;
+                lengthsKnown = true;
             }
             else
             {
-                flag = false;
+                lengthsKnown = false;
             }
             inputPlayLength = GetAudioPlayTime(inputAudioFile);
-            if (flag && inputPlayLength != -1)
+            if (lengthsKnown && inputPlayLength != -1)
             {
-                flag = true;
+                lengthsKnown = true;
             }
             else
             {
-                flag = false;
+                lengthsKnown = false;
             }
-            if (flag) // 如果能够 
+            if (lengthsKnown) // 如果能够 
             {
                 // For example, an original of 60000 ms and a variant of 75000 ms gives 0.8.
                 playRate = standPlayLength / inputPlayLength;
@@ -1105,26 +1104,26 @@ namespace CustomControls.ClickPlay
         private double GetAudioPlayTime(string audioFile)
         {
             double playLength = 0d;
-            MediaPlayer mediaElementTmp = new MediaPlayer();
+            MediaPlayer tmpPlayer = new MediaPlayer();
             System.Windows.Threading.DispatcherFrame openFrame = new System.Windows.Threading.DispatcherFrame();
-            mediaElementTmp.MediaOpened += (s, e) => openFrame.Continue = false;
-            mediaElementTmp.MediaFailed += (s, e) => openFrame.Continue = false;
-            mediaElementTmp.Volume = 0;
-            mediaElementTmp.Open(new Uri(audioFile));
+            tmpPlayer.MediaOpened += (s, e) => openFrame.Continue = false;
+            tmpPlayer.MediaFailed += (s, e) => openFrame.Continue = false;
+            tmpPlayer.Volume = 0;
+            tmpPlayer.Open(new Uri(audioFile));
             System.Windows.Threading.Dispatcher.PushFrame(openFrame);
             // -1 marks a file whose duration has no TimeSpan.
-            if (mediaElementTmp.NaturalDuration.HasTimeSpan)
+            if (tmpPlayer.NaturalDuration.HasTimeSpan)
             {
-                playLength = mediaElementTmp.NaturalDuration.TimeSpan.TotalMilliseconds;
+                playLength = tmpPlayer.NaturalDuration.TimeSpan.TotalMilliseconds;
 
             }
             else
             {
                 playLength = -1;
             }
-            mediaElementTmp.Stop();
-            mediaElementTmp.Close();
-            mediaElementTmp = null;
+            tmpPlayer.Stop();
+            tmpPlayer.Close();
+            tmpPlayer = null;
 
             return playLength;
         }
