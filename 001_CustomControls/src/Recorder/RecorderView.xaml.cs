@@ -284,8 +284,8 @@ namespace CustomControls.Recorder
                 this.wave = new WaveRecord.Wave();
                 ((WaveRecord.IWaveRecordInfo)this.wave).RecordQuality = WaveRecord.Quality.Normal;
                 this.wave.ErrorEvent += new WaveRecord.ErrorEventHandle(this.wave_ErrorEvent);
-                ((WaveRecord.IWaveRecordInfo)this.wave).RecordTmpFile = vm.recoderTempPath + "\\record.tmp";
-                ((WaveRecord.IWaveRecordInfo)this.wave).SavedFile = vm.recoderTempPath + "\\" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".wav";
+                ((WaveRecord.IWaveRecordInfo)this.wave).RecordTmpFile = vm.recorderTempPath + "\\record.tmp";
+                ((WaveRecord.IWaveRecordInfo)this.wave).SavedFile = vm.recorderTempPath + "\\" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".wav";
                 this.wave.Start();
             }
             catch (Exception ex)
@@ -296,7 +296,7 @@ namespace CustomControls.Recorder
         }
 
         /// <summary>
-        /// 结束录音，录音文件保存到 recoderTempPath
+        /// 结束录音，录音文件保存到 recorderTempPath
         /// </summary>
         private void StopRecording()
         {
@@ -365,7 +365,7 @@ namespace CustomControls.Recorder
             // 每次打开时重新列出临时目录中的录音
             RecorderViewModel vm = this.DataContext as RecorderViewModel;
             StackPanel list = new StackPanel();
-            foreach (string file in Directory.GetFiles(vm.recoderTempPath, "*.wav"))
+            foreach (string file in Directory.GetFiles(vm.recorderTempPath, "*.wav"))
             {
                 TextBlock item = new TextBlock();
                 item.Text = Path.GetFileNameWithoutExtension(file);

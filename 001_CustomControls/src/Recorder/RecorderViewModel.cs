@@ -24,7 +24,7 @@ namespace CustomControls.Recorder
 
         public string accompanimentPath;
 
-        public string recoderTempPath;
+        public string recorderTempPath;
         private RecorderModel recorderModel;
 
         public override void Start()
@@ -44,11 +44,11 @@ namespace CustomControls.Recorder
             // GetTempPath ends with a separator, so plain concatenation gives a folder such as
             // ...\Temp\FPCViewerTemp\RECORDER.
             string path = System.IO.Path.GetTempPath() + "FPCViewerTemp\\";
-            recoderTempPath = path + "RECORDER";
+            recorderTempPath = path + "RECORDER";
             // CreateDirectory also creates the FPCViewerTemp parent when it is missing.
-            if (!System.IO.Directory.Exists(recoderTempPath))
+            if (!System.IO.Directory.Exists(recorderTempPath))
             {
-                System.IO.Directory.CreateDirectory(recoderTempPath);
+                System.IO.Directory.CreateDirectory(recorderTempPath);
             }
             recorderModel = model;
         }
@@ -315,16 +315,16 @@ namespace CustomControls.Recorder
                 RaisePropertyChanged("SpeedChangeImage");
             }
         }
-        private string _StopButtonImge;
+        private string _StopButtonImage;
         public string StopButtonImage
         {
             get
             {
-                return _StopButtonImge;
+                return _StopButtonImage;
             }
             set
             {
-                _StopButtonImge = value;
+                _StopButtonImage = value;
                 RaisePropertyChanged("StopButtonImage");
             }
         }
