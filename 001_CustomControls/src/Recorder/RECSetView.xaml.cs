@@ -43,11 +43,11 @@ namespace CustomControls.Recorder
                 this.speedChangeSlider.IsEnabled = true;
                 //将压缩的程度准备好
                 int[] speedTimes = new int[speedChangeDic.Count];
-                int inttmp = 0;
+                int index = 0;
                 foreach (int intKey in speedChangeDic.Keys)
                 {
-                    speedTimes[inttmp] = intKey;
-                    inttmp++;
+                    speedTimes[index] = intKey;
+                    index++;
                 }
                 // The keys are sorted so the smallest and largest set the slider range and every
                 // key becomes a tick.
@@ -55,12 +55,12 @@ namespace CustomControls.Recorder
                 this.speedChangeSlider.playSpeed.Minimum = speedTimes[0];
                 this.speedChangeSlider.playSpeed.Maximum = speedTimes[speedTimes.Length - 1];
 
-                DoubleCollection speedDblTmp = new DoubleCollection(speedTimes.Length);
+                DoubleCollection speedTicks = new DoubleCollection(speedTimes.Length);
                 for (int i = 0; i < speedTimes.Length; i++)
                 {
-                    speedDblTmp.Add((double)speedTimes[i]);
+                    speedTicks.Add((double)speedTimes[i]);
                 }
-                this.speedChangeSlider.playSpeed.Ticks=speedDblTmp;
+                this.speedChangeSlider.playSpeed.Ticks=speedTicks;
                 // The Tag text tells the two sliders apart, since both use the same control type.
                 this.speedChangeSlider.playSpeed.Tag = "变速";
 
@@ -77,23 +77,23 @@ namespace CustomControls.Recorder
                 this.toneChangeSlider.Visibility = Visibility.Visible;
                 this.toneChangeSlider.IsEnabled = true;
                 //将压缩的程度准备好
-                int[] speedTimes = new int[toneChangeDic.Count];
-                int inttmp = 0;
+                int[] toneTimes = new int[toneChangeDic.Count];
+                int index = 0;
                 foreach (int intKey in toneChangeDic.Keys)
                 {
-                    speedTimes[inttmp] = intKey;
-                    inttmp++;
+                    toneTimes[index] = intKey;
+                    index++;
                 }
-                Array.Sort(speedTimes);
-                this.toneChangeSlider.playSpeed.Minimum = speedTimes[0];
-                this.toneChangeSlider.playSpeed.Maximum = speedTimes[speedTimes.Length - 1];
+                Array.Sort(toneTimes);
+                this.toneChangeSlider.playSpeed.Minimum = toneTimes[0];
+                this.toneChangeSlider.playSpeed.Maximum = toneTimes[toneTimes.Length - 1];
 
-                DoubleCollection speedDblTmp = new DoubleCollection(speedTimes.Length);
-                for (int i = 0; i < speedTimes.Length; i++)
+                DoubleCollection toneTicks = new DoubleCollection(toneTimes.Length);
+                for (int i = 0; i < toneTimes.Length; i++)
                 {
-                    speedDblTmp.Add((double)speedTimes[i]);
+                    toneTicks.Add((double)toneTimes[i]);
                 }
-                this.toneChangeSlider.playSpeed.Ticks=speedDblTmp;
+                this.toneChangeSlider.playSpeed.Ticks=toneTicks;
                 this.toneChangeSlider.playSpeed.Tag = "变调";
                 
                 panel.Children.Add(this.toneChangeSlider);

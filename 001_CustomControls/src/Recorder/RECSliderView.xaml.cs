@@ -22,27 +22,27 @@ namespace CustomControls.Recorder
         {
             this.InitializeComponent();
 
-            int[] intKey = new int[changeDic.Count];
+            int[] keys = new int[changeDic.Count];
             int i = 0;
-            foreach (int sliderkey in changeDic.Keys)
+            foreach (int key in changeDic.Keys)
             {
-                intKey[i] = sliderkey;
+                keys[i] = key;
                 i++;
             }
 
-            // Sorting makes intKey[0] the minimum and the last entry the maximum, whatever order
+            // Sorting makes keys[0] the minimum and the last entry the maximum, whatever order
             // the dictionary returns its keys in. changeDic must hold at least one key, or
-            // intKey[0] throws.
-            Array.Sort(intKey);
-            slider.Minimum = intKey[0];
-            slider.Maximum = intKey[intKey.Length - 1];
+            // keys[0] throws.
+            Array.Sort(keys);
+            slider.Minimum = keys[0];
+            slider.Maximum = keys[keys.Length - 1];
 
-            DoubleCollection myCollection = new DoubleCollection(intKey.Length);
-            for (int j = 0; j < intKey.Length; j++)
+            DoubleCollection ticks = new DoubleCollection(keys.Length);
+            for (int j = 0; j < keys.Length; j++)
             {
-                myCollection.Add((double)intKey[j]);
+                ticks.Add((double)keys[j]);
             }
-            slider.Ticks = myCollection;
+            slider.Ticks = ticks;
 
             if (type == 0)
             {
@@ -54,27 +54,27 @@ namespace CustomControls.Recorder
             }
             // Only the first five sorted keys get a label, mark1 to mark5 from left to right. Any
             // further keys still become ticks but have no label.
-            for (int j = 0; j < intKey.Length; j++)
+            for (int j = 0; j < keys.Length; j++)
             {
                 if (j == 0)
                 {
-                    this.mark1.Text = intKey[0].ToString();
+                    this.mark1.Text = keys[0].ToString();
                 }
                 else if (j == 1)
                 {
-                    this.mark2.Text = intKey[1].ToString();
+                    this.mark2.Text = keys[1].ToString();
                 }
                 else if (j == 2)
                 {
-                    this.mark3.Text = intKey[2].ToString();
+                    this.mark3.Text = keys[2].ToString();
                 }
                 else if (j == 3)
                 {
-                    this.mark4.Text = intKey[3].ToString();
+                    this.mark4.Text = keys[3].ToString();
                 }
                 else if (j == 4)
                 {
-                    this.mark5.Text = intKey[4].ToString();
+                    this.mark5.Text = keys[4].ToString();
                 }
 
             }
