@@ -104,16 +104,16 @@ namespace CustomControls.Repeater
                 // 删除包含原FPO图片在内的第一行
                 this.rootGrid.RowDefinitions.RemoveAt(0);
                 this.repControlBar.bgImage.Source = new BitmapImage(new Uri("Theme/Rep_Audio_BG.png", UriKind.Relative));
-                SolidColorBrush brush1 = new SolidColorBrush();
-                brush1.Color = Color.FromRgb(255, 255, 255);
-                (this.DataContext as RepeaterViewModel).BackColor = brush1;
+                SolidColorBrush brush = new SolidColorBrush();
+                brush.Color = Color.FromRgb(255, 255, 255);
+                (this.DataContext as RepeaterViewModel).BackColor = brush;
             }
             else
             {
                 this.repControlBar.Visibility = Visibility.Hidden;
-                SolidColorBrush brush1 = new SolidColorBrush();
-                brush1.Color = Color.FromRgb(0, 0, 0);
-                (this.DataContext as RepeaterViewModel).BackColor = brush1;
+                SolidColorBrush brush = new SolidColorBrush();
+                brush.Color = Color.FromRgb(0, 0, 0);
+                (this.DataContext as RepeaterViewModel).BackColor = brush;
 
                 // Both branches show a still image at ZIndex 10, above the MediaElement and below
                 // the click layer at 20. VideoPlay sets it to -1 to put it behind the video.
@@ -141,7 +141,7 @@ namespace CustomControls.Repeater
                 {
 
                     int i = 0;
-                    string strsig;
+                    string fileName;
 
                     // Takes the first free name among videoimg1.png, videoimg2.png and so on in
                     // the temp folder, so a frame from an earlier load is not overwritten. With 1
@@ -149,8 +149,8 @@ namespace CustomControls.Repeater
                     do
                     {
                           i++;
-                          strsig = "\\videoimg" + i.ToString() + ".png";
-                          videoimgpath = (this.DataContext as RepeaterViewModel).repeaterTempPath + strsig;
+                          fileName = "\\videoimg" + i.ToString() + ".png";
+                          videoimgpath = (this.DataContext as RepeaterViewModel).repeaterTempPath + fileName;
                     }
                     while (File.Exists(@videoimgpath));
 
@@ -333,8 +333,8 @@ namespace CustomControls.Repeater
             {
                 TimeSpan timePosition = mediaPlayer.Position;
                 TimeSpan backTime = new TimeSpan(0, 0, 5);
-                TimeSpan newTimePoistion = timePosition.Subtract(backTime);
-                mediaPlayer.Position = newTimePoistion;
+                TimeSpan newTimePosition = timePosition.Subtract(backTime);
+                mediaPlayer.Position = newTimePosition;
                 mediaPlayer.Play();
             }
             catch (Exception exc)
@@ -414,9 +414,9 @@ namespace CustomControls.Repeater
             try
             {
                 TimeSpan timePosition = mediaPlayer.Position;
-                TimeSpan backTime = new TimeSpan(0, 0, 5);
-                TimeSpan newTimePoistion = timePosition.Add(backTime);
-                mediaPlayer.Position = newTimePoistion;
+                TimeSpan forwardTime = new TimeSpan(0, 0, 5);
+                TimeSpan newTimePosition = timePosition.Add(forwardTime);
+                mediaPlayer.Position = newTimePosition;
                 mediaPlayer.Play();
             }
             catch (Exception exc)
@@ -481,8 +481,8 @@ namespace CustomControls.Repeater
             this.repControlBar.markGrid.Children.Add(markView);
 
             // The bookmark title is the position as "hh:mm:ss".
-            string titletString = this.mediaPlayer.Position.ToString().Substring(0, 8);
-            this.AddMarkItemToMarkManageView(titletString, markView);
+            string titleString = this.mediaPlayer.Position.ToString().Substring(0, 8);
+            this.AddMarkItemToMarkManageView(titleString, markView);
         }
 
         private void AddMarkItemToMarkManageView(string titleString, RepMarkView markview)
@@ -691,9 +691,9 @@ namespace CustomControls.Repeater
         private void playTimer_Tick(object sender, EventArgs e)
         {
             int progress;
-            TimeSpan value = this.mediaPlayer.Position;
+            TimeSpan position = this.mediaPlayer.Position;
             // The slider counts whole seconds to match a Maximum set from TotalSeconds.
-            progress = (int)value.TotalSeconds;
+            progress = (int)position.TotalSeconds;
             this.repControlBar.playProgressSlier.Value = progress;
             this.repControlBar.currentPlayTime.Text = this.mediaPlayer.Position.ToString().Substring(0, 8);
         }
@@ -797,18 +797,18 @@ namespace CustomControls.Repeater
        
         private Image DrawRepLine(double x)
         {
-            Image rep = new Image();
-            BitmapImage bimg = new BitmapImage();
-            bimg.BeginInit();
-            bimg.UriSource = new Uri("Theme/Rep_Line.png", UriKind.RelativeOrAbsolute);
-            bimg.EndInit();
-            (rep as Image).Source = bimg;
+            Image line = new Image();
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri("Theme/Rep_Line.png", UriKind.RelativeOrAbsolute);
+            bitmap.EndInit();
+            (line as Image).Source = bitmap;
 
-            rep.SetValue(Grid.RowProperty, 0);
-            rep.SetValue(Grid.ColumnProperty, 0);
-            rep.Margin = new Thickness(x, 0, 0, 0);
-            rep.HorizontalAlignment = HorizontalAlignment.Left;
-            return rep;
+            line.SetValue(Grid.RowProperty, 0);
+            line.SetValue(Grid.ColumnProperty, 0);
+            line.Margin = new Thickness(x, 0, 0, 0);
+            line.HorizontalAlignment = HorizontalAlignment.Left;
+            return line;
 
         }
 
@@ -839,10 +839,10 @@ namespace CustomControls.Repeater
         {
             // Slider values are whole seconds, split here into hours, minutes and seconds. For
             // example, 3725 gives 1 h 2 min 5 s. Any fraction of a second is dropped.
-            int progressPercent = (int)this.repControlBar.playProgressSlier.Value;
-            int h = (int)(progressPercent / 3600);
-            int m = (int)((progressPercent / 60) % 60);
-            int s = (int)(progressPercent % 60);
+            int seconds = (int)this.repControlBar.playProgressSlier.Value;
+            int h = (int)(seconds / 3600);
+            int m = (int)((seconds / 60) % 60);
+            int s = (int)(seconds % 60);
             TimeSpan value = new TimeSpan(h, m, s);
             mediaPlayer.Position = value;
             playTimer.Interval = 100;
@@ -854,10 +854,10 @@ namespace CustomControls.Repeater
 
             // During the drag only the time label follows the thumb. The seek happens once, in
             // DragCompleted.
-            int progressPercent = (int)this.repControlBar.playProgressSlier.Value;
-            int h = (int)(progressPercent/ 3600);
-            int m = (int)((progressPercent/ 60) % 60);
-            int s = (int)(progressPercent % 60);
+            int seconds = (int)this.repControlBar.playProgressSlier.Value;
+            int h = (int)(seconds/ 3600);
+            int m = (int)((seconds/ 60) % 60);
+            int s = (int)(seconds % 60);
             TimeSpan value = new TimeSpan(h, m, s);
             this.repControlBar.currentPlayTime.Text = value.ToString().Substring(0, 8);
 
