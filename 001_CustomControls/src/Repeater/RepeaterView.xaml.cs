@@ -161,8 +161,7 @@ namespace CustomControls.Repeater
                     {
                        videoimgpath = "../Common/Theme/Image/videoimgerror.jpg";
                     }
-                    string DefaultVideoImage = videoimgpath;
-                    (this.DataContext as RepeaterViewModel).DefaultVideoImage = DefaultVideoImage;
+                    (this.DataContext as RepeaterViewModel).DefaultVideoImage = videoimgpath;
                     (this.DataContext as RepeaterViewModel).DefaultVideoImageindex = 10;
                 }
                 this.rootGrid.Children.Add(this.buttonPanel);     
@@ -563,7 +562,7 @@ namespace CustomControls.Repeater
 
             for (int i = 0; i < this.markItemList.Count; i++)
             {
-                RepMarkManageItemView markItemView = this.markItemList[i] as RepMarkManageItemView;
+                RepMarkManageItemView markItemView = this.markItemList[i];
 
                 if (!this.markManageView.flag_Edit)
                 {
@@ -669,7 +668,7 @@ namespace CustomControls.Repeater
                 // counts must stay equal.
                 for (int i = 0; i < this.markViewList.Count; i++)
                 {
-                    RepMarkManageItemView markItemView = this.markItemList[i] as RepMarkManageItemView;
+                    RepMarkManageItemView markItemView = this.markItemList[i];
                     markItemView.deleteButton.Visibility = Visibility.Visible;
                     markItemView.timeText.IsEnabled = true;
                 }
@@ -680,7 +679,7 @@ namespace CustomControls.Repeater
                 markManageView.editButton.Content = ("编辑");
                 for (int i = 0; i < this.markViewList.Count; i++)
                 {
-                    RepMarkManageItemView markItemView = this.markItemList[i] as RepMarkManageItemView;
+                    RepMarkManageItemView markItemView = this.markItemList[i];
                     markItemView.deleteButton.Visibility = Visibility.Collapsed;
                     markItemView.timeText.IsEnabled = false;
                 }
@@ -802,7 +801,7 @@ namespace CustomControls.Repeater
             bitmap.BeginInit();
             bitmap.UriSource = new Uri("Theme/Rep_Line.png", UriKind.RelativeOrAbsolute);
             bitmap.EndInit();
-            (line as Image).Source = bitmap;
+            line.Source = bitmap;
 
             line.SetValue(Grid.RowProperty, 0);
             line.SetValue(Grid.ColumnProperty, 0);
@@ -840,9 +839,9 @@ namespace CustomControls.Repeater
             // Slider values are whole seconds, split here into hours, minutes and seconds. For
             // example, 3725 gives 1 h 2 min 5 s. Any fraction of a second is dropped.
             int seconds = (int)this.repControlBar.playProgressSlier.Value;
-            int h = (int)(seconds / 3600);
-            int m = (int)((seconds / 60) % 60);
-            int s = (int)(seconds % 60);
+            int h = seconds / 3600;
+            int m = (seconds / 60) % 60;
+            int s = seconds % 60;
             TimeSpan value = new TimeSpan(h, m, s);
             mediaPlayer.Position = value;
             playTimer.Interval = 100;
@@ -855,9 +854,9 @@ namespace CustomControls.Repeater
             // During the drag only the time label follows the thumb. The seek happens once, in
             // DragCompleted.
             int seconds = (int)this.repControlBar.playProgressSlier.Value;
-            int h = (int)(seconds/ 3600);
-            int m = (int)((seconds/ 60) % 60);
-            int s = (int)(seconds % 60);
+            int h = seconds/ 3600;
+            int m = (seconds/ 60) % 60;
+            int s = seconds % 60;
             TimeSpan value = new TimeSpan(h, m, s);
             this.repControlBar.currentPlayTime.Text = value.ToString().Substring(0, 8);
 
