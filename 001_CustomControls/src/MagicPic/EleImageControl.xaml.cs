@@ -13,13 +13,13 @@ namespace CustomControls.MagicPic
     public partial class EleImageControl : UserControl
     {
         /// <summary>
-        /// Set by the owner. _isCollectiong sends the next path to GatheringPoint, and
-        /// _isCollectiongFinished starts it at the given startPt. The Completed handler clears
-        /// _isCollectiongFinished and _isDispersing.
+        /// Set by the owner. _isCollecting sends the next path to GatheringPoint, and
+        /// _isCollectingFinished starts it at the given startPt. The Completed handler clears
+        /// _isCollectingFinished and _isDispersing.
         /// </summary>
-        public bool _isCollectiong = false;
+        public bool _isCollecting = false;
         public bool _isDispersing = false;
-        public bool _isCollectiongFinished = false;
+        public bool _isCollectingFinished = false;
         public EleImageControl()
         {
             InitializeComponent();
@@ -45,7 +45,7 @@ namespace CustomControls.MagicPic
         /// Removing both storyboards stops the spin and drift and releases their hold on the
         /// animated transforms.
         /// </summary>
-        public void StopStyBd()
+        public void StopStoryboards()
         {
             Storyboard rotateStoryBoard = (Storyboard)this.Resources["rotateStoryBoard"];
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
@@ -159,8 +159,8 @@ namespace CustomControls.MagicPic
         }
         /// <summary>
         /// Builds a random path across a canvas of the given size. LINE gives one straight segment;
-        /// any other style gives a cubic Bezier. With _isCollectiongFinished set, every direction
-        /// except TO_CENTER starts at startPt. With _isCollectiong set, the path ends at
+        /// any other style gives a cubic Bezier. With _isCollectingFinished set, every direction
+        /// except TO_CENTER starts at startPt. With _isCollecting set, the path ends at
         /// GatheringPoint.
         /// </summary>
         public PathGeometry AnimationPath(Size size,Size eleSize, enumAnimationPath path, enumElementPathStyle type, Point startPt)
@@ -176,7 +176,7 @@ namespace CustomControls.MagicPic
                 {
                     // The start lies within 25 px of the centre on each axis.
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
@@ -199,7 +199,7 @@ namespace CustomControls.MagicPic
                     }
                     // Subtracting half the element size centres the piece on the circle point.
                     Point pt = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -209,7 +209,7 @@ namespace CustomControls.MagicPic
                 }
                 if (path == enumAnimationPath.TO_CENTER)
                 {
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
@@ -230,7 +230,7 @@ namespace CustomControls.MagicPic
                     // The start is placed on the border circle, replacing any startPt set above.
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
                     Point pt = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -241,13 +241,13 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.DOWN_TO_UP)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     // Ending at -eleSize.Height carries the piece fully past the top edge.
                     Point pt = new Point(size.Width * dRandom, -eleSize.Height);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = (Point)GatheringPoint;
                     }
@@ -257,12 +257,12 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.UP_TO_DOWN)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, 0);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     Point pt = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -272,12 +272,12 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.LEFT_TO_RIGHT)
                 {
                     pathFigure.StartPoint = new Point(0, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     Point pt = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -287,13 +287,13 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.RIGHT_TO_LEFT)
                 {
                     pathFigure.StartPoint = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     // Ending at -eleSize.Width carries the piece fully past the left edge.
                     Point pt = new Point(-eleSize.Width, size.Height * dRandom);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -313,7 +313,7 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.FROM_CENTER)
                 {
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
@@ -330,7 +330,7 @@ namespace CustomControls.MagicPic
                     {
                         dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add(this.GatheringPoint);
                     }
@@ -346,7 +346,7 @@ namespace CustomControls.MagicPic
                 }
                 if (path == enumAnimationPath.TO_CENTER)
                 {
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
@@ -365,7 +365,7 @@ namespace CustomControls.MagicPic
                         dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
                     }
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add(this.GatheringPoint);
                     }
@@ -380,11 +380,11 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.DOWN_TO_UP)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add((Point)this.GatheringPoint);
                     }
@@ -398,11 +398,11 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.UP_TO_DOWN)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, 0);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add((Point)this.GatheringPoint);
                     }
@@ -416,11 +416,11 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.LEFT_TO_RIGHT)
                 {
                     pathFigure.StartPoint = new Point(0, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add((Point)this.GatheringPoint);
                     }
@@ -435,11 +435,11 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.RIGHT_TO_LEFT)
                 {
                     pathFigure.StartPoint = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add((Point)this.GatheringPoint);
                     }
@@ -452,7 +452,7 @@ namespace CustomControls.MagicPic
                 }
                 // While gathering, ptList holds only GatheringPoint, which can't form a Bezier, so
                 // a straight segment is used instead.
-                if (_isCollectiong)
+                if (_isCollecting)
                 {
                     pathFigure.Segments.Add(new LineSegment(ptList[0], true));
                     pathGeometry.Figures.Add(pathFigure);
@@ -512,13 +512,13 @@ namespace CustomControls.MagicPic
         }
         /// <summary>
         /// When a run ends, this builds a fresh random path and restarts at once. Clearing the
-        /// flags makes the next path start at its own random point. _isCollectiong is left
+        /// flags makes the next path start at its own random point. _isCollecting is left
         /// unchanged, so a gathering piece keeps heading to GatheringPoint.
         /// </summary>
         void PathAniStoryBoard_Completed(object sender, EventArgs e)
         {
             _isDispersing = false;
-            _isCollectiongFinished = false;
+            _isCollectingFinished = false;
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
             PathGeometry path = AnimationPath(eleImageCanvas.RenderSize, eleActualSize, VM.Animation_Path, VM.AniPathType, new Point(0, 0));
             TimeSpan ts = this.AniDuration;
@@ -570,7 +570,7 @@ namespace CustomControls.MagicPic
         }
         /// <summary>
         /// Builds a normal random path from startPt. startPt is used only when the caller has set
-        /// _isCollectiongFinished, and never for TO_CENTER.
+        /// _isCollectingFinished, and never for TO_CENTER.
         /// </summary>
         public void ResetAnimationPathAfterGathering(Point startPt)
         {

@@ -75,7 +75,7 @@ namespace CustomControls.MagicPic
             gatherTimer.Stop();
             foreach (EleImageControl ele in this.eleCanvas.Children)
             {
-                ele.StopStyBd();
+                ele.StopStoryboards();
             }
             this.eleCanvas.Children.Clear();
 
@@ -100,7 +100,7 @@ namespace CustomControls.MagicPic
             foreach (EleImageControl ele in this.eleCanvas.Children)
             {
                 ele.GatheringPoint = pt;
-                ele._isCollectiong = true;
+                ele._isCollecting = true;
                 ele.ChangeAnimationPathForGather(pt);
             }
             gatherTimer.Stop();
@@ -115,8 +115,8 @@ namespace CustomControls.MagicPic
             gatherTimer.Stop();
             foreach (EleImageControl ele in this.eleCanvas.Children)
             {
-                ele._isCollectiong = false;
-                ele._isCollectiongFinished = true;
+                ele._isCollecting = false;
+                ele._isCollectingFinished = true;
                 ele.ResetAnimationPathAfterGathering(ele.GetCurrentPosition());
             }
         }
