@@ -69,12 +69,12 @@ namespace CustomControls.MagicPic
             this.Opacity = 0.5 + 0.5 * dRandom;
 
             //scale random.
-            double dRan = randObj.NextDouble();
+            double dScale = randObj.NextDouble();
             // One uniform scale between ScaleLowValue and ScaleUpValue is used for both axes, so
             // the image keeps its aspect ratio.
-            dRan = VM.ScaleLowValue + dRan * (VM.ScaleUpValue - VM.ScaleLowValue);
-            renderScaleTranform.ScaleX = dRan;
-            renderScaleTranform.ScaleY = dRan;
+            dScale = VM.ScaleLowValue + dScale * (VM.ScaleUpValue - VM.ScaleLowValue);
+            renderScaleTranform.ScaleX = dScale;
+            renderScaleTranform.ScaleY = dScale;
             //get actual size.
             int nWidth = 0;
             int nHeight = 0;
@@ -89,8 +89,8 @@ namespace CustomControls.MagicPic
             // The scaled size is kept in the field for the paths rebuilt after each run. Example:
             // a 200x100 image at scale 0.5 gives 100x50.
             this.eleActualSize = new Size();
-            this.eleActualSize.Width = nWidth * dRan;
-            this.eleActualSize.Height = nHeight * dRan;
+            this.eleActualSize.Width = nWidth * dScale;
+            this.eleActualSize.Height = nHeight * dScale;
             eleActualSize = this.eleActualSize;
 
             //animation path.
@@ -116,30 +116,29 @@ namespace CustomControls.MagicPic
             // The random start delay scales with speed: up to 1, 2, 4 or 6 s, and up to 8 s for
             // any other value. Example: NORMAL with a draw of 0.25 gives 1000 ms.
             double dRandomDelay = randObj.NextDouble();
-            int nD = 0;
+            int nDelayMs = 0;
             if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_FAST)
             {
-                nD = (int)(dRandomDelay * 1000);
+                nDelayMs = (int)(dRandomDelay * 1000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.FAST)
             {
-                nD = (int)(dRandomDelay * 2000);
+                nDelayMs = (int)(dRandomDelay * 2000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.NORMAL)
             {
-                nD = (int)(dRandomDelay * 4000);
+                nDelayMs = (int)(dRandomDelay * 4000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.SLOW)
             {
-                nD = (int)(dRandomDelay * 6000);
+                nDelayMs = (int)(dRandomDelay * 6000);
             }
             else
             {
-                nD = (int)(dRandomDelay * 8000);
+                nDelayMs = (int)(dRandomDelay * 8000);
             }
-            TimeSpan stsp = new TimeSpan(0, 0, 0, 0, nD);
             // Only the first run waits this long; the Completed handler resets BeginTime to zero.
-            pathAniStoryBoard.BeginTime = stsp;
+            pathAniStoryBoard.BeginTime = new TimeSpan(0, 0, 0, 0, nDelayMs);
 
             //animation self rotation.
             Storyboard rotateStoryBd = (Storyboard)this.Resources["rotateStoryBoard"];
@@ -180,22 +179,22 @@ namespace CustomControls.MagicPic
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    // dRadiusFormular is the squared half-diagonal r², so the end lies on a circle
-                    // through the canvas corners. dEndX2 falls in [-r, r), which keeps dSqure
+                    // dRadiusSquare is the squared half-diagonal r², so the end lies on a circle
+                    // through the canvas corners. dEndX2 falls in [-r, r), which keeps dSquare
                     // non-negative for Math.Sqrt. Example: 800x600 gives r = 500; dEndX2 = 200
-                    // gives dSqure = 210000 and dEndY = 300 ± 458.3.
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    // gives dSquare = 210000 and dEndY = 300 ± 458.3.
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     // Subtracting half the element size centres the piece on the circle point.
                     Point pt = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
@@ -214,18 +213,18 @@ namespace CustomControls.MagicPic
                         pathFigure.StartPoint = startPt;
                     }
 
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     // The start is placed on the border circle, replacing any startPt set above.
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
@@ -309,7 +308,7 @@ namespace CustomControls.MagicPic
 
                 // Sideways offset, an integer from -299 to 300. Control points are pushed by it in
                 // opposite directions, which bends the path into an S.
-                int nJpgYOffset = (int)(300 - 600 * randObj.NextDouble());
+                int nSideOffset = (int)(300 - 600 * randObj.NextDouble());
                 if (path == enumAnimationPath.FROM_CENTER)
                 {
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
@@ -317,18 +316,18 @@ namespace CustomControls.MagicPic
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     if (_isCollecting)
                     {
@@ -338,8 +337,8 @@ namespace CustomControls.MagicPic
                     {
                         // Two control points plus an end point make one cubic Bezier;
                         // PolyBezierSegment takes its points in threes.
-                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nJpgYOffset, (dEndY + size.Height) / 3));
-                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nJpgYOffset, (dEndY * 2 + size.Height / 2) / 3));
+                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nSideOffset, (dEndY + size.Height) / 3));
+                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nSideOffset, (dEndY * 2 + size.Height / 2) / 3));
                         ptList.Add(new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2));
                     }
 
@@ -351,18 +350,18 @@ namespace CustomControls.MagicPic
                         pathFigure.StartPoint = startPt;
                     }
 
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
                     if (_isCollecting)
@@ -371,8 +370,8 @@ namespace CustomControls.MagicPic
                     }
                     else
                     {
-                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nJpgYOffset, (dEndY * 2 + size.Height / 2) / 3));
-                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nJpgYOffset, (dEndY + size.Height) / 3));
+                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nSideOffset, (dEndY * 2 + size.Height / 2) / 3));
+                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nSideOffset, (dEndY + size.Height) / 3));
                         ptList.Add(new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble()));
                     }
 
@@ -390,8 +389,8 @@ namespace CustomControls.MagicPic
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * dRandom + nJpgYOffset, size.Height * 2 / 3));
-                        ptList.Add(new Point(size.Width * dRandom - nJpgYOffset, size.Height / 3));
+                        ptList.Add(new Point(size.Width * dRandom + nSideOffset, size.Height * 2 / 3));
+                        ptList.Add(new Point(size.Width * dRandom - nSideOffset, size.Height / 3));
                         ptList.Add(new Point(size.Width * dRandom, -eleSize.Height));
                     }
                 }
@@ -408,8 +407,8 @@ namespace CustomControls.MagicPic
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * dRandom + nJpgYOffset, size.Height / 3));
-                        ptList.Add(new Point(size.Width * dRandom - nJpgYOffset, size.Height * 2 / 3));
+                        ptList.Add(new Point(size.Width * dRandom + nSideOffset, size.Height / 3));
+                        ptList.Add(new Point(size.Width * dRandom - nSideOffset, size.Height * 2 / 3));
                         ptList.Add(new Point(size.Width * dRandom, size.Height + 100));
                     }
                 }
@@ -426,8 +425,8 @@ namespace CustomControls.MagicPic
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom + nJpgYOffset));
-                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom - nJpgYOffset));
+                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom + nSideOffset));
+                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom - nSideOffset));
                         ptList.Add(new Point(size.Width + 100, size.Height * dRandom));
                     }
 
@@ -445,8 +444,8 @@ namespace CustomControls.MagicPic
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom + nJpgYOffset));
-                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom - nJpgYOffset));
+                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom + nSideOffset));
+                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom - nSideOffset));
                         ptList.Add(new Point(-eleSize.Width, size.Height * dRandom));
                     }
                 }
@@ -489,23 +488,23 @@ namespace CustomControls.MagicPic
             get
             {
                 double dRandom = randObj.NextDouble();
-                int nD = (int)(dRandom * 3000);
-                TimeSpan ts = new TimeSpan(0, 0, 0, 4, nD);
+                int nExtraMs = (int)(dRandom * 3000);
+                TimeSpan ts = new TimeSpan(0, 0, 0, 4, nExtraMs);
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_FAST)
                 {
-                    ts = new TimeSpan(0, 0, 0, 0, nD);
+                    ts = new TimeSpan(0, 0, 0, 0, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.FAST)
                 {
-                    ts = new TimeSpan(0, 0, 0, 2, nD);
+                    ts = new TimeSpan(0, 0, 0, 2, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.SLOW)
                 {
-                    ts = new TimeSpan(0, 0, 0, 6, nD);
+                    ts = new TimeSpan(0, 0, 0, 6, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_SLOW)
                 {
-                    ts = new TimeSpan(0, 0, 0, 8, nD);
+                    ts = new TimeSpan(0, 0, 0, 8, nExtraMs);
                 }
                 return ts;
             }
@@ -628,22 +627,22 @@ namespace CustomControls.MagicPic
 
             //get random end point.
             Size size = eleImageCanvas.RenderSize;
-            // End x is in [0, W). dSqure is at least (H/2)², so the square root is always defined.
+            // End x is in [0, W). dSquare is at least (H/2)², so the square root is always defined.
             // End y is plus or minus that root, measured from the top edge rather than the centre.
             // Example: 800x600 with dEndX1 = 600 gives dEndX2 = 200 and an end point of (600,
             // ±458.3).
-            double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+            double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
             double dEndX1 = size.Width * randObj.NextDouble();
             double dEndX2 = dEndX1 - size.Width / 2;
-            double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
-            double dEndY = dSqure;
+            double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
+            double dEndY = dSquare;
             if (randObj.NextDouble() > 0.5)
             {
-                dEndY = Math.Sqrt(dSqure);
+                dEndY = Math.Sqrt(dSquare);
             }
             else
             {
-                dEndY = -Math.Sqrt(dSqure);
+                dEndY = -Math.Sqrt(dSquare);
             }
             Point endPt = new Point(dEndX1, dEndY);
             PathGeometry path = new PathGeometry();
