@@ -248,7 +248,7 @@ namespace CustomControls.MagicPic
                     Point pt = new Point(size.Width * dRandom, -eleSize.Height);
                     if (_isCollecting)
                     {
-                        pt = (Point)GatheringPoint;
+                        pt = GatheringPoint;
                     }
                     pathFigure.Segments.Add(new LineSegment(pt, true));
                     pathGeometry.Figures.Add(pathFigure);
@@ -385,7 +385,7 @@ namespace CustomControls.MagicPic
                     }
                     if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
@@ -403,7 +403,7 @@ namespace CustomControls.MagicPic
                     }
                     if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
@@ -421,7 +421,7 @@ namespace CustomControls.MagicPic
                     }
                     if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
@@ -440,7 +440,7 @@ namespace CustomControls.MagicPic
                     }
                     if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
@@ -610,8 +610,7 @@ namespace CustomControls.MagicPic
             // animates. The XAML property paths also rely on index 2 being the RotateTransform, so
             // reordering the group breaks both.
             TranslateTransform translate = (TranslateTransform)UserControlRenderTransform.Children[3];
-            Point curPt = new Point(translate.X, translate.Y);
-            return curPt;
+            return new Point(translate.X, translate.Y);
         }
         /// <summary>
         /// Throws the piece toward a random point in half a second.
