@@ -40,13 +40,13 @@ namespace CustomControls.MagicPic
             get
             {               
                 // Rotation plays back and forth unless the rotate style is LOOP.
-                bool AutoReverse = true;
+                bool autoReverse = true;
                 if(this.Model.Element_Rotate_Style == enumElementRotateStyle.LOOP)
                 {
-                    AutoReverse = false;
+                    autoReverse = false;
                 }
 
-                return AutoReverse;
+                return autoReverse;
             }
         }
 
@@ -57,11 +57,11 @@ namespace CustomControls.MagicPic
                 // The range is "from to", split on comma or space, so "-180 180" turns -180 into
                 // 180. Use exactly one separator: "-180, 180" leaves an empty second token and the
                 // conversion throws.
-                string rocketRotate = "-180 180";
-                if(this.Model.Element_Rotate_Range != null) { rocketRotate = this.Model.Element_Rotate_Range; };
-               string[] rocketRotateRangeArr = rocketRotate.Split(new char[]{',',' '});
+                string rotateRange = "-180 180";
+                if(this.Model.Element_Rotate_Range != null) { rotateRange = this.Model.Element_Rotate_Range; };
+               string[] rotateRangeArr = rotateRange.Split(new char[]{',',' '});
 
-               return  Convert.ToDouble(rocketRotateRangeArr[0]);
+               return  Convert.ToDouble(rotateRangeArr[0]);
             }
         }
 
@@ -69,11 +69,11 @@ namespace CustomControls.MagicPic
         {
             get
             {
-                string rocketRotate = "-180 180";
-                if (this.Model.Element_Rotate_Range != null) { rocketRotate = this.Model.Element_Rotate_Range; };
-                string[] rocketRotateRangeArr = rocketRotate.Split(new char[] { ',', ' ' });
+                string rotateRange = "-180 180";
+                if (this.Model.Element_Rotate_Range != null) { rotateRange = this.Model.Element_Rotate_Range; };
+                string[] rotateRangeArr = rotateRange.Split(new char[] { ',', ' ' });
 
-                return Convert.ToDouble(rocketRotateRangeArr[1]);
+                return Convert.ToDouble(rotateRangeArr[1]);
             }
         }
 
@@ -81,11 +81,11 @@ namespace CustomControls.MagicPic
         {
             get
             {
-                string rocketScale = "0.5 2";
-                if (this.Model.Element_Size_Range != null) { rocketScale = this.Model.Element_Size_Range; };
-                string[] rocketScaleRangeArr = rocketScale.Split(new char[] { ',', ' ' });
+                string scaleRange = "0.5 2";
+                if (this.Model.Element_Size_Range != null) { scaleRange = this.Model.Element_Size_Range; };
+                string[] scaleRangeArr = scaleRange.Split(new char[] { ',', ' ' });
 
-                return Convert.ToDouble(rocketScaleRangeArr[0]);
+                return Convert.ToDouble(scaleRangeArr[0]);
             }
         }
 
@@ -93,11 +93,11 @@ namespace CustomControls.MagicPic
         {
             get
             {
-                string rocketScale = "0.5 2";
-                if (this.Model.Element_Size_Range != null) { rocketScale = this.Model.Element_Size_Range; };
-                string[] rocketScaleRangeArr = rocketScale.Split(new char[] { ',', ' ' });
+                string scaleRange = "0.5 2";
+                if (this.Model.Element_Size_Range != null) { scaleRange = this.Model.Element_Size_Range; };
+                string[] scaleRangeArr = scaleRange.Split(new char[] { ',', ' ' });
 
-                return Convert.ToDouble(rocketScaleRangeArr[1]);
+                return Convert.ToDouble(scaleRangeArr[1]);
             }
         }
         public override void Start() { base.Start(); }
