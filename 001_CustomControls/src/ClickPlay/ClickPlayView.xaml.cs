@@ -46,7 +46,7 @@ namespace CustomControls.ClickPlay
         /// example, a width of 800 over 1600 gives ImageX 0.5.
         /// </summary>
         double ImageX = 1d, ImageY = 1d;//计算出的纹身图与音频示意图的比例 
-        System.Windows.Forms.Timer tm = new System.Windows.Forms.Timer();
+        System.Windows.Forms.Timer moveTimer = new System.Windows.Forms.Timer();
         System.Windows.Forms.Timer t_AutoPlay = new System.Windows.Forms.Timer();//自动播放延迟
         string[] controlImages = new string[7];
 
@@ -67,7 +67,7 @@ namespace CustomControls.ClickPlay
 
         // 变速滑动条
         private ClickPlaySpeedChangeSlider speedChangeSlider;
-        private bool spcslider_show = false;
+        private bool speedSliderShown = false;
 
         public ClickPlayView()
         {
@@ -238,12 +238,12 @@ namespace CustomControls.ClickPlay
                             // Each entry is copied out, scaled and stored back. Speed follows
                             // ImageX only because the marker moves horizontally. For example, rect
                             // (100,40,200,30) at 0.5/0.5 becomes (50,20,100,15).
-                            Info_Click temp = list[i];
-                            temp.speed *= ImageX;
-                            temp.start_pos.X *= ImageX;
-                            temp.start_pos.Y *= ImageY;
-                            temp.rect = new System.Windows.Rect(temp.rect.X * ImageX, temp.rect.Y * ImageY, temp.rect.Width * ImageX, temp.rect.Height * ImageY);
-                            list[i] = temp;
+                            Info_Click entry = list[i];
+                            entry.speed *= ImageX;
+                            entry.start_pos.X *= ImageX;
+                            entry.start_pos.Y *= ImageY;
+                            entry.rect = new System.Windows.Rect(entry.rect.X * ImageX, entry.rect.Y * ImageY, entry.rect.Width * ImageX, entry.rect.Height * ImageY);
+                            list[i] = entry;
                         }
                     }
                     catch (Exception) { }
@@ -261,8 +261,8 @@ namespace CustomControls.ClickPlay
             }
 
             // 每次移动间隔
-            tm.Interval = moveSpeed;
-            tm.Tick += new EventHandler(tm_Completed);
+            moveTimer.Interval = moveSpeed;
+            moveTimer.Tick += new EventHandler(moveTimer_Tick);
 
             // 新增变速播放功能
             initSpeedChangeFilesDict();
@@ -298,8 +298,8 @@ namespace CustomControls.ClickPlay
                         // 2) gives "03" and dial 3. A name shorter than six characters, a
                         // non-numeric pair or a repeated dial throws, and the catch below rebuilds
                         // the table.
-                        string speedDialLoc = fileArr[i].Substring(fileArr[i].Length - 6, 2);
-                        int speedDial = Int32.Parse(speedDialLoc);
+                        string speedDialText = fileArr[i].Substring(fileArr[i].Length - 6, 2);
+                        int speedDial = Int32.Parse(speedDialText);
                         string fileFullPath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + fileArr[i];
                         SpeedChangeFileDict.Add(speedDial, fileFullPath);
                         speedArr[i] = speedDial;
@@ -390,8 +390,8 @@ namespace CustomControls.ClickPlay
                 // speed table ignores.
                 for (int i = 0; i < speedChangeFileArr.Length; i++)
                 {
-                    string decyptedFilePath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + speedChangeFileArr[i];
-                    EnDecode.ResoEncode(decyptedFilePath, isEncrypted);
+                    string decryptedFilePath = (this.DataContext as ClickPlayViewModel).JournalDataPath + (this.DataContext as ClickPlayViewModel).Modified_Speed_Folder_Loc + "/" + speedChangeFileArr[i];
+                    EnDecode.ResoEncode(decryptedFilePath, isEncrypted);
                 }
             }
 
@@ -410,7 +410,7 @@ namespace CustomControls.ClickPlay
                 EnDecode.ResoEncode((this.DataContext as ClickPlayViewModel).IconImage, isEncrypted);
             }
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -427,7 +427,7 @@ namespace CustomControls.ClickPlay
 
         #endregion
         
-        #region tm_Completed  --- 计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间之间的关系，开始执行音频和文字的同步
+        #region moveTimer_Tick  --- 计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间之间的关系，开始执行音频和文字的同步
 
         /// <summary>
         ///  计时器中包含音频正在播放时，计算fageel移动距离和音频播放时间
@@ -435,7 +435,7 @@ namespace CustomControls.ClickPlay
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void tm_Completed(object sender, EventArgs e)
+        private void moveTimer_Tick(object sender, EventArgs e)
         {
             if (flag_LRC)
             {
@@ -452,7 +452,7 @@ namespace CustomControls.ClickPlay
                 // 同步执行开始
                 if (flag_Start)
                 {
-                    tm.Interval = moveSpeed;
+                    moveTimer.Interval = moveSpeed;
                     double X;
                     // Each tick moves the marker by speed × moveSpeed × playSpeedRate. For
                     // example, speed 0.05 at rate 1.0 moves it 2.05 per tick, and at rate 0.75 it
@@ -471,7 +471,7 @@ namespace CustomControls.ClickPlay
                         {
                             ID = 0;
                             flag_Start = false;
-                            tm.Stop();
+                            moveTimer.Stop();
                         }
 
                         iconImage.Margin = new System.Windows.Thickness(list[ID].start_pos.X, list[ID].start_pos.Y, iconImage.Margin.Right, iconImage.Margin.Bottom);
@@ -485,7 +485,7 @@ namespace CustomControls.ClickPlay
                         {
                             ID = 0;
                             flag_Start = false;
-                            tm.Stop();
+                            moveTimer.Stop();
                         }
                         iconImage.Margin = new System.Windows.Thickness(list[ID].start_pos.X, list[ID].start_pos.Y, iconImage.Margin.Right, iconImage.Margin.Bottom);
                     }
@@ -563,12 +563,12 @@ namespace CustomControls.ClickPlay
         {
             e.Handled = true;
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
                 // The popup flag is flipped so that the next speed-button click opens the slider
                 // again.
-                spcslider_show = !spcslider_show;
+                speedSliderShown = !speedSliderShown;
             }
 
             audioPlay();
@@ -643,7 +643,7 @@ namespace CustomControls.ClickPlay
                 flag_Record = true;
             }
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -667,10 +667,10 @@ namespace CustomControls.ClickPlay
             string record_Loc = audioLoc.Substring(0, audioLoc.LastIndexOf("/") + 1) + "tmpRecorder";
             // This is the same path RecordAudio saves to. The recording plays only when
             // flag_BackRecord is set and the file exists. Otherwise this click stops the playback.
-            string rtmpfile = (this.DataContext as ClickPlayViewModel).clickPlayTempPath + "/tmpRecord.wav";
+            string recordFile = (this.DataContext as ClickPlayViewModel).clickPlayTempPath + "/tmpRecord.wav";
             
             //去除播放时的录音判断 
-            if (flag_BackRecord && File.Exists(rtmpfile))
+            if (flag_BackRecord && File.Exists(recordFile))
             {
                 // 屏蔽播放及录音按钮，及其图片状态
                 playImage.IsEnabled = false;
@@ -682,7 +682,7 @@ namespace CustomControls.ClickPlay
                 recordImage.Opacity = 0.7;
 
                 //播放录音文件
-                recordMedia.Source = new Uri(rtmpfile);
+                recordMedia.Source = new Uri(recordFile);
                 recordMedia.Play();
 
                 //重听录音按钮可用按钮
@@ -708,7 +708,7 @@ namespace CustomControls.ClickPlay
             // recording.
             flag_BackRecord = !flag_BackRecord;  // 去除播放时按了接着播放报异常
 
-            if (spcslider_show)
+            if (speedSliderShown)
             {
                 shutPlaySpeedChangePopup();
             }
@@ -805,7 +805,7 @@ namespace CustomControls.ClickPlay
                     // The rate is recomputed only for dials that have a file. Dial 0 keeps the
                     // previous rate. Reading the durations lets other input run meanwhile, so the
                     // rate is kept only if the slider still stands on this dial.
-                    double rate = CaluatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
+                    double rate = CalculatePlaySpeed((this.DataContext as ClickPlayViewModel).Audio_Loc, SpeedChangeFileDict[speedDial]);
                     if ((int)speedChangeSlider.playSpeed.Value == speedDial)
                     {
                         playSpeedRate = rate;
@@ -874,8 +874,7 @@ namespace CustomControls.ClickPlay
             catch (Exception e)
             {
                 StopRecording();
-                string message = e.Message;
-                System.Windows.Forms.MessageBox.Show(message, "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                System.Windows.Forms.MessageBox.Show(e.Message, "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
 
@@ -922,7 +921,7 @@ namespace CustomControls.ClickPlay
                     // 修改不可录音回听按钮图片透明度
                     recordImage.Opacity = 0.7;
                     recordPlayImage.Opacity = 0.7;
-                    tm.Start();
+                    moveTimer.Start();
                     flag_Pause = true;
 
                     // 开始播放之后，不可再回听录音
@@ -941,7 +940,7 @@ namespace CustomControls.ClickPlay
                     flag_Pause = false;
                     // Pausing also resets the record button to its start state.
                     flag_Record = true;
-                    tm.Stop();
+                    moveTimer.Stop();
 
                     //  播放停止时恢复录音回听
                     flag_BackRecord = true;
@@ -994,7 +993,7 @@ namespace CustomControls.ClickPlay
         // 变速播放
         private void speedChangeImage_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (!spcslider_show)
+            if (!speedSliderShown)
             {
                 showPlaySpeedChangePopup();
             }
@@ -1003,7 +1002,7 @@ namespace CustomControls.ClickPlay
                 shutPlaySpeedChangePopup();
             }
             // Flipped after each click, so clicks alternate between showing and hiding the slider.
-            spcslider_show = !spcslider_show;
+            speedSliderShown = !speedSliderShown;
         }
 
         #endregion
@@ -1027,7 +1026,7 @@ namespace CustomControls.ClickPlay
             //重设播放图片，录音回听图片
             (this.DataContext as ClickPlayViewModel).PlayImage = controlImages[0];
             (this.DataContext as ClickPlayViewModel).RecordPlayImage = controlImages[4];
-            tm.Stop();
+            moveTimer.Stop();
             mediaPlayer.Stop();
             mediaPlayer.Close();
 
@@ -1060,7 +1059,7 @@ namespace CustomControls.ClickPlay
 
         #endregion
 
-        #region CaluatePlaySpeed -- calculate double mediaelement palyer speed.  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
+        #region CalculatePlaySpeed -- calculate double mediaelement palyer speed.  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
 
         /// <summary>
         ///  正常语速时长/变速播放语速时长 = 字幕移动速度/正常字幕移动速度
@@ -1068,32 +1067,32 @@ namespace CustomControls.ClickPlay
         /// <param name="standAudioFile"></param>
         /// <param name="inputAudioFile"></param>
         /// <returns></returns>
-        private double CaluatePlaySpeed(string standAudioFile, string inputAudioFile)
+        private double CalculatePlaySpeed(string standAudioFile, string inputAudioFile)
         {
             // The rate stays 1.0 whenever either duration cannot be read.
             double playRate = 1.0d;
             double standPlayLength = 0d;
             double inputPlayLength = 0d;
-            bool flag = false; // 默认不能获取音频时长
+            bool lengthsKnown = false; // 默认不能获取音频时长
             standPlayLength = GetAudioPlayTime(standAudioFile);
             if (standPlayLength != -1)
             {
-                flag = true;
+                lengthsKnown = true;
             }
             else
             {
-                flag = false;
+                lengthsKnown = false;
             }
             inputPlayLength = GetAudioPlayTime(inputAudioFile);
-            if (flag && inputPlayLength != -1)
+            if (lengthsKnown && inputPlayLength != -1)
             {
-                flag = true;
+                lengthsKnown = true;
             }
             else
             {
-                flag = false;
+                lengthsKnown = false;
             }
-            if (flag) // 如果能够 
+            if (lengthsKnown) // 如果能够 
             {
                 // For example, an original of 60000 ms and a variant of 75000 ms gives 0.8.
                 playRate = standPlayLength / inputPlayLength;
@@ -1105,26 +1104,26 @@ namespace CustomControls.ClickPlay
         private double GetAudioPlayTime(string audioFile)
         {
             double playLength = 0d;
-            MediaPlayer mediaElementTmp = new MediaPlayer();
+            MediaPlayer tmpPlayer = new MediaPlayer();
             System.Windows.Threading.DispatcherFrame openFrame = new System.Windows.Threading.DispatcherFrame();
-            mediaElementTmp.MediaOpened += (s, e) => openFrame.Continue = false;
-            mediaElementTmp.MediaFailed += (s, e) => openFrame.Continue = false;
-            mediaElementTmp.Volume = 0;
-            mediaElementTmp.Open(new Uri(audioFile));
+            tmpPlayer.MediaOpened += (s, e) => openFrame.Continue = false;
+            tmpPlayer.MediaFailed += (s, e) => openFrame.Continue = false;
+            tmpPlayer.Volume = 0;
+            tmpPlayer.Open(new Uri(audioFile));
             System.Windows.Threading.Dispatcher.PushFrame(openFrame);
             // -1 marks a file whose duration has no TimeSpan.
-            if (mediaElementTmp.NaturalDuration.HasTimeSpan)
+            if (tmpPlayer.NaturalDuration.HasTimeSpan)
             {
-                playLength = mediaElementTmp.NaturalDuration.TimeSpan.TotalMilliseconds;
+                playLength = tmpPlayer.NaturalDuration.TimeSpan.TotalMilliseconds;
 
             }
             else
             {
                 playLength = -1;
             }
-            mediaElementTmp.Stop();
-            mediaElementTmp.Close();
-            mediaElementTmp = null;
+            tmpPlayer.Stop();
+            tmpPlayer.Close();
+            tmpPlayer = null;
 
             return playLength;
         }
@@ -1143,7 +1142,7 @@ namespace CustomControls.ClickPlay
             // Teardown errors are swallowed so that unloading can finish.
             try
             {
-                tm.Stop();
+                moveTimer.Stop();
                 mediaPlayer.Stop();
                 mediaPlayer.Close();
 

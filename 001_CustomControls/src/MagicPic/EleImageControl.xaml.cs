@@ -13,13 +13,13 @@ namespace CustomControls.MagicPic
     public partial class EleImageControl : UserControl
     {
         /// <summary>
-        /// Set by the owner. _isCollectiong sends the next path to GatheringPoint, and
-        /// _isCollectiongFinished starts it at the given startPt. The Completed handler clears
-        /// _isCollectiongFinished and _isDispersing.
+        /// Set by the owner. _isCollecting sends the next path to GatheringPoint, and
+        /// _isCollectingFinished starts it at the given startPt. The Completed handler clears
+        /// _isCollectingFinished and _isDispersing.
         /// </summary>
-        public bool _isCollectiong = false;
+        public bool _isCollecting = false;
         public bool _isDispersing = false;
-        public bool _isCollectiongFinished = false;
+        public bool _isCollectingFinished = false;
         public EleImageControl()
         {
             InitializeComponent();
@@ -45,7 +45,7 @@ namespace CustomControls.MagicPic
         /// Removing both storyboards stops the spin and drift and releases their hold on the
         /// animated transforms.
         /// </summary>
-        public void StopStyBd()
+        public void StopStoryboards()
         {
             Storyboard rotateStoryBoard = (Storyboard)this.Resources["rotateStoryBoard"];
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
@@ -69,12 +69,12 @@ namespace CustomControls.MagicPic
             this.Opacity = 0.5 + 0.5 * dRandom;
 
             //scale random.
-            double dRan = randObj.NextDouble();
+            double dScale = randObj.NextDouble();
             // One uniform scale between ScaleLowValue and ScaleUpValue is used for both axes, so
             // the image keeps its aspect ratio.
-            dRan = VM.ScaleLowValue + dRan * (VM.ScaleUpValue - VM.ScaleLowValue);
-            renderScaleTranform.ScaleX = dRan;
-            renderScaleTranform.ScaleY = dRan;
+            dScale = VM.ScaleLowValue + dScale * (VM.ScaleUpValue - VM.ScaleLowValue);
+            renderScaleTranform.ScaleX = dScale;
+            renderScaleTranform.ScaleY = dScale;
             //get actual size.
             int nWidth = 0;
             int nHeight = 0;
@@ -89,8 +89,8 @@ namespace CustomControls.MagicPic
             // The scaled size is kept in the field for the paths rebuilt after each run. Example:
             // a 200x100 image at scale 0.5 gives 100x50.
             this.eleActualSize = new Size();
-            this.eleActualSize.Width = nWidth * dRan;
-            this.eleActualSize.Height = nHeight * dRan;
+            this.eleActualSize.Width = nWidth * dScale;
+            this.eleActualSize.Height = nHeight * dScale;
             eleActualSize = this.eleActualSize;
 
             //animation path.
@@ -116,30 +116,29 @@ namespace CustomControls.MagicPic
             // The random start delay scales with speed: up to 1, 2, 4 or 6 s, and up to 8 s for
             // any other value. Example: NORMAL with a draw of 0.25 gives 1000 ms.
             double dRandomDelay = randObj.NextDouble();
-            int nD = 0;
+            int nDelayMs = 0;
             if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_FAST)
             {
-                nD = (int)(dRandomDelay * 1000);
+                nDelayMs = (int)(dRandomDelay * 1000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.FAST)
             {
-                nD = (int)(dRandomDelay * 2000);
+                nDelayMs = (int)(dRandomDelay * 2000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.NORMAL)
             {
-                nD = (int)(dRandomDelay * 4000);
+                nDelayMs = (int)(dRandomDelay * 4000);
             }
             else if (VM.Model.Animation_Speed == enumAnimationSpeed.SLOW)
             {
-                nD = (int)(dRandomDelay * 6000);
+                nDelayMs = (int)(dRandomDelay * 6000);
             }
             else
             {
-                nD = (int)(dRandomDelay * 8000);
+                nDelayMs = (int)(dRandomDelay * 8000);
             }
-            TimeSpan stsp = new TimeSpan(0, 0, 0, 0, nD);
             // Only the first run waits this long; the Completed handler resets BeginTime to zero.
-            pathAniStoryBoard.BeginTime = stsp;
+            pathAniStoryBoard.BeginTime = new TimeSpan(0, 0, 0, 0, nDelayMs);
 
             //animation self rotation.
             Storyboard rotateStoryBd = (Storyboard)this.Resources["rotateStoryBoard"];
@@ -159,8 +158,8 @@ namespace CustomControls.MagicPic
         }
         /// <summary>
         /// Builds a random path across a canvas of the given size. LINE gives one straight segment;
-        /// any other style gives a cubic Bezier. With _isCollectiongFinished set, every direction
-        /// except TO_CENTER starts at startPt. With _isCollectiong set, the path ends at
+        /// any other style gives a cubic Bezier. With _isCollectingFinished set, every direction
+        /// except TO_CENTER starts at startPt. With _isCollecting set, the path ends at
         /// GatheringPoint.
         /// </summary>
         public PathGeometry AnimationPath(Size size,Size eleSize, enumAnimationPath path, enumElementPathStyle type, Point startPt)
@@ -176,30 +175,30 @@ namespace CustomControls.MagicPic
                 {
                     // The start lies within 25 px of the centre on each axis.
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    // dRadiusFormular is the squared half-diagonal r², so the end lies on a circle
-                    // through the canvas corners. dEndX2 falls in [-r, r), which keeps dSqure
+                    // dRadiusSquare is the squared half-diagonal r², so the end lies on a circle
+                    // through the canvas corners. dEndX2 falls in [-r, r), which keeps dSquare
                     // non-negative for Math.Sqrt. Example: 800x600 gives r = 500; dEndX2 = 200
-                    // gives dSqure = 210000 and dEndY = 300 ± 458.3.
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    // gives dSquare = 210000 and dEndY = 300 ± 458.3.
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     // Subtracting half the element size centres the piece on the circle point.
                     Point pt = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -209,28 +208,28 @@ namespace CustomControls.MagicPic
                 }
                 if (path == enumAnimationPath.TO_CENTER)
                 {
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
 
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     // The start is placed on the border circle, replacing any startPt set above.
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
                     Point pt = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -241,15 +240,15 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.DOWN_TO_UP)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     // Ending at -eleSize.Height carries the piece fully past the top edge.
                     Point pt = new Point(size.Width * dRandom, -eleSize.Height);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
-                        pt = (Point)GatheringPoint;
+                        pt = GatheringPoint;
                     }
                     pathFigure.Segments.Add(new LineSegment(pt, true));
                     pathGeometry.Figures.Add(pathFigure);
@@ -257,12 +256,12 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.UP_TO_DOWN)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, 0);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     Point pt = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -272,12 +271,12 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.LEFT_TO_RIGHT)
                 {
                     pathFigure.StartPoint = new Point(0, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     Point pt = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -287,13 +286,13 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.RIGHT_TO_LEFT)
                 {
                     pathFigure.StartPoint = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
                     // Ending at -eleSize.Width carries the piece fully past the left edge.
                     Point pt = new Point(-eleSize.Width, size.Height * dRandom);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         pt = GatheringPoint;
                     }
@@ -309,28 +308,28 @@ namespace CustomControls.MagicPic
 
                 // Sideways offset, an integer from -299 to 300. Control points are pushed by it in
                 // opposite directions, which bends the path into an S.
-                int nJpgYOffset = (int)(300 - 600 * randObj.NextDouble());
+                int nSideOffset = (int)(300 - 600 * randObj.NextDouble());
                 if (path == enumAnimationPath.FROM_CENTER)
                 {
                     pathFigure.StartPoint = new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble());
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add(this.GatheringPoint);
                     }
@@ -338,41 +337,41 @@ namespace CustomControls.MagicPic
                     {
                         // Two control points plus an end point make one cubic Bezier;
                         // PolyBezierSegment takes its points in threes.
-                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nJpgYOffset, (dEndY + size.Height) / 3));
-                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nJpgYOffset, (dEndY * 2 + size.Height / 2) / 3));
+                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nSideOffset, (dEndY + size.Height) / 3));
+                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nSideOffset, (dEndY * 2 + size.Height / 2) / 3));
                         ptList.Add(new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2));
                     }
 
                 }
                 if (path == enumAnimationPath.TO_CENTER)
                 {
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
 
-                    double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
-                    double dEndX1 = Math.Sqrt(dRadiusFormular) * 2 * randObj.NextDouble();
-                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusFormular);
-                    double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
+                    double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+                    double dEndX1 = Math.Sqrt(dRadiusSquare) * 2 * randObj.NextDouble();
+                    double dEndX2 = dEndX1 - Math.Sqrt(dRadiusSquare);
+                    double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
                     double dEndY;
                     if (randObj.NextDouble() > 0.5)
                     {
-                        dEndY = (size.Height / 2) + Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) + Math.Sqrt(dSquare);
                     }
                     else
                     {
-                        dEndY = (size.Height / 2) - Math.Sqrt(dSqure);
+                        dEndY = (size.Height / 2) - Math.Sqrt(dSquare);
                     }
                     pathFigure.StartPoint = new Point(dEndX2 + size.Width / 2 - eleSize.Width / 2, dEndY - eleSize.Height / 2);
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
                         ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
-                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nJpgYOffset, (dEndY * 2 + size.Height / 2) / 3));
-                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nJpgYOffset, (dEndY + size.Height) / 3));
+                        ptList.Add(new Point(dEndX2 * 2 / 3 + size.Width / 2 - nSideOffset, (dEndY * 2 + size.Height / 2) / 3));
+                        ptList.Add(new Point(dEndX2 / 3 + size.Width / 2 + nSideOffset, (dEndY + size.Height) / 3));
                         ptList.Add(new Point(size.Width / 2 - 25 + 50 * randObj.NextDouble(), size.Height / 2 - 25 + 50 * randObj.NextDouble()));
                     }
 
@@ -380,54 +379,54 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.DOWN_TO_UP)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, size.Height);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * dRandom + nJpgYOffset, size.Height * 2 / 3));
-                        ptList.Add(new Point(size.Width * dRandom - nJpgYOffset, size.Height / 3));
+                        ptList.Add(new Point(size.Width * dRandom + nSideOffset, size.Height * 2 / 3));
+                        ptList.Add(new Point(size.Width * dRandom - nSideOffset, size.Height / 3));
                         ptList.Add(new Point(size.Width * dRandom, -eleSize.Height));
                     }
                 }
                 if (path == enumAnimationPath.UP_TO_DOWN)
                 {
                     pathFigure.StartPoint = new Point(size.Width * dRandom, 0);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * dRandom + nJpgYOffset, size.Height / 3));
-                        ptList.Add(new Point(size.Width * dRandom - nJpgYOffset, size.Height * 2 / 3));
+                        ptList.Add(new Point(size.Width * dRandom + nSideOffset, size.Height / 3));
+                        ptList.Add(new Point(size.Width * dRandom - nSideOffset, size.Height * 2 / 3));
                         ptList.Add(new Point(size.Width * dRandom, size.Height + 100));
                     }
                 }
                 if (path == enumAnimationPath.LEFT_TO_RIGHT)
                 {
                     pathFigure.StartPoint = new Point(0, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom + nJpgYOffset));
-                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom - nJpgYOffset));
+                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom + nSideOffset));
+                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom - nSideOffset));
                         ptList.Add(new Point(size.Width + 100, size.Height * dRandom));
                     }
 
@@ -435,24 +434,24 @@ namespace CustomControls.MagicPic
                 if (path == enumAnimationPath.RIGHT_TO_LEFT)
                 {
                     pathFigure.StartPoint = new Point(size.Width, size.Height * dRandom);
-                    if (_isCollectiongFinished)
+                    if (_isCollectingFinished)
                     {
                         pathFigure.StartPoint = startPt;
                     }
-                    if (_isCollectiong)
+                    if (_isCollecting)
                     {
-                        ptList.Add((Point)this.GatheringPoint);
+                        ptList.Add(this.GatheringPoint);
                     }
                     else
                     {
-                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom + nJpgYOffset));
-                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom - nJpgYOffset));
+                        ptList.Add(new Point(size.Width * 2 / 3, size.Height * dRandom + nSideOffset));
+                        ptList.Add(new Point(size.Width / 3, size.Height * dRandom - nSideOffset));
                         ptList.Add(new Point(-eleSize.Width, size.Height * dRandom));
                     }
                 }
                 // While gathering, ptList holds only GatheringPoint, which can't form a Bezier, so
                 // a straight segment is used instead.
-                if (_isCollectiong)
+                if (_isCollecting)
                 {
                     pathFigure.Segments.Add(new LineSegment(ptList[0], true));
                     pathGeometry.Figures.Add(pathFigure);
@@ -489,36 +488,36 @@ namespace CustomControls.MagicPic
             get
             {
                 double dRandom = randObj.NextDouble();
-                int nD = (int)(dRandom * 3000);
-                TimeSpan ts = new TimeSpan(0, 0, 0, 4, nD);
+                int nExtraMs = (int)(dRandom * 3000);
+                TimeSpan ts = new TimeSpan(0, 0, 0, 4, nExtraMs);
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_FAST)
                 {
-                    ts = new TimeSpan(0, 0, 0, 0, nD);
+                    ts = new TimeSpan(0, 0, 0, 0, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.FAST)
                 {
-                    ts = new TimeSpan(0, 0, 0, 2, nD);
+                    ts = new TimeSpan(0, 0, 0, 2, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.SLOW)
                 {
-                    ts = new TimeSpan(0, 0, 0, 6, nD);
+                    ts = new TimeSpan(0, 0, 0, 6, nExtraMs);
                 }
                 if (VM.Model.Animation_Speed == enumAnimationSpeed.VERY_SLOW)
                 {
-                    ts = new TimeSpan(0, 0, 0, 8, nD);
+                    ts = new TimeSpan(0, 0, 0, 8, nExtraMs);
                 }
                 return ts;
             }
         }
         /// <summary>
         /// When a run ends, this builds a fresh random path and restarts at once. Clearing the
-        /// flags makes the next path start at its own random point. _isCollectiong is left
+        /// flags makes the next path start at its own random point. _isCollecting is left
         /// unchanged, so a gathering piece keeps heading to GatheringPoint.
         /// </summary>
         void PathAniStoryBoard_Completed(object sender, EventArgs e)
         {
             _isDispersing = false;
-            _isCollectiongFinished = false;
+            _isCollectingFinished = false;
             Storyboard pathAniStoryBoard = (Storyboard)this.Resources["pathAniStoryBoard"];
             PathGeometry path = AnimationPath(eleImageCanvas.RenderSize, eleActualSize, VM.Animation_Path, VM.AniPathType, new Point(0, 0));
             TimeSpan ts = this.AniDuration;
@@ -570,7 +569,7 @@ namespace CustomControls.MagicPic
         }
         /// <summary>
         /// Builds a normal random path from startPt. startPt is used only when the caller has set
-        /// _isCollectiongFinished, and never for TO_CENTER.
+        /// _isCollectingFinished, and never for TO_CENTER.
         /// </summary>
         public void ResetAnimationPathAfterGathering(Point startPt)
         {
@@ -611,8 +610,7 @@ namespace CustomControls.MagicPic
             // animates. The XAML property paths also rely on index 2 being the RotateTransform, so
             // reordering the group breaks both.
             TranslateTransform translate = (TranslateTransform)UserControlRenderTransform.Children[3];
-            Point curPt = new Point(translate.X, translate.Y);
-            return curPt;
+            return new Point(translate.X, translate.Y);
         }
         /// <summary>
         /// Throws the piece toward a random point in half a second.
@@ -628,22 +626,22 @@ namespace CustomControls.MagicPic
 
             //get random end point.
             Size size = eleImageCanvas.RenderSize;
-            // End x is in [0, W). dSqure is at least (H/2)², so the square root is always defined.
+            // End x is in [0, W). dSquare is at least (H/2)², so the square root is always defined.
             // End y is plus or minus that root, measured from the top edge rather than the centre.
             // Example: 800x600 with dEndX1 = 600 gives dEndX2 = 200 and an end point of (600,
             // ±458.3).
-            double dRadiusFormular = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
+            double dRadiusSquare = (size.Width / 2) * (size.Width / 2) + (size.Height / 2) * (size.Height / 2);
             double dEndX1 = size.Width * randObj.NextDouble();
             double dEndX2 = dEndX1 - size.Width / 2;
-            double dSqure = (dRadiusFormular) - dEndX2 * dEndX2;
-            double dEndY = dSqure;
+            double dSquare = (dRadiusSquare) - dEndX2 * dEndX2;
+            double dEndY = dSquare;
             if (randObj.NextDouble() > 0.5)
             {
-                dEndY = Math.Sqrt(dSqure);
+                dEndY = Math.Sqrt(dSquare);
             }
             else
             {
-                dEndY = -Math.Sqrt(dSqure);
+                dEndY = -Math.Sqrt(dSquare);
             }
             Point endPt = new Point(dEndX1, dEndY);
             PathGeometry path = new PathGeometry();
