@@ -75,8 +75,7 @@ namespace CustomControls.Panim
                     }
                     catch
                     {
-                        var path = this.panimTempPath; ;
-                        string errorPng = path + "\\ImageError.png";
+                        string errorPng = this.panimTempPath + "\\ImageError.png";
                         if (!File.Exists(errorPng))
                             CustomControls.Common.Resource1.ImageError.Save(errorPng);
 
@@ -115,8 +114,7 @@ namespace CustomControls.Panim
                     }
                     catch
                     {
-                        var path = this.panimTempPath; ;
-                        string errorPng = path + "\\ImageError.png";
+                        string errorPng = this.panimTempPath + "\\ImageError.png";
                         if (!File.Exists(errorPng))
                             CustomControls.Common.Resource1.ImageError.Save(errorPng);
 
@@ -276,9 +274,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double beginTransformX = BeginViewFrameX * BeginScale;
-
-                return beginTransformX;
+                return BeginViewFrameX * BeginScale;
             }
         }
 
@@ -286,9 +282,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double beginTransformY = BeginViewFrameY * BeginScale;
-
-                return beginTransformY;
+                return BeginViewFrameY * BeginScale;
             }
         }
 
@@ -296,9 +290,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double endTransformX = EndViewFrameX * EndScale;
-
-                return endTransformX;
+                return EndViewFrameX * EndScale;
             }
         }
 
@@ -306,9 +298,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double endTransformY = EndViewFrameY * EndScale;
-
-                return endTransformY;
+                return EndViewFrameY * EndScale;
             }
         }
 
@@ -691,7 +681,7 @@ namespace CustomControls.Panim
                     // it measures one box height. Example: box height 600 at scale 1.5 gives rows
                     // of 400. The vertical offset starts at 600, replacing BeginTransformY.
                     double height = Bound_Box.Height;
-                    double realHeight = height * 1 / BeginScale;
+                    double realHeight = height / BeginScale;
                     Row1Height = realHeight;
                     Row3Height = realHeight;
                     CurrentVerticalOffset = height;
