@@ -500,17 +500,17 @@ namespace CustomControls.Panim
             // 1/4, so X becomes 250 and W 750.
             if (EndViewFrameWidth + EndViewFrameX > Image_Width)
             {
-                double temp = EndViewFrameX / (EndViewFrameX + EndViewFrameWidth);
-                EndViewFrameWidth = Image_Width * (1 - temp);
-                EndViewFrameX = Image_Width * temp;
+                double offsetShare = EndViewFrameX / (EndViewFrameX + EndViewFrameWidth);
+                EndViewFrameWidth = Image_Width * (1 - offsetShare);
+                EndViewFrameX = Image_Width * offsetShare;
             }
 
             if (EndViewFrameHeight + EndViewFrameY > Image_Height)
             {
 
-                double temp = EndViewFrameY / (EndViewFrameY + EndViewFrameHeight);
-                EndViewFrameHeight = Image_Height * (1 - temp);
-                EndViewFrameY = Image_Height * temp;
+                double offsetShare = EndViewFrameY / (EndViewFrameY + EndViewFrameHeight);
+                EndViewFrameHeight = Image_Height * (1 - offsetShare);
+                EndViewFrameY = Image_Height * offsetShare;
             }
 
             double boundBoxWidth = Bound_Box.Width;
@@ -523,10 +523,10 @@ namespace CustomControls.Panim
 
             if (TouchToScale)
             {
-                double imageWidtCand = boundBoxWidth / Image_Width;
+                double imageWidthCand = boundBoxWidth / Image_Width;
                 double imageHeightCand = boundBoxHeight / Image_Height;
 
-                double scaleCand = Math.Min(imageWidtCand, imageHeightCand);
+                double scaleCand = Math.Min(imageWidthCand, imageHeightCand);
                 scale = Math.Max(scale, scaleCand);
 
             }
@@ -577,17 +577,17 @@ namespace CustomControls.Panim
 
             if (BeginViewFrameWidth + BeginViewFrameX > Image_Width)
             {
-                double temp = BeginViewFrameX / (BeginViewFrameX + BeginViewFrameWidth);
-                BeginViewFrameWidth = Image_Width * (1 - temp);
-                BeginViewFrameX = Image_Width * temp;
+                double offsetShare = BeginViewFrameX / (BeginViewFrameX + BeginViewFrameWidth);
+                BeginViewFrameWidth = Image_Width * (1 - offsetShare);
+                BeginViewFrameX = Image_Width * offsetShare;
             }
 
             if (BeginViewFrameHeight + BeginViewFrameY > Image_Height)
             {
 
-                double temp = BeginViewFrameY / (BeginViewFrameY + BeginViewFrameHeight);
-                BeginViewFrameHeight = Image_Height * (1 - temp);
-                BeginViewFrameY = Image_Height * temp;
+                double offsetShare = BeginViewFrameY / (BeginViewFrameY + BeginViewFrameHeight);
+                BeginViewFrameHeight = Image_Height * (1 - offsetShare);
+                BeginViewFrameY = Image_Height * offsetShare;
             }
 
             double boundBoxWidth = Bound_Box.Width;
@@ -599,10 +599,10 @@ namespace CustomControls.Panim
 
             if (TouchToScale)
             {
-                double imageWidtCand = boundBoxWidth / Image_Width;
+                double imageWidthCand = boundBoxWidth / Image_Width;
                 double imageHeightCand = boundBoxHeight / Image_Height;
 
-                double scaleCand = Math.Min(imageWidtCand, imageHeightCand);
+                double scaleCand = Math.Min(imageWidthCand, imageHeightCand);
                 scale = Math.Max(scale, scaleCand);
 
             }
@@ -635,12 +635,12 @@ namespace CustomControls.Panim
             // The temp folder holds the fallback error image used when the picture cannot be read.
             var tempPath = System.IO.Path.GetTempPath() + "FPCViewerTemp\\";
 
-            var pNamimTempPath = tempPath + "PANIM";
-            if (!Directory.Exists(pNamimTempPath))
+            var panimTempDir = tempPath + "PANIM";
+            if (!Directory.Exists(panimTempDir))
              {
-                 Directory.CreateDirectory(pNamimTempPath);
+                 Directory.CreateDirectory(panimTempDir);
              };
-            this.panimTempPath = pNamimTempPath;
+            this.panimTempPath = panimTempDir;
 
             UseAnimation = false;
 
