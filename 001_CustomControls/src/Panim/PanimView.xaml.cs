@@ -131,15 +131,15 @@ namespace CustomControls.Panim
             if (this.isTracking && this.lastDragPoint != null)
             {
                 //当前位置
-                Point currentPostion = e.GetPosition(this.scrollViewer);
+                Point currentPosition = e.GetPosition(this.scrollViewer);
                 //位移向量
-                double rateX = currentPostion.X - lastDragPoint.Value.X;
-                double rateY = currentPostion.Y - lastDragPoint.Value.Y;
+                double deltaX = currentPosition.X - lastDragPoint.Value.X;
+                double deltaY = currentPosition.Y - lastDragPoint.Value.Y;
                 //记录最后状态
-                this.lastDragPoint = currentPostion;
+                this.lastDragPoint = currentPosition;
                 //设置当前水平和垂直位置
-                (this.DataContext as PanimViewModel).CurrentHorizontalOffset = this.scrollViewer.HorizontalOffset - rateX;
-                (this.DataContext as PanimViewModel).CurrentVerticalOffset = this.scrollViewer.VerticalOffset - rateY;
+                (this.DataContext as PanimViewModel).CurrentHorizontalOffset = this.scrollViewer.HorizontalOffset - deltaX;
+                (this.DataContext as PanimViewModel).CurrentVerticalOffset = this.scrollViewer.VerticalOffset - deltaY;
             }
 
         }//OnMouseMove..
@@ -176,9 +176,9 @@ namespace CustomControls.Panim
                     // animated CurrentVerticalOffset back to its base value, so writing the
                     // captured value to the view model keeps the page where the user grabbed it
                     // instead of letting it jump.
-                    double point = this.scrollViewer.VerticalOffset;
+                    double grabbedOffset = this.scrollViewer.VerticalOffset;
                     VerticalScroll.Stop(this.scrollViewer);
-                    (this.DataContext as PanimViewModel).CurrentVerticalOffset = point;
+                    (this.DataContext as PanimViewModel).CurrentVerticalOffset = grabbedOffset;
                 }
             }
             else
@@ -205,11 +205,11 @@ namespace CustomControls.Panim
                     {
                         var width = (this.DataContext as PanimViewModel).Bound_Box.Width;
                         var height = (this.DataContext as PanimViewModel).Bound_Box.Height;
-                        var candeelx = width / (this.DataContext as PanimViewModel).Image_Width;
-                        var candeely = height / (this.DataContext as PanimViewModel).Image_Height;
+                        var widthRatio = width / (this.DataContext as PanimViewModel).Image_Width;
+                        var heightRatio = height / (this.DataContext as PanimViewModel).Image_Height;
                         // Same fit ratio as the wheel limit. A double click toggles between this
                         // ratio and 1.
-                        var ratio = candeelx > candeely ? candeely : candeelx;
+                        var ratio = widthRatio > heightRatio ? heightRatio : widthRatio;
                         // Exact comparison: any scale other than exactly the fit ratio zooms to
                         // fit, and only at the fit ratio does a double click return to 1. Offsets
                         // grow by the clicked point, in unscaled grid coordinates, times the scale
@@ -269,9 +269,9 @@ namespace CustomControls.Panim
                 // Example: box 800x600 and image 1600x900 give 0.5 and 0.667, so the ratio is 0.5.
                 var width = (this.DataContext as PanimViewModel).Bound_Box.Width;
                 var height = (this.DataContext as PanimViewModel).Bound_Box.Height;
-                var candeelx = width / (this.DataContext as PanimViewModel).Image_Width;
-                var candeely = height / (this.DataContext as PanimViewModel).Image_Height;
-                var ratio = candeelx > candeely ? candeely : candeelx;
+                var widthRatio = width / (this.DataContext as PanimViewModel).Image_Width;
+                var heightRatio = height / (this.DataContext as PanimViewModel).Image_Height;
+                var ratio = widthRatio > heightRatio ? heightRatio : widthRatio;
                 var max = 100.0;
 
                 if (viewModel.ScaleX < ratio || viewModel.ScaleY < ratio)
@@ -406,14 +406,14 @@ namespace CustomControls.Panim
                     Directory.CreateDirectory(imagetemp);
                 }
 
-                string ImageError = imagetemp + @"\ImageError.png";
-                if (!File.Exists(ImageError))
+                string errorPng = imagetemp + @"\ImageError.png";
+                if (!File.Exists(errorPng))
                 {
-                    Resource1.ImageError.Save(ImageError);
+                    Resource1.ImageError.Save(errorPng);
                 }
 
-                shortVersionImageSource = new BitmapImage(new Uri(ImageError));
-                longVersionImageSource = new Bitmap(ImageError);
+                shortVersionImageSource = new BitmapImage(new Uri(errorPng));
+                longVersionImageSource = new Bitmap(errorPng);
             }
 
 
@@ -772,13 +772,13 @@ namespace CustomControls.Panim
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
 
                 enc.Save(outStream);
-                using (Bitmap bitmap1 = new Bitmap(outStream))
+                using (Bitmap streamBitmap = new Bitmap(outStream))
                 {
 
                     // A GDI+ Bitmap built from a stream needs that stream for its whole lifetime.
                     // Copying it into a new Bitmap detaches the result, so the MemoryStream can be
                     // disposed on return.
-                    return new Bitmap(bitmap1);
+                    return new Bitmap(streamBitmap);
                 }
             }
         }
@@ -813,32 +813,32 @@ namespace CustomControls.Panim
             Size viewSize = new Size(this.grid.ActualWidth, this.grid.ActualHeight);
 
 
-            string jsfilePath = (DataContext as PanimViewModel).JournalDataPath;
+            string journalDataPath = (DataContext as PanimViewModel).JournalDataPath;
 
-            var GetControlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRaltiveResPath, jsfilePath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
+            var controlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRaltiveResPath, journalDataPath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
 
-            foreach (ResultControl display in GetControlList)
+            foreach (ResultControl resultControl in controlList)
             {
-                foreach (var window in display.Window)
+                foreach (var window in resultControl.Window)
                 {
                     (window as CommonBaseView).Visibility = Visibility.Visible;
                     (window as CommonBaseView).ViewStoryboard_Completed(null, null);
                 }
             }
 
-            CalcWndCount(GetControlList);
+            CalcWndCount(controlList);
 
-            return GetControlList;
+            return controlList;
         }
 
-        private void CalcWndCount(List<ResultControl> GetControlList)
+        private void CalcWndCount(List<ResultControl> controlList)
         {
             // Reset first, so WndCount counts only the list just created, not popups added later
             // through AddChildControl.
             this.WndCount = 0;
-            foreach (ResultControl resultco in GetControlList)
+            foreach (ResultControl resultControl in controlList)
             {
-                foreach (var window in resultco.Window)
+                foreach (var window in resultControl.Window)
                 {
                     this.WndCount = this.WndCount + 1;
                 }
@@ -1134,11 +1134,11 @@ namespace CustomControls.Panim
         /// </summary>
         public override void FullScreen(Object sender, EventArgs e)
         {
-            ResultControl pip = sender as ResultControl;
+            ResultControl resultControl = sender as ResultControl;
 
             // Only the first window of the sender's ResultControl goes full screen. The sender
             // must be a ResultControl, or this line throws.
-            CommonBaseView full = pip.Window[0] as CommonBaseView;
+            CommonBaseView full = resultControl.Window[0] as CommonBaseView;
 
             //全屏播放时，其他控件不可用
             foreach (var childrenWindow in this.containerCanvas.Children)
@@ -1188,9 +1188,9 @@ namespace CustomControls.Panim
         /// 
         public override void UnFullScreen(Object sender, EventArgs e)
         {
-            ResultControl pip = sender as ResultControl;
+            ResultControl resultControl = sender as ResultControl;
 
-            CommonBaseView full = pip.Window[0] as CommonBaseView;
+            CommonBaseView full = resultControl.Window[0] as CommonBaseView;
 
             foreach (var childrenWindow in this.containerCanvas.Children)
             {
