@@ -1055,7 +1055,7 @@ namespace CustomControls.Panim
                         Point centerOfTargetNow = scrollViewer.TranslatePoint(centerOfViewport, grid);
 
                         targetBefore = lastCenterPositionOnTarget;
-                        targetNow = (Point?)centerOfTargetNow;
+                        targetNow = centerOfTargetNow;
                     }
                 }
                 else
@@ -1145,7 +1145,7 @@ namespace CustomControls.Panim
             {
                 // Reference comparison. Every other child on the canvas is disabled until
                 // UnFullScreen re-enables it.
-                if (childrenWindow != full as CommonBaseView)
+                if (childrenWindow != full)
                 {
                     (childrenWindow as CommonBaseView).IsEnabled = false;
 
@@ -1176,7 +1176,7 @@ namespace CustomControls.Panim
             }
             else
             {
-                this.containerCanvas.Children.Remove(full as CommonBaseView);
+                this.containerCanvas.Children.Remove(full);
                 embedControlFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
 
             }
@@ -1194,7 +1194,7 @@ namespace CustomControls.Panim
 
             foreach (var childrenWindow in this.containerCanvas.Children)
             {
-                if (childrenWindow != full as CommonBaseView)
+                if (childrenWindow != full)
                 {
                     (childrenWindow as CommonBaseView).IsEnabled = true;
                 }
@@ -1210,7 +1210,7 @@ namespace CustomControls.Panim
             // otherwise.
             embedControlUnFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
 
-            this.containerCanvas.Children.Add(full as CommonBaseView);
+            this.containerCanvas.Children.Add(full);
             //全屏播放时，全屏显示音视频等参数暂时不支持ratio16:9正文缩放计算 - 还原因缩放比计算信息(计算关联参数到全屏播放场景200%缩放，避免控件全屏坐标错误
             if (full is PuzzleView && MainMsg.maindpi == 144)
             {
@@ -1228,16 +1228,16 @@ namespace CustomControls.Panim
             // below overwrites them with halved values.
             full.Width = (full.DataContext as CommonBaseViewModel).Bound_Box.Width;
             full.Height = (full.DataContext as CommonBaseViewModel).Bound_Box.Height;
-            Canvas.SetLeft(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Left);
-            Canvas.SetTop(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Top);
-            Panel.SetZIndex(full as UserControl, 0);
+            Canvas.SetLeft(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Left);
+            Canvas.SetTop(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Top);
+            Panel.SetZIndex(full, 0);
 
 
             if (MainMsg.maindpi == 144)
             {
                 Rect rect = (full.DataContext as CommonBaseViewModel).Bound_Box;
-                Canvas.SetLeft(full as UserControl, rect.Left / 2);
-                Canvas.SetTop(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Top / 2);
+                Canvas.SetLeft(full, rect.Left / 2);
+                Canvas.SetTop(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Top / 2);
                 full.Top = rect.Top / 2;
                 full.Left = rect.Left / 2;
                 full.Width = rect.Width / 2;
@@ -1295,14 +1295,12 @@ namespace CustomControls.Panim
 
         public void OnShowRecorderViewEvent(object sender, ShowRecorderViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
 
         public void OnShutRecorderViewEvent(object sender, ShowRecorderViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
 
         /// <summary>
@@ -1312,8 +1310,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShowClickPlayViewEvent(object sender, ShowClickPlayViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
         /// <summary>
         /// 关闭快速记录和快速播放控件
@@ -1322,8 +1319,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShutClickPlayViewEvent(object sender, ShowClickPlayViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
 
         /// <summary>
@@ -1333,8 +1329,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShowRepeaterBookMarkViewEvent(object sender, ShowRepeaterBookMarkViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
         /// <summary>
         /// 关闭复读书签控件
@@ -1343,8 +1338,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShutRepeaterBookMarkViewEvent(object sender, ShowRepeaterBookMarkViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
     }
 }
