@@ -37,9 +37,9 @@ namespace CustomControls.SlideLine
         private double autoSpeed;//自动播放速度
         private int curImageIndex = -1;//当前播放图片下标
         private bool isSpecialNodeValue = false;//是否为0 需特殊处理因为没有音乐播放
-        private bool isFisrtTouch = true;//第一次手动播放
+        private bool isFirstTouch = true;//第一次手动播放
         private int currentNode = -1; //当前node
-        private double actualWide; //缩放实际宽
+        private double trackWidth; //缩放实际宽
         public ImageThumbSlider imageThumbSlider;
         #endregion
 
@@ -53,8 +53,8 @@ namespace CustomControls.SlideLine
         }
         public void SlideLinePLAY()
         {
-            int num = (DataContext as SlideLineViewModel).Model.Node_List.Count;
-            if (num == 0)
+            int nodeCount = (DataContext as SlideLineViewModel).Model.Node_List.Count;
+            if (nodeCount == 0)
             {
                 return;
             }
@@ -73,17 +73,17 @@ namespace CustomControls.SlideLine
             // takes its slot, so BmpList stays index-aligned with Image_Names.
             for (int i = 0; i < (DataContext as SlideLineViewModel).Image_Names.Count; i++)
             {
-                string tmp = null;
+                string imagePath = null;
                 try
                 {
                     BitmapImage bmp = new BitmapImage(new Uri((DataContext as SlideLineViewModel).Image_Names[i]));
-                    tmp = (DataContext as SlideLineViewModel).Image_Names[i];
+                    imagePath = (DataContext as SlideLineViewModel).Image_Names[i];
                 }
                 catch (Exception)
                 {
-                    tmp = "../Common/Theme/Image/ImageError.png";
+                    imagePath = "../Common/Theme/Image/ImageError.png";
                 }
-                (DataContext as SlideLineViewModel).BmpList.Add(tmp);
+                (DataContext as SlideLineViewModel).BmpList.Add(imagePath);
             }
 
             try
@@ -100,39 +100,39 @@ namespace CustomControls.SlideLine
             (DataContext as SlideLineViewModel).slideLineView = this;
             title.Text = (DataContext as SlideLineViewModel).Model.Title;
             (DataContext as SlideLineViewModel).InitNodeAudioArray();
-            InitImageThumeSlider();
+            InitImageThumbSlider();
             InitMarkPointView();
             // Requires the slider created just above. Travel of the thumb's left edge; for
             // example, Width 1000 and thumb 100 give 900.
-            actualWide = this.Width - imageThumbSlider.imageThumb.Width;
+            trackWidth = this.Width - imageThumbSlider.imageThumb.Width;
             for (int i = 0; i < (DataContext as SlideLineViewModel).Node_List.Count; i++)
             {
                 // Node_Value is the node's share of the track. Scopes lie end to end in node
                 // order; for example, 900 * 0.4 gives 360 px.
-                double _scope = actualWide * double.Parse((DataContext as SlideLineViewModel).Model.Node_List[i].Node_Value);
+                double scope = trackWidth * double.Parse((DataContext as SlideLineViewModel).Model.Node_List[i].Node_Value);
                 // Image_Name is a comma list. An empty name still splits into one entry, so
                 // imageNumber is at least 1.
-                string[] arr = (DataContext as SlideLineViewModel).Model.Node_List[i].Image_Name.Split(',');
+                string[] imageNames = (DataContext as SlideLineViewModel).Model.Node_List[i].Image_Name.Split(',');
                 nodeForMusic.Add(i, (DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Model.Node_List[i].Audio_Path);
-                nodeInfo _nodeInfo;
-                _nodeInfo.imageNumber = arr.Length;
-                _nodeInfo.Scope = _scope;
-                _nodeInfo.imageSource = new List<string>();
-                for (int x = 0; x < arr.Length; x++)
+                nodeInfo info;
+                info.imageNumber = imageNames.Length;
+                info.Scope = scope;
+                info.imageSource = new List<string>();
+                for (int x = 0; x < imageNames.Length; x++)
                 {
-                    string tmp = null;
+                    string framePath = null;
                     try
                     {
-                        tmp = (DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Node_List[i].Image_Directory + "/" + arr[x];
+                        framePath = (DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Node_List[i].Image_Directory + "/" + imageNames[x];
                     }
                     catch (Exception)
                     {
-                        tmp = "../Common/Theme/Image/ImageError.png";
+                        framePath = "../Common/Theme/Image/ImageError.png";
                     }
-                    _nodeInfo.imageSource.Add(tmp);
+                    info.imageSource.Add(framePath);
 
                 }
-                nodeMapInfo.Add(i, _nodeInfo);
+                nodeMapInfo.Add(i, info);
             }
 
             #region delayplay 部分   
@@ -140,9 +140,9 @@ namespace CustomControls.SlideLine
             {
                 // The cast truncates Delay_Time to whole seconds before scaling, so 1.7 gives 1000
                 // ms.
-                int temp = (int)(DataContext as SlideLineViewModel).Delay_Time * 1000;
+                int delayMs = (int)(DataContext as SlideLineViewModel).Delay_Time * 1000;
 
-                if (temp == 0)
+                if (delayMs == 0)
                 {
                     // A Windows Forms timer rejects an interval below 1, so a zero delay becomes 1
                     // ms.
@@ -201,13 +201,13 @@ namespace CustomControls.SlideLine
         }
         /// <summary>
         /// Labels share one grid cell, so each left margin is an absolute offset. The offset
-        /// advances by the node's share of all images. For example, actualWide 900 and 9 images
+        /// advances by the node's share of all images. For example, trackWidth 900 and 9 images
         /// make labels 100 wide, and a 3-image node advances 300. End labels are pulled back by
         /// half a width.
         /// </summary>
         private void InitMarkPointView()
         {
-            double temp = 0.0;
+            double markLeft = 0.0;
             pointGrid.Width = this.Width;
             this.ClipToBounds = true;
             for (int i = 0; i < (DataContext as SlideLineViewModel).Node_List.Count; i++)
@@ -217,21 +217,21 @@ namespace CustomControls.SlideLine
                 markPoint.FontSize = 20;
                 markPoint.TextAlignment = System.Windows.TextAlignment.Center;
                 markPoint.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                markPoint.Width = actualWide / (DataContext as SlideLineViewModel).BmpList.Count;
+                markPoint.Width = trackWidth / (DataContext as SlideLineViewModel).BmpList.Count;
                 markPoint.Height = 25;
 
-                string[] arr = (DataContext as SlideLineViewModel).Node_List[i].Image_Name.Split(',');
-                temp += actualWide * arr.Length / (DataContext as SlideLineViewModel).BmpList.Count;
+                string[] imageNames = (DataContext as SlideLineViewModel).Node_List[i].Image_Name.Split(',');
+                markLeft += trackWidth * imageNames.Length / (DataContext as SlideLineViewModel).BmpList.Count;
                 if (i == 0)
                 {
-                    temp -= 0.5 * markPoint.Width;
+                    markLeft -= 0.5 * markPoint.Width;
                 }
                 else if (i == (DataContext as SlideLineViewModel).Node_List.Count - 1)
                 {
-                    temp -= 0.5 * markPoint.Width;
+                    markLeft -= 0.5 * markPoint.Width;
                     markPoint.TextAlignment = System.Windows.TextAlignment.Right;
                 }
-                Thickness Margin = new Thickness(temp, 0, 0, 0);
+                Thickness Margin = new Thickness(markLeft, 0, 0, 0);
                 markPoint.Margin = Margin;
                 pointGrid.Children.Add(markPoint);
             }
@@ -250,14 +250,14 @@ namespace CustomControls.SlideLine
                 {
                     recordStartPoint = 0;
                 }
-                double time2 = mediaPlayer.NaturalDuration.TimeSpan.TotalMilliseconds; //获取播放歌曲的总时长 ms为单位 int 转换  
-                int time = (int)time2;
+                double durationMs = mediaPlayer.NaturalDuration.TimeSpan.TotalMilliseconds; //获取播放歌曲的总时长 ms为单位 int 转换  
+                int wholeDurationMs = (int)durationMs;
                 // A node whose value is 0 has a Scope of 0, so the slider position cannot select
                 // its frames. Frames are stepped once per tick instead, spread over the audio. For
                 // example, 6000 ms and 4 images give 1500 ms per frame.
                 if (double.Parse((DataContext as SlideLineViewModel).Model.Node_List[currentNode].Node_Value) == 0.0)
                 {
-                    delayplay.Interval = (int)(time2 / nodeMapInfo[currentNode].imageNumber);
+                    delayplay.Interval = (int)(durationMs / nodeMapInfo[currentNode].imageNumber);
                     curImageIndex = -1;
                     isSpecialNodeValue = true;
                     autoSpeed = 0.0;
@@ -266,14 +266,14 @@ namespace CustomControls.SlideLine
                 {
                     // Seek to the fraction chosen on mouse up. For example, 20000 ms at 0.25
                     // starts at 5000 ms.
-                    int time1 = (int)(time2 * recordStartPoint);
-                    TimeSpan t = new TimeSpan(0, 0, 0, 0, time1);
+                    int startMs = (int)(durationMs * recordStartPoint);
+                    TimeSpan t = new TimeSpan(0, 0, 0, 0, startMs);
                     mediaPlayer.Position = t; //从指定时间位置开始播放
                     delayplay.Interval = 1000;
                     double scope = double.Parse((DataContext as SlideLineViewModel).Model.Node_List[currentNode].Node_Value) * (imageThumbSlider.Width - imageThumbSlider.imageThumb.Width);
                     // Pixels per 1000 ms tick so the thumb crosses the node as the audio ends. For
                     // example, a 360 px node with 20000 ms of audio gives 18 px per tick.
-                    autoSpeed = scope * ((double)delayplay.Interval / time);
+                    autoSpeed = scope * ((double)delayplay.Interval / wholeDurationMs);
                 }
                 delayplay.Start();
             }
@@ -284,10 +284,10 @@ namespace CustomControls.SlideLine
             mediaPlayer.Stop();
             // Reset so the next node plays from its start and frame stepping restarts.
             recordStartPoint = 0;
-            int num = (DataContext as SlideLineViewModel).Model.Node_List.Count;
+            int nodeCount = (DataContext as SlideLineViewModel).Model.Node_List.Count;
             isSpecialNodeValue = false;
             curImageIndex = -1;
-            if (currentNode + 1 < num)
+            if (currentNode + 1 < nodeCount)
             {
                 AutoPlayOneNode(++currentNode);
             }
@@ -331,16 +331,16 @@ namespace CustomControls.SlideLine
         #region sliderPanel 动态生成部分
 
         //生成滑块 初始化参数 赋值滑块参数
-        private void InitImageThumeSlider()
+        private void InitImageThumbSlider()
         {
             imageThumbSlider = new ImageThumbSlider(DataContext as SlideLineViewModel);
             imageThumbSlider.Width = this.Width;
-            BitmapImage tmp = new BitmapImage();
-            tmp.BeginInit();
+            BitmapImage icon = new BitmapImage();
+            icon.BeginInit();
             // RelativeOrAbsolute, because iconPath may be the relative fallback.
-            tmp.UriSource = new Uri((DataContext as SlideLineViewModel).iconPath, UriKind.RelativeOrAbsolute);
-            tmp.EndInit();
-            imageThumbSlider.imageThumb.Source = tmp;
+            icon.UriSource = new Uri((DataContext as SlideLineViewModel).iconPath, UriKind.RelativeOrAbsolute);
+            icon.EndInit();
+            imageThumbSlider.imageThumb.Source = icon;
             sliderPanel.Children.Add(imageThumbSlider);
             if ((DataContext as SlideLineViewModel).Show_Slider_Line == false)
             {
@@ -363,17 +363,17 @@ namespace CustomControls.SlideLine
             SlideLinePLAY();
         }
         //自动播放一个节点
-        private void AutoPlayOneNode(int nodeCount)
+        private void AutoPlayOneNode(int nodeIndex)
         {
-            string temp = (DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Model.Node_List[nodeCount].Audio_Path;
-            if ((DataContext as SlideLineViewModel).Model.Node_List[nodeCount].Audio_Path == null)
+            string audioPath = (DataContext as SlideLineViewModel).JournalDataPath + (DataContext as SlideLineViewModel).Model.Node_List[nodeIndex].Audio_Path;
+            if ((DataContext as SlideLineViewModel).Model.Node_List[nodeIndex].Audio_Path == null)
             {
                 delayplay.Start();
                 delayplay.Interval = 1000;
                 // Without audio, MediaOpened never fires, so the speed is set here: five 1000 ms
                 // ticks per image. For example, a Scope of 300 with 3 images gives 20 px per tick,
                 // or 15 s for the node.
-                autoSpeed = (nodeMapInfo[nodeCount].Scope) / (nodeMapInfo[nodeCount].imageNumber * 5);
+                autoSpeed = (nodeMapInfo[nodeIndex].Scope) / (nodeMapInfo[nodeIndex].imageNumber * 5);
             }
             else
             {
@@ -384,7 +384,7 @@ namespace CustomControls.SlideLine
                 }
                 mediaPlayer.Stop();
                 mediaPlayer.Close();
-                (DataContext as SlideLineViewModel).MediaPlayerSource = temp;
+                (DataContext as SlideLineViewModel).MediaPlayerSource = audioPath;
                 mediaPlayer.Play();
             }
 
@@ -415,9 +415,9 @@ namespace CustomControls.SlideLine
                 }
             }
             // Keep the thumb within its travel range.
-            if (destinX > actualWide)
+            if (destinX > trackWidth)
             {
-                imageThumbSlider.translate.X = actualWide;
+                imageThumbSlider.translate.X = trackWidth;
             }
             else
             {
@@ -435,7 +435,7 @@ namespace CustomControls.SlideLine
             }
             else
             {
-                (DataContext as SlideLineViewModel).ImageSource = findImageIndexFromPosition(imageThumbSlider.translate.X);
+                (DataContext as SlideLineViewModel).ImageSource = findImageFromPosition(imageThumbSlider.translate.X);
             }
         }
         /// <summary>
@@ -444,12 +444,12 @@ namespace CustomControls.SlideLine
         /// </summary>
         private double totalLength(int node)
         {
-            double node_ago = 0.0;
+            double rightEdge = 0.0;
             for (int i = 0; i <= node; i++)
             {
-                node_ago = node_ago + nodeMapInfo[i].Scope;
+                rightEdge = rightEdge + nodeMapInfo[i].Scope;
             }
-            return node_ago;
+            return rightEdge;
         }
         #endregion
 
@@ -501,7 +501,7 @@ namespace CustomControls.SlideLine
 
                 }
                 imageThumbSlider.translate.X = currentXInWindow;
-                (DataContext as SlideLineViewModel).ImageSource = findImageIndexFromPosition(currentXInWindow);
+                (DataContext as SlideLineViewModel).ImageSource = findImageFromPosition(currentXInWindow);
             }
         }
 
@@ -529,7 +529,7 @@ namespace CustomControls.SlideLine
                 // The first manual release without autoplay always starts node 0 from the
                 // beginning. It also does the handler swap that delayplay_Tick would otherwise
                 // have done.
-                if (isFisrtTouch && !(DataContext as SlideLineViewModel).Auto_Play)
+                if (isFirstTouch && !(DataContext as SlideLineViewModel).Auto_Play)
                 {
                     recordStartPoint = 0;
                     currentNode = 0;
@@ -538,10 +538,10 @@ namespace CustomControls.SlideLine
                     delayplay.Stop();
                     delayplay.Tick -= delayplay_Tick;
                     delayplay.Tick += new EventHandler(PlayNode_Tick);
-                    isFisrtTouch = false;
+                    isFirstTouch = false;
                 }
                 (DataContext as SlideLineViewModel).MediaPlayerSource = nodeForMusic[currentNode];
-                (DataContext as SlideLineViewModel).ImageSource = findImageIndexFromPosition(currentXInWindow);
+                (DataContext as SlideLineViewModel).ImageSource = findImageFromPosition(currentXInWindow);
                 imageThumbSlider.translate.X = currentXInWindow;
                 // A node without audio is stepped by the timer at five seconds per image, and the
                 // chosen start point is discarded.
@@ -573,35 +573,35 @@ namespace CustomControls.SlideLine
         /// gives frame 1. Exactly x == Scope yields imageNumber, so it is pulled back to the last
         /// frame. Zero-scope nodes are never chosen here.
         /// </summary>
-        private string findImageIndexFromPosition(double currentX)
+        private string findImageFromPosition(double currentX)
         {
             if (currentX <= 0)
             {
                 return nodeMapInfo[0].imageSource[0];
             }
-            else if (currentX >= actualWide)
+            else if (currentX >= trackWidth)
             {
                 int count = (DataContext as SlideLineViewModel).Node_List.Count;
                 return nodeMapInfo[count - 1].imageSource[nodeMapInfo[count - 1].imageNumber - 1];
             }
             else
             {
-                string temp = null;
+                string framePath = null;
                 for (int i = 0; i < nodeMapInfo.Count; i++)
                 {
                     if (currentX <= nodeMapInfo[i].Scope)
                     {
-                        int num = (int)(currentX * nodeMapInfo[i].imageNumber / nodeMapInfo[i].Scope);
-                        if (num == nodeMapInfo[i].imageSource.Count)
+                        int frameIndex = (int)(currentX * nodeMapInfo[i].imageNumber / nodeMapInfo[i].Scope);
+                        if (frameIndex == nodeMapInfo[i].imageSource.Count)
                         {
-                            num--;
+                            frameIndex--;
                         }
-                        temp = nodeMapInfo[i].imageSource[num];
+                        framePath = nodeMapInfo[i].imageSource[frameIndex];
                         break;
                     }
                     currentX = currentX - nodeMapInfo[i].Scope;
                 }
-                return temp;
+                return framePath;
             }
         }
         /// <summary>
@@ -623,7 +623,7 @@ namespace CustomControls.SlideLine
             else
             {
 
-                double tmp = 1.0;
+                double fraction = 1.0;
                 currentNode = nodeMapInfo.Count - 1;
                 for (int i = 0; i < nodeMapInfo.Count; i++)
                 {
@@ -631,13 +631,13 @@ namespace CustomControls.SlideLine
                     if (currentX <= nodeMapInfo[i].Scope)
                     {
                         currentNode = i;
-                        tmp = currentX / nodeMapInfo[i].Scope;
+                        fraction = currentX / nodeMapInfo[i].Scope;
                         break;
                     }
                     currentX = currentX - nodeMapInfo[i].Scope;
 
                 }
-                return tmp;
+                return fraction;
             }
         }
         #endregion
