@@ -231,8 +231,7 @@ namespace CustomControls.SlideLine
                     markLeft -= 0.5 * markPoint.Width;
                     markPoint.TextAlignment = System.Windows.TextAlignment.Right;
                 }
-                Thickness Margin = new Thickness(markLeft, 0, 0, 0);
-                markPoint.Margin = Margin;
+                markPoint.Margin = new Thickness(markLeft, 0, 0, 0);
                 pointGrid.Children.Add(markPoint);
             }
         }
@@ -267,8 +266,7 @@ namespace CustomControls.SlideLine
                     // Seek to the fraction chosen on mouse up. For example, 20000 ms at 0.25
                     // starts at 5000 ms.
                     int startMs = (int)(durationMs * recordStartPoint);
-                    TimeSpan t = new TimeSpan(0, 0, 0, 0, startMs);
-                    mediaPlayer.Position = t; //从指定时间位置开始播放
+                    mediaPlayer.Position = new TimeSpan(0, 0, 0, 0, startMs); //从指定时间位置开始播放
                     delayplay.Interval = 1000;
                     double scope = double.Parse((DataContext as SlideLineViewModel).Model.Node_List[currentNode].Node_Value) * (imageThumbSlider.Width - imageThumbSlider.imageThumb.Width);
                     // Pixels per 1000 ms tick so the thumb crosses the node as the audio ends. For
