@@ -23,10 +23,10 @@ namespace CustomControls.Slide {
         private SlideModel _SlideModel;
 
         /// <summary>
-        /// This is true from sb.Begin in ShowAmination until sb_Completed, and it blocks a second
+        /// This is true from sb.Begin in ShowAnimation until sb_Completed, and it blocks a second
         /// transition.
         /// </summary>
-        private bool NowAnimtion = false;
+        private bool NowAnimating = false;
         private Point startPoint;
         /// <summary>
         /// These are the display paths per slide, with the error image substituted. Main_Img_List
@@ -65,12 +65,12 @@ namespace CustomControls.Slide {
             bool encrypted = ControlHelper.ExtendModel.EncryptedPluginRes;
             foreach (ImageModel imgModel in model.Img_Obj_Array) {
                 if (imgModel.Type == SlideType.MAIN_IMG) {
-                    foreach (string sz in imgModel.Image_Path.Split(new char[] { ',' })) {
-                        mainbmplist.Add(PrepareImagePath(journalDataPath + sz, encrypted));
+                    foreach (string name in imgModel.Image_Path.Split(new char[] { ',' })) {
+                        mainbmplist.Add(PrepareImagePath(journalDataPath + name, encrypted));
                     }
                 } else if (imgModel.Type == SlideType.TEXT_IMG) {
-                    foreach (string sz in imgModel.Image_Path.Split(new char[] { ',' })) {
-                        txtbmplist.Add(PrepareImagePath(journalDataPath + sz, encrypted));
+                    foreach (string name in imgModel.Image_Path.Split(new char[] { ',' })) {
+                        txtbmplist.Add(PrepareImagePath(journalDataPath + name, encrypted));
                     }
                 } else {
                     // Thumbnail and nav images are decoded in place. The BitmapImage objects below
@@ -296,8 +296,8 @@ namespace CustomControls.Slide {
         public Rect MainImageBounder_Box {
             get {
                 Double maindpi = MainMsg.maindpi;                
-                string[] arr = this.MainImage.Bound_Box.Split(new char[] { ',', ' ' });
-                Rect rect = new Rect(Convert.ToDouble(arr[0]) * maindpi / 25.4, Convert.ToDouble(arr[1]) * maindpi / 25.4, Convert.ToDouble(arr[2]) * maindpi / 25.4, Convert.ToDouble(arr[3]) * maindpi / 25.4);
+                string[] boxParts = this.MainImage.Bound_Box.Split(new char[] { ',', ' ' });
+                Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
                 return rect;
             }
         }
@@ -305,8 +305,8 @@ namespace CustomControls.Slide {
         public Rect TxtImageBounder_Box {
             get {
                 Double maindpi = MainMsg.maindpi;
-                string[] arr = this.TxtImage.Bound_Box.Split(new char[] { ',', ' ' });
-                Rect rect = new Rect(Convert.ToDouble(arr[0]) * maindpi / 25.4, Convert.ToDouble(arr[1]) * maindpi / 25.4, Convert.ToDouble(arr[2]) * maindpi / 25.4, Convert.ToDouble(arr[3]) * maindpi / 25.4);
+                string[] boxParts = this.TxtImage.Bound_Box.Split(new char[] { ',', ' ' });
+                Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
                 return rect;
             }
         }        
@@ -392,15 +392,15 @@ namespace CustomControls.Slide {
                         fe.Cursor = Cursors.Arrow;
                        if (Touch_To_Slide) {
                             Point endpoint = e.GetPosition(null);
-                            double dis = (endpoint.X - startPoint.X);
+                            double distance = (endpoint.X - startPoint.X);
                             if (Model.Slide_Direction == enumSlideDirection.UP_TO_DOWN || Model.Slide_Direction == enumSlideDirection.DOWN_TO_UP) {
-                                dis = (endpoint.Y - startPoint.Y);
+                                distance = (endpoint.Y - startPoint.Y);
                             }
                             // Drags shorter than 30 units along the slide axis count as clicks. A
                             // drag from x 100 to x 140 gives 40, which counts, and because it is
                             // positive it selects the previous slide.
-                            if (Math.Abs(dis) < 30) return;
-                            if (dis > 0) {
+                            if (Math.Abs(distance) < 30) return;
+                            if (distance > 0) {
                                 // A right or down drag goes back one slide, and a left or up drag
                                 // goes forward.
                                 ScrollDirection = -1;
@@ -411,8 +411,8 @@ namespace CustomControls.Slide {
                             if (sb.Children.Count == 0) {
                                 InitAnimation();
                             }
-                            ShowAmination(true);
-                            // This is set after ShowAmination, so the auto-play step that follows
+                            ShowAnimation(true);
+                            // This is set after ShowAnimation, so the auto-play step that follows
                             // this transition starts with no Interval_Time wait.
                             Manual = true;
                         }
@@ -432,18 +432,18 @@ namespace CustomControls.Slide {
                 // +height, up-to-down -height, and any other direction +width. With width 400 and
                 // ScrollDirection 1, the outgoing image moves 0 → -400 and the new one comes in
                 // 400 → 0.
-                double dis = ViewboxWidth;
+                double distance = ViewboxWidth;
                 if (Model.Slide_Direction == enumSlideDirection.UP_TO_DOWN) {
-                    dis = -ViewboxHeight;
+                    distance = -ViewboxHeight;
                 } else if (Model.Slide_Direction == enumSlideDirection.DOWN_TO_UP) {
-                    dis = ViewboxHeight;
+                    distance = ViewboxHeight;
                 } else if (Model.Slide_Direction == enumSlideDirection.LEFT_TO_RIGHT) {
-                    dis = -ViewboxWidth;
+                    distance = -ViewboxWidth;
                 }
                 ((DoubleAnimation)sb.Children[0]).From = 0;
-                ((DoubleAnimation)sb.Children[0]).To = 0 - dis * ScrollDirection;
+                ((DoubleAnimation)sb.Children[0]).To = 0 - distance * ScrollDirection;
 
-                ((DoubleAnimation)sb.Children[1]).From = dis * ScrollDirection;
+                ((DoubleAnimation)sb.Children[1]).From = distance * ScrollDirection;
                 ((DoubleAnimation)sb.Children[1]).To = 0;
 
                 sb.BeginTime = TimeSpan.FromSeconds(0);
@@ -486,7 +486,7 @@ namespace CustomControls.Slide {
             // When Unload is true no view is touched.
             if (Unload) return;
             startPoint = new Point(0, 0);
-            NowAnimtion = false;
+            NowAnimating = false;
             if (Thumb_Img_List.Count != 0) {
                 ResetThumbImage();
                 // The new slide's thumbnail is highlighted only when it has a highlight path and
@@ -509,7 +509,7 @@ namespace CustomControls.Slide {
                 if (Auto_Play) {
                     this.sb.Completed -= new EventHandler(this.sb_Completed);
                     this.sb.Completed += new EventHandler(this.sb_Completed);
-                    ShowAmination(false);
+                    ShowAnimation(false);
                 } else {
                     // Without auto-play the copy is hidden, so only the current slide remains.
                     mainImgVW.copyViewbox.Visibility = System.Windows.Visibility.Collapsed;                
@@ -533,20 +533,20 @@ namespace CustomControls.Slide {
             // This appends without clearing, so calling it again duplicates every entry. With
             // several MAIN_IMG or TEXT_IMG entries, the last one's box is used and all their paths
             // go into one list.
-            string[] Arr;
+            string[] names;
             foreach (ImageModel model in this.Model.Img_Obj_Array) {
                 if (model.Type == SlideType.MAIN_IMG) {
                     this.MainImage = model;
-                    Arr = model.Image_Path.Split(new char[] { ',' });
-                    foreach (string sz in Arr) {
-                        Main_Img_List.Add(JournalDataPath+sz);                     
+                    names = model.Image_Path.Split(new char[] { ',' });
+                    foreach (string name in names) {
+                        Main_Img_List.Add(JournalDataPath+name);                     
                     }
                 } else if (model.Type == SlideType.THUMB_IMG) this.Thumb_Img_List.Add(model);
                   else if (model.Type == SlideType.TEXT_IMG) {
                     this.TxtImage = model;
-                    string[] txtArr = model.Image_Path.Split(new char[] { ',' });
-                    foreach (string sz in txtArr) {
-                        Txt_Img_List.Add(JournalDataPath+sz);
+                    string[] txtNames = model.Image_Path.Split(new char[] { ',' });
+                    foreach (string name in txtNames) {
+                        Txt_Img_List.Add(JournalDataPath+name);
                     }
                 } else if (model.Type == SlideType.NAV_IMG) this.Nav_Img_List.Add(model);
             }                  
@@ -555,9 +555,9 @@ namespace CustomControls.Slide {
         public void InitAudioList() {
             // There is one comma-separated path per slide. SetCurrentImage indexes this list by
             // CurShowNo, so it needs at least as many entries as there are slides.
-            string[] Arr = Model.Audio_Loc_Array.Split(new char[] { ',' });
-            foreach(string sz in Arr) {
-                Audio_Loc_List.Add(JournalDataPath + sz);
+            string[] audioLocs = Model.Audio_Loc_Array.Split(new char[] { ',' });
+            foreach(string audioLoc in audioLocs) {
+                Audio_Loc_List.Add(JournalDataPath + audioLoc);
             }
         }
         public  void CreateWindowList() {
@@ -598,10 +598,10 @@ namespace CustomControls.Slide {
                             thumbVW.thumbImage.Source = ImageError;
                         }
                     }
-                    string[] arr = model.Bound_Box.Split(new char[] { ',', ' ' });
+                    string[] boxParts = model.Bound_Box.Split(new char[] { ',', ' ' });
                     // This uses the same millimetre-to-pixel conversion as MainImageBounder_Box,
                     // per thumbnail.
-                    Rect rect = new Rect(Convert.ToDouble(arr[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[3]) * MainMsg.maindpi / 25.4);
+                    Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[3]) * MainMsg.maindpi / 25.4);
                     thumbVW.Width = rect.Width;
                     thumbVW.Height = rect.Height;
                     Canvas.SetLeft(thumbVW, rect.Left);
@@ -625,22 +625,22 @@ namespace CustomControls.Slide {
             //Create NavImage Control if template has nav img
             if (Nav_Img_List.Count != 0) {
                 foreach (ImageModel model in Nav_Img_List) {
-                    NaviImageView thumbVW = new NaviImageView();
-                    thumbVW.DataContext = this;
+                    NaviImageView navVW = new NaviImageView();
+                    navVW.DataContext = this;
                     if (model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() == ".gif") {
-                        thumbVW.navImage.AnimatedImageControl(JournalDataPath + model.Image_Path);
+                        navVW.navImage.AnimatedImageControl(JournalDataPath + model.Image_Path);
                     } else {
-                        thumbVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Image_Path) as ImageSource;
+                        navVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Image_Path) as ImageSource;
                     }
-                    string[] arr = model.Bound_Box.Split(new char[] { ',', ' ' });
+                    string[] boxParts = model.Bound_Box.Split(new char[] { ',', ' ' });
                     // This uses the same millimetre-to-pixel conversion, per nav button.
-                    Rect rect = new Rect(Convert.ToDouble(arr[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(arr[3]) * MainMsg.maindpi / 25.4);
-                    thumbVW.Width = rect.Width;
-                    thumbVW.Height = rect.Height;
-                    Canvas.SetLeft(thumbVW, rect.Left);
-                    Canvas.SetTop(thumbVW, rect.Top);
-                    thumbVW.Tag = model.NAV_Type;
-                    WindowList.Add(thumbVW);
+                    Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(boxParts[3]) * MainMsg.maindpi / 25.4);
+                    navVW.Width = rect.Width;
+                    navVW.Height = rect.Height;
+                    Canvas.SetLeft(navVW, rect.Left);
+                    Canvas.SetTop(navVW, rect.Top);
+                    navVW.Tag = model.NAV_Type;
+                    WindowList.Add(navVW);
                 }
 
             }
@@ -658,10 +658,10 @@ namespace CustomControls.Slide {
             }
             // Without auto-play nothing moves until a swipe, a thumbnail click or a nav press.
             if (Auto_Play) {
-                ShowAmination(false);
+                ShowAnimation(false);
             }
         }
-        private void ShowAmination(bool mouseControl) {
+        private void ShowAnimation(bool mouseControl) {
             MainImageView mainImgVW = this.WindowList.Find(x => {
                 return "mainImg".CompareTo(x.Tag) == 0;
             }) as MainImageView;
@@ -670,14 +670,14 @@ namespace CustomControls.Slide {
                     // Only the unsigned extent is used here and ScrollDirection alone sets the
                     // sign. A right or down drag therefore brings the new image in from the left
                     // or top.
-                    double dis = ViewboxWidth;
+                    double distance = ViewboxWidth;
                     if (Model.Slide_Direction == enumSlideDirection.UP_TO_DOWN || Model.Slide_Direction == enumSlideDirection.DOWN_TO_UP) {
-                        dis = ViewboxHeight;
+                        distance = ViewboxHeight;
                     }
                     ((DoubleAnimation)sb.Children[0]).From = 0;
-                    ((DoubleAnimation)sb.Children[0]).To = 0 - dis * ScrollDirection;
+                    ((DoubleAnimation)sb.Children[0]).To = 0 - distance * ScrollDirection;
 
-                    ((DoubleAnimation)sb.Children[1]).From = dis * ScrollDirection;
+                    ((DoubleAnimation)sb.Children[1]).From = distance * ScrollDirection;
                     ((DoubleAnimation)sb.Children[1]).To = 0;
                 }
                 // A swipe starts its transition without waiting.
@@ -696,7 +696,7 @@ namespace CustomControls.Slide {
             }
             // While a transition runs, a call only updates the timing (and the swipe targets) and
             // returns without moving the slide.
-            if (NowAnimtion) return;               
+            if (NowAnimating) return;               
             // The outgoing picture is kept on the copy viewbox before the index moves. The main
             // viewbox gets the new picture when the clock turns Active.
             if (mainImgVW.mainImage.Source != null) {
@@ -722,7 +722,7 @@ namespace CustomControls.Slide {
 
             // This is cleared again in sb_Completed, and until then further calls start no
             // transition.
-            NowAnimtion = true;             
+            NowAnimating = true;             
             sb.Begin();
             if (!StartedAnimation) {
                 StartedAnimation = true;
@@ -733,7 +733,7 @@ namespace CustomControls.Slide {
         //Init Animation 
         private void InitAnimation() {
             // Index 0 animates the outgoing copyViewbox and index 1 the incoming viewbox.
-            // ResetAnimation and ShowAmination rely on this order.
+            // ResetAnimation and ShowAnimation rely on this order.
             MainImageView mainImgVW = this.WindowList.Find(x => {
                 return "mainImg".CompareTo(x.Tag) == 0;
             }) as MainImageView;
@@ -745,30 +745,30 @@ namespace CustomControls.Slide {
                 // The default is right-to-left: with width 300 the old image moves 0 → -300 and
                 // the new one 300 → 0. Left-to-right and up-to-down flip the sign, and the
                 // vertical directions use the height and Canvas.Top.
-                double dis = this.MainImageBounder_Box.Width;
+                double distance = this.MainImageBounder_Box.Width;
                 if (Model.Slide_Direction == enumSlideDirection.DOWN_TO_UP || Model.Slide_Direction == enumSlideDirection.UP_TO_DOWN) {
-                    dis = this.MainImageBounder_Box.Height;
+                    distance = this.MainImageBounder_Box.Height;
                     if (Model.Slide_Direction == enumSlideDirection.UP_TO_DOWN) {
-                        dis = -this.MainImageBounder_Box.Height;
+                        distance = -this.MainImageBounder_Box.Height;
                     }
                     animation1.From = 0;
-                    animation1.To = 0 - dis;
+                    animation1.To = 0 - distance;
                     animation1.Duration = Scroll_Speed;
-                    animation2.From = dis;
+                    animation2.From = distance;
                     animation2.To = 0;
                     Storyboard.SetTarget(animation1, mainImgVW.copyViewbox);
                     Storyboard.SetTargetProperty(animation1, new PropertyPath(Canvas.TopProperty));
                     Storyboard.SetTarget(animation2, mainImgVW.viewbox);
                     Storyboard.SetTargetProperty(animation2, new PropertyPath(Canvas.TopProperty));
                 } else {
-                    dis = this.MainImageBounder_Box.Width;
+                    distance = this.MainImageBounder_Box.Width;
                     if (Model.Slide_Direction == enumSlideDirection.LEFT_TO_RIGHT) {
-                        dis = -this.MainImageBounder_Box.Width;
+                        distance = -this.MainImageBounder_Box.Width;
                     }
                     animation1.From = 0;
-                    animation1.To = 0 - dis;
+                    animation1.To = 0 - distance;
                     animation1.Duration = Scroll_Speed;
-                    animation2.From = dis;
+                    animation2.From = distance;
                     animation2.To = 0;
                     Storyboard.SetTarget(animation1, mainImgVW.copyViewbox);
                     Storyboard.SetTargetProperty(animation1, new PropertyPath(Canvas.LeftProperty));
@@ -828,17 +828,17 @@ namespace CustomControls.Slide {
                     ("txtImg".CompareTo(view.Tag.ToString()) != 0) &&
                     (("NAV_TO_PREV".CompareTo(view.Tag.ToString()) != 0) && ("NAV_TO_NEXT".CompareTo(view.Tag.ToString()) != 0))
                     ) {
-                    ThumbImageView now = view as ThumbImageView;
+                    ThumbImageView thumbVW = view as ThumbImageView;
                     try {
                         // Each thumbnail returns to its normal image, and a GIF is reloaded
                         // through AnimatedImageControl.
                         if (Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Length - 4, 4).ToLower() == ".gif") {
-                            now.thumbImage.AnimatedImageControl(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path);
+                            thumbVW.thumbImage.AnimatedImageControl(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path);
                         } else {
-                            now.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
+                            thumbVW.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
                         }
                     } catch(Exception) {
-                        now.thumbImage.Source = ImageError;
+                        thumbVW.thumbImage.Source = ImageError;
                     }
                 }
             }
@@ -860,12 +860,12 @@ namespace CustomControls.Slide {
                             ("txtImg".CompareTo(view.Tag.ToString()) != 0) &&
                             (("NAV_TO_PREV".CompareTo(view.Tag.ToString()) != 0) && ("NAV_TO_NEXT".CompareTo(view.Tag.ToString()) != 0))
                             ) {
-                                ThumbImageView now = view as ThumbImageView;
+                                ThumbImageView thumbVW = view as ThumbImageView;
                                 try {
                                     // GIF thumbnails are left untouched here.
-                                    if (Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Length - 4, 4).ToLower() != ".gif") now.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
+                                    if (Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Length - 4, 4).ToLower() != ".gif") thumbVW.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
                                 } catch(Exception) {
-                                    now.thumbImage.Source = ImageError;
+                                    thumbVW.thumbImage.Source = ImageError;
                                 }
                             }
                         }
@@ -928,12 +928,12 @@ namespace CustomControls.Slide {
                             ((NavigationType.NAV_TO_NEXT).ToString().CompareTo(view.Tag.ToString()) != 0) &&
                             ((NavigationType.NAV_TO_PREV).ToString().CompareTo(view.Tag.ToString()) != 0)
                             ) {
-                                ThumbImageView now = view as ThumbImageView;
+                                ThumbImageView thumbVW = view as ThumbImageView;
                                 try {
                                     if (Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Substring(Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path.Length - 4, 4).ToLower() != ".gif") 
-                                        now.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
+                                        thumbVW.thumbImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + Thumb_Img_List[Convert.ToInt32(view.Tag)].Image_Path) as ImageSource;
                                 } catch {
-                                    now.thumbImage.Source = ImageError;
+                                    thumbVW.thumbImage.Source = ImageError;
                                 }
                             }
                         }
