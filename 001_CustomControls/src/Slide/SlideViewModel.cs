@@ -297,8 +297,7 @@ namespace CustomControls.Slide {
             get {
                 Double maindpi = MainMsg.maindpi;                
                 string[] boxParts = this.MainImage.Bound_Box.Split(new char[] { ',', ' ' });
-                Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
-                return rect;
+                return new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
             }
         }
        
@@ -306,8 +305,7 @@ namespace CustomControls.Slide {
             get {
                 Double maindpi = MainMsg.maindpi;
                 string[] boxParts = this.TxtImage.Bound_Box.Split(new char[] { ',', ' ' });
-                Rect rect = new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
-                return rect;
+                return new Rect(Convert.ToDouble(boxParts[0]) * maindpi / 25.4, Convert.ToDouble(boxParts[1]) * maindpi / 25.4, Convert.ToDouble(boxParts[2]) * maindpi / 25.4, Convert.ToDouble(boxParts[3]) * maindpi / 25.4);
             }
         }        
         /// <summary>
@@ -916,7 +914,7 @@ namespace CustomControls.Slide {
                         foreach (CommonBaseView view in WindowList) {
                             if (view.Tag.ToString() == e.Tag.ToString()) {
                                 NaviImageView curVW = view as NaviImageView;
-                                ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
+                                ImageModel model = Nav_Img_List.Find(x => x.NAV_Type.CompareTo(e.Tag) == 0);
                                 if (!string.IsNullOrEmpty(model.Highlight_Path) && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                     curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Highlight_Path) as ImageSource;
                                 }
@@ -952,13 +950,13 @@ namespace CustomControls.Slide {
                         // a transition was running, SkipToFill finishing it is the step, so one
                         // click does not advance twice.
                         if (state == ClockState.Filling) {
-                            if (((NavigationType)NavigationType.NAV_TO_NEXT).CompareTo(e.Tag) == 0) {
+                            if (NavigationType.NAV_TO_NEXT.CompareTo(e.Tag) == 0) {
                                 if (Main_Img_List.Count > 1 && CurShowNo < (Main_Img_List.Count - 1)) {
                                     CurShowNo = CurShowNo + 1;
                                 } else {
                                     CurShowNo = 0;
                                 }
-                            } else if (((NavigationType)NavigationType.NAV_TO_PREV).CompareTo(e.Tag) == 0) {
+                            } else if (NavigationType.NAV_TO_PREV.CompareTo(e.Tag) == 0) {
                                 // Previous from slide 0 wraps to the last slide, and next from the
                                 // last wraps to 0.
                                 if (CurShowNo > 0) {
@@ -989,7 +987,7 @@ namespace CustomControls.Slide {
                             }
                             if (view.Tag.ToString() == e.Tag.ToString()) {
                                 NaviImageView curVW = view as NaviImageView;
-                                ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
+                                ImageModel model = Nav_Img_List.Find(x => x.NAV_Type.CompareTo(e.Tag) == 0);
                                 if (model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                     curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Image_Path) as ImageSource;
                                 }
@@ -1012,7 +1010,7 @@ namespace CustomControls.Slide {
                         foreach (CommonBaseView view in WindowList) {
                             if (view.Tag.ToString() == e.Tag.ToString()) {
                                 NaviImageView curVW = view as NaviImageView;
-                                ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
+                                ImageModel model = Nav_Img_List.Find(x => x.NAV_Type.CompareTo(e.Tag) == 0);
                                 if (model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                     curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Image_Path) as ImageSource;
                                 }
@@ -1034,7 +1032,7 @@ namespace CustomControls.Slide {
                             foreach (CommonBaseView view in WindowList) {
                                 if (view.Tag.ToString() == e.Tag.ToString()) {
                                     NaviImageView curVW = view as NaviImageView;
-                                    ImageModel model = Nav_Img_List.Find(x => ((NavigationType)x.NAV_Type).CompareTo(e.Tag) == 0);
+                                    ImageModel model = Nav_Img_List.Find(x => x.NAV_Type.CompareTo(e.Tag) == 0);
                                     if (!string.IsNullOrEmpty(model.Highlight_Path) && model.Image_Path.Substring(model.Image_Path.Length - 4, 4).ToLower() != ".gif") {
                                         curVW.navImage.Source = new ImageSourceConverter().ConvertFromString(JournalDataPath + model.Highlight_Path) as ImageSource;
                                     }
