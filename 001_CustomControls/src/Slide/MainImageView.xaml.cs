@@ -119,16 +119,16 @@ namespace CustomControls.Slide
 
         private void CommonBaseView_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            MainImageView mc = (sender as MainImageView);
-            Canvas.SetLeft(this.buttonPanel, mc.canvas.ActualWidth - 50);
+            MainImageView view = (sender as MainImageView);
+            Canvas.SetLeft(this.buttonPanel, view.canvas.ActualWidth - 50);
             SlideViewModel vmodel = this.DataContext as SlideViewModel;
             // Scales the viewbox to the canvas width and keeps its aspect ratio. For example,
             // 400x300 in an 800-wide canvas gives scale 2 and 800x600, and the clip area's top
             // becomes (ActualHeight - 600) / 2, which centres it vertically.
-            double scale = mc.canvas.ActualWidth / vmodel.ViewboxWidth;
+            double scale = view.canvas.ActualWidth / vmodel.ViewboxWidth;
             vmodel.ViewboxWidth = vmodel.ViewboxWidth * scale;
             vmodel.ViewboxHeight = vmodel.ViewboxHeight * scale;
-            double height = mc.ActualHeight - vmodel.ViewboxHeight;
+            double height = view.ActualHeight - vmodel.ViewboxHeight;
             Canvas.SetTop(this.clipcanvas, height / 2);
             Canvas.SetTop(this.viewbox, 0);
             Canvas.SetTop(this.copyViewbox, 0);
