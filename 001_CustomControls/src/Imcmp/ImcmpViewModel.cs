@@ -73,12 +73,12 @@ namespace CustomControls.Imcmp
         {
             get
             {
-                bool tmpH = true;
+                bool horizontal = true;
                 if ((null != Model.Horizontal) && (Model.Horizontal.ToLower() == "false"))
                 {
-                    tmpH = false;
+                    horizontal = false;
                 }
-                return tmpH;
+                return horizontal;
             }
 
             set
@@ -91,12 +91,12 @@ namespace CustomControls.Imcmp
         {
             get
             {
-                double tmpR = 0.5;
+                double ratio = 0.5;
                 if (null != Model.Init_Ratio)
                 {
-                    tmpR = Convert.ToDouble(Model.Init_Ratio);
+                    ratio = Convert.ToDouble(Model.Init_Ratio);
                 }
-                return tmpR;
+                return ratio;
             }
 
             set
@@ -112,25 +112,25 @@ namespace CustomControls.Imcmp
         {
             get
             {
-                string[] imgStr = Model.Image_Name.Split(',');
-                List<string> imgStrList = new List<string>();
-                for (int i = 0; i < imgStr.Count(); i++)
+                string[] names = Model.Image_Name.Split(',');
+                List<string> paths = new List<string>();
+                for (int i = 0; i < names.Count(); i++)
                 {
-                    imgStrList.Add(JournalDataPath + Image_Directory + "\\" + imgStr[i]);
+                    paths.Add(JournalDataPath + Image_Directory + "\\" + names[i]);
                 }
-                return imgStrList;
+                return paths;
             }
 
             set
             {
                 List<string> imgStrList = value;
-                string imgStr = "";
+                string joined = "";
                 foreach (string  s in imgStrList)
                 {
-                    imgStr += s;
-                    imgStr += ",";
+                    joined += s;
+                    joined += ",";
                 }
-                Model.Image_Name = imgStr.Length == 0 ? imgStr : imgStr.Remove(imgStr.Length - 1);
+                Model.Image_Name = joined.Length == 0 ? joined : joined.Remove(joined.Length - 1);
             }
         }
 
