@@ -33,7 +33,7 @@ namespace CustomControls.Imcmp
         // 目标图片
         private BitmapImage bmpimgB = null;
 
-        private BitmapImage bmpimgC = null;
+        private BitmapImage bmpimgSlider = null;
 
         #endregion
 
@@ -100,13 +100,13 @@ namespace CustomControls.Imcmp
                     Rect rcBottom = new Rect(0, yB,
                         item.ActualWidth, (item.ActualHeight - yB) < 0 ? 0 : (item.ActualHeight - yB));
 
-                    RectangleGeometry geo1 = new RectangleGeometry(rcTop);
-                    RectangleGeometry geo2 = new RectangleGeometry(rcBottom);
+                    RectangleGeometry geoTop = new RectangleGeometry(rcTop);
+                    RectangleGeometry geoBottom = new RectangleGeometry(rcBottom);
 
                     // ImageA is drawn over ImageB (ZIndex 1), so A shows above the line and B
                     // below it.
-                    ImageA.Clip = geo1;
-                    ImageB.Clip = geo2;
+                    ImageA.Clip = geoTop;
+                    ImageB.Clip = geoBottom;
 
                     if (ViewModel.Slider_Img_Path != null)
                     {
@@ -192,11 +192,11 @@ namespace CustomControls.Imcmp
                     Rect rcBottom = new Rect(0, yA,
                         item.ActualWidth, (item.ActualHeight - yA) < 0 ? 0 : (item.ActualHeight - yA));
 
-                    RectangleGeometry geo1 = new RectangleGeometry(rcTop);
-                    RectangleGeometry geo2 = new RectangleGeometry(rcBottom);
+                    RectangleGeometry geoTop = new RectangleGeometry(rcTop);
+                    RectangleGeometry geoBottom = new RectangleGeometry(rcBottom);
 
-                    ImageA.Clip = geo1;
-                    ImageB.Clip = geo2;
+                    ImageA.Clip = geoTop;
+                    ImageB.Clip = geoBottom;
 
                     if (ViewModel.Slider_Img_Path != null)
                     {
@@ -273,22 +273,22 @@ namespace CustomControls.Imcmp
             {
                 // The stored ratio is re-applied to the new size. For example, a height of 600 at
                 // 0.25 clips A to 150. B is left whole because A covers its top.
-                double tmpActualHeight = ImageA.ActualHeight * _displayRatio;
+                double splitHeight = ImageA.ActualHeight * _displayRatio;
                 double curActualHeight = ImageB.ActualHeight;
-                Rect rcTop = new Rect(0, 0, ImageA.ActualWidth, tmpActualHeight);
+                Rect rcTop = new Rect(0, 0, ImageA.ActualWidth, splitHeight);
                 Rect rcBottom = new Rect(0, 0, ImageB.ActualWidth, ImageB.ActualHeight);
 
-                RectangleGeometry geo1 = new RectangleGeometry(rcTop);
-                RectangleGeometry geo2 = new RectangleGeometry(rcBottom);
+                RectangleGeometry geoTop = new RectangleGeometry(rcTop);
+                RectangleGeometry geoBottom = new RectangleGeometry(rcBottom);
 
-                ImageA.Clip = geo1;
-                ImageB.Clip = geo2;
+                ImageA.Clip = geoTop;
+                ImageB.Clip = geoBottom;
             }
             else
             {
-                double tmpActualWidth = ImageA.ActualWidth * _displayRatio;
+                double splitWidth = ImageA.ActualWidth * _displayRatio;
                 double curActualWidth = ImageB.ActualWidth;
-                Rect rcLeft = new Rect(0, 0, tmpActualWidth, ImageB.ActualHeight);
+                Rect rcLeft = new Rect(0, 0, splitWidth, ImageB.ActualHeight);
                 Rect rcRight = new Rect(0, 0, ImageB.ActualWidth, ImageB.ActualHeight);
 
                 RectangleGeometry geoleft = new RectangleGeometry(rcLeft);
@@ -306,7 +306,7 @@ namespace CustomControls.Imcmp
         /// <param name="e"></param>
         public override void LoadControl(object sender, RoutedEventArgs e)
         {
-            int nRes = 0;
+            int loadResult = 0;
             bool bEncodeRes = ControlHelper.ExtendModel.EncryptedPluginRes;
             // The view model's starting ratio replaces the 0.5 default on every load.
             _displayRatio = ViewModel.Init_Ratio;
@@ -315,65 +315,65 @@ namespace CustomControls.Imcmp
             {
                 // Each file is read fully and closed before decoding. With OnLoad, EndInit decodes
                 // at once, so the MemoryStream is not needed afterwards.
-                BinaryReader br = new BinaryReader(File.Open(ViewModel.Image_Names[0], FileMode.Open, FileAccess.Read));
-                FileInfo piInfo1 = new FileInfo(ViewModel.Image_Names[0]);
-                byte[] bDatatest1 = br.ReadBytes((int)piInfo1.Length);
-                br.Close();
+                BinaryReader readerA = new BinaryReader(File.Open(ViewModel.Image_Names[0], FileMode.Open, FileAccess.Read));
+                FileInfo fileInfoA = new FileInfo(ViewModel.Image_Names[0]);
+                byte[] bytesA = readerA.ReadBytes((int)fileInfoA.Length);
+                readerA.Close();
 
 
-                BinaryReader br2 = new BinaryReader(File.Open(ViewModel.Image_Names[1], FileMode.Open, FileAccess.Read));
-                FileInfo piInfo2 = new FileInfo(ViewModel.Image_Names[1]);
-                byte[] bDatatest2 = br2.ReadBytes((int)piInfo2.Length);
-                br2.Close();
+                BinaryReader readerB = new BinaryReader(File.Open(ViewModel.Image_Names[1], FileMode.Open, FileAccess.Read));
+                FileInfo fileInfoB = new FileInfo(ViewModel.Image_Names[1]);
+                byte[] bytesB = readerB.ReadBytes((int)fileInfoB.Length);
+                readerB.Close();
 
                 //创建 new BitmapImage，并设置属性
                 bmpimgA = new BitmapImage();
                 bmpimgA.CacheOption = BitmapCacheOption.OnLoad;
                 bmpimgA.CreateOptions = BitmapCreateOptions.DelayCreation;
                 bmpimgA.BeginInit();
-                bmpimgA.StreamSource = new MemoryStream(bDatatest1);             
+                bmpimgA.StreamSource = new MemoryStream(bytesA);             
                 bmpimgA.EndInit();
 
                 bmpimgB = new BitmapImage();
                 bmpimgB.CacheOption = BitmapCacheOption.OnLoad;
                 bmpimgB.CreateOptions = BitmapCreateOptions.DelayCreation;
                 bmpimgB.BeginInit();
-                bmpimgB.StreamSource = new MemoryStream(bDatatest2);
+                bmpimgB.StreamSource = new MemoryStream(bytesB);
                 bmpimgB.EndInit();
 
                 if (ViewModel.Slider_Img_Path != null)
                 {
                     // The handle path is relative to JournalDataPath, while Image_Names are used
                     // as they are. UnLoadControl builds the same paths.
-                    BinaryReader br3 = new BinaryReader(File.Open(ViewModel.JournalDataPath + ViewModel.Slider_Img_Path, FileMode.Open, FileAccess.Read));
-                    FileInfo piInfo3 = new FileInfo(ViewModel.JournalDataPath + ViewModel.Slider_Img_Path);
-                    byte[] bDatatest3 = br3.ReadBytes((int)piInfo3.Length);
-                    br3.Close();
+                    BinaryReader readerSlider = new BinaryReader(File.Open(ViewModel.JournalDataPath + ViewModel.Slider_Img_Path, FileMode.Open, FileAccess.Read));
+                    FileInfo fileInfoSlider = new FileInfo(ViewModel.JournalDataPath + ViewModel.Slider_Img_Path);
+                    byte[] bytesSlider = readerSlider.ReadBytes((int)fileInfoSlider.Length);
+                    readerSlider.Close();
 
-                    bmpimgC = new BitmapImage();
-                    bmpimgC.CacheOption = BitmapCacheOption.OnLoad;
-                    bmpimgC.CreateOptions = BitmapCreateOptions.DelayCreation;
-                    bmpimgC.BeginInit();
-                    bmpimgC.StreamSource = new MemoryStream(bDatatest3);
-                    bmpimgC.EndInit();
+                    bmpimgSlider = new BitmapImage();
+                    bmpimgSlider.CacheOption = BitmapCacheOption.OnLoad;
+                    bmpimgSlider.CreateOptions = BitmapCreateOptions.DelayCreation;
+                    bmpimgSlider.BeginInit();
+                    bmpimgSlider.StreamSource = new MemoryStream(bytesSlider);
+                    bmpimgSlider.EndInit();
                 }
 
             }
             catch (Exception)
             {
-                nRes = -1;
+                loadResult = -1;
 
                 (this.DataContext as ImcmpViewModel).Error_Image = "../Common/Theme/Image/ImageError.png";
                 ImageError.Visibility = Visibility.Visible;
             }
 
-            if (nRes == 0)
+            if (loadResult == 0)
             {
                 ImageA.Source = bmpimgA;
                 ImageB.Source = bmpimgB;
                 if (ViewModel.Slider_Img_Path != null)
                 {
-                    SliderImg.Source = bmpimgC;
+                    SliderImg.Source = bmpimgSlider;
                 }
 
                 Rect rc = (this.DataContext as ImcmpViewModel).Bound_Box;
@@ -396,15 +396,15 @@ namespace CustomControls.Imcmp
                 {
                     // Clips here use the bitmap's own size, not the laid-out size. SizeChanged
                     // replaces them once layout runs.
-                    double TmpActualHeight = AResourceHeight * _displayRatio;
-                    Rect rcTop = new Rect(0, 0, AResourceWidth, TmpActualHeight);
+                    double splitHeight = AResourceHeight * _displayRatio;
+                    Rect rcTop = new Rect(0, 0, AResourceWidth, splitHeight);
                     Rect rcBottom = new Rect(0, 0, BResourceWidth, BResourceHeight);
 
-                    RectangleGeometry geo1 = new RectangleGeometry(rcTop);
-                    RectangleGeometry geo2 = new RectangleGeometry(rcBottom);
+                    RectangleGeometry geoTop = new RectangleGeometry(rcTop);
+                    RectangleGeometry geoBottom = new RectangleGeometry(rcBottom);
 
-                    ImageA.Clip = geo1;
-                    ImageB.Clip = geo2;
+                    ImageA.Clip = geoTop;
+                    ImageB.Clip = geoBottom;
 
                     if (ViewModel.Slider_Img_Path != null)
                     {
@@ -422,14 +422,14 @@ namespace CustomControls.Imcmp
                         // 200) / 2 = 50, and a ratio of 0.5 puts the divider at 50 + 100 = 150.
                         // The handle is then centred on that line.
                         double margin_height = (height - display_height) / 2;
-                        double curActualHeight = margin_height + display_height * _displayRatio;
-                        SliderImg.Margin = new Thickness((width - bmpimgC.Width) / 2, curActualHeight - bmpimgC.Height / 2, 0, 0);
+                        double dividerY = margin_height + display_height * _displayRatio;
+                        SliderImg.Margin = new Thickness((width - bmpimgSlider.Width) / 2, dividerY - bmpimgSlider.Height / 2, 0, 0);
                     }
                 }
                 else
                 {
-                    double TmpActualWidth = AResourceWidth * _displayRatio;
-                    Rect rcLeft = new Rect(0, 0, TmpActualWidth, AResourceHeight);
+                    double splitWidth = AResourceWidth * _displayRatio;
+                    Rect rcLeft = new Rect(0, 0, splitWidth, AResourceHeight);
                     Rect rcRight = new Rect(0, 0, BResourceWidth, BResourceHeight);
 
                     RectangleGeometry geoleft = new RectangleGeometry(rcLeft);
@@ -451,8 +451,8 @@ namespace CustomControls.Imcmp
                         }
 
                         double margin_width = (width - display_width) / 2;
-                        double curActualWidth = margin_width + display_width * _displayRatio;
-                        SliderImg.Margin = new Thickness(curActualWidth - bmpimgC.Width / 2, (height - bmpimgC.Height) / 2, 0, 0);
+                        double dividerX = margin_width + display_width * _displayRatio;
+                        SliderImg.Margin = new Thickness(dividerX - bmpimgSlider.Width / 2, (height - bmpimgSlider.Height) / 2, 0, 0);
                     }
                 }
             }
