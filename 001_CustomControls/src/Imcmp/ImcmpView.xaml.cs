@@ -274,7 +274,6 @@ namespace CustomControls.Imcmp
                 // The stored ratio is re-applied to the new size. For example, a height of 600 at
                 // 0.25 clips A to 150. B is left whole because A covers its top.
                 double splitHeight = ImageA.ActualHeight * _displayRatio;
-                double curActualHeight = ImageB.ActualHeight;
                 Rect rcTop = new Rect(0, 0, ImageA.ActualWidth, splitHeight);
                 Rect rcBottom = new Rect(0, 0, ImageB.ActualWidth, ImageB.ActualHeight);
 
@@ -287,7 +286,6 @@ namespace CustomControls.Imcmp
             else
             {
                 double splitWidth = ImageA.ActualWidth * _displayRatio;
-                double curActualWidth = ImageB.ActualWidth;
                 Rect rcLeft = new Rect(0, 0, splitWidth, ImageB.ActualHeight);
                 Rect rcRight = new Rect(0, 0, ImageB.ActualWidth, ImageB.ActualHeight);
 

@@ -123,9 +123,8 @@ namespace CustomControls.Imcmp
 
             set
             {
-                List<string> imgStrList = value;
                 string joined = "";
-                foreach (string  s in imgStrList)
+                foreach (string  s in value)
                 {
                     joined += s;
                     joined += ",";
