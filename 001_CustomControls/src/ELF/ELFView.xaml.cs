@@ -16,7 +16,7 @@ namespace CustomControls.ELF
         /// True while background audio has been started and has not yet ended; autodelay uses it to
         /// decide when the slideshow stops.
         /// </summary>
-        private bool MediaPlay = false;
+        private bool isMediaPlaying = false;
 
         /// <summary>
         /// Windows Forms timers raise Tick on the UI thread, so the handlers can touch the media
@@ -25,7 +25,7 @@ namespace CustomControls.ELF
         private Timer delayplay = new Timer();
         private Timer autodelay = new Timer();
 
-        ELFViewModel DataContextObj;
+        ELFViewModel viewModel;
         public ELFView()
         {
             InitializeComponent();
@@ -39,48 +39,48 @@ namespace CustomControls.ELF
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            DataContextObj = this.DataContext as ELFViewModel;
+            viewModel = this.DataContext as ELFViewModel;
 
             // Each path is checked by building a BitmapImage from it. A path that fails is
             // replaced by the error image, so BmpList keeps one entry per name.
-            for (int i = 0; i < DataContextObj.Image_Names.Count; i++)
+            for (int i = 0; i < viewModel.Image_Names.Count; i++)
             {
                 string imagePath = null;
 
                 try
                 {
-                    BitmapImage bm = new BitmapImage(new System.Uri(DataContextObj.Image_Names[i]));
-                    imagePath = DataContextObj.Image_Names[i];
+                    BitmapImage bm = new BitmapImage(new System.Uri(viewModel.Image_Names[i]));
+                    imagePath = viewModel.Image_Names[i];
                 }
                 catch (System.Exception)
                 {
                     imagePath = "../Common/Theme/Image/ImageError.png";
                 }
 
-                DataContextObj.BmpList.Add(imagePath);
+                viewModel.BmpList.Add(imagePath);
             }
 
             // Needs at least one image name; an empty list makes BmpList[0] throw.
-            DataContextObj.ImageSource = DataContextObj.BmpList[0];
+            viewModel.ImageSource = viewModel.BmpList[0];
 
-            DataContextObj.MPlayerSource = DataContextObj.Audio_Loc;
+            viewModel.MPlayerSource = viewModel.Audio_Loc;
 
             autodelay.Tick += new EventHandler(autodelay_Completed);          
 
-            if (DataContextObj.Auto_Play)
+            if (viewModel.Auto_Play)
             {
                 // Delay_Time is in seconds; for example, 2.5 gives 2500 ms.
-                if (DataContextObj.Delay_Time > 0)
+                if (viewModel.Delay_Time > 0)
                 {
-                    autodelay.Interval = (int)(DataContextObj.Delay_Time * 1000);
+                    autodelay.Interval = (int)(viewModel.Delay_Time * 1000);
                 }
                 delayplay.Enabled = true;
                 delayplay.Start();
             }
             // This is set after the Delay_Time branch, so it is the interval in effect: 1000 /
             // Speed ms, for example 250 ms for Speed 4. Speed must not be zero.
-            autodelay.Interval = 1000 / DataContextObj.Speed;
-            DataContextObj.ELFview = this;
+            autodelay.Interval = 1000 / viewModel.Speed;
+            viewModel.ELFview = this;
 
             base.LoadControl(sender, e);
         }
@@ -94,7 +94,7 @@ namespace CustomControls.ELF
             autodelay.Tick -= new EventHandler(autodelay_Completed);
             // The media element is stopped, closed and removed only when an audio location was
             // given.
-            if (DataContextObj.Audio_Loc != null)
+            if (viewModel.Audio_Loc != null)
             {
                 mediaPlayer.Stop();
                 mediaPlayer.Close();
@@ -105,26 +105,26 @@ namespace CustomControls.ELF
             // ResEncode on unload.
             if (CustomControls.Common.ControlHelper.ExtendModel.EncryptedPluginRes)
             {
-                for (int i = 0; i < DataContextObj.Image_Names.Count; i++)
+                for (int i = 0; i < viewModel.Image_Names.Count; i++)
                 {
-                    EnDecode.ResEncode(DataContextObj.Image_Names[i]);
+                    EnDecode.ResEncode(viewModel.Image_Names[i]);
                 }
 
-                if (DataContextObj.Audio_Loc != null)
+                if (viewModel.Audio_Loc != null)
                 {
-                    EnDecode.ResEncode(DataContextObj.Audio_Loc);
+                    EnDecode.ResEncode(viewModel.Audio_Loc);
                 }
             }
-            if (DataContextObj.Model.Logo_Loc != null)
+            if (viewModel.Model.Logo_Loc != null)
             {
-                EnDecode.ResoEncode(DataContextObj.JournalDataPath + DataContextObj.Model.Logo_Loc, CustomControls.Common.ControlHelper.ExtendModel.EncryptedLogo);
+                EnDecode.ResoEncode(viewModel.JournalDataPath + viewModel.Model.Logo_Loc, CustomControls.Common.ControlHelper.ExtendModel.EncryptedLogo);
             }
         }
 
         private void mediaPlayer_MediaEnded(object sender, RoutedEventArgs e)
         {
-            DataContextObj.IsPlaying = false;
-            MediaPlay=false;
+            viewModel.IsPlaying = false;
+            isMediaPlaying=false;
         }
 
         private void delayplay_Completed(object sender, EventArgs e)
@@ -139,17 +139,17 @@ namespace CustomControls.ELF
             if (mediaPlayer.Source != null)
             {
                 mediaPlayer.Play();
-                MediaPlay = true;
+                isMediaPlaying = true;
             }                      
         }
 
         private void autodelay_Completed(object sender, EventArgs e)
         {
-            DataContextObj.StroyBoardCompleted();
+            viewModel.StroyBoardCompleted();
 
             // Stops cycling once the slideshow is back at the first picture and the audio has
             // ended; while audio plays, the slides keep cycling.
-            if (DataContextObj.curPicIndex == 1 && MediaPlay == false)
+            if (viewModel.curPicIndex == 1 && isMediaPlaying == false)
             {
                 autodelay.Stop();
                 autodelay.Enabled = false;
@@ -168,7 +168,7 @@ namespace CustomControls.ELF
                 mediaPlayer.Play();
             }
 
-            DataContextObj.curPicIndex = 1;
+            viewModel.curPicIndex = 1;
             delayplay.Enabled = true;
             delayplay.Start();
         }
