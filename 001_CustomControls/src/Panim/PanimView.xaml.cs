@@ -131,15 +131,15 @@ namespace CustomControls.Panim
             if (this.isTracking && this.lastDragPoint != null)
             {
                 //当前位置
-                Point currentPostion = e.GetPosition(this.scrollViewer);
+                Point currentPosition = e.GetPosition(this.scrollViewer);
                 //位移向量
-                double rateX = currentPostion.X - lastDragPoint.Value.X;
-                double rateY = currentPostion.Y - lastDragPoint.Value.Y;
+                double deltaX = currentPosition.X - lastDragPoint.Value.X;
+                double deltaY = currentPosition.Y - lastDragPoint.Value.Y;
                 //记录最后状态
-                this.lastDragPoint = currentPostion;
+                this.lastDragPoint = currentPosition;
                 //设置当前水平和垂直位置
-                (this.DataContext as PanimViewModel).CurrentHorizontalOffset = this.scrollViewer.HorizontalOffset - rateX;
-                (this.DataContext as PanimViewModel).CurrentVerticalOffset = this.scrollViewer.VerticalOffset - rateY;
+                (this.DataContext as PanimViewModel).CurrentHorizontalOffset = this.scrollViewer.HorizontalOffset - deltaX;
+                (this.DataContext as PanimViewModel).CurrentVerticalOffset = this.scrollViewer.VerticalOffset - deltaY;
             }
 
         }//OnMouseMove..
@@ -176,9 +176,9 @@ namespace CustomControls.Panim
                     // animated CurrentVerticalOffset back to its base value, so writing the
                     // captured value to the view model keeps the page where the user grabbed it
                     // instead of letting it jump.
-                    double point = this.scrollViewer.VerticalOffset;
+                    double grabbedOffset = this.scrollViewer.VerticalOffset;
                     VerticalScroll.Stop(this.scrollViewer);
-                    (this.DataContext as PanimViewModel).CurrentVerticalOffset = point;
+                    (this.DataContext as PanimViewModel).CurrentVerticalOffset = grabbedOffset;
                 }
             }
             else
@@ -205,11 +205,11 @@ namespace CustomControls.Panim
                     {
                         var width = (this.DataContext as PanimViewModel).Bound_Box.Width;
                         var height = (this.DataContext as PanimViewModel).Bound_Box.Height;
-                        var candeelx = width / (this.DataContext as PanimViewModel).Image_Width;
-                        var candeely = height / (this.DataContext as PanimViewModel).Image_Height;
+                        var widthRatio = width / (this.DataContext as PanimViewModel).Image_Width;
+                        var heightRatio = height / (this.DataContext as PanimViewModel).Image_Height;
                         // Same fit ratio as the wheel limit. A double click toggles between this
                         // ratio and 1.
-                        var ratio = candeelx > candeely ? candeely : candeelx;
+                        var ratio = widthRatio > heightRatio ? heightRatio : widthRatio;
                         // Exact comparison: any scale other than exactly the fit ratio zooms to
                         // fit, and only at the fit ratio does a double click return to 1. Offsets
                         // grow by the clicked point, in unscaled grid coordinates, times the scale
@@ -269,9 +269,9 @@ namespace CustomControls.Panim
                 // Example: box 800x600 and image 1600x900 give 0.5 and 0.667, so the ratio is 0.5.
                 var width = (this.DataContext as PanimViewModel).Bound_Box.Width;
                 var height = (this.DataContext as PanimViewModel).Bound_Box.Height;
-                var candeelx = width / (this.DataContext as PanimViewModel).Image_Width;
-                var candeely = height / (this.DataContext as PanimViewModel).Image_Height;
-                var ratio = candeelx > candeely ? candeely : candeelx;
+                var widthRatio = width / (this.DataContext as PanimViewModel).Image_Width;
+                var heightRatio = height / (this.DataContext as PanimViewModel).Image_Height;
+                var ratio = widthRatio > heightRatio ? heightRatio : widthRatio;
                 var max = 100.0;
 
                 if (viewModel.ScaleX < ratio || viewModel.ScaleY < ratio)
@@ -406,14 +406,14 @@ namespace CustomControls.Panim
                     Directory.CreateDirectory(imagetemp);
                 }
 
-                string ImageError = imagetemp + @"\ImageError.png";
-                if (!File.Exists(ImageError))
+                string errorPng = imagetemp + @"\ImageError.png";
+                if (!File.Exists(errorPng))
                 {
-                    Resource1.ImageError.Save(ImageError);
+                    Resource1.ImageError.Save(errorPng);
                 }
 
-                shortVersionImageSource = new BitmapImage(new Uri(ImageError));
-                longVersionImageSource = new Bitmap(ImageError);
+                shortVersionImageSource = new BitmapImage(new Uri(errorPng));
+                longVersionImageSource = new Bitmap(errorPng);
             }
 
 
@@ -772,13 +772,13 @@ namespace CustomControls.Panim
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
 
                 enc.Save(outStream);
-                using (Bitmap bitmap1 = new Bitmap(outStream))
+                using (Bitmap streamBitmap = new Bitmap(outStream))
                 {
 
                     // A GDI+ Bitmap built from a stream needs that stream for its whole lifetime.
                     // Copying it into a new Bitmap detaches the result, so the MemoryStream can be
                     // disposed on return.
-                    return new Bitmap(bitmap1);
+                    return new Bitmap(streamBitmap);
                 }
             }
         }
@@ -813,32 +813,32 @@ namespace CustomControls.Panim
             Size viewSize = new Size(this.grid.ActualWidth, this.grid.ActualHeight);
 
 
-            string jsfilePath = (DataContext as PanimViewModel).JournalDataPath;
+            string journalDataPath = (DataContext as PanimViewModel).JournalDataPath;
 
-            var GetControlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRaltiveResPath, jsfilePath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
+            var controlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRaltiveResPath, journalDataPath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
 
-            foreach (ResultControl display in GetControlList)
+            foreach (ResultControl resultControl in controlList)
             {
-                foreach (var window in display.Window)
+                foreach (var window in resultControl.Window)
                 {
                     (window as CommonBaseView).Visibility = Visibility.Visible;
                     (window as CommonBaseView).ViewStoryboard_Completed(null, null);
                 }
             }
 
-            CalcWndCount(GetControlList);
+            CalcWndCount(controlList);
 
-            return GetControlList;
+            return controlList;
         }
 
-        private void CalcWndCount(List<ResultControl> GetControlList)
+        private void CalcWndCount(List<ResultControl> controlList)
         {
             // Reset first, so WndCount counts only the list just created, not popups added later
             // through AddChildControl.
             this.WndCount = 0;
-            foreach (ResultControl resultco in GetControlList)
+            foreach (ResultControl resultControl in controlList)
             {
-                foreach (var window in resultco.Window)
+                foreach (var window in resultControl.Window)
                 {
                     this.WndCount = this.WndCount + 1;
                 }
@@ -1055,7 +1055,7 @@ namespace CustomControls.Panim
                         Point centerOfTargetNow = scrollViewer.TranslatePoint(centerOfViewport, grid);
 
                         targetBefore = lastCenterPositionOnTarget;
-                        targetNow = (Point?)centerOfTargetNow;
+                        targetNow = centerOfTargetNow;
                     }
                 }
                 else
@@ -1134,18 +1134,18 @@ namespace CustomControls.Panim
         /// </summary>
         public override void FullScreen(Object sender, EventArgs e)
         {
-            ResultControl pip = sender as ResultControl;
+            ResultControl resultControl = sender as ResultControl;
 
             // Only the first window of the sender's ResultControl goes full screen. The sender
             // must be a ResultControl, or this line throws.
-            CommonBaseView full = pip.Window[0] as CommonBaseView;
+            CommonBaseView full = resultControl.Window[0] as CommonBaseView;
 
             //全屏播放时，其他控件不可用
             foreach (var childrenWindow in this.containerCanvas.Children)
             {
                 // Reference comparison. Every other child on the canvas is disabled until
                 // UnFullScreen re-enables it.
-                if (childrenWindow != full as CommonBaseView)
+                if (childrenWindow != full)
                 {
                     (childrenWindow as CommonBaseView).IsEnabled = false;
 
@@ -1176,7 +1176,7 @@ namespace CustomControls.Panim
             }
             else
             {
-                this.containerCanvas.Children.Remove(full as CommonBaseView);
+                this.containerCanvas.Children.Remove(full);
                 embedControlFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
 
             }
@@ -1188,13 +1188,13 @@ namespace CustomControls.Panim
         /// 
         public override void UnFullScreen(Object sender, EventArgs e)
         {
-            ResultControl pip = sender as ResultControl;
+            ResultControl resultControl = sender as ResultControl;
 
-            CommonBaseView full = pip.Window[0] as CommonBaseView;
+            CommonBaseView full = resultControl.Window[0] as CommonBaseView;
 
             foreach (var childrenWindow in this.containerCanvas.Children)
             {
-                if (childrenWindow != full as CommonBaseView)
+                if (childrenWindow != full)
                 {
                     (childrenWindow as CommonBaseView).IsEnabled = true;
                 }
@@ -1210,7 +1210,7 @@ namespace CustomControls.Panim
             // otherwise.
             embedControlUnFullScreenEvent(this, new ShowEmbedControlFullScreenEventArgs(full));
 
-            this.containerCanvas.Children.Add(full as CommonBaseView);
+            this.containerCanvas.Children.Add(full);
             //全屏播放时，全屏显示音视频等参数暂时不支持ratio16:9正文缩放计算 - 还原因缩放比计算信息(计算关联参数到全屏播放场景200%缩放，避免控件全屏坐标错误
             if (full is PuzzleView && MainMsg.maindpi == 144)
             {
@@ -1228,16 +1228,16 @@ namespace CustomControls.Panim
             // below overwrites them with halved values.
             full.Width = (full.DataContext as CommonBaseViewModel).Bound_Box.Width;
             full.Height = (full.DataContext as CommonBaseViewModel).Bound_Box.Height;
-            Canvas.SetLeft(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Left);
-            Canvas.SetTop(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Top);
-            Panel.SetZIndex(full as UserControl, 0);
+            Canvas.SetLeft(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Left);
+            Canvas.SetTop(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Top);
+            Panel.SetZIndex(full, 0);
 
 
             if (MainMsg.maindpi == 144)
             {
                 Rect rect = (full.DataContext as CommonBaseViewModel).Bound_Box;
-                Canvas.SetLeft(full as UserControl, rect.Left / 2);
-                Canvas.SetTop(full as UserControl, (full.DataContext as CommonBaseViewModel).Bound_Box.Top / 2);
+                Canvas.SetLeft(full, rect.Left / 2);
+                Canvas.SetTop(full, (full.DataContext as CommonBaseViewModel).Bound_Box.Top / 2);
                 full.Top = rect.Top / 2;
                 full.Left = rect.Left / 2;
                 full.Width = rect.Width / 2;
@@ -1295,14 +1295,12 @@ namespace CustomControls.Panim
 
         public void OnShowRecorderViewEvent(object sender, ShowRecorderViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
 
         public void OnShutRecorderViewEvent(object sender, ShowRecorderViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
 
         /// <summary>
@@ -1312,8 +1310,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShowClickPlayViewEvent(object sender, ShowClickPlayViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
         /// <summary>
         /// 关闭快速记录和快速播放控件
@@ -1322,8 +1319,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShutClickPlayViewEvent(object sender, ShowClickPlayViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
 
         /// <summary>
@@ -1333,8 +1329,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShowRepeaterBookMarkViewEvent(object sender, ShowRepeaterBookMarkViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Add(content);
+            this.containerCanvas.Children.Add(e.content);
         }
         /// <summary>
         /// 关闭复读书签控件
@@ -1343,8 +1338,7 @@ namespace CustomControls.Panim
         /// <param name="e"></param>
         public void OnShutRepeaterBookMarkViewEvent(object sender, ShowRepeaterBookMarkViewEventArgs e)
         {
-            var content = e.content;
-            this.containerCanvas.Children.Remove(content);
+            this.containerCanvas.Children.Remove(e.content);
         }
     }
 }

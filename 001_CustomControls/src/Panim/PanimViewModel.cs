@@ -75,8 +75,7 @@ namespace CustomControls.Panim
                     }
                     catch
                     {
-                        var path = this.panimTempPath; ;
-                        string errorPng = path + "\\ImageError.png";
+                        string errorPng = this.panimTempPath + "\\ImageError.png";
                         if (!File.Exists(errorPng))
                             CustomControls.Common.Resource1.ImageError.Save(errorPng);
 
@@ -115,8 +114,7 @@ namespace CustomControls.Panim
                     }
                     catch
                     {
-                        var path = this.panimTempPath; ;
-                        string errorPng = path + "\\ImageError.png";
+                        string errorPng = this.panimTempPath + "\\ImageError.png";
                         if (!File.Exists(errorPng))
                             CustomControls.Common.Resource1.ImageError.Save(errorPng);
 
@@ -276,9 +274,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double beginTransformX = BeginViewFrameX * BeginScale;
-
-                return beginTransformX;
+                return BeginViewFrameX * BeginScale;
             }
         }
 
@@ -286,9 +282,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double beginTransformY = BeginViewFrameY * BeginScale;
-
-                return beginTransformY;
+                return BeginViewFrameY * BeginScale;
             }
         }
 
@@ -296,9 +290,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double endTransformX = EndViewFrameX * EndScale;
-
-                return endTransformX;
+                return EndViewFrameX * EndScale;
             }
         }
 
@@ -306,9 +298,7 @@ namespace CustomControls.Panim
         {
             get
             {
-                double endTransformY = EndViewFrameY * EndScale;
-
-                return endTransformY;
+                return EndViewFrameY * EndScale;
             }
         }
 
@@ -510,17 +500,17 @@ namespace CustomControls.Panim
             // 1/4, so X becomes 250 and W 750.
             if (EndViewFrameWidth + EndViewFrameX > Image_Width)
             {
-                double temp = EndViewFrameX / (EndViewFrameX + EndViewFrameWidth);
-                EndViewFrameWidth = Image_Width * (1 - temp);
-                EndViewFrameX = Image_Width * temp;
+                double offsetShare = EndViewFrameX / (EndViewFrameX + EndViewFrameWidth);
+                EndViewFrameWidth = Image_Width * (1 - offsetShare);
+                EndViewFrameX = Image_Width * offsetShare;
             }
 
             if (EndViewFrameHeight + EndViewFrameY > Image_Height)
             {
 
-                double temp = EndViewFrameY / (EndViewFrameY + EndViewFrameHeight);
-                EndViewFrameHeight = Image_Height * (1 - temp);
-                EndViewFrameY = Image_Height * temp;
+                double offsetShare = EndViewFrameY / (EndViewFrameY + EndViewFrameHeight);
+                EndViewFrameHeight = Image_Height * (1 - offsetShare);
+                EndViewFrameY = Image_Height * offsetShare;
             }
 
             double boundBoxWidth = Bound_Box.Width;
@@ -533,10 +523,10 @@ namespace CustomControls.Panim
 
             if (TouchToScale)
             {
-                double imageWidtCand = boundBoxWidth / Image_Width;
+                double imageWidthCand = boundBoxWidth / Image_Width;
                 double imageHeightCand = boundBoxHeight / Image_Height;
 
-                double scaleCand = Math.Min(imageWidtCand, imageHeightCand);
+                double scaleCand = Math.Min(imageWidthCand, imageHeightCand);
                 scale = Math.Max(scale, scaleCand);
 
             }
@@ -587,17 +577,17 @@ namespace CustomControls.Panim
 
             if (BeginViewFrameWidth + BeginViewFrameX > Image_Width)
             {
-                double temp = BeginViewFrameX / (BeginViewFrameX + BeginViewFrameWidth);
-                BeginViewFrameWidth = Image_Width * (1 - temp);
-                BeginViewFrameX = Image_Width * temp;
+                double offsetShare = BeginViewFrameX / (BeginViewFrameX + BeginViewFrameWidth);
+                BeginViewFrameWidth = Image_Width * (1 - offsetShare);
+                BeginViewFrameX = Image_Width * offsetShare;
             }
 
             if (BeginViewFrameHeight + BeginViewFrameY > Image_Height)
             {
 
-                double temp = BeginViewFrameY / (BeginViewFrameY + BeginViewFrameHeight);
-                BeginViewFrameHeight = Image_Height * (1 - temp);
-                BeginViewFrameY = Image_Height * temp;
+                double offsetShare = BeginViewFrameY / (BeginViewFrameY + BeginViewFrameHeight);
+                BeginViewFrameHeight = Image_Height * (1 - offsetShare);
+                BeginViewFrameY = Image_Height * offsetShare;
             }
 
             double boundBoxWidth = Bound_Box.Width;
@@ -609,10 +599,10 @@ namespace CustomControls.Panim
 
             if (TouchToScale)
             {
-                double imageWidtCand = boundBoxWidth / Image_Width;
+                double imageWidthCand = boundBoxWidth / Image_Width;
                 double imageHeightCand = boundBoxHeight / Image_Height;
 
-                double scaleCand = Math.Min(imageWidtCand, imageHeightCand);
+                double scaleCand = Math.Min(imageWidthCand, imageHeightCand);
                 scale = Math.Max(scale, scaleCand);
 
             }
@@ -645,12 +635,12 @@ namespace CustomControls.Panim
             // The temp folder holds the fallback error image used when the picture cannot be read.
             var tempPath = System.IO.Path.GetTempPath() + "FPCViewerTemp\\";
 
-            var pNamimTempPath = tempPath + "PANIM";
-            if (!Directory.Exists(pNamimTempPath))
+            var panimTempDir = tempPath + "PANIM";
+            if (!Directory.Exists(panimTempDir))
              {
-                 Directory.CreateDirectory(pNamimTempPath);
+                 Directory.CreateDirectory(panimTempDir);
              };
-            this.panimTempPath = pNamimTempPath;
+            this.panimTempPath = panimTempDir;
 
             UseAnimation = false;
 
@@ -691,7 +681,7 @@ namespace CustomControls.Panim
                     // it measures one box height. Example: box height 600 at scale 1.5 gives rows
                     // of 400. The vertical offset starts at 600, replacing BeginTransformY.
                     double height = Bound_Box.Height;
-                    double realHeight = height * 1 / BeginScale;
+                    double realHeight = height / BeginScale;
                     Row1Height = realHeight;
                     Row3Height = realHeight;
                     CurrentVerticalOffset = height;
