@@ -922,7 +922,7 @@ namespace CustomControls.Common
                             }
 
                             CustomControls.Quiz.QuizView quizView = new CustomControls.Quiz.QuizView();
-                            CustomControls.Quiz.QuziViewModel quizViewModel = new CustomControls.Quiz.QuziViewModel(quizModel, zipRootPath);
+                            CustomControls.Quiz.QuizViewModel quizViewModel = new CustomControls.Quiz.QuizViewModel(quizModel, zipRootPath);
                             foreach (var m in quizViewModel.Animation_Array)
                             {
                                 m.Control_ID = quizViewModel.ID;

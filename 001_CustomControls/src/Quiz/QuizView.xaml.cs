@@ -31,7 +31,7 @@ namespace CustomControls.Quiz
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            Index_Loc = (DataContext as QuziViewModel).Index_Loc;
+            Index_Loc = (DataContext as QuizViewModel).Index_Loc;
             Index_Loc = Index_Loc.Replace('/', '\\');
             // On a missing folder the page is never loaded and base.LoadControl is skipped.
             if (!Directory.Exists(Index_Loc))

@@ -6,7 +6,7 @@ namespace CustomControls.Quiz
     /// View model over a QuizModel. rootPath is stored as JournalDataPath and put in front of
     /// model-relative paths.
     /// </summary>
-    class QuziViewModel : CommonBaseViewModel
+    class QuizViewModel : CommonBaseViewModel
     {
         private QuizModel quizModel;
         public string URL
@@ -14,7 +14,7 @@ namespace CustomControls.Quiz
             get;
             set;
         }
-        public QuziViewModel(QuizModel model, string rootPath)
+        public QuizViewModel(QuizModel model, string rootPath)
             : base(model)
         {
             quizModel = model;
