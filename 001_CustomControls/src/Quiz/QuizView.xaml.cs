@@ -57,29 +57,29 @@ namespace CustomControls.Quiz
         {
             UnLoadControl(sender, e);
             // Every file under the quiz folder is re-encoded once the view closes.
-            string mPath = Index_Loc;
+            string quizFolder = Index_Loc;
             bool pluginRes = ExtendModel.EncryptedPluginRes;
-            if (Directory.Exists(mPath))
+            if (Directory.Exists(quizFolder))
             {
-                string[] resVideoArry = Directory.GetFiles(mPath, "*.*",SearchOption.AllDirectories);
+                string[] files = Directory.GetFiles(quizFolder, "*.*",SearchOption.AllDirectories);
 
-                if (resVideoArry.Length > 0)
+                if (files.Length > 0)
                 {
-                    string extend;
-                    foreach (string s in resVideoArry)
+                    string extension;
+                    foreach (string file in files)
                     {
                         // A listed file may be gone by the time it is reached, so each one is
                         // checked again.
-                        if (File.Exists(s))
+                        if (File.Exists(file))
                         {
                             // "q\a\song.mp3" gives "mp3". Without a dot, LastIndexOf returns -1
                             // and the whole path is compared, so it never matches. The match is
                             // case-sensitive, so "MP3" is skipped.
-                            extend = s.Substring(s.LastIndexOf('.') + 1);
+                            extension = file.Substring(file.LastIndexOf('.') + 1);
 
-                            if (extend == "mp3" || extend == "jpg" || extend == "gif" || extend == "png" || extend=="mp4")
+                            if (extension == "mp3" || extension == "jpg" || extension == "gif" || extension == "png" || extension=="mp4")
                             {
-                                EnDecode.ResoEncode(s, pluginRes);
+                                EnDecode.ResoEncode(file, pluginRes);
                             }
                         }
 
@@ -135,13 +135,13 @@ namespace CustomControls.Quiz
             {
                 return;
             }
-            RigsterScriptMethods();
+            RegisterScriptMethods();
 
 
             InitUserAndQuizData();
         }
 
-        private void RigsterScriptMethods()
+        private void RegisterScriptMethods()
         {
             try
             {
@@ -201,8 +201,8 @@ namespace CustomControls.Quiz
                 return;
             }
             // Opens the file with the program the shell associates with its type.
-            System.Diagnostics.ProcessStartInfo StartInfo = new System.Diagnostics.ProcessStartInfo(Path.GetFullPath(path));
-            System.Diagnostics.Process.Start(StartInfo);
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(Path.GetFullPath(path));
+            System.Diagnostics.Process.Start(startInfo);
         }
 
         private bool IsInsideQuizFolder(string path)
@@ -253,8 +253,8 @@ namespace CustomControls.Quiz
 
                             // Base64 lets the JSON pass as one plain string argument without
                             // escaping. "{}" becomes "e30=".
-                            byte[] DataArray = System.Text.Encoding.UTF8.GetBytes(content);   //转为byte类型  
-                            content = System.Convert.ToBase64String(DataArray);              //转为Base64的string类型  
+                            byte[] contentBytes = System.Text.Encoding.UTF8.GetBytes(content);   //转为byte类型  
+                            content = System.Convert.ToBase64String(contentBytes);              //转为Base64的string类型  
 
                         handler.Invoke("initUserAndQuizData", user, content, Index_Loc, "1");
                         }
