@@ -57,8 +57,8 @@ namespace CustomControls._3D
         {
             Model3DGroup modelGroup = new Model3DGroup();
             modelGroup.Children.Add(this.DirectionalLight);
-            Bridge_WPF.UserControls.WavefrontObjLoader test = new Bridge_WPF.UserControls.WavefrontObjLoader();
-            ModelVisual3D newObj3d = test.LoadObjFile(filePath);
+            Bridge_WPF.UserControls.WavefrontObjLoader loader = new Bridge_WPF.UserControls.WavefrontObjLoader();
+            ModelVisual3D newObj3d = loader.LoadObjFile(filePath);
             newObj3d.Content = modelGroup;
             this.obj.Children.Add(newObj3d);
         }
@@ -81,12 +81,12 @@ namespace CustomControls._3D
             }
 
             e.Handled = true;
-            double low = 0.5d;
-            double up = 2;
+            double minScale = 0.5d;
+            double maxScale = 2;
             double changeValue = e.Delta > 0 ? 0.02d : -0.02d;
             double curValue = (this.DataContext as ThreeDimensionViewModel).CurScale + changeValue;
-            curValue = curValue > up ? up : curValue;
-            curValue = curValue < low ? low : curValue;
+            curValue = curValue > maxScale ? maxScale : curValue;
+            curValue = curValue < minScale ? minScale : curValue;
             (this.DataContext as ThreeDimensionViewModel).CurScale = curValue;
         }
 
