@@ -40,7 +40,7 @@ namespace CustomControls.TextFrame
             keyBoardView.Visibility = Visibility.Visible;
         }
 
-        private void LoadHandleWritingView()
+        private void LoadHandwritingView()
         {
             touchvg.TypeOption = WPFTouchvgTypeOptions.DRAW;
             touchvg.Visibility = System.Windows.Visibility.Visible;
@@ -68,7 +68,7 @@ namespace CustomControls.TextFrame
             }
             else if ((DataContext as TextFrameViewModel).Input_Mode == "HANDWRITING")
             {
-                LoadHandleWritingView();
+                LoadHandwritingView();
             }
 
             base.LoadControl(sender, e);
@@ -88,15 +88,15 @@ namespace CustomControls.TextFrame
             {
                 // Opened in append mode, so each unload adds the text to the end of log.txt with
                 // no separator between entries.
-                StreamWriter myStreamWriter = new StreamWriter((DataContext as TextFrameViewModel).textFrameTempPath + "/log.txt",true);
+                StreamWriter logWriter = new StreamWriter((DataContext as TextFrameViewModel).textFrameTempPath + "/log.txt",true);
                 try
                 {
-                    myStreamWriter.Write(keyBoardView.Text);
-                    myStreamWriter.Flush();
+                    logWriter.Write(keyBoardView.Text);
+                    logWriter.Flush();
                 }
                 finally
                 {
-                    if (myStreamWriter != null) myStreamWriter.Close();
+                    if (logWriter != null) logWriter.Close();
                 }
             }
 
