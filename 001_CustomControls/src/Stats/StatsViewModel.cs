@@ -569,16 +569,16 @@ namespace CustomControls.Stats
                 // Characters 0–1 are skipped, and the three hex pairs at 2, 4 and 6 become the
                 // red, green and blue channels at full opacity. The string needs at least 8
                 // characters.
-                String strOpc = color.Substring(2, 2);
-                String strRed = color.Substring(4, 2);
-                String strGreen = color.Substring(6, 2);
-                byte opc = Convert.ToByte(strOpc,16);
+                String strRed = color.Substring(2, 2);
+                String strGreen = color.Substring(4, 2);
+                String strBlue = color.Substring(6, 2);
                 byte red = Convert.ToByte(strRed,16);
                 byte green = Convert.ToByte(strGreen,16);
-                System.Windows.Media.Color color1 = System.Windows.Media.Color.FromArgb(0xff, opc, red, green);
-                System.Windows.Media.SolidColorBrush background1 = new System.Windows.Media.SolidColorBrush();
-                background1.Color = color1;
-                itemVM.ItemBkColor = background1;
+                byte blue = Convert.ToByte(strBlue,16);
+                System.Windows.Media.Color itemColor = System.Windows.Media.Color.FromArgb(0xff, red, green, blue);
+                System.Windows.Media.SolidColorBrush background = new System.Windows.Media.SolidColorBrush();
+                background.Color = itemColor;
+                itemVM.ItemBkColor = background;
                 itemVM.ItemDatas = item.ItemDatas;
                 lineItems.Add(itemVM);
             }
@@ -641,15 +641,15 @@ namespace CustomControls.Stats
                 beginTime += AnimationDuration;
                 //获取背景色
                 String color = item.ItemColor;
-                String strOpc = color.Substring(2, 2);
-                String strRed = color.Substring(4, 2);
-                String strGreen = color.Substring(6, 2);
-                byte opc = Convert.ToByte(strOpc, 16);
+                String strRed = color.Substring(2, 2);
+                String strGreen = color.Substring(4, 2);
+                String strBlue = color.Substring(6, 2);
                 byte red = Convert.ToByte(strRed, 16);
                 byte green = Convert.ToByte(strGreen, 16);
-                System.Windows.Media.Color color1 = System.Windows.Media.Color.FromArgb(0xff, opc, red, green);
+                byte blue = Convert.ToByte(strBlue, 16);
+                System.Windows.Media.Color itemColor = System.Windows.Media.Color.FromArgb(0xff, red, green, blue);
                 System.Windows.Media.SolidColorBrush background = new System.Windows.Media.SolidColorBrush();
-                background.Color = color1;
+                background.Color = itemColor;
                 itemVM.ItemBkColor = background;
                 pieItems.Add(itemVM);
             }
