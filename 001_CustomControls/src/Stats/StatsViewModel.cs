@@ -505,10 +505,10 @@ namespace CustomControls.Stats
                     // suffix, so the measurement allows for extra width.
                     textitems[i] = DisplayingItems[i].Item.Name + ":  " + DisplayingItems[i].Item.Value.ToString() + "  (COUNT)";
                 }
-                int Width = 20;
-                // The initial value of Width is overwritten. Afterwards it holds the bar thickness
+                int barThickness = 20;
+                // The initial value of barThickness is overwritten. Afterwards it holds the bar thickness
                 // chosen by GetSize.
-                GetSize(boxHeight, boxWidth, textitems, out fontsize, out gap, out Width, out textheight);
+                GetSize(boxHeight, boxWidth, textitems, out fontsize, out gap, out barThickness, out textheight);
                 //重新设置柱状图的左上Margin;
 
                 double ItemMarginTop = 0;
@@ -538,7 +538,7 @@ namespace CustomControls.Stats
                     itemVM.ItemMargin = new Thickness(ItemMarginTop,ItemMarginLeft, ItemMarginTop,ItemMarginLeft );
                     itemVM.ItemWidth = ItemHeight;
                     // Each row is the item's measured text height plus the bar thickness.
-                    itemVM.ItemHeight = textheight[i]+Width;
+                    itemVM.ItemHeight = textheight[i]+barThickness;
                     itemVM.ItemNameHeight = textheight[i];
                     itemVM.ItemNameWidth = ItemHeight;
                     itemVM.ItemAniFromWidth = 0;
@@ -594,22 +594,22 @@ namespace CustomControls.Stats
             List<PieItemVM> pieItems = new List<PieItemVM>();
             // The whole pie takes 3 s by default, 1–2 s when faster and 4–5 s when slower. Other
             // speeds keep 3 s.
-            TimeSpan TimeLong = new TimeSpan(0,0,3);
+            TimeSpan pieDuration = new TimeSpan(0,0,3);
             if(Speed == enumAnimationSpeed.VERY_FAST)
             {
-                TimeLong = new TimeSpan(0,0,1);
+                pieDuration = new TimeSpan(0,0,1);
             }
             if(Speed == enumAnimationSpeed.FAST)
             {
-                TimeLong = new TimeSpan(0, 0, 2);
+                pieDuration = new TimeSpan(0, 0, 2);
             }
             if(Speed == enumAnimationSpeed.SLOW)
             {
-                TimeLong = new TimeSpan(0, 0, 4);
+                pieDuration = new TimeSpan(0, 0, 4);
             }
             if(Speed == enumAnimationSpeed.VERY_SLOW)
             {
-                TimeLong = new TimeSpan(0, 0, 5);
+                pieDuration = new TimeSpan(0, 0, 5);
             }
             //计算总数
             double totalValue = itemModels.Select(item => item.Value).Sum();
@@ -633,7 +633,7 @@ namespace CustomControls.Stats
                 itemVM.ItemStartAngle = StartAngle;
                 itemVM.ItemEndAngle = StartAngle + ItemAngle;
                 StartAngle = itemVM.ItemEndAngle;
-                int AnimationDuration = (int)((ItemAngle / 360) * TimeLong.Seconds * 1000);
+                int AnimationDuration = (int)((ItemAngle / 360) * pieDuration.Seconds * 1000);
                 itemVM.ItemAniDuration = new TimeSpan(0, 0, 0, AnimationDuration / 1000, AnimationDuration % 1000);
                 // Each slice starts when the previous one ends, so the slices draw one after
                 // another around the circle.
@@ -663,48 +663,48 @@ namespace CustomControls.Stats
         /// no larger than the bar thickness, the thickness shrinks too. The stop is at font 1.
         /// textitems must not be empty, because the gap divides by its length.
         /// </summary>
-        public void GetSize(Double boxwidth, Double boxheight,String[] textitems, out int fontsize, out int gap,out int clomnheight,out int[] textheight)
+        public void GetSize(Double boxwidth, Double boxheight,String[] textitems, out int fontsize, out int gap,out int columnHeight,out int[] textheight)
         {
             int itemCount = textitems.Length;
             fontsize = 24;
-            clomnheight = 20;
-            int[] textlinecount = new int[itemCount];
+            columnHeight = 20;
+            int[] itemTextHeights = new int[itemCount];
             gap = 0;
-            int textHeight = 0;
-            int totalclomnheight = 0;
+            int totalTextHeight = 0;
+            int totalColumnHeight = 0;
             for(int i=0;i<itemCount;i++)
             {
                 #region
-                SolidColorBrush fontBrush2 = new SolidColorBrush();
+                SolidColorBrush fontBrush = new SolidColorBrush();
                 // Only the measured Height is read, so the brush colour has no effect. Measurement
                 // always uses Times New Roman with en-US.
-                fontBrush2.Color = Color.FromRgb((byte)255, (byte)255, (byte)255);
+                fontBrush.Color = Color.FromRgb((byte)255, (byte)255, (byte)255);
                 FormattedText ft = new FormattedText(textitems[i],
                     System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                     System.Windows.FlowDirection.LeftToRight,
                     new Typeface("Times New Roman"),
                     fontsize,
-                    fontBrush2);
+                    fontBrush);
                 // Text wraps at the box width, so long labels measure as several lines.
                 ft.MaxTextWidth = (int)boxwidth;
                 ft.TextAlignment =System.Windows.TextAlignment.Left;;
                 ft.Trimming =System.Windows.TextTrimming.WordEllipsis;
-                textlinecount[i] = (int)ft.Height;
-                textHeight = textHeight + textlinecount[i];
+                itemTextHeights[i] = (int)ft.Height;
+                totalTextHeight = totalTextHeight + itemTextHeights[i];
                 #endregion
             }
-            totalclomnheight = clomnheight * itemCount;
+            totalColumnHeight = columnHeight * itemCount;
             // This is integer division. Example: box height 400 with 4 items each 27 high gives
             // (400 − 108 − 80) / 4 = 53, which is at least 12, so no shrinking happens.
-            gap = ((int)boxheight - textHeight - totalclomnheight) / itemCount;
+            gap = ((int)boxheight - totalTextHeight - totalColumnHeight) / itemCount;
             if(gap<fontsize*0.5)
             {
                 do
                 { 
-                    if(fontsize<=clomnheight)
+                    if(fontsize<=columnHeight)
                     {
-                        clomnheight = clomnheight - 1;
-                        totalclomnheight = clomnheight * itemCount;
+                        columnHeight = columnHeight - 1;
+                        totalColumnHeight = columnHeight * itemCount;
                     }
                     fontsize = fontsize - 1;
                     if(fontsize == 0)
@@ -712,29 +712,29 @@ namespace CustomControls.Stats
                         fontsize = 1;
                         break;
                     }
-                    textHeight = 0;
+                    totalTextHeight = 0;
                     for (int i = 0; i < itemCount; i++)
                     {
                         #region
-                        SolidColorBrush fontBrush2 = new SolidColorBrush();
+                        SolidColorBrush fontBrush = new SolidColorBrush();
                         FormattedText ft = new FormattedText(textitems[i],
                             System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                             System.Windows.FlowDirection.LeftToRight,
                             new Typeface("Times New Roman"),
                             fontsize,
-                            fontBrush2);
+                            fontBrush);
                         ft.MaxTextWidth = (int)boxwidth;
                         ft.TextAlignment = TextAlignment.Left;
                         ft.Trimming = TextTrimming.WordEllipsis;
-                        textlinecount[i] = (int)ft.Height;
-                        textHeight = textHeight + textlinecount[i];
+                        itemTextHeights[i] = (int)ft.Height;
+                        totalTextHeight = totalTextHeight + itemTextHeights[i];
                         #endregion
                     }
-                    gap = ((int)boxheight - textHeight - totalclomnheight) / itemCount;
+                    gap = ((int)boxheight - totalTextHeight - totalColumnHeight) / itemCount;
 
                 }while (gap<fontsize*0.5);
             }
-            textheight=textlinecount;
+            textheight=itemTextHeights;
         }
         #endregion
         #region 设置属性
@@ -811,24 +811,24 @@ namespace CustomControls.Stats
                 // The first and last characters are dropped as brackets. Example: "[255 0 0]"
                 // gives red.
                 color = color.Substring(1, color.Length-2);
-                string[] strarr = color.Split(new char[]{',',' '});
+                string[] rgb = color.Split(new char[]{',',' '});
                 
-                System.Windows.Media.Color _color= System.Windows.Media.Color.FromArgb(0xff,Convert.ToByte(strarr[0]), Convert.ToByte(strarr[1]), Convert.ToByte(strarr[2]));
-                return new SolidColorBrush(_color);
+                System.Windows.Media.Color textColor= System.Windows.Media.Color.FromArgb(0xff,Convert.ToByte(rgb[0]), Convert.ToByte(rgb[1]), Convert.ToByte(rgb[2]));
+                return new SolidColorBrush(textColor);
             }
         }
         public bool Text_Animation
         {
             get
             {
-                bool _flag = true;
+                bool enabled = true;
                 // Only the text "false" (any case) turns this off, and null means on. The setter
                 // stores "True" or "False", which this reads back.
                 if (Model.Text_Animation != null && Model.Text_Animation.ToLower() == "false")
                 {
-                    _flag = false;
+                    enabled = false;
                 }
-                return _flag;
+                return enabled;
             }
             set
             {
@@ -839,13 +839,13 @@ namespace CustomControls.Stats
         {
             get
             {
-                bool _flag = true;
+                bool enabled = true;
                 // This is read the same way as Text_Animation: on unless the text is "false".
                 if (Model._3D != null && Model._3D.ToLower() == "false")
                 {
-                    _flag = false;
+                    enabled = false;
                 }
-                return _flag;
+                return enabled;
             }
             set
             {
