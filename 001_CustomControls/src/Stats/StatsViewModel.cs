@@ -179,8 +179,7 @@ namespace CustomControls.Stats
             if (Model.Style == enumStatGraphStyle.HISTOGRAM)
             {
                 List<ColumnItemVM> colItems = CreateAllColumnItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(colItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(colItems);
 
                 // Only the VOTING orientation is recalculated here. Other orientations keep the
                 // sizes set in CreateAllColumnItemVM.
@@ -190,8 +189,7 @@ namespace CustomControls.Stats
             if (Model.Style == enumStatGraphStyle.LINE)
             {
                 List<LineItemVM> lineItems = CreateAllLineItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(lineItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(lineItems);
             }
             //3饼图
             if (Model.Style == enumStatGraphStyle.ROUND)
@@ -199,8 +197,7 @@ namespace CustomControls.Stats
                 // A Style other than HISTOGRAM, LINE or ROUND leaves DisplayingItems as the empty
                 // collection.
                 List<PieItemVM> pieItems = CreateAllPieItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(pieItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(pieItems);
             }
         }
         #endregion
@@ -678,7 +675,7 @@ namespace CustomControls.Stats
                 SolidColorBrush fontBrush = new SolidColorBrush();
                 // Only the measured Height is read, so the brush colour has no effect. Measurement
                 // always uses Times New Roman with en-US.
-                fontBrush.Color = Color.FromRgb((byte)255, (byte)255, (byte)255);
+                fontBrush.Color = Color.FromRgb(255, 255, 255);
                 FormattedText ft = new FormattedText(textitems[i],
                     System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                     System.Windows.FlowDirection.LeftToRight,

@@ -26,7 +26,7 @@ namespace CustomControls.Stats.Service
                 // gives "150.00". A zero value2 gives infinity or NaN rather than an exception.
                 ActulValue = value1 / value2 * value3;
             }
-            return ActulValue.ToString("0.00").ToString();
+            return ActulValue.ToString("0.00");
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
