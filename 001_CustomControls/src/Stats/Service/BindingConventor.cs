@@ -15,18 +15,18 @@ namespace CustomControls.Stats.Service
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var value1 = (double)values[0];
-            var value2 = (double)values[1];
-            var value3 = (double)values[2];
-            var value4 = (bool)values[3];
-            var ActulValue = value3;
-            if (value4)
+            var currentLength = (double)values[0];
+            var finalLength = (double)values[1];
+            var itemValue = (double)values[2];
+            var animateText = (bool)values[3];
+            var shownValue = itemValue;
+            if (animateText)
             {
-                // When the flag is set, value3 is scaled by value1 / value2, e.g. 3 / 4 * 200
-                // gives "150.00". A zero value2 gives infinity or NaN rather than an exception.
-                ActulValue = value1 / value2 * value3;
+                // When the flag is set, itemValue is scaled by currentLength / finalLength, e.g. 3 / 4 * 200
+                // gives "150.00". A zero finalLength gives infinity or NaN rather than an exception.
+                shownValue = currentLength / finalLength * itemValue;
             }
-            return ActulValue.ToString("0.00");
+            return shownValue.ToString("0.00");
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
