@@ -54,7 +54,7 @@ namespace CustomControls.Stats
         }
 
         /// <summary>
-        /// 建立各切片。withAnimation: each slice starts empty and ani1 draws it from
+        /// 建立各切片。withAnimation: each slice starts empty and DrawAnimation draws it from
         /// ItemAniBeginTime for ItemAniDuration; otherwise the slices are whole at once.
         /// </summary>
         public void InitData(StatsViewModel vm, bool withAnimation)
@@ -72,10 +72,10 @@ namespace CustomControls.Stats
                 slice.arc.ArcThickness = pieGrid.Width / 2;
                 slice.arc.StartAngle = item.ItemStartAngle;
                 slice.arc.EndAngle = withAnimation ? item.ItemStartAngle : item.ItemEndAngle;
-                slice.ani1.From = item.ItemStartAngle;
-                slice.ani1.To = item.ItemEndAngle;
-                slice.ani1.Duration = new Duration(item.ItemAniDuration);
-                slice.ani1.BeginTime = item.ItemAniBeginTime;
+                slice.DrawAnimation.From = item.ItemStartAngle;
+                slice.DrawAnimation.To = item.ItemEndAngle;
+                slice.DrawAnimation.Duration = new Duration(item.ItemAniDuration);
+                slice.DrawAnimation.BeginTime = item.ItemAniBeginTime;
                 slices.Add(slice);
                 pieGrid.Children.Add(slice);
             }
@@ -84,9 +84,9 @@ namespace CustomControls.Stats
         /// <summary>
         /// 点击切片：饼转到该切片的中线朝下（最短方向），并显示该切片的说明
         /// </summary>
-        public void RotateWhenTagArc(PieGraphItemControl arc)
+        public void RotateWhenTagArc(PieGraphItemControl slice)
         {
-            PieItemVM item = (PieItemVM)arc.DataContext;
+            PieItemVM item = (PieItemVM)slice.DataContext;
             double current = pieRotate.Angle;
             double target = 180 - (item.ItemStartAngle + item.ItemEndAngle) / 2;
             while (target - current > 180)
@@ -114,7 +114,7 @@ namespace CustomControls.Stats
             vm.BeginAnimation = true;
             foreach (PieGraphItemControl slice in slices)
             {
-                slice.arc.BeginAnimation(Arc.EndAngleProperty, slice.ani1);
+                slice.arc.BeginAnimation(Arc.EndAngleProperty, slice.DrawAnimation);
             }
         }
     }

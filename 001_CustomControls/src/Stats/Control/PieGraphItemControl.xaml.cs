@@ -20,7 +20,7 @@ namespace CustomControls.Stats.Control
     {
         #region public property
 
-        public DoubleAnimation ani1 { get; set; }
+        public DoubleAnimation DrawAnimation { get; set; }
         public PieStatsView Container { get; set; }
 
         #endregion public property
@@ -34,7 +34,7 @@ namespace CustomControls.Stats.Control
         {
             InitializeComponent();
             // Created up front so callers can set up the animation without a null check.
-            ani1 = new DoubleAnimation();
+            DrawAnimation = new DoubleAnimation();
         }
 
         #endregion public method
