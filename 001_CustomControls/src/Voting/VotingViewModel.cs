@@ -125,10 +125,8 @@ namespace CustomControls.Voting
         {
             get
             {
-                string[] deadline =  new string[4];
-                deadline = Model.Voting_Dead_Line.Split(new char[1] { '-' });
-                DateTime DeadLine = new DateTime(Convert.ToInt32(deadline[0]), Convert.ToInt32(deadline[1]), Convert.ToInt32(deadline[2]), Convert.ToInt32(deadline[3]), 0, 0);
-                return DeadLine;
+                string[] deadline = Model.Voting_Dead_Line.Split(new char[1] { '-' });
+                return new DateTime(Convert.ToInt32(deadline[0]), Convert.ToInt32(deadline[1]), Convert.ToInt32(deadline[2]), Convert.ToInt32(deadline[3]), 0, 0);
             }
         }
         public void GetSize(Double boxwidth, Double boxheight, out int fontsize, out Double gap, out Double[] textheight)
@@ -141,19 +139,19 @@ namespace CustomControls.Voting
             }
             Double[] textheights = new double[count];
             gap = 0;
-            Double sumofheigsts = 0;
+            Double totalTextHeight = 0;
             for (int i = 0; i < count; i++)
             {
-                System.Windows.Media.SolidColorBrush tempbrush = new System.Windows.Media.SolidColorBrush();
-                tempbrush.Color = System.Windows.Media.Color.FromRgb(255, 255, 255);
-                System.Windows.Media.FormattedText tempformattedtext = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, tempbrush);
-                tempformattedtext.MaxTextWidth = (int)boxwidth;
-                tempformattedtext.TextAlignment = TextAlignment.Left;
-                tempformattedtext.Trimming = TextTrimming.None;
-                textheights[i] = (int)tempformattedtext.Height;
-                sumofheigsts = sumofheigsts + textheights[i];
+                System.Windows.Media.SolidColorBrush fontBrush = new System.Windows.Media.SolidColorBrush();
+                fontBrush.Color = System.Windows.Media.Color.FromRgb(255, 255, 255);
+                System.Windows.Media.FormattedText formattedText = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, fontBrush);
+                formattedText.MaxTextWidth = (int)boxwidth;
+                formattedText.TextAlignment = TextAlignment.Left;
+                formattedText.Trimming = TextTrimming.None;
+                textheights[i] = (int)formattedText.Height;
+                totalTextHeight = totalTextHeight + textheights[i];
             }
-            gap = (boxheight - sumofheigsts )/ count;
+            gap = (boxheight - totalTextHeight )/ count;
             if (gap < fontsize * 0.5)
             {
                 do
@@ -163,17 +161,17 @@ namespace CustomControls.Voting
                         break;
                     }
                     fontsize = fontsize - 1;
-                    sumofheigsts = 0;
+                    totalTextHeight = 0;
                     for (int i = 0; i < count; i++)
                     {
-                        System.Windows.Media.FormattedText tempformattedtext = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, new System.Windows.Media.SolidColorBrush());
-                        tempformattedtext.MaxTextWidth = (int)boxwidth;
-                        tempformattedtext.TextAlignment = TextAlignment.Left;
-                        tempformattedtext.Trimming = TextTrimming.None;
-                        textheights[i] = (int)tempformattedtext.Height;
-                        sumofheigsts = sumofheigsts + textheights[i];
+                        System.Windows.Media.FormattedText formattedText = new System.Windows.Media.FormattedText(Model.Vote_Content[i].Vote_Item, System.Globalization.CultureInfo.GetCultureInfo("en-us"), System.Windows.FlowDirection.LeftToRight, new System.Windows.Media.Typeface("Times New Roman"), fontsize, new System.Windows.Media.SolidColorBrush());
+                        formattedText.MaxTextWidth = (int)boxwidth;
+                        formattedText.TextAlignment = TextAlignment.Left;
+                        formattedText.Trimming = TextTrimming.None;
+                        textheights[i] = (int)formattedText.Height;
+                        totalTextHeight = totalTextHeight + textheights[i];
                     }
-                    gap = (boxheight - sumofheigsts) / count;
+                    gap = (boxheight - totalTextHeight) / count;
                 }
                 while (gap < fontsize * 0.5);
             }
@@ -225,7 +223,7 @@ namespace CustomControls.Voting
             {
                 if (_CheckResult == null)
                 {
-                    _CheckResult = new RelayCommand<Grid>((gridname) => {
+                    _CheckResult = new RelayCommand<Grid>((resultGrid) => {
                         double boxwidth = 0;
                         UInt32 resultsum = 0;    //当返回的投票数据全为0时，不显示结果
                         for (int i = 0; i < Model.Vote_Content.Count; i++)
@@ -234,7 +232,7 @@ namespace CustomControls.Voting
                         }
                         if (resultsum > 0)
                         {
-                            ShowVoteResultWindow(gridname, out boxwidth);
+                            ShowVoteResultWindow(resultGrid, out boxwidth);
                             MarginMove = boxwidth.ToString() + ",0,0,0";
                         }
                         else
@@ -253,7 +251,7 @@ namespace CustomControls.Voting
             {
                 if (_BackFromResult == null)
                 {
-                    _BackFromResult = new RelayCommand<Grid>((gridname) =>
+                    _BackFromResult = new RelayCommand<Grid>((resultGrid) =>
                     {
                     });
                 }
@@ -261,7 +259,7 @@ namespace CustomControls.Voting
             }
         }
 
-        public void ShowVoteResultWindow(Grid gridname, out double boxwidth)
+        public void ShowVoteResultWindow(Grid resultGrid, out double boxwidth)
         {
             string path = this.votingTempPath;
             string fileName = @"\VotingPlist.plist";
@@ -269,36 +267,36 @@ namespace CustomControls.Voting
 
             WritePlistFile(filePath);
 
-            StatsModel StatsmodelGlobal = new StatsModel();
-            StatsmodelGlobal._3D = "TRUE";
-            StatsmodelGlobal.Orientation = enumOrientation.VOTING;
-            StatsmodelGlobal.Speed = enumAnimationSpeed.NORMAL;
-            StatsmodelGlobal.Style = enumStatGraphStyle.HISTOGRAM;
-            StatsmodelGlobal.Text_Animation = "TRUE";
-            StatsmodelGlobal.Text_Color = "[0 0 0]";
-            string[] boundarr = Model.Bound_Box.Split(new char[] { ',', ' ' });
-            var tempborder = new Rect(Convert.ToDouble(boundarr[0]) + Convert.ToDouble(boundarr[2])/10, Convert.ToDouble(boundarr[1]) + Convert.ToDouble(boundarr[3])/10, Convert.ToDouble(boundarr[2])*0.8, Convert.ToDouble(boundarr[3])*0.7);
-            StatsmodelGlobal.Bound_Box = tempborder.Left.ToString() + "," + tempborder.Top.ToString() + "," + tempborder.Width.ToString() + "," + tempborder.Height.ToString();
-            StatsmodelGlobal.Data_Path = filePath;
-            StatsViewModel statsvmGlobal = new StatsViewModel(StatsmodelGlobal, this.JournalDataPath, StatsmodelGlobal.Data_Path, false);
-            boxwidth = 0 - statsvmGlobal.Bound_Box.Width/0.8;
+            StatsModel statsModel = new StatsModel();
+            statsModel._3D = "TRUE";
+            statsModel.Orientation = enumOrientation.VOTING;
+            statsModel.Speed = enumAnimationSpeed.NORMAL;
+            statsModel.Style = enumStatGraphStyle.HISTOGRAM;
+            statsModel.Text_Animation = "TRUE";
+            statsModel.Text_Color = "[0 0 0]";
+            string[] bounds = Model.Bound_Box.Split(new char[] { ',', ' ' });
+            var chartBox = new Rect(Convert.ToDouble(bounds[0]) + Convert.ToDouble(bounds[2])/10, Convert.ToDouble(bounds[1]) + Convert.ToDouble(bounds[3])/10, Convert.ToDouble(bounds[2])*0.8, Convert.ToDouble(bounds[3])*0.7);
+            statsModel.Bound_Box = chartBox.Left.ToString() + "," + chartBox.Top.ToString() + "," + chartBox.Width.ToString() + "," + chartBox.Height.ToString();
+            statsModel.Data_Path = filePath;
+            StatsViewModel statsVM = new StatsViewModel(statsModel, this.JournalDataPath, statsModel.Data_Path, false);
+            boxwidth = 0 - statsVM.Bound_Box.Width/0.8;
             if (EmbdByPanimand144)
             {
                 boxwidth = boxwidth / 2;
-                ResetSizeWhenEmbedByPanim(statsvmGlobal);
+                ResetSizeWhenEmbedByPanim(statsVM);
             }
-            statsvmGlobal.JournalDataPath = this.JournalDataPath;
+            statsVM.JournalDataPath = this.JournalDataPath;
             UserControl content = new UserControl();
             content = new ColumnStatsView();
                 
-            DataTemplate temp_Template = null;
-            if (statsvmGlobal.Model.Orientation == enumOrientation.VOTING)
+            DataTemplate itemTemplate = null;
+            if (statsVM.Model.Orientation == enumOrientation.VOTING)
             {
-                temp_Template = (DataTemplate)content.Resources["itemTemplateVote"];
-                (content as ColumnStatsView)._itemsViewControl.ItemTemplate = temp_Template;
+                itemTemplate = (DataTemplate)content.Resources["itemTemplateVote"];
+                (content as ColumnStatsView)._itemsViewControl.ItemTemplate = itemTemplate;
             }
 
-            Rect outerSize = statsvmGlobal.Bound_Box;
+            Rect outerSize = statsVM.Bound_Box;
             if (EmbdByPanimand144)
             {
                 Canvas.SetLeft(content, outerSize.Left/2);
@@ -313,21 +311,21 @@ namespace CustomControls.Voting
                 content.Width = outerSize.Width;
                 content.Height = outerSize.Height;
             }
-            content.DataContext = statsvmGlobal;
-            gridname.Children.Add(content);
+            content.DataContext = statsVM;
+            resultGrid.Children.Add(content);
             content.Visibility = Visibility.Visible;
         }
 
         public void WritePlistFile(string filePath)
         {
             FileStream fs = null;
-            StreamWriter write = null;
+            StreamWriter writer = null;
 
             fs = new FileStream(filePath, FileMode.Create);
-            write = new StreamWriter(fs);
+            writer = new StreamWriter(fs);
 
             int sum = 0;
-            int[] itemPers = new int[Model.Vote_Content.Count];
+            int[] itemPercents = new int[Model.Vote_Content.Count];
 
             for (int i = 0; i < Model.Vote_Content.Count; i++)
             {
@@ -336,38 +334,38 @@ namespace CustomControls.Voting
 
             for (int i = 0; i < Model.Vote_Content.Count; i++)
             {
-                itemPers[i] = (int)((double)voteresdata[i] / (double)sum * 100);
+                itemPercents[i] = (int)((double)voteresdata[i] / sum * 100);
             }
 
             string[] colorNames = Enum.GetNames(typeof(enumVoteColor));
 
-            write.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n");//第一行必须是这个，要不然xmlreader在对其分析时会报解析格式错误.定义版本和编码
-            write.Write("<plist version=\"1.0\">\r\n");
-            write.Write("  <array>\r\n");
+            writer.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n");//第一行必须是这个，要不然xmlreader在对其分析时会报解析格式错误.定义版本和编码
+            writer.Write("<plist version=\"1.0\">\r\n");
+            writer.Write("  <array>\r\n");
             for (int i = 0; i < Model.Vote_Content.Count; i++)
             {
-                write.Write("    <dict>\r\n");
-                write.Write("      <key>" + System.Security.SecurityElement.Escape(Model.Vote_Content[i].Vote_Item) + "</key>\r\n");
+                writer.Write("    <dict>\r\n");
+                writer.Write("      <key>" + System.Security.SecurityElement.Escape(Model.Vote_Content[i].Vote_Item) + "</key>\r\n");
                 if (Model.Vote_Result_Style == "COUNT")
                 {
-                    write.Write("      <string>" + voteresdata[i].ToString() + "</string>\r\n");
+                    writer.Write("      <string>" + voteresdata[i].ToString() + "</string>\r\n");
                 }
                 else
                 {
-                    write.Write("      <string>" + itemPers[i].ToString() + ".1" + "</string>\r\n");
+                    writer.Write("      <string>" + itemPercents[i].ToString() + ".1" + "</string>\r\n");
                 }
-                write.Write("      <key>Color</key>\r\n");
+                writer.Write("      <key>Color</key>\r\n");
                 int colorIndex = i % colorNames.Count();
-                write.Write("      <string>" + colorNames[colorIndex] + "</string>\r\n");
-                write.Write("      <key>Note</key>\r\n");
-                write.Write("      <string>" + Model.Vote_Result_Style + "</string>\r\n");
-                write.Write("    </dict>\r\n");
+                writer.Write("      <string>" + colorNames[colorIndex] + "</string>\r\n");
+                writer.Write("      <key>Note</key>\r\n");
+                writer.Write("      <string>" + Model.Vote_Result_Style + "</string>\r\n");
+                writer.Write("    </dict>\r\n");
                 
             }
-            write.Write("  </array>\r\n");
-            write.Write("</plist>\r\n");
-            write.Flush();
-            write.Close();
+            writer.Write("  </array>\r\n");
+            writer.Write("</plist>\r\n");
+            writer.Flush();
+            writer.Close();
             fs.Close();
         }
 
@@ -384,9 +382,8 @@ namespace CustomControls.Voting
             {
                 System.Windows.Forms.MessageBox.Show("解析图表plist数据文件异常，请检查数据文件", "错误信息", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
-            List<ColumnItemVM> columnistitem = VM.CreateAllColumnItemVM(itemModels);
-            var observable = new System.Collections.ObjectModel.ObservableCollection<StatsGraphItemVMBase>(columnistitem);
-            VM.DisplayingItems = observable;
+            List<ColumnItemVM> columnItems = VM.CreateAllColumnItemVM(itemModels);
+            VM.DisplayingItems = new System.Collections.ObjectModel.ObservableCollection<StatsGraphItemVMBase>(columnItems);
             VM.ReCalcItemSize_Column(VM.IniWidth, VM.IniHeight);
         }
         public override void Start()
