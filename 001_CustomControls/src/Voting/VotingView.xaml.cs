@@ -20,7 +20,7 @@ namespace CustomControls.Voting
             Messenger.Default.Register<NotificationMessage>(this, (nm) => { });
         }
    
-        private int itemnumber;
+        private int itemCount;
         private System.Windows.Controls.Image[] voteimg;
         public void OnLoaded(Object sender, RoutedEventArgs e)
         {
@@ -56,25 +56,25 @@ namespace CustomControls.Voting
             panel2.Children.Clear();
             grid1.Children.Clear();
             //设置itemnumber的值
-            itemnumber = (this.DataContext as VotingViewModel).Model.Vote_Content.Count;
+            itemCount = (this.DataContext as VotingViewModel).Model.Vote_Content.Count;
             //初始化数组，设置数组长度
-            (this.DataContext as VotingViewModel).votedata = new uint[itemnumber];
+            (this.DataContext as VotingViewModel).votedata = new uint[itemCount];
             // The results already cast stay through a second load.
             if ((this.DataContext as VotingViewModel).voteresdata == null)
             {
-                (this.DataContext as VotingViewModel).voteresdata = new uint[itemnumber];
+                (this.DataContext as VotingViewModel).voteresdata = new uint[itemCount];
             }
             // votedata, voteresdata and voteimg get one slot per Vote_Content entry, so the same
-            // index refers to the same option in each. With no entries, itemheight.Min() throws.
-            voteimg = new Image[itemnumber];
-            int size=0;         
+            // index refers to the same option in each. With no entries, itemHeights.Min() throws.
+            voteimg = new Image[itemCount];
+            int fontSize=0;         
             double margin=0;
             //内容高度数组，存储每个选项的真实高度
-            double[] itemheight = new double[itemnumber];
+            double[] itemHeights = new double[itemCount];
 
             //投票选项内容
-            System.Windows.Rect tmpRect = (this.DataContext as VotingViewModel).Bound_Box;
-            double width = tmpRect.Width;
+            System.Windows.Rect bounds = (this.DataContext as VotingViewModel).Bound_Box;
+            double width = bounds.Width;
             double height = (this.DataContext as VotingViewModel).Bound_Box.Height;
             // Inside a PanimView at 144 DPI the box is halved, e.g. 400x300 becomes 200x150.
             // GetSize then gets 70% of it.
@@ -86,25 +86,25 @@ namespace CustomControls.Voting
                     height /= 2;
                 }
             }
-            (this.DataContext as VotingViewModel).GetSize(width * 0.7, height * 0.7, out size, out margin, out itemheight);
+            (this.DataContext as VotingViewModel).GetSize(width * 0.7, height * 0.7, out fontSize, out margin, out itemHeights);
 
             //选项内容高度最小值
-            double iheight = itemheight.Min();
+            double minItemHeight = itemHeights.Min();
 
             //投选项框view
-            for (int i = 0; i < itemnumber; i++)
+            for (int i = 0; i < itemCount; i++)
             {
                 voteimg[i] = new Image();
-                string iconname = "Theme\\Image\\button.png";
-                voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(iconname, UriKind.Relative));
+                string uncheckedIcon = "Theme\\Image\\button.png";
+                voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(uncheckedIcon, UriKind.Relative));
                 voteimg[i].Tag = false;
                 (this.DataContext as VotingViewModel).votedata[i] = 0;
                 // The check box is a tenth of the box width, capped at the smallest item height
                 // and kept square. For example, width 300 and smallest height 24 give 24x24.
                 voteimg[i].Width = width / 10;
-                if(voteimg[i].Width>iheight)
+                if(voteimg[i].Width>minItemHeight)
                 {
-                    voteimg[i].Width=iheight;
+                    voteimg[i].Width=minItemHeight;
                 }
                 voteimg[i].Height = voteimg[i].Width;
                 //投票框与item对应上下居中
@@ -113,14 +113,14 @@ namespace CustomControls.Voting
                     // Each image is top-aligned in the single cell of panel1, so its margin is an
                     // offset from the panel top. For the first box, margin 10, item height 30 and
                     // box 20 give 5 + 15 - 10 = 10, which centres it on the first item.
-                    voteimg[i].Margin = new Thickness(0,margin / 2 + itemheight[i] / 2 - voteimg[i].Height / 2, 0, 0);
+                    voteimg[i].Margin = new Thickness(0,margin / 2 + itemHeights[i] / 2 - voteimg[i].Height / 2, 0, 0);
                 }
                 else {
-                    double all=margin / 2;
+                    double top=margin / 2;
                     for (int j = 0; j < i; j++) {
-                        all = all + itemheight[j] + margin;
+                        top = top + itemHeights[j] + margin;
                     }
-                    voteimg[i].Margin = new Thickness(0, all + itemheight[i] / 2 - voteimg[i].Height / 2, 0, 0);
+                    voteimg[i].Margin = new Thickness(0, top + itemHeights[i] / 2 - voteimg[i].Height / 2, 0, 0);
                 }
 
                 // The name carries the index after the seven characters of "voteimg"; click
@@ -134,8 +134,8 @@ namespace CustomControls.Voting
                 TextBlock voteitem = new TextBlock();
                 voteitem.Text = (this.DataContext as VotingViewModel).Model.Vote_Content[i].Vote_Item;
                 voteitem.TextWrapping = System.Windows.TextWrapping.Wrap;
-                voteitem.FontSize = size;
-                voteitem.Height = itemheight[i];
+                voteitem.FontSize = fontSize;
+                voteitem.Height = itemHeights[i];
                 voteitem.Foreground = (this.DataContext as VotingViewModel).Font_Color;
                 voteitem.FontFamily = new System.Windows.Media.FontFamily("Times New Roman");
                 // Items stack in panel2 with half a margin above the first and a full margin
@@ -156,11 +156,11 @@ namespace CustomControls.Voting
         {
             (e as System.Windows.Input.MouseEventArgs).Handled = true;
 
-            string defaulticonname = "Theme\\Image\\button.png";
-            string iconname = "Theme\\Image\\buttoned.png";
-            Image imgTemp = sender as Image;
+            string uncheckedIcon = "Theme\\Image\\button.png";
+            string checkedIcon = "Theme\\Image\\buttoned.png";
+            Image clickedImage = sender as Image;
             // Tag holds the checked state as a bool, and every box starts as false.
-            if (false == (bool)imgTemp.Tag)
+            if (false == (bool)clickedImage.Tag)
             {
                 (sender as Image).Tag = true;
 
@@ -169,17 +169,17 @@ namespace CustomControls.Voting
                 {
                     // Single choice: the clicked item is checked and counted, and every other item
                     // is unchecked with its count reset to 0.
-                    for (int i = 0; i < itemnumber; i++)
+                    for (int i = 0; i < itemCount; i++)
                     {
                         if ((sender as Image).Name.Substring(7, (sender as Image).Name.Length - 7) == i.ToString())
                         {
-                            voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(iconname, UriKind.Relative));
+                            voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(checkedIcon, UriKind.Relative));
                             (this.DataContext as VotingViewModel).votedata[i] += 1;
                         }
                         else
                         {
                             voteimg[i].Tag = false;
-                            voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(defaulticonname, UriKind.Relative));
+                            voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(uncheckedIcon, UriKind.Relative));
                             (this.DataContext as VotingViewModel).votedata[i] = 0;
                         }
                     }
@@ -187,10 +187,10 @@ namespace CustomControls.Voting
                 //多选投票
                 else
                 {
-                    (sender as Image).Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(iconname, UriKind.RelativeOrAbsolute));
+                    (sender as Image).Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(checkedIcon, UriKind.RelativeOrAbsolute));
                     // Multiple choice: only the clicked item's count changes, and other selections
                     // stay as they are.
-                    for (int i = 0; i < itemnumber; i++)
+                    for (int i = 0; i < itemCount; i++)
                     {
                         if ((sender as Image).Name.Substring(7, (sender as Image).Name.Length - 7) == i.ToString())
                         {
@@ -202,9 +202,9 @@ namespace CustomControls.Voting
             else
             {
                 (sender as Image).Tag = false;
-                (sender as Image).Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(defaulticonname, UriKind.RelativeOrAbsolute));
+                (sender as Image).Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(uncheckedIcon, UriKind.RelativeOrAbsolute));
                 // Unchecking takes one off the clicked item's count.
-                for (int i = 0; i < itemnumber; i++)
+                for (int i = 0; i < itemCount; i++)
                 {
                     if ((sender as Image).Name.Substring(7, (sender as Image).Name.Length - 7) == i.ToString())
                     {
@@ -221,11 +221,11 @@ namespace CustomControls.Voting
             grid1.Children.Clear();
             (this.DataContext as VotingViewModel).MarginMove = "0,0,0,0";
             //初始化投票框到初始态
-            string defaulticonname = "Theme\\Image\\button.png";
-            for (int i = 0; i < itemnumber; i++)
+            string uncheckedIcon = "Theme\\Image\\button.png";
+            for (int i = 0; i < itemCount; i++)
             {
                 voteimg[i].Tag = false;
-                voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(defaulticonname, UriKind.RelativeOrAbsolute));
+                voteimg[i].Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(uncheckedIcon, UriKind.RelativeOrAbsolute));
                 (this.DataContext as VotingViewModel).votedata[i] = 0;
             }
         }
