@@ -27,10 +27,10 @@ namespace CustomControls.WeiBo
         OAuth oauth;
 
         /// <summary>
-        /// weibonum is the item count requested per page; pagenum is the 1-based page passed to the
+        /// pageSize is the item count requested per page; pagenum is the 1-based page passed to the
         /// API.
         /// </summary>
-        private int weibonum = 15;
+        private int pageSize = 15;
         private int pagenum = 1;
 
         public string Tokenfilepath = string.Empty;
@@ -124,8 +124,8 @@ namespace CustomControls.WeiBo
                 // Four millimetre values (x, y, width, height) are turned into pixels as mm × dpi
                 // / 25.4. For example, 50.8 mm at 96 dpi gives 192. Fewer than four pieces throws
                 // IndexOutOfRangeException.
-                string[] ss = Model.Share_Func_Box.Split(new char[] { ',', ' ' });
-                return new System.Windows.Rect(Convert.ToDouble(ss[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(ss[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(ss[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(ss[3]) * MainMsg.maindpi / 25.4);
+                string[] box = Model.Share_Func_Box.Split(new char[] { ',', ' ' });
+                return new System.Windows.Rect(Convert.ToDouble(box[0]) * MainMsg.maindpi / 25.4, Convert.ToDouble(box[1]) * MainMsg.maindpi / 25.4, Convert.ToDouble(box[2]) * MainMsg.maindpi / 25.4, Convert.ToDouble(box[3]) * MainMsg.maindpi / 25.4);
             }
         }
 
@@ -151,92 +151,80 @@ namespace CustomControls.WeiBo
 
         public Collection WeiBoStart()
         {
-            Collection cc = null;
+            Collection statuses = null;
 
             Tokenfilepath = weiboTempPath + "\\token.txt";
 
             // Without a valid stored token, only the login hint is shown and null is returned.
-            bool NQ = TestToken();
-            if (NQ)
+            if (TestToken())
             {
-                cc = WeiBoShow();
+                statuses = WeiBoShow();
             }
             else
             {
                 ShowLogin();
             }
 
-            return cc;
+            return statuses;
         }
 
         public Collection Refresh()
         {
-            Collection cc = null;
             // Going back to page 1 also means the offline cache is rewritten after the fetch.
             pagenum = 1;
-            cc = WeiBoStart();
-            
-            return cc;
+            return WeiBoStart();
         }
 
         public Collection MoreData()
         {
-            Collection cc = null;
             // pagenum changes before the fetch and stays changed even when the fetch returns null.
             pagenum = pagenum + 1;
-            cc = WeiBoStart();
-
-            return cc;
+            return WeiBoStart();
         }
 
         public Collection LittleData()
         {
-            Collection cc = null;
             pagenum = pagenum - 1;
-            cc = WeiBoStart();
-
-            return cc;
+            return WeiBoStart();
         }
 
         public bool TestToken()
         {
-            bool bb = false;
+            bool valid = false;
             if (File.Exists(Tokenfilepath))
             {
                 CustomControls.Core.Service.ReadFile(Tokenfilepath, out accessToken);
                 // oauth is only created when a token file exists. GetToken reports failure while
                 // it is still null.
                 oauth = new OAuth(AppKey, AppSecret, accessToken, "");
-                TokenResult tt = oauth.VerifierAccessToken();
-
-                if (tt == TokenResult.Success)//OK，为0
+                if (oauth.VerifierAccessToken() == TokenResult.Success)//OK，为0
                 {
-                    bb = true;
+                    valid = true;
                 }
             }
-            return bb;
+            return valid;
         }
 
-        public bool GetToken(string codestr)
+        public bool GetToken(string code)
         {
-            bool ff = true;
+            bool succeeded = true;
             if (oauth == null)
             {
                 System.Windows.Forms.MessageBox.Show("授权失败，请重试！", "错误信息");
-                ff = false;
-                return ff;
+                succeeded = false;
+                return succeeded;
             }
 
-            oauth.GetAccessTokenByAuthorizationCode(codestr);
+            oauth.GetAccessTokenByAuthorizationCode(code);
 
             // Success is judged only by AccessToken being non-empty after the exchange.
             if (string.IsNullOrEmpty(oauth.AccessToken))
             {
                 System.Windows.Forms.MessageBox.Show("授权失败，请重试！", "错误信息");
-                ff = false;
+                succeeded = false;
             }
 
-            return ff;
+            return succeeded;
         }
 
         public void ShowLogin()
@@ -247,7 +235,7 @@ namespace CustomControls.WeiBo
         public Collection WeiBoShow()
         {
             Client client = new Client(oauth);
-            Collection cc = null;
+            Collection statuses = null;
             string wbType = Model.WeiBo_Type;
             try
             {
@@ -258,26 +246,26 @@ namespace CustomControls.WeiBo
                     string keyWords = Model.WeiBo_Info;
 
                     SearchInterface search = new SearchInterface(client);
-                    cc = search.Topics(keyWords, weibonum, pagenum);
+                    statuses = search.Topics(keyWords, pageSize, pagenum);
                 }
                 else
                 {
-                    string weuid = "WEIBO_USER_ID";
+                    string userId = "WEIBO_USER_ID";
 
-                    StatusInterface ss = new StatusInterface(client);
-                    cc = ss.UserTimeline(weuid, "", "1", "", weibonum, pagenum, false, 0, false);
+                    StatusInterface statusInterface = new StatusInterface(client);
+                    statuses = statusInterface.UserTimeline(userId, "", "1", "", pageSize, pagenum, false, 0, false);
                 }
             }
             catch
             {
                 // This is the same per-model path that saveWeiboData writes to:
                 // weiboTempPath\weiboCache\<ID>\weibo.txt.
-                string locafilepath = weiboTempPath + "\\weiboCache\\" + Model.ID.ToString() + "\\weibo.txt";
+                string cacheFile = weiboTempPath + "\\weiboCache\\" + Model.ID.ToString() + "\\weibo.txt";
 
-                // Only page 1 can be served offline. Later pages show a message and leave cc null.
+                // Only page 1 can be served offline. Later pages show a message and leave statuses null.
                 if (pagenum == 1)
                 {
-                    cc = loadLocaweiboSource(locafilepath);
+                    statuses = loadLocalWeiboSource(cacheFile);
                 } 
                 else
                 {
@@ -287,113 +275,111 @@ namespace CustomControls.WeiBo
                 
             }
 
-            // Only page 1 is cached. The cache is rewritten even when cc was just loaded from it.
-            if (cc != null && pagenum == 1)
+            // Only page 1 is cached. The cache is rewritten even when statuses was just loaded from it.
+            if (statuses != null && pagenum == 1)
             {
             //保存所有得到的微博
                 string cachepath = weiboTempPath + "\\weiboCache\\" + Model.ID.ToString() + "\\";
-                saveWeiboData(cachepath, "weibo.txt", cc);
+                saveWeiboData(cachepath, "weibo.txt", statuses);
             }
             
-            if (cc != null)
+            if (statuses != null)
             {
                 // Parsing runs on a worker thread, so WeiBoShow returns before DisplayingItems
                 // changes.
-                ParseWeiBoMsg(cc, wbType);
+                ParseWeiBoMsg(statuses, wbType);
             }
 
-            return cc;
+            return statuses;
         }
 
-        public void ParseWeiBoMsg(NetDimension.Weibo.Entities.status.Collection cc, string wbType)
+        public void ParseWeiBoMsg(NetDimension.Weibo.Entities.status.Collection statuses, string wbType)
         {
             // wbView must be assigned before this runs, because the worker thread uses its
             // Dispatcher and resources.
             Thread downLoadWeiboThread = new Thread(new ThreadStart(delegate
             {
-                IEnumerable<Entity> List = cc.Statuses;
-                Entity[] ee = List.ToArray();
+                Entity[] entities = statuses.Statuses.ToArray();
 
                 List<WeiBoItemModel> WeiBoItemModelList = new List<WeiBoItemModel>();
                 List<WeiBoItemVM> WeiBoItemVMList = new List<WeiBoItemVM>();
 
-                foreach (Entity et in ee)
+                foreach (Entity entity in entities)
                 {
-                    WeiBoItemModel WeiBoitemModel = new WeiBoItemModel();
-                    WeiBoitemModel.MainTextVisibility = System.Windows.Visibility.Collapsed;
-                    WeiBoitemModel.subMainTextVisibility = System.Windows.Visibility.Collapsed;
+                    WeiBoItemModel itemModel = new WeiBoItemModel();
+                    itemModel.MainTextVisibility = System.Windows.Visibility.Collapsed;
+                    itemModel.subMainTextVisibility = System.Windows.Visibility.Collapsed;
 
-                    WeiBoitemModel.CreatTime = et.CreatedAt; //发表时间
+                    itemModel.CreatTime = entity.CreatedAt; //发表时间
 
                     //以下是发布人的微博
-                    if (et.Text != null)
+                    if (entity.Text != null)
                     {
-                        WeiBoitemModel.MainText = et.Text;
-                        WeiBoitemModel.MainTextVisibility = System.Windows.Visibility.Visible;
+                        itemModel.MainText = entity.Text;
+                        itemModel.MainTextVisibility = System.Windows.Visibility.Visible;
                     }
-                    WeiBoitemModel.NickName = et.User.ScreenName;
+                    itemModel.NickName = entity.User.ScreenName;
 
                     if (wbType == "WEIBO_TALK")
                     {
                         // Avatars are set only for topic search results.
-                        WeiBoitemModel.UserThumbImg = et.User.ProfileImageUrl;
+                        itemModel.UserThumbImg = entity.User.ProfileImageUrl;
                     }
 
-                    WeiBoitemModel.ContentImg = et.ThumbnailPictureUrl;
+                    itemModel.ContentImg = entity.ThumbnailPictureUrl;
 
                     //以下是否含有转发的微博
-                    if (et.RetweetedStatus != null)
+                    if (entity.RetweetedStatus != null)
                     {
-                        if (et.RetweetedStatus.Text != null)
+                        if (entity.RetweetedStatus.Text != null)
                         {
-                            WeiBoitemModel.subMainText = et.RetweetedStatus.Text;
-                            WeiBoitemModel.subMainTextVisibility = System.Windows.Visibility.Visible;
+                            itemModel.subMainText = entity.RetweetedStatus.Text;
+                            itemModel.subMainTextVisibility = System.Windows.Visibility.Visible;
                         }
-                        if (et.RetweetedStatus.User != null && et.RetweetedStatus.User.ScreenName != null)
+                        if (entity.RetweetedStatus.User != null && entity.RetweetedStatus.User.ScreenName != null)
                         {
-                            WeiBoitemModel.subNickName = et.RetweetedStatus.User.ScreenName + ": ";
+                            itemModel.subNickName = entity.RetweetedStatus.User.ScreenName + ": ";
                         }
 
-                        if (et.RetweetedStatus.ThumbnailPictureUrl != null)
+                        if (entity.RetweetedStatus.ThumbnailPictureUrl != null)
                         {
-                            WeiBoitemModel.subContentImg = et.RetweetedStatus.ThumbnailPictureUrl;
+                            itemModel.subContentImg = entity.RetweetedStatus.ThumbnailPictureUrl;
                         }
                     }
 
-                    WeiBoItemModelList.Add(WeiBoitemModel);
+                    WeiBoItemModelList.Add(itemModel);
 
-                    WeiBoItemVM tempWeiBoItemVM = new WeiBoItemVM();
+                    WeiBoItemVM itemVM = new WeiBoItemVM();
 
                     //发布人的posterModel
-                    tempWeiBoItemVM.CreatTime = WeiBoitemModel.CreatTime;
-                    tempWeiBoItemVM.MainText = WeiBoitemModel.MainText;
-                    tempWeiBoItemVM.MainTextVisibility = WeiBoitemModel.MainTextVisibility;
-                    tempWeiBoItemVM.NickName = WeiBoitemModel.NickName;
-                    tempWeiBoItemVM.UserThumbImg = WeiBoitemModel.UserThumbImg;
-                    tempWeiBoItemVM.ContentImg = WeiBoitemModel.ContentImg;
+                    itemVM.CreatTime = itemModel.CreatTime;
+                    itemVM.MainText = itemModel.MainText;
+                    itemVM.MainTextVisibility = itemModel.MainTextVisibility;
+                    itemVM.NickName = itemModel.NickName;
+                    itemVM.UserThumbImg = itemModel.UserThumbImg;
+                    itemVM.ContentImg = itemModel.ContentImg;
 
-                    tempWeiBoItemVM.subMainTextVisibility = WeiBoitemModel.subMainTextVisibility;
+                    itemVM.subMainTextVisibility = itemModel.subMainTextVisibility;
 
-                    if (et.RetweetedStatus != null)
+                    if (entity.RetweetedStatus != null)
                     {
-                        tempWeiBoItemVM.subMainText = WeiBoitemModel.subNickName + WeiBoitemModel.subMainText;
-                        tempWeiBoItemVM.subContentImg = WeiBoitemModel.subContentImg;
+                        itemVM.subMainText = itemModel.subNickName + itemModel.subMainText;
+                        itemVM.subContentImg = itemModel.subContentImg;
                     }
 
-                    WeiBoItemVMList.Add(tempWeiBoItemVM);
+                    WeiBoItemVMList.Add(itemVM);
                 }
 
                 // Invoke is synchronous; the worker waits until the UI thread has applied the
                 // template and the items.
                 wbView.Dispatcher.Invoke(new Action(delegate
                 {
-                    DataTemplate dt = (DataTemplate)wbView.Resources["singleWeiBo"];
-                    wbView._WeiBoitemsControl.ItemTemplate = dt;
+                    DataTemplate itemTemplate = (DataTemplate)wbView.Resources["singleWeiBo"];
+                    wbView._WeiBoitemsControl.ItemTemplate = itemTemplate;
 
-                    ObservableCollection<WeiBoItemVM> tempDisPlayItems = new ObservableCollection<WeiBoItemVM>(WeiBoItemVMList);
                     // A new collection replaces the old one, so each fetched page replaces the
                     // previous list rather than extending it.
-                    this.DisplayingItems = tempDisPlayItems;
+                    this.DisplayingItems = new ObservableCollection<WeiBoItemVM>(WeiBoItemVMList);
                 }));
 
             }));
@@ -463,7 +449,7 @@ namespace CustomControls.WeiBo
 
                 try
                 {
-                    // UTF-8 keeps every character; its byte-order mark makes loadLocaweiboSource's
+                    // UTF-8 keeps every character; its byte-order mark makes loadLocalWeiboSource's
                     // reader read it as UTF-8 ahead of its gb2312 default.
                     fileWriter = new StreamWriter(pageFile, false, Encoding.UTF8);
                     fileWriter.Write(weiboSource);
@@ -485,11 +471,11 @@ namespace CustomControls.WeiBo
         ///把微博内容保存的本地文件里读出来并转换为json
         ///</summary>
         ///<param name="filepath">文件路径</param>
-        private NetDimension.Weibo.Entities.status.Collection loadLocaweiboSource(string filepath)
+        private NetDimension.Weibo.Entities.status.Collection loadLocalWeiboSource(string filepath)
         {
             // Returns null when the file is missing or empty. Read or parse errors are rethrown to
             // the caller, which inside WeiBoShow's catch escape WeiBoShow.
-            NetDimension.Weibo.Entities.status.Collection cc = null;
+            NetDimension.Weibo.Entities.status.Collection statuses = null;
             StreamReader fileReader = null;
             string filecontent = "";
             try
@@ -515,12 +501,12 @@ namespace CustomControls.WeiBo
 
             if (!string.IsNullOrEmpty(filecontent))
             {
-                System.IO.TextReader tr = null;
+                System.IO.TextReader reader = null;
                 try
                 {
-                    NetDimension.Json.JsonSerializer ds = new NetDimension.Json.JsonSerializer();
-                    tr = new StringReader(filecontent);
-                    cc = (NetDimension.Weibo.Entities.status.Collection)ds.Deserialize(tr, typeof(NetDimension.Weibo.Entities.status.Collection));
+                    NetDimension.Json.JsonSerializer serializer = new NetDimension.Json.JsonSerializer();
+                    reader = new StringReader(filecontent);
+                    statuses = (NetDimension.Weibo.Entities.status.Collection)serializer.Deserialize(reader, typeof(NetDimension.Weibo.Entities.status.Collection));
                 }
                 catch (Exception ex)
                 {
@@ -528,25 +514,25 @@ namespace CustomControls.WeiBo
                 }
                 finally
                 {
-                    if (tr != null)
+                    if (reader != null)
                     {
-                        tr.Close();
-                        tr.Dispose();
+                        reader.Close();
+                        reader.Dispose();
                     }
                 }
             }
             
-            return cc;
+            return statuses;
         }
 
         ///<summary>
         ///把微博内容保存的本地文件里读出来并转换为json
         ///</summary>
         ///<param name="filepath">文件路径</param>
-        private NetDimension.Weibo.Entities.status.Collection loadLocaweiboData(string filepath)
+        private NetDimension.Weibo.Entities.status.Collection loadLocalWeiboData(string filepath)
         {
-            // Same steps and results as loadLocaweiboSource.
-            NetDimension.Weibo.Entities.status.Collection cc = null;
+            // Same steps and results as loadLocalWeiboSource.
+            NetDimension.Weibo.Entities.status.Collection statuses = null;
             StreamReader fileReader = null;
             string filecontent = "";
             try
@@ -572,12 +558,12 @@ namespace CustomControls.WeiBo
 
             if (!string.IsNullOrEmpty(filecontent))
             {
-                System.IO.TextReader tr = null;
+                System.IO.TextReader reader = null;
                 try
                 {
-                    NetDimension.Json.JsonSerializer ds = new NetDimension.Json.JsonSerializer();
-                    tr = new StringReader(filecontent);
-                    cc = (NetDimension.Weibo.Entities.status.Collection)ds.Deserialize(tr, typeof(NetDimension.Weibo.Entities.status.Collection));
+                    NetDimension.Json.JsonSerializer serializer = new NetDimension.Json.JsonSerializer();
+                    reader = new StringReader(filecontent);
+                    statuses = (NetDimension.Weibo.Entities.status.Collection)serializer.Deserialize(reader, typeof(NetDimension.Weibo.Entities.status.Collection));
                 }
                 catch (Exception ex)
                 {
@@ -585,24 +571,24 @@ namespace CustomControls.WeiBo
                 }
                 finally
                 {
-                    if (tr != null)
+                    if (reader != null)
                     {
-                        tr.Close();
-                        tr.Dispose();
+                        reader.Close();
+                        reader.Dispose();
                     }
                 }
             }
 
-            return cc;
+            return statuses;
         }
 
         private string getImageName(string imageUrl)
         {
-            string str = "";
-            str = imageUrl.Substring(7);
-            str = str.Replace('/', '@');
+            string imageName = "";
+            imageName = imageUrl.Substring(7);
+            imageName = imageName.Replace('/', '@');
 
-            return str;
+            return imageName;
         }
     }
 }
