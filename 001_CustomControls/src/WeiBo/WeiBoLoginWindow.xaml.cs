@@ -41,8 +41,7 @@ namespace CustomControls.WeiBo
         public void ShowLogin()
         {
             //判断是否联网
-            bool tmpIsInternetConnect = Service.IsInternetConnect();
-            if (tmpIsInternetConnect == true)
+            if (Service.IsInternetConnect() == true)
             {
                 oauth = new OAuth(AppKey, AppSecret, CallbackUrl);
                 string url = oauth.GetAuthorizeURL(ResponseType.code);
@@ -56,25 +55,25 @@ namespace CustomControls.WeiBo
         }
         private void wb_Navigated(object sender, NavigationEventArgs e)
         {
-            string wburl = e.Uri.ToString();
-            if (wburl.Contains("code="))
+            string url = e.Uri.ToString();
+            if (url.Contains("code="))
             {
                 // Takes exactly the 32 characters after "code="; a shorter remainder throws
                 // ArgumentOutOfRangeException.
-                string codestr = wburl.Substring(wburl.IndexOf("code=") + 5, 32);
-                bool result = GetToken(codestr);
+                string code = url.Substring(url.IndexOf("code=") + 5, 32);
+                bool result = GetToken(code);
                 if (result)
                 {
                     // The window closes before retryWeiBoStartEvent is raised. The handler is read
                     // from a WeiBoViewModel DataContext, and any other type throws here.
                     this.Close();
-                    EventHandler logined = (this.DataContext as WeiBoViewModel).retryWeiBoStartEvent;
-                    if (logined != null)
+                    EventHandler handler = (this.DataContext as WeiBoViewModel).retryWeiBoStartEvent;
+                    if (handler != null)
                     {
-                        logined(this, EventArgs.Empty);
+                        handler(this, EventArgs.Empty);
                     }
-                    WeiBoViewModel tmpModel = this.DataContext as WeiBoViewModel;
-                    tmpModel.Loggedin = true;
+                    WeiBoViewModel vm = this.DataContext as WeiBoViewModel;
+                    vm.Loggedin = true;
                 }
                 else
                 {
@@ -89,7 +88,7 @@ namespace CustomControls.WeiBo
         /// <summary>
         /// 获取token
         /// </summary> 
-        public bool GetToken(string codestr)
+        public bool GetToken(string code)
         {
 
             // Returns false after showing a message when no OAuth exists or no token comes back.
@@ -102,7 +101,7 @@ namespace CustomControls.WeiBo
             }
             if (res)
             {
-                oauth.GetAccessTokenByAuthorizationCode(codestr);
+                oauth.GetAccessTokenByAuthorizationCode(code);
 
                 if (string.IsNullOrEmpty(oauth.AccessToken))
                 {
