@@ -33,7 +33,7 @@ namespace CustomControls.WeiBo
     public class WeiBoLocalDataModel
     {
 
-        public List<WeiBoLocalDataIetmModel> WeiBoData_Array { get; set; }
+        public List<WeiBoLocalDataItemModel> WeiBoData_Array { get; set; }
 
     }
 
@@ -42,7 +42,7 @@ namespace CustomControls.WeiBo
     /// Flat record for one post; the retweeted_status fields hold the reposted post's text, picture
     /// and author.
     /// </summary>
-    public class WeiBoLocalDataIetmModel   
+    public class WeiBoLocalDataItemModel   
     {
 
         ///发布时间
