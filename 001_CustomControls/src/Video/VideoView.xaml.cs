@@ -90,44 +90,42 @@ namespace CustomControls.Video
             if ((this.DataContext as VideoViewModel).Model.FPO_Content_Image != null)
 
             {
-                String _BGPath = null;
+                String previewPath = null;
                 try
                 {
                     // The bitmap is built only to check the path. On failure videores becomes -1,
                     // which later blocks autoplay, and a fallback image is shown.
                     BitmapImage bitmap = new BitmapImage(new Uri((this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.FPO_Content_Image));
-                    _BGPath = (this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.FPO_Content_Image;
+                    previewPath = (this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.FPO_Content_Image;
                    
                 }
                 catch
                 {
                     (this.DataContext as VideoViewModel).videores = -1;
-                    _BGPath = "../Common/Theme/Image/ImageError.png";
+                    previewPath = "../Common/Theme/Image/ImageError.png";
                 }
-                (this.DataContext as VideoViewModel).videobmp = _BGPath;
+                (this.DataContext as VideoViewModel).videobmp = previewPath;
                 
             }
             else
             {
-                string vieoname = (this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.Video_Path;
+                string videoPath = (this.DataContext as VideoViewModel).JournalDataPath + (this.DataContext as VideoViewModel).Model.Video_Path;
 //生成临时文件名，如果存在，则数字累加再找
                 for (int i = 0; ; i++)
                 {
-                    string num =  (i+1).ToString();
-                    string rc = @"\videoimg"+num+".png";
-                    videoimgpath = (this.DataContext as VideoViewModel).videoTempPath + rc;
+                    string fileName = @"\videoimg"+(i+1).ToString()+".png";
+                    videoimgpath = (this.DataContext as VideoViewModel).videoTempPath + fileName;
                     if (!System.IO.File.Exists(videoimgpath))
                     {
                         break;
                     }
                 }
-                GenMp4Image(vieoname, videoimgpath);
+                GenMp4Image(videoPath, videoimgpath);
                 if (!System.IO.File.Exists(videoimgpath))
                 {
                     videoimgpath = "../Common/Theme/Image/videoimgerror.jpg";
                 }
-                string url = videoimgpath;
-                (this.DataContext as VideoViewModel).videobmp = url;
+                (this.DataContext as VideoViewModel).videobmp = videoimgpath;
             }
 
             (this.DataContext as VideoViewModel).videoview = this;
@@ -174,7 +172,7 @@ namespace CustomControls.Video
         {
             // Autoplay needs all of these: visible, player still in grid0, Auto_Play set and
             // preview loaded.
-            if ((Visibility)Visibility.Visible == this.Visibility &&this.grid0.Children.Contains(this.mediaPlayer) && (this.DataContext as VideoViewModel).Model.Auto_Play && (this.DataContext as VideoViewModel).videores == 0)
+            if (Visibility.Visible == this.Visibility &&this.grid0.Children.Contains(this.mediaPlayer) && (this.DataContext as VideoViewModel).Model.Auto_Play && (this.DataContext as VideoViewModel).videores == 0)
             {
                 (this.DataContext as VideoViewModel).VideoPLAY(false);
             }
@@ -239,15 +237,15 @@ namespace CustomControls.Video
                 if (vmodel.AutoFullScreen && !ControlHelper.CustomeControlFullScreen)
                 {
                     buttonPanel.resizeButton.IsChecked = true;
-                    EventHandler ev = GetFullScreenEventHandler;
-                    if (ev != null)
+                    EventHandler handler = GetFullScreenEventHandler;
+                    if (handler != null)
                     {
-                        ev(this, EventArgs.Empty);
+                        handler(this, EventArgs.Empty);
                         ControlHelper.CustomeControlFullScreen = true;
                     }
                     FullScreenState = true;
                 }
-			    vmodel.Isfistplay=false;
+			    vmodel.IsFirstPlay=false;
             }
             (this.DataContext as VideoViewModel).delayplay.Stop();
         }
@@ -266,8 +264,7 @@ namespace CustomControls.Video
             }
             else
             {
-                TimeSpan span = new TimeSpan(0);
-                mediaPlayer.Position = span;
+                mediaPlayer.Position = new TimeSpan(0);
                 mediaPlayer.Pause();
                 (this.DataContext as VideoViewModel).Play_Image = "Theme/Image/play_1.png";
                 (this.DataContext as VideoViewModel).controlBGMusicEvent(this, new ControlBGMusicEventArgs(false));
@@ -281,15 +278,15 @@ namespace CustomControls.Video
                     // play as a first play and re-initialises the player.
                     if ((this.DataContext as VideoViewModel).AutoFullScreen)
                     {
-                        EventHandler ev = GetUnFullScreenEventHandler;
-                        if (ev != null)
+                        EventHandler handler = GetUnFullScreenEventHandler;
+                        if (handler != null)
                         {
-                            ev(this, EventArgs.Empty);
+                            handler(this, EventArgs.Empty);
                             ControlHelper.CustomeControlFullScreen = false;
                         }
                         FullScreenState = false;
                     }
-                    (this.DataContext as VideoViewModel).Isfistplay = true;
+                    (this.DataContext as VideoViewModel).IsFirstPlay = true;
                     (this.DataContext as VideoViewModel).InitPlay(this.mediaPlayer);
 
                 }

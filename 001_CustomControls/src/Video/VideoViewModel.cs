@@ -30,7 +30,7 @@ namespace CustomControls.Video
         public string videoTempPath;
         public EventHandler<ControlBGMusicEventArgs> controlBGMusicEvent;
         public bool FullScreenState;
-        public bool Isfistplay = true;
+        public bool IsFirstPlay = true;
         public bool AutoFullScreen;
 
         #region 构造函数
@@ -198,20 +198,20 @@ namespace CustomControls.Video
                 this.VideoPLAY(true);
                 PlayBtnVisible = Visibility.Collapsed;
                 // Automatic full screen happens only on the first play, and only if the view is
-                // not already full screen. Isfistplay is cleared after the first play whether or
+                // not already full screen. IsFirstPlay is cleared after the first play whether or
                 // not full screen was entered.
-                if (AutoFullScreen && !videoview.FullScreenState && Isfistplay)
+                if (AutoFullScreen && !videoview.FullScreenState && IsFirstPlay)
                 {
                     // 执行视频全屏操作
                     videoview.buttonPanel.resizeButton.IsChecked = true;
                     //  应该执行全屏操作
-                    EventHandler h = videoview.GetFullScreenEventHandler;
-                    if (h != null)
-                        h(this, EventArgs.Empty);
+                    EventHandler handler = videoview.GetFullScreenEventHandler;
+                    if (handler != null)
+                        handler(this, EventArgs.Empty);
 
                     videoview.FullScreenState = true;
                 }
-                Isfistplay = false;
+                IsFirstPlay = false;
             }
             else
             {
