@@ -58,7 +58,7 @@ namespace CustomControls.Audio
 
             // A Local_File of "FALSE" (any case) leaves the path null. File.Exists(null) returns
             // false, so that case takes the missing-file branch.
-            string _path = null;
+            string path = null;
             //when is local plugin
             if (Model.Local_File != null)
             {
@@ -66,16 +66,16 @@ namespace CustomControls.Audio
                 {
                     // Plain concatenation with no separator added, e.g. "data\\" + "song.mp3". One
                     // of the two parts must supply the separator.
-                    _path = JournalDataPath + Audio_Path;
+                    path = JournalDataPath + Audio_Path;
                 }
             }
             else
             {
-                _path = JournalDataPath + Audio_Path;
+                path = JournalDataPath + Audio_Path;
             }
 
             //not exist file
-            if (!File.Exists(_path))
+            if (!File.Exists(path))
             {
                 //setting play image
                 if (Play_Icon != null || Pause_Icon != null)
@@ -90,7 +90,7 @@ namespace CustomControls.Audio
                                   MessageBoxIcon.Warning);
                 }
             }
-            else if (_path.Substring(_path.Length - 4, 4).ToLower() != ".mp3")
+            else if (path.Substring(path.Length - 4, 4).ToLower() != ".mp3")
             {
                 // Only a ".mp3" ending passes, in any case. "song.MP3" is accepted, while
                 // "song.wav" gets this warning and MediaSource stays unset.
@@ -99,7 +99,7 @@ namespace CustomControls.Audio
             }
             else
             {
-                MediaSource = new Uri(_path);
+                MediaSource = new Uri(path);
             }
             #endregion
 
@@ -131,8 +131,8 @@ namespace CustomControls.Audio
                 Play_Imageindex = 0;
                 // Takes the text after the last dot, so "play.PNG" gives "PNG" and index 1. With
                 // no dot, LastIndexOf is -1 and the whole name is taken.
-                string _type = Model.Play_Icon.Substring(Model.Play_Icon.LastIndexOf('.') + 1, Model.Play_Icon.Length - Model.Play_Icon.LastIndexOf('.') - 1);
-                if (_type.Equals("png", StringComparison.OrdinalIgnoreCase))
+                string extension = Model.Play_Icon.Substring(Model.Play_Icon.LastIndexOf('.') + 1, Model.Play_Icon.Length - Model.Play_Icon.LastIndexOf('.') - 1);
+                if (extension.Equals("png", StringComparison.OrdinalIgnoreCase))
                 {
                     Play_Imageindex = 1;
                 }
@@ -401,12 +401,12 @@ namespace CustomControls.Audio
                     // Drops the first and last character, then splits on commas and spaces.
                     // "(255,0,0)" or "(255, 0, 0)" gives red. Components outside 0–255 make
                     // Convert.ToByte throw.
-                    string _color = Model.Progress_Color.Substring(1, Model.Progress_Color.Length - 2);
-                    string[] _temp = _color.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    string rgbText = Model.Progress_Color.Substring(1, Model.Progress_Color.Length - 2);
+                    string[] rgb = rgbText.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     _Progress_Color.Color = System.Windows.Media.Color.FromRgb(
-                                                                Convert.ToByte(_temp[0]),
-                                                                Convert.ToByte(_temp[1]),
-                                                                Convert.ToByte(_temp[2]));
+                                                                Convert.ToByte(rgb[0]),
+                                                                Convert.ToByte(rgb[1]),
+                                                                Convert.ToByte(rgb[2]));
                 }
                 return _Progress_Color;
             }
