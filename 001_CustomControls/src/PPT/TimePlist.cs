@@ -49,12 +49,12 @@ namespace CustomControls.PPT
             {
                 try
                 {
-                    var valNode = elements.ElementAt(i);
-                    var keyNode = elements.ElementAt(i + 1);
+                    var keyNode = elements.ElementAt(i);
+                    var valueNode = elements.ElementAt(i + 1);
 
                     // A pair whose value fails to parse, or an odd last element, is skipped and
                     // the remaining pairs still load.
-                    dict[valNode.Value] = ParseValue(keyNode);
+                    dict[keyNode.Value] = ParseValue(valueNode);
                 }
                 catch(Exception ex) { }
             }
@@ -66,8 +66,7 @@ namespace CustomControls.PPT
 
             foreach (var element in elements)
             {
-                object val = ParseValue(element);
-                array.Add(val);
+                array.Add(ParseValue(element));
             }
 
             return array;
@@ -93,8 +92,7 @@ namespace CustomControls.PPT
                     Parse(dict, val.Elements());
                     return dict;
                 case "array":
-                    var array = ParseArray(val.Elements());
-                    return array;
+                    return ParseArray(val.Elements());
                 default:
                     throw new ArgumentException("Unsupported");
             }
