@@ -87,25 +87,25 @@ namespace CustomControls.PPT
                 PPTTimeListNode = destXMLDoc.CreateElement("PPTTimeList");
                 destXMLDoc.AppendChild(PPTTimeListNode);
 
-                XmlNode tlMapsNode = destXMLDoc.CreateNode(XmlNodeType.Element, "TimeList", "");
-                PPTTimeListNode.AppendChild(tlMapsNode);
+                XmlNode timeListNode = destXMLDoc.CreateNode(XmlNodeType.Element, "TimeList", "");
+                PPTTimeListNode.AppendChild(timeListNode);
 
                 foreach (XmlNode dictNode in arrayNode.ChildNodes)
                 {
                     if (dictNode.Name == "dict")
                     {
-                        XmlNode tlMapNode = destXMLDoc.CreateNode(XmlNodeType.Element, "Time", "");
-                        tlMapsNode.AppendChild(tlMapNode);
+                        XmlNode timeNode = destXMLDoc.CreateNode(XmlNodeType.Element, "Time", "");
+                        timeListNode.AppendChild(timeNode);
 
                         // Children are read as key/value pairs, and an odd trailing node is
                         // ignored. For example, 6 children give 3 pairs at indices 0, 2 and 4.
                         for (int i = 0; i < dictNode.ChildNodes.Count / 2; i++)
                         {
-                            XmlNode tlMapKeyNode = dictNode.ChildNodes[2 * i];
-                            XmlNode tlMapValueNode = tlMapKeyNode.NextSibling;
+                            XmlNode keyNode = dictNode.ChildNodes[2 * i];
+                            XmlNode valueNode = keyNode.NextSibling;
 
-                            string keyString = tlMapKeyNode.InnerText;
-                            string valueString = tlMapValueNode.InnerText;
+                            string keyString = keyNode.InnerText;
+                            string valueString = valueNode.InnerText;
 
                             //类名，属性名的第一个字符不能是数字
                             if (Char.IsNumber(keyString[0]) == true)
@@ -125,11 +125,11 @@ namespace CustomControls.PPT
                             {
                                 destNode.InnerText = valueString;
                             }
-                            tlMapNode.AppendChild(destNode);
+                            timeNode.AppendChild(destNode);
                         }
                         // Appending a node that is already attached moves it instead of copying
                         // it, so each dict still gives one Time element.
-                        tlMapsNode.AppendChild(tlMapNode);
+                        timeListNode.AppendChild(timeNode);
                     }
                 }
             }
@@ -169,17 +169,17 @@ namespace CustomControls.PPT
             string comType = stdXmlFilePath.Substring(slash_Pos + 1, stdXmlFilePath.Length - (slash_Pos + 1) - 4);
 
             comType = "CustomControls.PPT.PPTTimeList,";
-            Assembly customControl_Ass = Assembly.Load("CustomControls");
+            Assembly customControlsAssembly = Assembly.Load("CustomControls");
 
             // Type.GetType needs the assembly-qualified name to find PPTTimeList, in the form
             // "CustomControls.PPT.PPTTimeList," followed by the assembly's full name.
-            string typeAssName = comType + customControl_Ass.FullName;
-            Type modelObjType = Type.GetType(typeAssName);
-            XmlSerializer xs = new XmlSerializer(modelObjType);
+            string assemblyQualifiedName = comType + customControlsAssembly.FullName;
+            Type modelObjType = Type.GetType(assemblyQualifiedName);
+            XmlSerializer serializer = new XmlSerializer(modelObjType);
             FileStream modelStream = new FileStream(stdXmlFilePath, FileMode.Open, FileAccess.Read);
             try
             {
-                object modelObj = xs.Deserialize(modelStream);
+                object modelObj = serializer.Deserialize(modelStream);
                 modelStream.Close();
                 // The stream is closed before the temporary XML is deleted because an open file
                 // cannot be deleted. The same order is used on the error path.
