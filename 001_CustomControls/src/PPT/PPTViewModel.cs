@@ -260,7 +260,7 @@ namespace CustomControls.PPT
             GetPlistFile();
             InitPlistFile();
             GetJPGFiles();
-            GetVidelFile();
+            GetVideoFile();
         }
 
         private void GetJPGFiles()
@@ -287,7 +287,7 @@ namespace CustomControls.PPT
             _PlistFile = PPT_PACKAGE_Loc + "/TimeList.plist";
         }
 
-        private void GetVidelFile()
+        private void GetVideoFile()
         {
             _VideoFile = PPT_PACKAGE_Loc + "/ppt.mp4";
         }
