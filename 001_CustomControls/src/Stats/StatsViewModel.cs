@@ -360,11 +360,11 @@ namespace CustomControls.Stats
                         double ItemMarginLeft = 5;
                         double ItemNameHeight = 30;
                         double TitleHeight = 30;
-                        double exampleHeight = IniHeight;
-                        double exampleWidth = IniWidth;
-                        double ItemHeight = exampleHeight - ItemMarginTop * 2;
+                        double boxHeight = IniHeight;
+                        double boxWidth = IniWidth;
+                        double ItemHeight = boxHeight - ItemMarginTop * 2;
                         // Example: width 400 with 4 items gives 400 / 4 − 10 = 90 per bar.
-                        double ItemWidth = exampleWidth / itemModels.Count - ItemMarginLeft * 2;
+                        double ItemWidth = boxWidth / itemModels.Count - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         // The font size is the per-character share of the bar width, capped at the
@@ -407,12 +407,12 @@ namespace CustomControls.Stats
                         double ItemMarginLeft = 5;
                         double ItemNameWidth = 60;
                         double TitleWidth = 50;
-                        double exampleHeight = IniHeight;
-                        double exampleWidth = IniWidth;
+                        double boxHeight = IniHeight;
+                        double boxWidth = IniWidth;
                         // Bars are stacked vertically, so the height is split between items.
                         // Example: height 200 with 4 items gives 50 − 10 = 40 each.
-                        double ItemHeight = exampleHeight / itemModels.Count - ItemMarginTop * 2;
-                        double ItemWidth = exampleWidth - ItemMarginLeft * 2;
+                        double ItemHeight = boxHeight / itemModels.Count - ItemMarginTop * 2;
+                        double ItemWidth = boxWidth - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         // The same rule as the vertical case, using the 60-wide name column per
@@ -451,10 +451,10 @@ namespace CustomControls.Stats
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                         double ItemMarginTop = 10;
                         double ItemMarginLeft = 0;
-                        double exampleHeight = 0;
-                        double exampleWidth = 0;
-                        double ItemHeight = exampleWidth / itemModels.Count - ItemMarginTop * 2;
-                        double ItemWidth = exampleHeight - ItemMarginLeft * 2;
+                        double boxHeight = 0;
+                        double boxWidth = 0;
+                        double ItemHeight = boxWidth / itemModels.Count - ItemMarginTop * 2;
+                        double ItemWidth = boxHeight - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         if (itemMaxValue == 0) { itemMaxValue = 1; }
