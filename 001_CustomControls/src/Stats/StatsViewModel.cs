@@ -179,8 +179,7 @@ namespace CustomControls.Stats
             if (Model.Style == enumStatGraphStyle.HISTOGRAM)
             {
                 List<ColumnItemVM> colItems = CreateAllColumnItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(colItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(colItems);
 
                 // Only the VOTING orientation is recalculated here. Other orientations keep the
                 // sizes set in CreateAllColumnItemVM.
@@ -190,8 +189,7 @@ namespace CustomControls.Stats
             if (Model.Style == enumStatGraphStyle.LINE)
             {
                 List<LineItemVM> lineItems = CreateAllLineItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(lineItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(lineItems);
             }
             //3饼图
             if (Model.Style == enumStatGraphStyle.ROUND)
@@ -199,8 +197,7 @@ namespace CustomControls.Stats
                 // A Style other than HISTOGRAM, LINE or ROUND leaves DisplayingItems as the empty
                 // collection.
                 List<PieItemVM> pieItems = CreateAllPieItemVM(itemModels);
-                ObservableCollection<StatsGraphItemVMBase> tempList = new ObservableCollection<StatsGraphItemVMBase>(pieItems);
-                DisplayingItems = tempList;
+                DisplayingItems = new ObservableCollection<StatsGraphItemVMBase>(pieItems);
             }
         }
         #endregion
@@ -363,11 +360,11 @@ namespace CustomControls.Stats
                         double ItemMarginLeft = 5;
                         double ItemNameHeight = 30;
                         double TitleHeight = 30;
-                        double exampleHeight = IniHeight;
-                        double exampleWidth = IniWidth;
-                        double ItemHeight = exampleHeight - ItemMarginTop * 2;
+                        double boxHeight = IniHeight;
+                        double boxWidth = IniWidth;
+                        double ItemHeight = boxHeight - ItemMarginTop * 2;
                         // Example: width 400 with 4 items gives 400 / 4 − 10 = 90 per bar.
-                        double ItemWidth = exampleWidth / itemModels.Count - ItemMarginLeft * 2;
+                        double ItemWidth = boxWidth / itemModels.Count - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         // The font size is the per-character share of the bar width, capped at the
@@ -410,12 +407,12 @@ namespace CustomControls.Stats
                         double ItemMarginLeft = 5;
                         double ItemNameWidth = 60;
                         double TitleWidth = 50;
-                        double exampleHeight = IniHeight;
-                        double exampleWidth = IniWidth;
+                        double boxHeight = IniHeight;
+                        double boxWidth = IniWidth;
                         // Bars are stacked vertically, so the height is split between items.
                         // Example: height 200 with 4 items gives 50 − 10 = 40 each.
-                        double ItemHeight = exampleHeight / itemModels.Count - ItemMarginTop * 2;
-                        double ItemWidth = exampleWidth - ItemMarginLeft * 2;
+                        double ItemHeight = boxHeight / itemModels.Count - ItemMarginTop * 2;
+                        double ItemWidth = boxWidth - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         // The same rule as the vertical case, using the 60-wide name column per
@@ -454,10 +451,10 @@ namespace CustomControls.Stats
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                         double ItemMarginTop = 10;
                         double ItemMarginLeft = 0;
-                        double exampleHeight = 0;
-                        double exampleWidth = 0;
-                        double ItemHeight = exampleWidth / itemModels.Count - ItemMarginTop * 2;
-                        double ItemWidth = exampleHeight - ItemMarginLeft * 2;
+                        double boxHeight = 0;
+                        double boxWidth = 0;
+                        double ItemHeight = boxWidth / itemModels.Count - ItemMarginTop * 2;
+                        double ItemWidth = boxHeight - ItemMarginLeft * 2;
                         //计算文字大小
                         double itemMaxValue = itemModels.Select(item => item.Value).Max();
                         if (itemMaxValue == 0) { itemMaxValue = 1; }
@@ -505,10 +502,10 @@ namespace CustomControls.Stats
                     // suffix, so the measurement allows for extra width.
                     textitems[i] = DisplayingItems[i].Item.Name + ":  " + DisplayingItems[i].Item.Value.ToString() + "  (COUNT)";
                 }
-                int Width = 20;
-                // The initial value of Width is overwritten. Afterwards it holds the bar thickness
+                int barThickness = 20;
+                // The initial value of barThickness is overwritten. Afterwards it holds the bar thickness
                 // chosen by GetSize.
-                GetSize(boxHeight, boxWidth, textitems, out fontsize, out gap, out Width, out textheight);
+                GetSize(boxHeight, boxWidth, textitems, out fontsize, out gap, out barThickness, out textheight);
                 //重新设置柱状图的左上Margin;
 
                 double ItemMarginTop = 0;
@@ -538,7 +535,7 @@ namespace CustomControls.Stats
                     itemVM.ItemMargin = new Thickness(ItemMarginTop,ItemMarginLeft, ItemMarginTop,ItemMarginLeft );
                     itemVM.ItemWidth = ItemHeight;
                     // Each row is the item's measured text height plus the bar thickness.
-                    itemVM.ItemHeight = textheight[i]+Width;
+                    itemVM.ItemHeight = textheight[i]+barThickness;
                     itemVM.ItemNameHeight = textheight[i];
                     itemVM.ItemNameWidth = ItemHeight;
                     itemVM.ItemAniFromWidth = 0;
@@ -569,16 +566,16 @@ namespace CustomControls.Stats
                 // Characters 0–1 are skipped, and the three hex pairs at 2, 4 and 6 become the
                 // red, green and blue channels at full opacity. The string needs at least 8
                 // characters.
-                String strOpc = color.Substring(2, 2);
-                String strRed = color.Substring(4, 2);
-                String strGreen = color.Substring(6, 2);
-                byte opc = Convert.ToByte(strOpc,16);
+                String strRed = color.Substring(2, 2);
+                String strGreen = color.Substring(4, 2);
+                String strBlue = color.Substring(6, 2);
                 byte red = Convert.ToByte(strRed,16);
                 byte green = Convert.ToByte(strGreen,16);
-                System.Windows.Media.Color color1 = System.Windows.Media.Color.FromArgb(0xff, opc, red, green);
-                System.Windows.Media.SolidColorBrush background1 = new System.Windows.Media.SolidColorBrush();
-                background1.Color = color1;
-                itemVM.ItemBkColor = background1;
+                byte blue = Convert.ToByte(strBlue,16);
+                System.Windows.Media.Color itemColor = System.Windows.Media.Color.FromArgb(0xff, red, green, blue);
+                System.Windows.Media.SolidColorBrush background = new System.Windows.Media.SolidColorBrush();
+                background.Color = itemColor;
+                itemVM.ItemBkColor = background;
                 itemVM.ItemDatas = item.ItemDatas;
                 lineItems.Add(itemVM);
             }
@@ -594,22 +591,22 @@ namespace CustomControls.Stats
             List<PieItemVM> pieItems = new List<PieItemVM>();
             // The whole pie takes 3 s by default, 1–2 s when faster and 4–5 s when slower. Other
             // speeds keep 3 s.
-            TimeSpan TimeLong = new TimeSpan(0,0,3);
+            TimeSpan pieDuration = new TimeSpan(0,0,3);
             if(Speed == enumAnimationSpeed.VERY_FAST)
             {
-                TimeLong = new TimeSpan(0,0,1);
+                pieDuration = new TimeSpan(0,0,1);
             }
             if(Speed == enumAnimationSpeed.FAST)
             {
-                TimeLong = new TimeSpan(0, 0, 2);
+                pieDuration = new TimeSpan(0, 0, 2);
             }
             if(Speed == enumAnimationSpeed.SLOW)
             {
-                TimeLong = new TimeSpan(0, 0, 4);
+                pieDuration = new TimeSpan(0, 0, 4);
             }
             if(Speed == enumAnimationSpeed.VERY_SLOW)
             {
-                TimeLong = new TimeSpan(0, 0, 5);
+                pieDuration = new TimeSpan(0, 0, 5);
             }
             //计算总数
             double totalValue = itemModels.Select(item => item.Value).Sum();
@@ -633,7 +630,7 @@ namespace CustomControls.Stats
                 itemVM.ItemStartAngle = StartAngle;
                 itemVM.ItemEndAngle = StartAngle + ItemAngle;
                 StartAngle = itemVM.ItemEndAngle;
-                int AnimationDuration = (int)((ItemAngle / 360) * TimeLong.Seconds * 1000);
+                int AnimationDuration = (int)((ItemAngle / 360) * pieDuration.Seconds * 1000);
                 itemVM.ItemAniDuration = new TimeSpan(0, 0, 0, AnimationDuration / 1000, AnimationDuration % 1000);
                 // Each slice starts when the previous one ends, so the slices draw one after
                 // another around the circle.
@@ -641,15 +638,15 @@ namespace CustomControls.Stats
                 beginTime += AnimationDuration;
                 //获取背景色
                 String color = item.ItemColor;
-                String strOpc = color.Substring(2, 2);
-                String strRed = color.Substring(4, 2);
-                String strGreen = color.Substring(6, 2);
-                byte opc = Convert.ToByte(strOpc, 16);
+                String strRed = color.Substring(2, 2);
+                String strGreen = color.Substring(4, 2);
+                String strBlue = color.Substring(6, 2);
                 byte red = Convert.ToByte(strRed, 16);
                 byte green = Convert.ToByte(strGreen, 16);
-                System.Windows.Media.Color color1 = System.Windows.Media.Color.FromArgb(0xff, opc, red, green);
+                byte blue = Convert.ToByte(strBlue, 16);
+                System.Windows.Media.Color itemColor = System.Windows.Media.Color.FromArgb(0xff, red, green, blue);
                 System.Windows.Media.SolidColorBrush background = new System.Windows.Media.SolidColorBrush();
-                background.Color = color1;
+                background.Color = itemColor;
                 itemVM.ItemBkColor = background;
                 pieItems.Add(itemVM);
             }
@@ -663,48 +660,48 @@ namespace CustomControls.Stats
         /// no larger than the bar thickness, the thickness shrinks too. The stop is at font 1.
         /// textitems must not be empty, because the gap divides by its length.
         /// </summary>
-        public void GetSize(Double boxwidth, Double boxheight,String[] textitems, out int fontsize, out int gap,out int clomnheight,out int[] textheight)
+        public void GetSize(Double boxwidth, Double boxheight,String[] textitems, out int fontsize, out int gap,out int columnHeight,out int[] textheight)
         {
             int itemCount = textitems.Length;
             fontsize = 24;
-            clomnheight = 20;
-            int[] textlinecount = new int[itemCount];
+            columnHeight = 20;
+            int[] itemTextHeights = new int[itemCount];
             gap = 0;
-            int textHeight = 0;
-            int totalclomnheight = 0;
+            int totalTextHeight = 0;
+            int totalColumnHeight = 0;
             for(int i=0;i<itemCount;i++)
             {
                 #region
-                SolidColorBrush fontBrush2 = new SolidColorBrush();
+                SolidColorBrush fontBrush = new SolidColorBrush();
                 // Only the measured Height is read, so the brush colour has no effect. Measurement
                 // always uses Times New Roman with en-US.
-                fontBrush2.Color = Color.FromRgb((byte)255, (byte)255, (byte)255);
+                fontBrush.Color = Color.FromRgb(255, 255, 255);
                 FormattedText ft = new FormattedText(textitems[i],
                     System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                     System.Windows.FlowDirection.LeftToRight,
                     new Typeface("Times New Roman"),
                     fontsize,
-                    fontBrush2);
+                    fontBrush);
                 // Text wraps at the box width, so long labels measure as several lines.
                 ft.MaxTextWidth = (int)boxwidth;
                 ft.TextAlignment =System.Windows.TextAlignment.Left;;
                 ft.Trimming =System.Windows.TextTrimming.WordEllipsis;
-                textlinecount[i] = (int)ft.Height;
-                textHeight = textHeight + textlinecount[i];
+                itemTextHeights[i] = (int)ft.Height;
+                totalTextHeight = totalTextHeight + itemTextHeights[i];
                 #endregion
             }
-            totalclomnheight = clomnheight * itemCount;
+            totalColumnHeight = columnHeight * itemCount;
             // This is integer division. Example: box height 400 with 4 items each 27 high gives
             // (400 − 108 − 80) / 4 = 53, which is at least 12, so no shrinking happens.
-            gap = ((int)boxheight - textHeight - totalclomnheight) / itemCount;
+            gap = ((int)boxheight - totalTextHeight - totalColumnHeight) / itemCount;
             if(gap<fontsize*0.5)
             {
                 do
                 { 
-                    if(fontsize<=clomnheight)
+                    if(fontsize<=columnHeight)
                     {
-                        clomnheight = clomnheight - 1;
-                        totalclomnheight = clomnheight * itemCount;
+                        columnHeight = columnHeight - 1;
+                        totalColumnHeight = columnHeight * itemCount;
                     }
                     fontsize = fontsize - 1;
                     if(fontsize == 0)
@@ -712,29 +709,29 @@ namespace CustomControls.Stats
                         fontsize = 1;
                         break;
                     }
-                    textHeight = 0;
+                    totalTextHeight = 0;
                     for (int i = 0; i < itemCount; i++)
                     {
                         #region
-                        SolidColorBrush fontBrush2 = new SolidColorBrush();
+                        SolidColorBrush fontBrush = new SolidColorBrush();
                         FormattedText ft = new FormattedText(textitems[i],
                             System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                             System.Windows.FlowDirection.LeftToRight,
                             new Typeface("Times New Roman"),
                             fontsize,
-                            fontBrush2);
+                            fontBrush);
                         ft.MaxTextWidth = (int)boxwidth;
                         ft.TextAlignment = TextAlignment.Left;
                         ft.Trimming = TextTrimming.WordEllipsis;
-                        textlinecount[i] = (int)ft.Height;
-                        textHeight = textHeight + textlinecount[i];
+                        itemTextHeights[i] = (int)ft.Height;
+                        totalTextHeight = totalTextHeight + itemTextHeights[i];
                         #endregion
                     }
-                    gap = ((int)boxheight - textHeight - totalclomnheight) / itemCount;
+                    gap = ((int)boxheight - totalTextHeight - totalColumnHeight) / itemCount;
 
                 }while (gap<fontsize*0.5);
             }
-            textheight=textlinecount;
+            textheight=itemTextHeights;
         }
         #endregion
         #region 设置属性
@@ -811,24 +808,24 @@ namespace CustomControls.Stats
                 // The first and last characters are dropped as brackets. Example: "[255 0 0]"
                 // gives red.
                 color = color.Substring(1, color.Length-2);
-                string[] strarr = color.Split(new char[]{',',' '});
+                string[] rgb = color.Split(new char[]{',',' '});
                 
-                System.Windows.Media.Color _color= System.Windows.Media.Color.FromArgb(0xff,Convert.ToByte(strarr[0]), Convert.ToByte(strarr[1]), Convert.ToByte(strarr[2]));
-                return new SolidColorBrush(_color);
+                System.Windows.Media.Color textColor= System.Windows.Media.Color.FromArgb(0xff,Convert.ToByte(rgb[0]), Convert.ToByte(rgb[1]), Convert.ToByte(rgb[2]));
+                return new SolidColorBrush(textColor);
             }
         }
         public bool Text_Animation
         {
             get
             {
-                bool _flag = true;
+                bool enabled = true;
                 // Only the text "false" (any case) turns this off, and null means on. The setter
                 // stores "True" or "False", which this reads back.
                 if (Model.Text_Animation != null && Model.Text_Animation.ToLower() == "false")
                 {
-                    _flag = false;
+                    enabled = false;
                 }
-                return _flag;
+                return enabled;
             }
             set
             {
@@ -839,13 +836,13 @@ namespace CustomControls.Stats
         {
             get
             {
-                bool _flag = true;
+                bool enabled = true;
                 // This is read the same way as Text_Animation: on unless the text is "false".
                 if (Model._3D != null && Model._3D.ToLower() == "false")
                 {
-                    _flag = false;
+                    enabled = false;
                 }
-                return _flag;
+                return enabled;
             }
             set
             {
