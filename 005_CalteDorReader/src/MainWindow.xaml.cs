@@ -55,7 +55,7 @@ namespace CalteDorReader
             ControlHelper.ExtendModel.EncryptedPluginRes = fx.EncryptedPluginRes;
             ControlHelper.ExtendModel.EncryptedLogo = fx.EncryptedLogo;
             ControlHelper.ExtendModel.AbsolutePluginResPath = fx.AbsolutePluginResPath;
-            ControlHelper.IsRaltiveResPath = fx.AbsolutePluginResPath;
+            ControlHelper.IsRelativeResPath = fx.AbsolutePluginResPath;
             MainMsg.maindpi = VisualTreeHelper.GetDpi(this).PixelsPerInchX;
             _pluginRootPath = Path.Combine(mainViewModel.MagazineFullPath, "JournalData", mainViewModel.MainModel.PluginResBaseLoc ?? "") + "\\";
         }

@@ -76,7 +76,7 @@ namespace CalteDorReader
                 plugins.AddRange(Directory.GetFiles(pluginDir).Where(file => string.Compare(Path.GetExtension(file), ".exfc", true) == 0));
             }
 
-            List<ResultControl> controls = ControlHelper.InitLoading(new Size(Width, Height), plugins, ControlHelper.IsRaltiveResPath, rootPath, _animationManager.AllAnimationModels, _animationManager.AllIDtoControl);
+            List<ResultControl> controls = ControlHelper.InitLoading(new Size(Width, Height), plugins, ControlHelper.IsRelativeResPath, rootPath, _animationManager.AllAnimationModels, _animationManager.AllIDtoControl);
             AddChildControl(controls);
             _animationManager.CreateAllCollections();
             foreach (CommonBaseView view in controls.SelectMany(control => control.Window).OfType<CommonBaseView>())
@@ -107,8 +107,8 @@ namespace CalteDorReader
                     }
                 }
             }
-            PlayStep((int)painterAtrribute.OnLoaded, 0);
-            _clickGroup = (int)painterAtrribute.OnClick;
+            PlayStep((int)painterAttribute.OnLoaded, 0);
+            _clickGroup = (int)painterAttribute.OnClick;
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace CalteDorReader
             _animationManager.ResetAnimationCollection();
             RemoveChildControl(ChildControlList);
             _hiddenViews.Clear();
-            ControlHelper.CustomeControlFullScreen = false;
+            ControlHelper.CustomControlFullScreen = false;
         }
 
         private void Page_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -186,7 +186,7 @@ namespace CalteDorReader
             {
                 view.Visibility = Visibility.Collapsed;
             }
-            if (group == (int)painterAtrribute.OnLoaded)
+            if (group == (int)painterAttribute.OnLoaded)
             {
                 if (++view.LoadAnimationCompletedNum == view.LoadAnimationNum)
                 {
@@ -233,7 +233,7 @@ namespace CalteDorReader
                         }
                         if (popup.IsShutPopupEventNull())
                         {
-                            popup.shutPopupEvent += ShutPopupContorl;
+                            popup.shutPopupEvent += ShutPopupControl;
                         }
                         popup.controlBGMusicEvent = this.controlBGMusicEvent;
                         popup.goToPageEvent = this.goToPageEvent;
@@ -306,7 +306,7 @@ namespace CalteDorReader
                     if (childrenWindow is ICOView)
                     {
                         (childrenWindow.DataContext as PopupViewModel).showPopupEvent -= ShowPopupControl;
-                        (childrenWindow.DataContext as PopupViewModel).shutPopupEvent -= ShutPopupContorl;
+                        (childrenWindow.DataContext as PopupViewModel).shutPopupEvent -= ShutPopupControl;
                         (childrenWindow.DataContext as PopupViewModel).goToPageEvent = null;
                     }
                     // 关闭事件保留：控件卸载（UnLoadControl）时关闭它打开的面板
@@ -399,7 +399,7 @@ namespace CalteDorReader
             AddChildControl(e.Popups);
         }
 
-        public override void ShutPopupContorl(object sender, PopupControlArgs e)
+        public override void ShutPopupControl(object sender, PopupControlArgs e)
         {
             foreach (CommonBaseView childrenWindow in containerCanvas.Children.OfType<CommonBaseView>())
             {

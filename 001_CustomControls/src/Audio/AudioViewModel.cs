@@ -35,17 +35,17 @@ namespace CustomControls.Audio
         /// is invoked without a null check.
         /// </summary>
         public System.EventHandler<ControlBGMusicEventArgs> controlBGMusicEvent;
-        private RelayCommand _UserContorl_Loaded;
-        public RelayCommand UserContorl_Loaded
+        private RelayCommand _UserControl_Loaded;
+        public RelayCommand UserControl_Loaded
         {
             get
             {
-                if (_UserContorl_Loaded == null)
-                    _UserContorl_Loaded = new RelayCommand(
+                if (_UserControl_Loaded == null)
+                    _UserControl_Loaded = new RelayCommand(
                         () =>
                         {
                         });
-                return _UserContorl_Loaded;
+                return _UserControl_Loaded;
 
             }
         }

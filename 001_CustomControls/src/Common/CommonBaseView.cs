@@ -242,7 +242,7 @@ namespace CustomControls.Common
                 if (h != null)
                 {
                     h(this, EventArgs.Empty);
-                    ControlHelper.CustomeControlFullScreen = true;
+                    ControlHelper.CustomControlFullScreen = true;
                 }
             }
             else
@@ -252,7 +252,7 @@ namespace CustomControls.Common
                 if (h != null)
                 {
                     h(this, EventArgs.Empty);
-                    ControlHelper.CustomeControlFullScreen = false;
+                    ControlHelper.CustomControlFullScreen = false;
                 }
                 this.FullScreenState = false;
             }
@@ -388,7 +388,7 @@ namespace CustomControls.Common
         /// <summary>
         /// 接收Popup控件的消息，隐藏Popup控件
         /// </summary>
-        public virtual void ShutPopupContorl(object sender, PopupControlArgs e)
+        public virtual void ShutPopupControl(object sender, PopupControlArgs e)
         {
         }
 

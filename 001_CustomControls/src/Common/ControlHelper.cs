@@ -60,13 +60,13 @@ namespace CustomControls.Common
         }
 
 
-        public static bool IsRaltiveResPath
+        public static bool IsRelativeResPath
         {
             get;
             set;
         }
 
-        public static bool CustomeControlFullScreen
+        public static bool CustomControlFullScreen
         {
             get;
             set;

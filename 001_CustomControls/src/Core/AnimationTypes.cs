@@ -44,7 +44,7 @@ namespace CustomControls.Core
     /// <summary>
     /// Index of a group in AnimationManager.AllCollections: the load group first, then the clicks.
     /// </summary>
-    public enum painterAtrribute
+    public enum painterAttribute
     {
         OnLoaded = 0,
         OnClick = 1

@@ -145,7 +145,7 @@ namespace CustomControls.ELF
 
         private void autodelay_Completed(object sender, EventArgs e)
         {
-            viewModel.StroyBoardCompleted();
+            viewModel.ShowNextFrame();
 
             // Stops cycling once the slideshow is back at the first picture and the audio has
             // ended; while audio plays, the slides keep cycling.

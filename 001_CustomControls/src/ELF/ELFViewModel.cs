@@ -119,7 +119,7 @@ namespace CustomControls.ELF
         /// <summary>
         /// 下一帧：shows the next picture, and after the last one the first again.
         /// </summary>
-        public void StroyBoardCompleted()
+        public void ShowNextFrame()
         {
             curPicIndex = curPicIndex % BmpList.Count + 1;
         }

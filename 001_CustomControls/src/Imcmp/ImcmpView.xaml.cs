@@ -248,12 +248,12 @@ namespace CustomControls.Imcmp
             item.Cursor = null;
         }
 
-        private void UserContorl_UnLoaded(object sender, RoutedEventArgs e)
+        private void UserControl_UnLoaded(object sender, RoutedEventArgs e)
         {
             UnLoadControl(sender, e);
         }
 
-        private void UserContorl_Loaded(object sender, RoutedEventArgs e)
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             LoadControl(sender, e);
         }

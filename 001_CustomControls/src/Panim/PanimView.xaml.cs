@@ -516,7 +516,7 @@ namespace CustomControls.Panim
                         if (childrenWindow is ICOView)
                         {
                             // Popups raised by an ICO are routed back into this page through
-                            // ShowPopupControl and ShutPopupContorl. The background-music delegate
+                            // ShowPopupControl and ShutPopupControl. The background-music delegate
                             // is assigned rather than added, so it replaces any earlier one.
                             if (((childrenWindow as ICOView).DataContext as PopupViewModel).IsShowPopupEventNull())
                             {
@@ -524,7 +524,7 @@ namespace CustomControls.Panim
                             }
                             if (((childrenWindow as ICOView).DataContext as PopupViewModel).IsShutPopupEventNull())
                             {
-                                ((childrenWindow as ICOView).DataContext as PopupViewModel).shutPopupEvent += ShutPopupContorl;
+                                ((childrenWindow as ICOView).DataContext as PopupViewModel).shutPopupEvent += ShutPopupControl;
                             }
                             ((childrenWindow as ICOView).DataContext as PopupViewModel).controlBGMusicEvent = this.controlBGMusicEvent;
                         }
@@ -547,7 +547,7 @@ namespace CustomControls.Panim
                         {
                             if (MainMsg.maindpi == 144)
                             {
-                                (childrenWindow as ColumnStatsView).ResetSizeWhenEmbedByPanim(ControlHelper.IsRaltiveResPath);
+                                (childrenWindow as ColumnStatsView).ResetSizeWhenEmbedByPanim(ControlHelper.IsRelativeResPath);
                             }
 
                         }
@@ -673,7 +673,7 @@ namespace CustomControls.Panim
                         if (childrenWindow is ICOView)
                         {
                             (((childrenWindow as ICOView).DataContext) as PopupViewModel).showPopupEvent -= ShowPopupControl;
-                            (((childrenWindow as ICOView).DataContext) as PopupViewModel).shutPopupEvent -= ShutPopupContorl;
+                            (((childrenWindow as ICOView).DataContext) as PopupViewModel).shutPopupEvent -= ShutPopupControl;
                         }
 
                         #region 特殊处理个别控件
@@ -815,7 +815,7 @@ namespace CustomControls.Panim
 
             string journalDataPath = (DataContext as PanimViewModel).JournalDataPath;
 
-            var controlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRaltiveResPath, journalDataPath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
+            var controlList = ControlHelper.InitLoading(viewSize, pluginPathList, ControlHelper.IsRelativeResPath, journalDataPath, this.AnimationManager.AllAnimationModels, this.AnimationManager.AllIDtoControl);
 
             foreach (ResultControl resultControl in controlList)
             {
@@ -1269,7 +1269,7 @@ namespace CustomControls.Panim
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public override void ShutPopupContorl(object sender, PopupControlArgs e)
+        public override void ShutPopupControl(object sender, PopupControlArgs e)
         {
             // Closing a popup re-enables every child on the canvas, including any that a
             // full-screen child had disabled.

@@ -1129,7 +1129,7 @@ namespace CustomControls.Popup
                             AnimationModel am = null;
                             //首次進來，看若ANIM是out=>要在first出現，若ani_idx=-1
                             int controlID = ((win as CommonBaseView).DataContext as CommonBaseViewModel).ID;
-                            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick])
+                            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick])
                             {
                                 am = collections.Collections.Find(ee => ee.Control_ID == controlID);
                                 if (am != null)
@@ -1146,9 +1146,9 @@ namespace CustomControls.Popup
 
                 // Starts group 0 of the OnClick collections. Later groups are chained from
                 // OnClickFlagStoryBoard_Completed.
-                if (AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick].Count != 0)
+                if (AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick].Count != 0)
                 {
-                    AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick][0];
+                    AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick][0];
                     List<Storyboard> storyboards = new List<Storyboard>();
                     //首個動畫群組
                     foreach (AnimationModel animation in animations.Collections)
@@ -1307,7 +1307,7 @@ namespace CustomControls.Popup
             int step = 0;
             #region 後執行onclick
             AnimationModel am = null;
-            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick])
+            foreach (AnimationCollection collections in AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick])
             {
                 // The group's Step is used directly as the index of the next group, so a group at
                 // position i must carry Step i+1 to advance. If the animation is found in no
@@ -1321,9 +1321,9 @@ namespace CustomControls.Popup
             }
 
             // Past the last group every icon is enabled again.
-            if (step < AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick].Count)
+            if (step < AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick].Count)
             {
-                AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAtrribute.OnClick][step];
+                AnimationCollection animations = AnimationManager[statusIndex].AllCollections[(int)painterAttribute.OnClick][step];
                 List<Storyboard> storyboards = new List<Storyboard>();
                 //首個動畫群組
                 foreach (AnimationModel animation in animations.Collections)

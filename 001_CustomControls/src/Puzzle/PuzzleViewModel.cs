@@ -2336,7 +2336,7 @@ namespace CustomControls.Puzzle
             WholeImageVisibility = Visibility.Visible;
            
             //切换到全屏
-            ControlHelper.CustomeControlFullScreen = true;
+            ControlHelper.CustomControlFullScreen = true;
             FullScreenEvent(this, EventArgs.Empty); //引发全屏切换事件
             // WAIT means the whole image is shown and Start is enabled. ExitCancelCommand relies
             // on this value.
@@ -2493,7 +2493,7 @@ namespace CustomControls.Puzzle
                             // The event is raised without a null check, so a handler must be
                             // attached.
                             UnfullScreenEvent(this, EventArgs.Empty); //引发非全屏切换事件
-                            ControlHelper.CustomeControlFullScreen = false;
+                            ControlHelper.CustomControlFullScreen = false;
                             CurIndex = 0;                   //退出游戏后也要从image[0]开始
 
                             #region ++++++++

@@ -234,14 +234,14 @@ namespace CustomControls.Video
                 // Fullscreen is entered only if no custom control is already fullscreen. The
                 // global flag is set only when a handler exists, but FullScreenState is set either
                 // way.
-                if (vmodel.AutoFullScreen && !ControlHelper.CustomeControlFullScreen)
+                if (vmodel.AutoFullScreen && !ControlHelper.CustomControlFullScreen)
                 {
                     buttonPanel.resizeButton.IsChecked = true;
                     EventHandler handler = GetFullScreenEventHandler;
                     if (handler != null)
                     {
                         handler(this, EventArgs.Empty);
-                        ControlHelper.CustomeControlFullScreen = true;
+                        ControlHelper.CustomControlFullScreen = true;
                     }
                     FullScreenState = true;
                 }
@@ -282,7 +282,7 @@ namespace CustomControls.Video
                         if (handler != null)
                         {
                             handler(this, EventArgs.Empty);
-                            ControlHelper.CustomeControlFullScreen = false;
+                            ControlHelper.CustomControlFullScreen = false;
                         }
                         FullScreenState = false;
                     }

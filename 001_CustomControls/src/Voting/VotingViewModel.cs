@@ -17,7 +17,7 @@ namespace CustomControls.Voting
 	{
 		private bool voted = false;
         private string votingTempPath;
-        private GalaSoft.MvvmLight.Command.RelayCommand _UserContorl_Loaded = null;
+        private GalaSoft.MvvmLight.Command.RelayCommand _UserControl_Loaded = null;
         private GalaSoft.MvvmLight.Command.RelayCommand _VotingButton = null;
         private GalaSoft.MvvmLight.Command.RelayCommand<Grid> _CheckResult = null;
         private GalaSoft.MvvmLight.Command.RelayCommand<Grid> _BackFromResult = null;
@@ -25,19 +25,19 @@ namespace CustomControls.Voting
 
         #region parsetemplate相关
 
-        public GalaSoft.MvvmLight.Command.RelayCommand UserContorl_Loaded
+        public GalaSoft.MvvmLight.Command.RelayCommand UserControl_Loaded
         {
             get
             {
-                if (_UserContorl_Loaded == null)
+                if (_UserControl_Loaded == null)
                 {
-                    _UserContorl_Loaded = new RelayCommand(() =>
+                    _UserControl_Loaded = new RelayCommand(() =>
                     {
                         MarginMove = "0,0,0,0";
 
                     });
                 }
-                return _UserContorl_Loaded;
+                return _UserControl_Loaded;
             }
         }
         #endregion

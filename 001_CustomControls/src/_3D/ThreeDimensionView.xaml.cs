@@ -31,7 +31,7 @@ namespace CustomControls._3D
             this.grid.Children.Add(this.buttonPanel);
         }
 
-        private void UserContorl_UnLoaded(object sender, RoutedEventArgs e)
+        private void UserControl_UnLoaded(object sender, RoutedEventArgs e)
         {
             this.UnLoadControl(sender, e);
         }
@@ -41,7 +41,7 @@ namespace CustomControls._3D
             base.UnLoadControl(sender, e);
         }
 
-        private void UserContorl_Loaded(object sender, RoutedEventArgs e)
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             this.LoadControl(sender, e);
         }
