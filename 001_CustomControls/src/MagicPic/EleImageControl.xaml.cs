@@ -73,8 +73,8 @@ namespace CustomControls.MagicPic
             // One uniform scale between ScaleLowValue and ScaleUpValue is used for both axes, so
             // the image keeps its aspect ratio.
             dScale = VM.ScaleLowValue + dScale * (VM.ScaleUpValue - VM.ScaleLowValue);
-            renderScaleTranform.ScaleX = dScale;
-            renderScaleTranform.ScaleY = dScale;
+            renderScaleTransform.ScaleX = dScale;
+            renderScaleTransform.ScaleY = dScale;
             //get actual size.
             int nWidth = 0;
             int nHeight = 0;

@@ -59,7 +59,7 @@ namespace CustomControls.MagicPic
                 if (ele.InitControl(vm, this.eleCanvas, out eleSize) == 0)
                 {
                     // Out of sight until its delayed path begins and moves it.
-                    ele.renderTranslateTranform.X = -10000;
+                    ele.renderTranslateTransform.X = -10000;
                     this.eleCanvas.Children.Add(ele);
                 }
             }

@@ -68,7 +68,7 @@ namespace CustomControls.PPT
                     if (position.TotalSeconds >= double.Parse(time.startTime, CultureInfo.InvariantCulture) && position.TotalSeconds < double.Parse(time.endTime, CultureInfo.InvariantCulture))
                     {
                         currentPPTPage = i;
-                        PPTPrevierImageindex = i;
+                        PPTPreviewImageIndex = i;
                         PPTPreviewImage = JPGFileArray[i];
                     }
                 }
@@ -199,17 +199,17 @@ namespace CustomControls.PPT
             }
         }
 
-        private int _PPTPrevierImageindex;
-        public int PPTPrevierImageindex
+        private int _PPTPreviewImageIndex;
+        public int PPTPreviewImageIndex
         {
             get
             {
-                return _PPTPrevierImageindex;
+                return _PPTPreviewImageIndex;
             }
             set
             {
-                _PPTPrevierImageindex = value;
-                RaisePropertyChanged("PPTPrevierImageindex");
+                _PPTPreviewImageIndex = value;
+                RaisePropertyChanged("PPTPreviewImageIndex");
             }
         }
 

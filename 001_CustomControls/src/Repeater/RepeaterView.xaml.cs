@@ -267,7 +267,7 @@ namespace CustomControls.Repeater
                 // TimeSpan.ToString starts with "hh:mm:ss", so the first 8 characters give the
                 // clock text. For example, "00:03:25.4000000" becomes "00:03:25".
                 this.repControlBar.totalPlayTime.Text = this.mediaPlayer.NaturalDuration.TimeSpan.ToString().Substring(0, 8);
-                this.repControlBar.playProgressSlier.Maximum = this.mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
+                this.repControlBar.playProgressSlider.Maximum = this.mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
             }
             this.mediaPlayer.Stop();
             this.mediaPlayer.Volume = 1;
@@ -284,7 +284,7 @@ namespace CustomControls.Repeater
             this.repControlBar.playButtonImage.Visibility = Visibility.Visible;
             this.repControlBar.pauseButtonImage.Visibility = Visibility.Hidden;
             (this.DataContext as RepeaterViewModel).DefaultVideoImageindex = 0;
-            this.repControlBar.playProgressSlier.Value = 0;
+            this.repControlBar.playProgressSlider.Value = 0;
             this.repControlBar.currentPlayTime.Text = "00:00:00";
 
             if (this.controlBGMusicEvent != null)
@@ -368,7 +368,7 @@ namespace CustomControls.Repeater
                 if (duration.HasTimeSpan)
                 {
                     this.repControlBar.totalPlayTime.Text = this.mediaPlayer.NaturalDuration.TimeSpan.ToString().Substring(0, 8);
-                    this.repControlBar.playProgressSlier.Maximum = this.mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
+                    this.repControlBar.playProgressSlider.Maximum = this.mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
                 }
                 (this.DataContext as RepeaterViewModel).Play_Image = "Theme/play_1.png";
                 (this.DataContext as RepeaterViewModel).PlayBtnVisible = System.Windows.Visibility.Hidden;
@@ -466,7 +466,7 @@ namespace CustomControls.Repeater
 
             // The position as a fraction of the slider range is mapped onto the view width. For
             // example, 30 s of 120 s on an 800 px view puts the mark at 200 px.
-            double progressPercent = this.repControlBar.playProgressSlier.Value / this.repControlBar.playProgressSlier.Maximum;
+            double progressPercent = this.repControlBar.playProgressSlider.Value / this.repControlBar.playProgressSlider.Maximum;
 
             markView.markTime = this.mediaPlayer.Position;
             markView.Margin = new Thickness(progressPercent * this.Width, 0, 0, 0);
@@ -693,7 +693,7 @@ namespace CustomControls.Repeater
             TimeSpan position = this.mediaPlayer.Position;
             // The slider counts whole seconds to match a Maximum set from TotalSeconds.
             progress = (int)position.TotalSeconds;
-            this.repControlBar.playProgressSlier.Value = progress;
+            this.repControlBar.playProgressSlider.Value = progress;
             this.repControlBar.currentPlayTime.Text = this.mediaPlayer.Position.ToString().Substring(0, 8);
         }
 
@@ -702,7 +702,7 @@ namespace CustomControls.Repeater
         {
             e.Handled = true;
 
-            double progressPercent = this.repControlBar.playProgressSlier.Value / this.repControlBar.playProgressSlier.Maximum;
+            double progressPercent = this.repControlBar.playProgressSlider.Value / this.repControlBar.playProgressSlider.Maximum;
 
             // A mark at or to the right of an existing B is ignored. A bPointX of 0 is read as no
             // B point set.
@@ -779,7 +779,7 @@ namespace CustomControls.Repeater
                 return;
             }
 
-            double progressPercent = this.repControlBar.playProgressSlier.Value / this.repControlBar.playProgressSlier.Maximum;
+            double progressPercent = this.repControlBar.playProgressSlider.Value / this.repControlBar.playProgressSlider.Maximum;
             // A mark at or to the left of A is ignored, as A ignores one at or right of B.
             if (progressPercent * this.Width <= this.aPointX)
             {
@@ -838,7 +838,7 @@ namespace CustomControls.Repeater
         {
             // Slider values are whole seconds, split here into hours, minutes and seconds. For
             // example, 3725 gives 1 h 2 min 5 s. Any fraction of a second is dropped.
-            int seconds = (int)this.repControlBar.playProgressSlier.Value;
+            int seconds = (int)this.repControlBar.playProgressSlider.Value;
             int h = seconds / 3600;
             int m = (seconds / 60) % 60;
             int s = seconds % 60;
@@ -853,7 +853,7 @@ namespace CustomControls.Repeater
 
             // During the drag only the time label follows the thumb. The seek happens once, in
             // DragCompleted.
-            int seconds = (int)this.repControlBar.playProgressSlier.Value;
+            int seconds = (int)this.repControlBar.playProgressSlider.Value;
             int h = seconds/ 3600;
             int m = (seconds/ 60) % 60;
             int s = seconds % 60;

@@ -777,7 +777,7 @@ namespace CustomControls.Stats
         /// <summary>
         /// 显示方向
         /// </summary>
-        public System.Windows.Controls.Orientation Oritation
+        public System.Windows.Controls.Orientation Orientation
         {
             // A horizontal bar chart stacks its bars vertically and a vertical one lines them up
             // side by side. Voting and any other orientation stack vertically.
